@@ -1,0 +1,52 @@
+using Microsoft.Deployment.WindowsInstaller;
+using Evtalor.Exchange.TransportAgent.CustomActions;
+using Evtalor.RuntimeSupport.CustomActions;
+
+namespace Evtalor.Signature365.ExchangeAgent.Installer
+{
+    public class CustomActions
+    {
+        private const string TRANSPORT_AGENT_FACTORY = "Evtalor.Signature365.ExchangeAgent.Signature365RoutingAgentFactory";
+        private const string TRANSPORT_AGENT_ASSEMBLY = "s365ea.dll";
+        private const string TRANSPORT_AGENT_IDENTITY = "Evtalor Signature 365 Exchange Agent";
+
+        private const string EVENT_SOURCE_NAME = "Evtalor Signature 365 Exchange Agent";
+
+        [CustomAction]
+        public static ActionResult StopMSExchangeTransportService(Session session)
+        {
+            return session.StopMSExchangeTransportService();
+        }
+
+        [CustomAction]
+        public static ActionResult StartMSExchangeTransportService(Session session)
+        {
+            return session.StartMSExchangeTransportService();
+        }
+
+        [CustomAction]
+        public static ActionResult CheckAndReleaseTransportAgentDLL(Session session)
+        {
+            var def = GetTransportAgentDefinition();
+            return session.CheckAndReleaseTransportAgentDLL(def);
+        }
+
+        [CustomAction]
+        public static ActionResult UpdateTransportAgentRegistration(Session session)
+        {
+            var def = GetTransportAgentDefinition();
+            return session.UpdateTransportAgentRegistration(def);
+        }
+
+        private static TransportAgentDefinition GetTransportAgentDefinition()
+        {
+            return new TransportAgentDefinition(TRANSPORT_AGENT_IDENTITY, TRANSPORT_AGENT_ASSEMBLY, TRANSPORT_AGENT_FACTORY);
+        }
+
+        [CustomAction]
+        public static ActionResult CreateEventSource(Session session)
+        {
+            return session.CreateEventSource(EVENT_SOURCE_NAME);
+        }
+    }
+}

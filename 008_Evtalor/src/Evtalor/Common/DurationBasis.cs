@@ -1,0 +1,11 @@
+namespace Evtalor.Common
+{
+    public enum DurationBasis
+    {
+        Milliseconds,
+        Seconds,
+        Minutes,
+        Hours,
+        Days
+    }
+}

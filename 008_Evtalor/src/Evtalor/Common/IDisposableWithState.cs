@@ -1,0 +1,9 @@
+using System;
+
+namespace Evtalor.Common
+{
+    public interface IDisposableWithState : IDisposable
+    {
+        bool IsDisposed { get; }
+    }
+}

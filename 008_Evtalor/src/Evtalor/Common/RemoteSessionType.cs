@@ -1,0 +1,10 @@
+namespace Evtalor.Common
+{
+    public enum RemoteSessionType
+    {
+        None,
+        RemoteDesktop,
+        Citrix,
+        Other
+    }
+}

@@ -1,0 +1,20 @@
+// Copied from the following source file:
+//
+// source\runtime-7.0.10\src\libraries\System.Private.CoreLib\src\System\Diagnostics\CodeAnalysis\NotNullAttribute.cs
+//
+// That source shows SOME attributes being included using #if directives that need to be present, so that
+// .NET source shipped by Microsoft doesn't lose important attributes and that .NET code annotations continue
+// to work after Microsoft releases new .NET source completely unlike the code that was (supposedly) compiled
+// to build the .NET assemblies that we develop on.
+
+namespace System.Diagnostics.CodeAnalysis
+{
+    /// <summary>
+    /// Specifies that the method will not return under any circumstance.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    [ExcludeFromCodeCoverage]
+    [DebuggerNonUserCode]
+    sealed class DoesNotReturnAttribute : Attribute
+    { }
+}

@@ -1,0 +1,65 @@
+using System;
+using HtmlAgilityPack;
+using ExCSS;
+using Evtalor.Common;
+
+
+namespace Evtalor.EmailSignatureManager.Shared
+{
+    public class HtmlTransformationEngine
+    {
+        private readonly String _original;
+
+        public HtmlTransformationEngine(string html)
+        {
+            Guard.NotNullEmptyOrWhitespace("html", html);
+            _original = html;
+        }
+
+        public string Transform(HtmlTransformationEngineOptions options, OperationBase parentOperation)
+        {
+            Guard.NotNull("options", options);
+
+            string rtn = null;
+            using (ParserOperation operation = new ParserOperation(
+                "HtmlTransformationEngine",
+                "Transform",
+                parentOperation))
+            {
+                try
+                {
+                    // Tag case and empty-node output are configured before loading so they govern
+                    // how the document is written out.
+                    HtmlDocument document = new HtmlDocument();
+                    document.OptionWriteEmptyNodes = options.FixNestedTags;
+                    document.OptionOutputOriginalCase = (options.LowerCaseTags == false);
+                    document.OptionOutputUpperCase = false;
+                    document.LoadHtml(_original);
+
+                    document.DocumentNode.ChildNodes.ApplyTransformations(options);
+                    // Word section divs are removed after the general transformations, then the
+                    // Word CSS is rewritten.
+                    if (options.RemoveWordHtml)
+                    {
+                        document.RemoveWordSectionDivs();
+                        document.UpdateWordCss(options.CustomCssFormatter);
+                    }
+
+                    rtn = document.DocumentNode.OuterHtml;
+                }
+                catch (Exception ex) when (options.HandleExceptions)
+                {
+                    operation.HandleException(ex, "An unexpected exception occurred transforming the HTML");
+                }
+            }
+
+            return rtn;
+        }
+
+        internal static StylesheetParser BuildStylesheetParser(bool preserveComments = false)
+        {
+            StylesheetParser parser = new StylesheetParser(true, true, true, true, true, preserveComments, false);
+            return parser;
+        }
+    }
+}

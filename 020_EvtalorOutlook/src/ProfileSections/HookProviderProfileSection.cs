@@ -1,0 +1,23 @@
+using Evtalor.Outlook.Enumerations;
+using Evtalor.Outlook.Exceptions;
+using Evtalor.RuntimeSupport;
+
+namespace Evtalor.Outlook.ProfileSections
+{
+	/// <summary>
+	/// Represents the Hook provider profile section.
+	/// </summary>
+	public class HookProviderProfileSection : ProfileSectionBase
+	{
+		#region Constructors
+		/// <summary>
+		/// Initializes a new instance of the HookProviderProfileSection class.
+		/// </summary>
+		/// <param name="parent">The parent Outlook account object.</param>
+		/// <param name="key">The registry key of this section.</param>
+		internal HookProviderProfileSection(OutlookAccount parent, RegistryKeyEx key) : base(parent, key)
+		{
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,23 @@
+using Evtalor.Outlook.Enumerations;
+using Evtalor.Outlook.Exceptions;
+using Evtalor.RuntimeSupport;
+
+namespace Evtalor.Outlook.ProfileSections
+{
+	/// <summary>
+	/// Represents the Outlook spooler profile section.
+	/// </summary>
+	public class SpoolerProfileSection : ProfileSectionBase
+	{
+		#region Constructors
+		/// <summary>
+		/// Initializes a new instance of the SpoolerProfileSection class.
+		/// </summary>
+		/// <param name="parent">The parent Outlook account object.</param>
+		/// <param name="key">The registry key of this section.</param>
+		internal SpoolerProfileSection(OutlookAccount parent, RegistryKeyEx key) : base(parent, key)
+		{
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,47 @@
+using Evtalor.RuntimeSupport.Operations;
+
+namespace Evtalor.RuntimeSupport.ActiveDirectory
+{
+    /// <summary>
+    /// Operation scope for directory calls; the method name is prefixed with the namespace and
+    /// suffixed with "()" for logging.
+    /// </summary>
+    public class ActiveDirectoryOperation : LegacyOperationBase
+    {
+        private readonly bool _writeOutputCacheOnDisposal = false;
+        private readonly bool _recordEntryExit = true;
+
+        internal ActiveDirectoryOperation(string methodName, bool recordEntryExit, bool writeOutputCacheOnDisposal = false)
+            : base(string.Concat("Evtalor.RuntimeSupport.ActiveDirectory.", methodName, "()"))
+        {
+            _recordEntryExit = recordEntryExit;
+            _writeOutputCacheOnDisposal = writeOutputCacheOnDisposal;
+        }
+
+        protected override bool ForceRawDataLogging
+        {
+            get
+            {
+                // Raw data is always logged for directory operations, whatever the constructor was
+                // given.
+                return true;
+            }
+        }
+
+        protected override bool ForceRecordMethodEntryExit
+        {
+            get
+            {
+                return _recordEntryExit;
+            }
+        }
+
+        protected override bool ForceWriteOutputCacheOnDisposal
+        {
+            get
+            {
+                return _writeOutputCacheOnDisposal;
+            }
+        }
+    }
+}
