@@ -9,6 +9,8 @@ namespace Evtalor.EmailSignatureManager.Installer
     using Evtalor.RuntimeSupport;
     using Evtalor.RuntimeSupport.ActiveDirectory;
     using Evtalor.RuntimeSupport.CustomActions;
+    using System.Collections.Generic;
+    using ServiceState = Evtalor.RuntimeSupport.CustomActions.ServiceState;
 
     /// <summary>
     /// Custom actions for installing the ESM service

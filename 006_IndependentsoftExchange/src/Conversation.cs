@@ -1,4 +1,3 @@
-using Independentsoft.Exchange.Service;
 using System;
 using System.Collections.Generic;
 using System.Xml;

@@ -3,7 +3,7 @@ namespace Independentsoft.Exchange
     /// <summary>
     /// Holds only static members, so callers use the type directly and never need an instance.
     /// </summary>
-    public class EnumUtil
+    public partial class EnumUtil
     {
         /// <summary>
         /// Maps a ResponseCode to its textual name by testing each member in turn. Every listed

@@ -111,27 +111,27 @@ namespace Independentsoft.Exchange
 		{			
 			while (true) 
 			{
-				if(reader.IsStartElement() && reader.LocalName == "AttachmentId" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				if(reader.IsStartElement() && reader.LocalName == "AttachmentId" && reader.NamespaceURI == Namespace.Types)
 				{
 					attachmentId = new AttachmentId(reader);
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "Name" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "Name" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.name = reader.ReadString();
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "ContentType" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "ContentType" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.contentType = reader.ReadString();
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "ContentId" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "ContentId" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.contentId = reader.ReadString();
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "ContentLocation" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "ContentLocation" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.contentLocation = reader.ReadString();
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "Size" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "Size" && reader.NamespaceURI == Namespace.Types)
 				{
 					string tempSize = reader.ReadString();
 
@@ -140,14 +140,14 @@ namespace Independentsoft.Exchange
 						size = int.Parse(tempSize);
 					}
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "LastModifiedTime" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "LastModifiedTime" && reader.NamespaceURI == Namespace.Types)
 				{	
 					string lastModifiedTimeString = reader.ReadString();
 
 					this.lastModifiedTime = Util.ParseDateTime(lastModifiedTimeString);
 
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "IsInline" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "IsInline" && reader.NamespaceURI == Namespace.Types)
 				{	
 					string tempInline = reader.ReadString();
 
@@ -156,7 +156,7 @@ namespace Independentsoft.Exchange
 						isInline = bool.Parse(tempInline);
 					}
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "IsContactPhoto" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "IsContactPhoto" && reader.NamespaceURI == Namespace.Types)
 				{	
 					string tempContactPhoto = reader.ReadString();
 
@@ -165,7 +165,7 @@ namespace Independentsoft.Exchange
 						this.isContactPhoto = bool.Parse(tempContactPhoto);
 					}
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "Content" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "Content" && reader.NamespaceURI == Namespace.Types)
 				{	
 					string tempContent = reader.ReadString();
 
@@ -175,7 +175,7 @@ namespace Independentsoft.Exchange
 					}
 				}
 				
-				if(reader.LocalName == "FileAttachment" && reader.NamespaceURI == Name.TYPE_NAMESPACE && (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement))
+				if(reader.LocalName == "FileAttachment" && reader.NamespaceURI == Namespace.Types && (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement))
 				{
 					break;
 				}

@@ -21,27 +21,27 @@ namespace Independentsoft.Exchange
 		{			
 			while (true) 
 			{
-				if(reader.IsStartElement() && reader.LocalName == "AttachmentId" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				if(reader.IsStartElement() && reader.LocalName == "AttachmentId" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.id = reader.GetAttribute("Id");
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "Name" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "Name" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.name = reader.ReadString();
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "ContentType" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "ContentType" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.contentType = reader.ReadString();
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "ContentId" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "ContentId" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.contentId = reader.ReadString();
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "ContentLocation" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "ContentLocation" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.contentLocation = reader.ReadString();
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "Size" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "Size" && reader.NamespaceURI == Namespace.Types)
 				{
 					string tempSize = reader.ReadString();
 
@@ -50,14 +50,14 @@ namespace Independentsoft.Exchange
 						size = int.Parse(tempSize);
 					}
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "LastModifiedTime" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "LastModifiedTime" && reader.NamespaceURI == Namespace.Types)
 				{	
 					string lastModifiedTimeString = reader.ReadString();
 
 					this.lastModifiedTime = Util.ParseDateTime(lastModifiedTimeString);
 
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "IsInline" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "IsInline" && reader.NamespaceURI == Namespace.Types)
 				{	
 					string tempInline = reader.ReadString();
 
@@ -66,7 +66,7 @@ namespace Independentsoft.Exchange
 						isInline = bool.Parse(tempInline);
 					}
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "IsContactPhoto" && reader.NamespaceURI == Name.TYPE_NAMESPACE)
+				else if(reader.IsStartElement() && reader.LocalName == "IsContactPhoto" && reader.NamespaceURI == Namespace.Types)
 				{	
 					string tempContactPhoto = reader.ReadString();
 
@@ -76,7 +76,7 @@ namespace Independentsoft.Exchange
 					}
 				}
 				
-				if(reader.LocalName == "FileAttachment" && reader.NamespaceURI == Name.TYPE_NAMESPACE && (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement))
+				if(reader.LocalName == "FileAttachment" && reader.NamespaceURI == Namespace.Types && (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement))
 				{
 					break;
 				}

@@ -1184,7 +1184,7 @@ namespace Independentsoft.Exchange
                             // this property's value is ignored. Otherwise the value is read as
                             // Base64 of UTF-8 bytes. For example, "PHA+" decodes to the bytes of
                             // "<p>". Invalid Base64 throws FormatException.
-                            if (body != null && body.Type == BodyTypeType.HTML)
+                            if (body != null && body.Type == BodyType.HTML)
                             {
                                 bodyHtmlText = body.Text;
                             }

@@ -11,6 +11,12 @@ namespace Independentsoft.Exchange
     /// </summary>
     public class Message : Item
     {
+        internal const string Namespace = Independentsoft.Exchange.Namespace.Types;
+        internal const string typesNamespace = Independentsoft.Exchange.Namespace.Types;
+        internal const string TypesNamespace = Independentsoft.Exchange.Namespace.Types;
+        internal const string MessageNamespace = Independentsoft.Exchange.Namespace.Messages;
+        internal const string MessagesNamespace = Independentsoft.Exchange.Namespace.Messages;
+
         private const string NamespaceUri = "http://schemas.microsoft.com/exchange/services/2006/types";
 
         /// <summary>

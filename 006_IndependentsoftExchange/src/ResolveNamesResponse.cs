@@ -53,11 +53,11 @@ namespace Independentsoft.Exchange
 		
 			while(reader.Read())
 			{	
-				if(reader.IsStartElement() && reader.LocalName == "ServerVersionInfo" && reader.NamespaceURI == Message.typesNamespace)
+				if(reader.IsStartElement() && reader.LocalName == "ServerVersionInfo" && reader.NamespaceURI == Namespace.Types)
 				{
 					this.serverVersionInfo = new ServerVersionInfo(reader);
 				}
-				else if(reader.IsStartElement() && reader.LocalName == "ResolveNamesResponseMessage" && reader.NamespaceURI == messagesNamespace)
+				else if(reader.IsStartElement() && reader.LocalName == "ResolveNamesResponseMessage" && reader.NamespaceURI == Namespace.Messages)
 				{
 					// ResponseClass is read before the reader moves into the children, because
 					// attributes are only available while the reader is positioned on the element.
@@ -70,27 +70,27 @@ namespace Independentsoft.Exchange
 
                     while (true)
 					{	
-						if(reader.IsStartElement() && reader.LocalName == "MessageText" && reader.NamespaceURI == messagesNamespace)
+						if(reader.IsStartElement() && reader.LocalName == "MessageText" && reader.NamespaceURI == Namespace.Messages)
 						{
 							this.message = reader.ReadString();
 						}
-						else if(reader.IsStartElement() && reader.LocalName == "ResponseCode" && reader.NamespaceURI == messagesNamespace)
+						else if(reader.IsStartElement() && reader.LocalName == "ResponseCode" && reader.NamespaceURI == Namespace.Messages)
 						{
                             string stringResponseCode = reader.ReadString();
 
                             this.responseCode = EnumUtil.ParseResponseCode(stringResponseCode);
                         }
-						else if(reader.IsStartElement() && reader.LocalName == "DescriptiveLinkKey" && reader.NamespaceURI == messagesNamespace)
+						else if(reader.IsStartElement() && reader.LocalName == "DescriptiveLinkKey" && reader.NamespaceURI == Namespace.Messages)
 						{
 							this.descriptiveLinkKey = reader.ReadString();
 						}
-						else if(reader.IsStartElement() && reader.LocalName == "MessageXml" && reader.NamespaceURI == messagesNamespace)
+						else if(reader.IsStartElement() && reader.LocalName == "MessageXml" && reader.NamespaceURI == Namespace.Messages)
 						{
 							// ReadInnerXml keeps the raw markup of MessageXml's children as a
 							// string instead of parsing it.
 							this.xmlMessage = reader.ReadInnerXml();
 						}
-						else if(reader.IsStartElement() && reader.LocalName == "ResolutionSet" && reader.NamespaceURI == messagesNamespace)
+						else if(reader.IsStartElement() && reader.LocalName == "ResolutionSet" && reader.NamespaceURI == Namespace.Messages)
 						{
 							// All five attributes are read while the reader still sits on
 							// ResolutionSet, and each is parsed only if present and non-empty. For
@@ -130,7 +130,7 @@ namespace Independentsoft.Exchange
 								// ResolutionSet parent is in the messages namespace. Each one is
 								// parsed by Resolution up to its closing tag and added in document
 								// order.
-								if(reader.IsStartElement() && reader.LocalName == "Resolution" && reader.NamespaceURI == Message.typesNamespace)
+								if(reader.IsStartElement() && reader.LocalName == "Resolution" && reader.NamespaceURI == Namespace.Types)
 								{
 									Resolution tempResolution = new Resolution(reader);
 									resolutions.Add(tempResolution);
@@ -138,7 +138,7 @@ namespace Independentsoft.Exchange
 														   
 								// An empty ResolutionSet stops here on the first pass, leaving the
 								// list unchanged.
-								if(reader.LocalName == "ResolutionSet" && reader.NamespaceURI == messagesNamespace && (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement))
+								if(reader.LocalName == "ResolutionSet" && reader.NamespaceURI == Namespace.Messages && (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement))
 								{
 									break;
 								}
@@ -147,7 +147,7 @@ namespace Independentsoft.Exchange
 							}
 						}
 
-						if(reader.LocalName == "ResolveNamesResponseMessage" && reader.NamespaceURI == messagesNamespace && (reader.NodeType==XmlNodeType.EndElement || reader.IsEmptyElement))
+						if(reader.LocalName == "ResolveNamesResponseMessage" && reader.NamespaceURI == Namespace.Messages && (reader.NodeType==XmlNodeType.EndElement || reader.IsEmptyElement))
 						{
 							break;
 						}

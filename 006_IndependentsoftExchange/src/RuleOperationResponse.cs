@@ -3,8 +3,8 @@
  * a list of RuleOperationError objects. A single forward-only reader walks the stream. On reaching
  * the UpdateInboxRulesResponse element it reads the response class attribute, then loops over that
  * element's children, handing each RuleOperationError element to its constructor, which consumes
- * it on the same reader. Children of the response element are matched in Message.MessageNamespace,
- * while ServerVersionInfo and each RuleOperationError are matched in Message.Namespace.
+ * it on the same reader. Children of the response element are matched in Namespace.Messages,
+ * while ServerVersionInfo and each RuleOperationError are matched in Namespace.Types.
  */
 using System.IO;
 using System.Xml;
@@ -48,13 +48,13 @@ namespace Independentsoft.Exchange
             {
                 if (reader.IsStartElement())
                 {
-                    if (reader.LocalName == "ServerVersionInfo" && reader.NamespaceURI == Message.Namespace)
+                    if (reader.LocalName == "ServerVersionInfo" && reader.NamespaceURI == Namespace.Types)
                     {
                         // Assigns the inherited serverVersionInfo field; the ServerVersionInfo
                         // constructor consumes the element on this same reader.
                         serverVersionInfo = new ServerVersionInfo(reader);
                     }
-                    else if (reader.LocalName == "UpdateInboxRulesResponse" && reader.NamespaceURI == Message.MessageNamespace)
+                    else if (reader.LocalName == "UpdateInboxRulesResponse" && reader.NamespaceURI == Namespace.Messages)
                     {
                         // Read before the inner loop because the attribute belongs to the start
                         // node the loop begins on; an absent or empty attribute leaves the
@@ -72,11 +72,11 @@ namespace Independentsoft.Exchange
                         {
                             if (reader.IsStartElement())
                             {
-                                if (reader.LocalName == "MessageText" && reader.NamespaceURI == Message.MessageNamespace)
+                                if (reader.LocalName == "MessageText" && reader.NamespaceURI == Namespace.Messages)
                                 {
                                     message = reader.ReadString();
                                 }
-                                else if (reader.LocalName == "ResponseCode" && reader.NamespaceURI == Message.MessageNamespace)
+                                else if (reader.LocalName == "ResponseCode" && reader.NamespaceURI == Namespace.Messages)
                                 {
                                     string responseCodeString = reader.ReadString();
 
@@ -86,18 +86,18 @@ namespace Independentsoft.Exchange
                                     responseCode = EnumUtil.ParseResponseCode(responseCodeString);
                                 }
 
-                                else if (reader.LocalName == "DescriptiveLinkKey" && reader.NamespaceURI == Message.MessageNamespace)
+                                else if (reader.LocalName == "DescriptiveLinkKey" && reader.NamespaceURI == Namespace.Messages)
                                 {
                                     descriptiveLinkKey = reader.ReadString();
                                 }
-                                else if (reader.LocalName == "MessageXml" && reader.NamespaceURI == Message.MessageNamespace)
+                                else if (reader.LocalName == "MessageXml" && reader.NamespaceURI == Namespace.Messages)
                                 {
                                     // ReadInnerXml keeps the element's children as raw markup and
                                     // leaves the reader on the node after the element, not on its
                                     // end tag.
                                     xmlMessage = reader.ReadInnerXml();
                                 }
-                                else if (reader.LocalName == "RuleOperationErrors" && reader.NamespaceURI == Message.MessageNamespace)
+                                else if (reader.LocalName == "RuleOperationErrors" && reader.NamespaceURI == Namespace.Messages)
                                 {
                                     // Collects every RuleOperationError child until the
                                     // RuleOperationErrors end tag, or stops immediately when that
@@ -106,14 +106,14 @@ namespace Independentsoft.Exchange
                                     {
                                         if (reader.IsStartElement())
                                         {
-                                            if (reader.LocalName == "RuleOperationError" && reader.NamespaceURI == Message.Namespace)
+                                            if (reader.LocalName == "RuleOperationError" && reader.NamespaceURI == Namespace.Types)
                                             {
                                                 RuleOperationError error = new RuleOperationError(reader);
                                                 errors.Add(error);
                                             }
                                         }
 
-                                        if (reader.LocalName == "RuleOperationErrors" && reader.NamespaceURI == Message.MessageNamespace)
+                                        if (reader.LocalName == "RuleOperationErrors" && reader.NamespaceURI == Namespace.Messages)
                                         {
                                             if (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement)
                                             {
@@ -126,7 +126,7 @@ namespace Independentsoft.Exchange
                                 }
                             }
 
-                            if (reader.LocalName == "UpdateInboxRulesResponse" && reader.NamespaceURI == Message.MessageNamespace)
+                            if (reader.LocalName == "UpdateInboxRulesResponse" && reader.NamespaceURI == Namespace.Messages)
                             {
                                 if (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement)
                                 {

@@ -7,7 +7,6 @@
 using System;
 using System.Xml;
 
-using Independentsoft.Exchange.Search;
 
 namespace Independentsoft.Exchange
 {

@@ -1,15 +1,9 @@
-using Independentsoft.Http;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using NodaTime;
-using Xml;
 
-using Independentsoft.Exchange.Request;
-using Independentsoft.Exchange.Request.Internal;
-using Independentsoft.Exchange.Response.Internal;
-using Independentsoft.Exchange.Response;
 
 #if NET || CORE
 

@@ -1091,7 +1091,7 @@ namespace Independentsoft.Exchange
                     {
                         // Only the first parsed response message is used. Indexing with [0] throws
                         // if the parser returns none.
-                        response = ParseResponse(stream, "CreateUserConfigurationResponse")[0];
+                        response = ParseResponse(stream, "CreateUserConfigurationResponseMessage")[0];
                     }
                 }
             }
@@ -1160,7 +1160,7 @@ namespace Independentsoft.Exchange
                     {
                         // Only the first parsed response message is used. Indexing with [0] throws
                         // if the parser returns none.
-                        response = ParseResponse(stream, "UpdateUserConfigurationResponse")[0];
+                        response = ParseResponse(stream, "UpdateUserConfigurationResponseMessage")[0];
                     }
                 }
             }
@@ -1229,7 +1229,7 @@ namespace Independentsoft.Exchange
                     {
                         // Only the first parsed response message is used. Indexing with [0] throws
                         // if the parser returns none.
-                        response = ParseResponse(stream, "DeleteUserConfigurationResponse")[0];
+                        response = ParseResponse(stream, "DeleteUserConfigurationResponseMessage")[0];
                     }
                 }
             }
@@ -1637,7 +1637,7 @@ namespace Independentsoft.Exchange
         {
             // This overload defaults to no restriction and the other optional arguments to null,
             // and uses a shallow traversal.
-            return FindItem(standardFolder, propertyPaths, null, null, null, null, ItemQueryTraversal.Shallow);
+            return FindItem(standardFolder, propertyPaths, null, null, (IList<PropertyOrder>)null, null, ItemQueryTraversal.Shallow);
         }
 
         /// <summary>
@@ -1655,7 +1655,7 @@ namespace Independentsoft.Exchange
         public FindItemResponse FindItem(StandardFolder standardFolder, IList<PropertyPath> propertyPaths, Restriction restriction)
         {
             // The other optional arguments default to null, and the traversal is shallow.
-            return FindItem(standardFolder, propertyPaths, restriction, null, null, null, ItemQueryTraversal.Shallow);
+            return FindItem(standardFolder, propertyPaths, restriction, null, (IList<PropertyOrder>)null, null, ItemQueryTraversal.Shallow);
         }
     }
 }

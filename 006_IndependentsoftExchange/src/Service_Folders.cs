@@ -62,7 +62,7 @@ namespace Independentsoft.Exchange
         {
             // The folder names go before the optional Mailbox element, so the request body keeps
             // that order.
-            string foldersXml = this.CreateFolderNamesXml(folderNames);
+            string foldersXml = CreateFolderNamesXml(folderNames);
 
             string request = "<CreateManagedFolder xmlns=\"http://schemas.microsoft.com/exchange/services/2006/messages\" xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\">";
             request += foldersXml;
@@ -86,7 +86,7 @@ namespace Independentsoft.Exchange
                 {
                     using (var stream = httpResponse.GetResponseStream())
                     {
-                        response = this.ParseFolderInfoResponse(stream, "CreateManagedFolderResponseMessage");
+                        response = ParseFolderInfoResponse(stream, "CreateManagedFolderResponseMessage");
                     }
                 }
 
@@ -109,7 +109,7 @@ namespace Independentsoft.Exchange
             }
             catch (WebException exc)
             {
-                throw this.ParseWebException(exc, request);
+                throw ParseWebException(exc, request);
             }
             catch(Exception)
             {
@@ -195,7 +195,7 @@ namespace Independentsoft.Exchange
 
         private IList<FolderInfoResponse> CreateFolderImplementation(IList<Folder> folders, FolderId parentFolderId)
         {
-            string foldersXml = this.CreateFoldersXml(folders);
+            string foldersXml = CreateFoldersXml(folders);
 
             string request = "<CreateFolder xmlns=\"http://schemas.microsoft.com/exchange/services/2006/messages\" xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\">";
             // ParentFolderId is written before the folders; parentFolderId is dereferenced here,
@@ -212,7 +212,7 @@ namespace Independentsoft.Exchange
                 {
                     using (var stream = httpResponse.GetResponseStream())
                     {
-                        response = this.ParseFolderInfoResponse(stream, "CreateFolderResponseMessage");
+                        response = ParseFolderInfoResponse(stream, "CreateFolderResponseMessage");
                     }
                 }
 
@@ -232,7 +232,7 @@ namespace Independentsoft.Exchange
             }
             catch (WebException exc)
             {
-                throw this.ParseWebException(exc, request);
+                throw ParseWebException(exc, request);
             }
             catch(Exception)
             {
@@ -296,7 +296,7 @@ namespace Independentsoft.Exchange
             // The delete type is written as an attribute on the root element, not as a child
             // element.
             string deleteTypeAttribute = " DeleteType=\"" + EnumUtil.ParseDeleteType(deleteType) + "\"";
-            string foldersXml = this.CreateFolderIds(folders);
+            string foldersXml = CreateFolderIds(folders);
 
             string request = "<DeleteFolder xmlns=\"http://schemas.microsoft.com/exchange/services/2006/messages\" xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\"" + deleteTypeAttribute + ">";
             request += foldersXml;
@@ -310,7 +310,7 @@ namespace Independentsoft.Exchange
                 {
                     using (var stream = httpResponse.GetResponseStream())
                     {
-                        response = this.ParseResponse(stream, "DeleteFolderResponseMessage");
+                        response = ParseResponse(stream, "DeleteFolderResponseMessage");
                     }
                 }
 
@@ -330,7 +330,7 @@ namespace Independentsoft.Exchange
             }
             catch (WebException exc)
             {
-                throw this.ParseWebException(exc, request);
+                throw ParseWebException(exc, request);
             }
             catch(Exception)
             {
@@ -447,7 +447,7 @@ namespace Independentsoft.Exchange
 
         private IList<Response> MarkAllItemsAsReadImplementation(IList<FolderId> folders, bool isRead, bool suppressReadReceipts)
         {
-            string foldersXml = this.CreateFolderIds(folders);
+            string foldersXml = CreateFolderIds(folders);
 
             string request = "<MarkAllItemsAsRead xmlns=\"http://schemas.microsoft.com/exchange/services/2006/messages\" xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\">";
 
@@ -485,7 +485,7 @@ namespace Independentsoft.Exchange
                         // The parser looks for the element name given here; unlike the other
                         // operations this name has no "Message" suffix, so it must match what
                         // ParseResponse expects for this call.
-                        response = this.ParseResponse(stream, "MarkAllItemsAsReadResponse");
+                        response = ParseResponse(stream, "MarkAllItemsAsReadResponse");
                     }
                 }
 
@@ -505,7 +505,7 @@ namespace Independentsoft.Exchange
             }
             catch (WebException exc)
             {
-                throw this.ParseWebException(exc, request);
+                throw ParseWebException(exc, request);
             }
             catch(Exception)
             {
@@ -568,7 +568,7 @@ namespace Independentsoft.Exchange
 
         private IList<FolderInfoResponse> CopyFolderImplementation(IList<FolderId> folders, FolderId targetFolderId)
         {
-            string foldersXml = this.CreateFolderIds(folders);
+            string foldersXml = CreateFolderIds(folders);
 
             string request = "<CopyFolder xmlns=\"http://schemas.microsoft.com/exchange/services/2006/messages\" xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\">";
             // ToFolderId precedes the source folder ids; targetFolderId must not be null.
@@ -584,7 +584,7 @@ namespace Independentsoft.Exchange
                 {
                     using (var stream = httpResponse.GetResponseStream())
                     {
-                        response = this.ParseFolderInfoResponse(stream, "CopyFolderResponseMessage");
+                        response = ParseFolderInfoResponse(stream, "CopyFolderResponseMessage");
                     }
                 }
 
@@ -602,7 +602,7 @@ namespace Independentsoft.Exchange
             }
             catch (WebException exc)
             {
-                throw this.ParseWebException(exc, request);
+                throw ParseWebException(exc, request);
             }
             catch(Exception)
             {
@@ -665,7 +665,7 @@ namespace Independentsoft.Exchange
 
         private IList<FolderInfoResponse> MoveFolderImplementation(IList<FolderId> folders, FolderId targetFolderId)
         {
-            string foldersXml = this.CreateFolderIds(folders);
+            string foldersXml = CreateFolderIds(folders);
 
             string request = "<MoveFolder xmlns=\"http://schemas.microsoft.com/exchange/services/2006/messages\" xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\">";
             // ToFolderId precedes the folder ids being moved.
@@ -681,7 +681,7 @@ namespace Independentsoft.Exchange
                 {
                     using (var stream = httpResponse.GetResponseStream())
                     {
-                        response = this.ParseFolderInfoResponse(stream, "MoveFolderResponseMessage");
+                        response = ParseFolderInfoResponse(stream, "MoveFolderResponseMessage");
                     }
                 }
 
@@ -699,7 +699,7 @@ namespace Independentsoft.Exchange
             }
             catch (WebException exc)
             {
-                throw this.ParseWebException(exc, request);
+                throw ParseWebException(exc, request);
             }
             catch(Exception)
             {
@@ -924,7 +924,7 @@ namespace Independentsoft.Exchange
             }
 
             // The shape element goes before the folder ids in the request.
-            string foldersXml = this.CreateFolderIds(folders);
+            string foldersXml = CreateFolderIds(folders);
             request += foldersXml;
 
             request += "</GetFolder>";
@@ -937,7 +937,7 @@ namespace Independentsoft.Exchange
                 {
                     using (var stream = httpResponse.GetResponseStream())
                     {
-                        folderInfoResponse = this.ParseFolderInfoResponse(stream, "GetFolderResponseMessage");
+                        folderInfoResponse = ParseFolderInfoResponse(stream, "GetFolderResponseMessage");
                     }
                 }
 
@@ -955,7 +955,7 @@ namespace Independentsoft.Exchange
             }
             catch (WebException exc)
             {
-                throw this.ParseWebException(exc, request);
+                throw ParseWebException(exc, request);
             }
             catch(Exception)
             {
@@ -1101,7 +1101,7 @@ namespace Independentsoft.Exchange
                 {
                     using (var stream = httpResponse.GetResponseStream())
                     {
-                        folderInfoResponse = this.ParseFolderInfoResponse(stream, "UpdateFolderResponseMessage");
+                        folderInfoResponse = ParseFolderInfoResponse(stream, "UpdateFolderResponseMessage");
                     }
                 }
 
@@ -1121,7 +1121,7 @@ namespace Independentsoft.Exchange
             }
             catch (WebException exc)
             {
-                throw this.ParseWebException(exc, request);
+                throw ParseWebException(exc, request);
             }
             catch(Exception)
             {

@@ -8,6 +8,9 @@ namespace Independentsoft.Exchange
 {
     internal class Util
     {
+        internal const string typeNamespace = Namespace.Types;
+        internal const string messageNamespace = Namespace.Messages;
+
         /// <summary>
         /// Both values are read as little-endian 32-bit words from the header of a compressed RTF
         /// body.

@@ -2612,7 +2612,7 @@ namespace Evtalor.EmailSignatureManager.Shared
     // InstallSignaturesReadOnly force false. Null data, NotSpecified and any other mode keep the
     // global value. For example, a global false with OnlyWriteModifiedSignatures resolves to true.
     result = OnlyWriteModifiedTemplates;
-    if ((data != null) && (data.InstallReadOnly != InstallReadOnlyMode.NotSpecified))
+    if ((data != null) && (data.InstallReadOnly != InstallReadOnlyMode.UseGlobalSetting))
     {
      if (data.InstallReadOnly == InstallReadOnlyMode.OnlyWriteModifiedSignatures)
      {
@@ -2643,7 +2643,7 @@ namespace Evtalor.EmailSignatureManager.Shared
     // the other two explicit modes force false. For example, a global true with
     // AlwaysWriteInstalledSignatures resolves to false.
     result = MakeSignaturesReadOnly;
-    if ((data != null) && (data.InstallReadOnly != InstallReadOnlyMode.NotSpecified))
+    if ((data != null) && (data.InstallReadOnly != InstallReadOnlyMode.UseGlobalSetting))
     {
      if (data.InstallReadOnly == InstallReadOnlyMode.InstallSignaturesReadOnly)
      {
@@ -2673,7 +2673,7 @@ namespace Evtalor.EmailSignatureManager.Shared
     // Resolves exactly like GetResolvedOnlyWriteModifiedSignatures, from the same global setting
     // and the same deployment mode. Only the log label differs.
     result = OnlyWriteModifiedTemplates;
-    if ((data != null) && (data.InstallReadOnly != InstallReadOnlyMode.NotSpecified))
+    if ((data != null) && (data.InstallReadOnly != InstallReadOnlyMode.UseGlobalSetting))
     {
      if (data.InstallReadOnly == InstallReadOnlyMode.OnlyWriteModifiedSignatures)
      {

@@ -21,8 +21,8 @@ namespace Evtalor.EmailSignatureManager.Shared
             SignSettings = null;
             ServiceVersion = null;
             ServiceSettings = null;
-            RequiresUpgrade = Evtalor.RuntimeSupport.Enumerations.TripleState.NotSet;
-            IsNewerVersion = Evtalor.RuntimeSupport.Enumerations.TripleState.NotSet;
+            RequiresUpgrade = Evtalor.RuntimeSupport.Enumerations.TripleState.Unknown;
+            IsNewerVersion = Evtalor.RuntimeSupport.Enumerations.TripleState.Unknown;
             ErrorMessage = null;
         }
 
@@ -38,8 +38,8 @@ namespace Evtalor.EmailSignatureManager.Shared
             // from a definite No.
             if (signSettings != null)
             {
-                RequiresUpgrade = signSettings.IsUpgradeRequired ? Evtalor.RuntimeSupport.Enumerations.TripleState.Yes : Evtalor.RuntimeSupport.Enumerations.TripleState.No;
-                IsNewerVersion = signSettings.IsNewerVersion ? Evtalor.RuntimeSupport.Enumerations.TripleState.Yes : Evtalor.RuntimeSupport.Enumerations.TripleState.No;
+                RequiresUpgrade = signSettings.IsUpgradeRequired ? Evtalor.RuntimeSupport.Enumerations.TripleState.True : Evtalor.RuntimeSupport.Enumerations.TripleState.False;
+                IsNewerVersion = signSettings.IsNewerVersion ? Evtalor.RuntimeSupport.Enumerations.TripleState.True : Evtalor.RuntimeSupport.Enumerations.TripleState.False;
             }
         }
 
@@ -58,8 +58,8 @@ namespace Evtalor.EmailSignatureManager.Shared
                 if (response.SignSettings != null)
                 {
                     SignSettings = response.SignSettings;
-                    RequiresUpgrade = response.SignSettings.IsUpgradeRequired ? Evtalor.RuntimeSupport.Enumerations.TripleState.Yes : Evtalor.RuntimeSupport.Enumerations.TripleState.No;
-                    IsNewerVersion = response.SignSettings.IsNewerVersion ? Evtalor.RuntimeSupport.Enumerations.TripleState.Yes : Evtalor.RuntimeSupport.Enumerations.TripleState.No;
+                    RequiresUpgrade = response.SignSettings.IsUpgradeRequired ? Evtalor.RuntimeSupport.Enumerations.TripleState.True : Evtalor.RuntimeSupport.Enumerations.TripleState.False;
+                    IsNewerVersion = response.SignSettings.IsNewerVersion ? Evtalor.RuntimeSupport.Enumerations.TripleState.True : Evtalor.RuntimeSupport.Enumerations.TripleState.False;
                 }
             }
             else

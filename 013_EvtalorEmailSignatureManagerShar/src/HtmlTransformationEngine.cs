@@ -2,6 +2,7 @@ using System;
 using HtmlAgilityPack;
 using ExCSS;
 using Evtalor.Common;
+using Evtalor.EmailSignatureManager.Shared.Parsing;
 
 
 namespace Evtalor.EmailSignatureManager.Shared

@@ -1,3 +1,4 @@
+using Evtalor.EmailSignatureManager.Shared.Parsing;
 namespace Evtalor.EmailSignatureManager.Shared
 {
     /// <summary>

@@ -7,8 +7,9 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// <summary>
         /// Nulls fall back to writable and a zero timeout. What zero means is left to the consumer.
         /// </summary>
-        public OpenConnectionOptions(bool? readOnly = null, TimeSpan? timeOut = null)
+        public OpenConnectionOptions(bool? readOnly = null, TimeSpan? timeOut = null, bool dontRestoreBackup = false)
         {
+            DontRestoreBackup = dontRestoreBackup;
             ReadOnly = readOnly ?? false;
             TimeOut = timeOut ?? TimeSpan.Zero;
         }
@@ -18,6 +19,8 @@ namespace Evtalor.EmailSignatureManager.Shared
         public bool ReadOnly { get; }
 
         public TimeSpan TimeOut { get; }
+
+        public bool DontRestoreBackup { get; }
 
         #endregion
 

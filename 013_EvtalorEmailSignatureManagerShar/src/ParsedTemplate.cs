@@ -1,3 +1,4 @@
+using Evtalor.EmailSignatureManager.Shared.Parsing;
 using System.Collections.Generic;
 
 namespace Evtalor.EmailSignatureManager.Shared

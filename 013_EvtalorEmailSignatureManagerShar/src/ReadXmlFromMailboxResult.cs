@@ -17,7 +17,7 @@ namespace Evtalor.EmailSignatureManager.Shared
             this.Result = result;
             this.OriginalIdentifier = originalIdentifier;
             this.Count = -1;
-            this.FoundValidIdentifier = TripleState.NotTested;
+            this.FoundValidIdentifier = TripleState.Unknown;
             this.MatchedIdentifier = null;
             this.Xml = null;
         }

@@ -13,7 +13,6 @@ using Independentsoft.Exchange;
 using Evtalor.Common;
 using Evtalor.Common.Signatures;
 using Evtalor.Common.Signatures.Injection;
-using Evtalor.EmailSignatureManager.Shared.DataAccess;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Exceptions;
 using Evtalor.EmailSignatureManager.Shared.Models;
@@ -25,6 +24,7 @@ using Evtalor.Licensing.Enumerations;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.RuntimeSupport.Operations;
+using Evtalor.RuntimeSupport.Enumerations;
 
 namespace Evtalor.EmailSignatureManager.Shared
 {

@@ -5,10 +5,10 @@ namespace Evtalor.EmailSignatureManager.Shared
     using Evtalor.DataAccessShared;
     using Evtalor.DataAccessShared.Enumerations;
     using Evtalor.EmailSignatureManager.Shared.Enumerations;
-    using Evtalor.EmailSignatureManager.Shared.Extensions;
     using Evtalor.EmailSignatureManager.Shared.Models;
     using Evtalor.EmailSignatureManager.Shared.Operations;
     using Evtalor.RuntimeSupport;
+    using Evtalor.Common.Singleton;
     using Evtalor.RuntimeSupport.ActiveDirectory;
     using Evtalor.RuntimeSupport.ActiveDirectory.Enumerations;
     using Evtalor.RuntimeSupport.Enumerations;
@@ -335,7 +335,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                         string str = "SELECT * FROM Statuses WHERE ID = @p1";
                         using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, str, new object[] { deployment.Id }))
                         {
-                            flag = deployment.Save(queryManager, SaveObjectMode.Update, true, false);
+                            flag = deployment.Save(queryManager, SaveObjectMode.RecordSelected, true, false);
                         }
                     }
                     else
@@ -453,7 +453,7 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
                 deploymentStatus = new DeploymentStatus(user)
                 {
-                    ServiceResult = { Text = "First time deployment for this user is in progress.", Result = DeploymentStatusResult.OK, WhenDeployed = new DateTime?(DateTime.Now) },
+                    ServiceResult = { Text = "First time deployment for this user is in progress.", Result = DeploymentStatusResult.OK, WhenDeployed = DateTime.Now },
                     Active = true
                 };
                 // The return value of the save is ignored. The manager is still built from the
@@ -627,7 +627,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                         string str = "SELECT * FROM Deployment_Exclusions WHERE ID = @p1";
                         using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, str, new object[] { exclsuion.Id }))
                         {
-                            flag = exclsuion.Save(queryManager, SaveObjectMode.Update, true, false);
+                            flag = exclsuion.Save(queryManager, SaveObjectMode.RecordSelected, true, false);
                         }
                     }
                     else
@@ -779,7 +779,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                 try
                 {
                     auditedBlock.WriteLine("Looking up pre-generated mobile device signature for address '{0}'", new object[] { emailAddress });
-                    EmailSignatureManager.Shared.Models.LookupRecord userLookup = this.GetUserLookup(emailAddress, null, TripleState.Yes, auditedBlock);
+                    EmailSignatureManager.Shared.Models.LookupRecord userLookup = this.GetUserLookup(emailAddress, null, TripleState.True, auditedBlock);
                     if (userLookup != null)
                     {
                         lookupMobileDeviceSignatureResult = new LookupMobileDeviceSignatureResult(userLookup);

@@ -48,7 +48,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                         // GetRowForObject with AddOrUpdate returns either the existing row or a
                         // new detached row. addNew tells the two apart, and a new row must be
                         // given its ID and added to the table before it is committed.
-                        manager.GetRowForObject(objectGuidAsId, "ID", SaveObjectMode.AddOrUpdate, out row, out addNew);
+                        manager.GetRowForObject(objectGuidAsId, "ID", SaveObjectMode.RecordSelected, out row, out addNew);
 
                         bool dirty = false;
 

@@ -51,7 +51,7 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
               // returnValue stays false if Save throws or the store is not connected; the
               // exception is handed to the audit block rather than rethrown.
-              returnValue = group.Save(manager, SaveObjectMode.Save);
+              returnValue = group.Save(manager, SaveObjectMode.RecordSelected);
             }
 
             #endregion
@@ -242,7 +242,7 @@ namespace Evtalor.EmailSignatureManager.Shared
     /// <returns></returns>
     public TripleState VerifyAllTablesPresent()
     {
-      TripleState returnValue = TripleState.Undefined;
+      TripleState returnValue = TripleState.Unknown;
 
       using (AuditedBlock audit = new AuditedBlock(new StoreOperation("VerifyAllTablesPresent")))
       {
@@ -346,7 +346,7 @@ namespace Evtalor.EmailSignatureManager.Shared
         if (IsTableDefined("Statuses", audit.ConvertedOperation) == TripleState.True && current < ApplicationSettings.Constants.SETTINGS_VERSION_800)
         {
           //add new fields to table
-          TripleState field_test = TripleState.Undefined;
+          TripleState field_test = TripleState.Unknown;
 
           // IsFieldDefined is three-state; when it returns Undefined neither branch runs, so the
           // column is left untouched rather than altered or added blindly.

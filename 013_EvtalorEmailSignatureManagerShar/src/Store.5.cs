@@ -20,7 +20,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
 		private TripleState IsViewDefined(string view, Evtalor.Common.OperationBase reportTo)
 		{
-			TripleState result = TripleState.NotSet;
+			TripleState result = TripleState.Unknown;
 
 			if(this.IsConnected == true)
 			{
@@ -51,7 +51,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
 		private TripleState IsStoredProcedureDefined(string procedure, Evtalor.Common.OperationBase reportTo)
 		{
-			TripleState result = TripleState.NotSet;
+			TripleState result = TripleState.Unknown;
 
 			if(this.IsConnected == true)
 			{
@@ -243,7 +243,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 						// inherited from a caller is left for that caller to commit or roll back.
 						// Resetting the state stops the finally block from rolling back what was
 						// just committed.
-						if(result == true && transactionResult == BeginTransactionResult.New)
+						if(result == true && transactionResult == BeginTransactionResult.NewTransactionStarted)
 						{
 							this.CommitTransaction(block.ConvertedOperation);
 							transactionResult = BeginTransactionResult.NotStarted;
@@ -274,7 +274,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 					// Still New here means the save failed or threw after the transaction began,
 					// so the work is rolled back. A failed save inside an outer transaction is not
 					// rolled back here.
-					if(transactionResult == BeginTransactionResult.New)
+					if(transactionResult == BeginTransactionResult.NewTransactionStarted)
 					{
 						this.RollbackTransaction(block.ConvertedOperation);
 						transactionResult = BeginTransactionResult.NotStarted;
@@ -300,10 +300,10 @@ namespace Evtalor.EmailSignatureManager.Shared
 					if(this.IsConnected == true)
 					{
 						string query = null;
-						// The ODBC path uses the "DELETE *" form and every other database type
+						// The Access path uses the "DELETE *" form and every other database type
 						// uses the standard "DELETE FROM" form. Keep both branches in step if the
 						// table or filter changes.
-						if(this.mDatabaseType == DatabaseType.ODBC)
+						if(this.mDatabaseType == DatabaseType.Access)
 						{
 							query = "DELETE * FROM Settings WHERE Setting = @p1";
 						}
@@ -684,7 +684,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 						// mode, so a rule with no existing row is added.
 						using(DataChangeManager manager = this.mConnection.GetQueryManager(this.mCurrentTransaction, query, rule.Id))
 						{
-							result = rule.Save(manager, SaveObjectMode.Insert, true, false);
+							result = rule.Save(manager, SaveObjectMode.RecordSelected, true, false);
 						}
 					}
 					else
@@ -761,7 +761,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 					if(this.IsConnected == true && rule.Id != 0)
 					{
 						string query = null;
-						if(this.mDatabaseType == DatabaseType.ODBC)
+						if(this.mDatabaseType == DatabaseType.Access)
 						{
 							query = "DELETE * FROM Signature_Injection_Rules WHERE ID = @p1";
 						}

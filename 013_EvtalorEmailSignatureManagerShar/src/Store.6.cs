@@ -15,7 +15,6 @@ using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.Common.Signatures;
 using Evtalor.EmailSignatureManager.Shared.Operations;
 using Evtalor.Common.Signatures.Injection;
-using Evtalor.Cryptography.Embedded;
 
 namespace Evtalor.EmailSignatureManager.Shared
 {
@@ -46,7 +45,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                         // row, or adds one when none matches.
                         using (DataChangeManager manager = mConnection.GetQueryManager(mCurrentTransaction, query, template.Id))
                         {
-                            result = template.Save(manager);
+                            result = template.Save(manager, SaveObjectMode.RecordSelected);
                         }
 
                         // The deployment configuration is flagged as changed only after a
@@ -135,7 +134,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                         // If the underlying database is Microsoft Access, we have to issue
                         // a different query to use the Wildcard mechanism for deleting records
-                        if (mDatabaseType == DatabaseType.MicrosoftAccess)
+                        if (mDatabaseType == DatabaseType.Access)
                         {
                             deleteQuery = "DELETE * FROM Templates WHERE ID = @p1";
                         }
@@ -365,14 +364,14 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// <param name="settings">The <see cref="ApplicationSettings"/> settings being used by the data store.</param>
         /// <param name="isImportSource">Indicates whether the Store is being used in import mode.</param>
         /// <returns><c>True</c>if the database has been upgraded successfully; otherwise, <c>False</c>.</returns>
-        public Boolean Upgrade(ApplicationSettings settings, Boolean isImportSource = false)
+        public Boolean Upgrade(ApplicationSettings settings, Boolean isImportSource = false, Boolean upgradeSilently = false)
         {
             Boolean result = false;
 
             // Upgrade steps run in order of settings version. Each block runs only when the stored
             // version is older than its threshold, so an up-to-date database skips all data
             // migration and only re-saves the settings.
-            using (AuditedBlock block = new AuditedBlock(new StoreOperation("Upgrade")))
+            using (AuditedBlock block = new AuditedBlock(new StoreOperation("Upgrade", upgradeSilently)))
             {
                 BeginTransactionResult transactionResult = BeginTransactionResult.NotStarted;
 
@@ -791,7 +790,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                         using (DataChangeManager manager = mConnection.GetQueryManager(mCurrentTransaction, query, deployment.StringId))
                         {
-                            result = deployment.Save(manager);
+                            result = deployment.Save(manager, SaveObjectMode.RecordSelected);
                         }
                     }
                     else
@@ -831,7 +830,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                         // If the underlying database is Microsoft Access, we have to issue
                         // a different query to use the Wildcard mechanism for deleting records
-                        if (mDatabaseType == DatabaseType.MicrosoftAccess)
+                        if (mDatabaseType == DatabaseType.Access)
                         {
                             deleteQuery = "DELETE * FROM User_Deployment WHERE ID = @p1";
                         }

@@ -42,7 +42,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                         using (var manager = mConnection.GetQueryManager(mCurrentTransaction, query, userGroup.Id))
                         {
-                            retVal = userGroup.Save(manager);
+                            retVal = userGroup.Save(manager, SaveObjectMode.RecordSelected);
                         }
                     }
                     else
@@ -139,7 +139,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                         // Access needs "DELETE * FROM"; the standard form is used for every other
                         // database type.
-                        if (mDatabaseType == DatabaseType.AccessDatabase)
+                        if (mDatabaseType == DatabaseType.Access)
                         {
                             query = "DELETE * FROM User_Groups WHERE ID = @p1";
                         }
@@ -482,7 +482,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                         {
                             string query = null;
                             
-                            if (mDatabaseType == DatabaseType.AccessDatabase)
+                            if (mDatabaseType == DatabaseType.Access)
                             {
                                 // Access SQL uses the "DELETE *" form; other database types use
                                 // standard "DELETE FROM".
@@ -845,7 +845,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                         using (var manager = mConnection.GetQueryManager(mCurrentTransaction, query, user.Id))
                         {
-                            retVal = user.Save(manager);
+                            retVal = user.Save(manager, SaveObjectMode.RecordSelected);
                         }
                     }
                     else
@@ -939,7 +939,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                     {
                         string query = null;
                         
-                        if (mDatabaseType == DatabaseType.AccessDatabase)
+                        if (mDatabaseType == DatabaseType.Access)
                         {
                             query = "DELETE * FROM Users WHERE ID = @p1";
                         }

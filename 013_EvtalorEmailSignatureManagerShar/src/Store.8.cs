@@ -8,16 +8,13 @@ using System.Text;
 using NodaTime;
 
 using Evtalor.Common;
-using Evtalor.Common.Signatures.UserData;
 using Evtalor.DataAccessShared;
 using Evtalor.DataAccessShared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.ClientServer;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
-using Evtalor.EmailSignatureManager.Shared.Interop;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using Evtalor.EmailSignatureManager.Shared.Operations;
 using Evtalor.ExceptionHandling;
-using Evtalor.ExceptionHandling.ExceptionThrowers;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.RuntimeSupport.Enumerations;
@@ -409,9 +406,17 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// <summary>
         /// The manager is bound to the current transaction. Callers own it and must dispose it.
         /// </summary>
-        internal Evtalor.DataAccessShared.DataChangeManager GetTableManager(string tableName, bool forInsertOnly = false)
+        internal Evtalor.DataAccessShared.DataChangeManager GetTableManager(string tableName, bool forInsertOnly = false, bool throwExceptionOnError = true)
         {
-            return Evtalor.DataAccessShared.IDbConnectionExtensions.GetTableManager(this.mConnection, tableName, this.mCurrentTransaction, forInsertOnly);
+            try
+            {
+                return Evtalor.DataAccessShared.IDbConnectionExtensions.GetTableManager(this.mConnection, tableName, this.mCurrentTransaction, forInsertOnly);
+            }
+            catch (System.Exception ex) when (!throwExceptionOnError)
+            {
+                Evtalor.RuntimeSupport.ApplicationLog.WriteFrameworkException(ex);
+                return null;
+            }
         }
 
         /// <summary>
@@ -606,7 +611,7 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// Maps an affected-row count to a result. For example, 1 gives Success, 0 gives
         /// AlreadyDeleted (nothing matched), and -1 gives Error.
         /// </summary>
-        private static Evtalor.EmailSignatureManager.Shared.Enumerations.DeleteObjectResult GetDeleteObjectResult(int affectedRows)
+        private Evtalor.EmailSignatureManager.Shared.Enumerations.DeleteObjectResult GetDeleteObjectResult(int affectedRows)
         {
             if (affectedRows > 0)
             {
@@ -931,7 +936,5 @@ namespace Evtalor.EmailSignatureManager.Shared
             public System.Exception ThrownException { get; }
         }
 
-        public delegate void DeploymentConfigurationChangedHandler(object sender, Evtalor.EmailSignatureManager.Shared.Store.DeploymentConfigurationChangedEventArgs e);
-        public delegate void DeploymentStatusEventHandler(object sender, Evtalor.EmailSignatureManager.Shared.Store.DeploymentStatusEventArgs e);
     }
 }

@@ -8,7 +8,6 @@ using Evtalor.EmailSignatureManager.Shared.Operations;
 using Evtalor.EmailSignatureManager.Shared.Properties;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.Enumerations;
-using Evtalor.RuntimeSupport.Extensions;
 using Evtalor.RuntimeSupport.Operations;
 
 namespace Evtalor.EmailSignatureManager.Shared
@@ -718,7 +717,7 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// A <see cref="TripleState"/> value indicating if the table has been
         /// defined or not.
         ///
-        /// A return value of <see cref="TripleState.Undetermined"/> indicates
+        /// A return value of <see cref="TripleState.Unknown"/> indicates
         /// that the store did not have a connection.
         /// </returns>
         internal TripleState IsTableDefined(string table, OperationBase reportTo)
@@ -743,13 +742,13 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// A <see cref="TripleState"/> value indicating if the tables have been
         /// defined or not.
         ///
-        /// A return value of <see cref="TripleState.Undetermined"/> indicates
+        /// A return value of <see cref="TripleState.Unknown"/> indicates
         /// that the store did not have a connection.
         /// </returns>
         private TripleState AllTablesDefined(string[] tables, OperationBase reportTo)
         {
             // Stays Undetermined when there is no connection, which callers tell apart from False.
-            TripleState result = TripleState.Undetermined;
+            TripleState result = TripleState.Unknown;
 
             if (IsConnected)
             {
@@ -810,7 +809,7 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// A <see cref="TripleState"/> value indicating if the field has been
         /// defined or not.
         ///
-        /// A return value of <see cref="TripleState.Undetermined"/> indicates
+        /// A return value of <see cref="TripleState.Unknown"/> indicates
         /// that the store did not have a connection.
         /// </returns>
         private TripleState IsFieldDefined(
@@ -818,7 +817,7 @@ namespace Evtalor.EmailSignatureManager.Shared
         {
             // Same three-way result as the table check: True, False, or Undetermined with an error
             // logged when there is no connection.
-            TripleState result = TripleState.Undetermined;
+            TripleState result = TripleState.Unknown;
 
             if (IsConnected)
             {
@@ -861,13 +860,13 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// A <see cref="TripleState"/> value indicating if the index has been
         /// defined or not.
         ///
-        /// A return value of <see cref="TripleState.Undetermined"/> indicates
+        /// A return value of <see cref="TripleState.Unknown"/> indicates
         /// that the store did not have a connection.
         /// </returns>
         private TripleState IsIndexDefined(
             string table, string index, OperationBase reportTo)
         {
-            TripleState result = TripleState.Undetermined;
+            TripleState result = TripleState.Unknown;
 
             if (IsConnected)
             {

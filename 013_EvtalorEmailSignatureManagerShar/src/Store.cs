@@ -16,12 +16,13 @@ using Evtalor.Common;
 using Evtalor.DataAccessShared;
 using Evtalor.DataAccessShared.Enumerations;
 using Evtalor.RuntimeSupport;
+using Evtalor.Common.Singleton;
 using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.EmailSignatureManager.Shared.ClientServer;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using Evtalor.EmailSignatureManager.Shared.Operations;
-using Evtalor.EmailSignatureManager.Shared.Models.UserDeployment;
+using static Evtalor.EmailSignatureManager.Shared.Models.UserDeployment;
 
 
 namespace Evtalor.EmailSignatureManager.Shared
@@ -54,7 +55,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 		{
 			string json = String.Empty;
 
-			if ((request.Source == RequestSource.OutlookClient) && (string.IsNullOrWhiteSpace(request.EmailAddress) == false))
+			if ((request.Source == RequestSource.DeploymentAgent) && (string.IsNullOrWhiteSpace(request.EmailAddress) == false))
 			{
 				json = GetMailboxSettings(request.EmailAddress, request.UserPrincipalName, request.EmailAddressTakesPrecedence, true);
 			}
@@ -260,7 +261,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 					OpenConnectionResult openResult = Database.OpenConnection(this.mSettings, options, (OperationBase) operation);
 					result = openResult.Flag;
 					this.mConnection = openResult.Connection;
-					this.mDatabaseType = this.mConnection.DetermineDatabaseType();
+					this.mDatabaseType = this.mConnection?.DetermineDatabaseType() ?? DatabaseType.Unknown;
 					// Stored so that ReopenConnection can reopen with the same options.
 					this.mOptions = options;
 
@@ -441,7 +442,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 				// Builds a log label from the connection type. File-based types show only the
 				// database name, for example "[Access]" plus the name. Server types add the
 				// server: server S with database D gives "[SQLServer]S\D".
-				return (this.mSettings.Type == ConnectionType.Access2003 ? "[Access]" + this.mSettings.DatabaseName : 
+				return (this.mSettings.Type == ConnectionType.Jet ? "[Access]" + this.mSettings.DatabaseName : 
 						this.mSettings.Type == ConnectionType.VistaDB ? "[VistaDB]" + this.mSettings.DatabaseName : 
 						this.mSettings.Type.IsSQLServerConnection() ? "[SQLServer]" + this.mSettings.ServerName + @"\" + this.mSettings.DatabaseName : 
 						this.mSettings.Type.IsOracleConnection() ? "[Oracle]" + this.mSettings.ServerName + @"\" + this.mSettings.DatabaseName : 
@@ -505,7 +506,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 				// Stays null unless the settings describe an Access 2003 database.
 				string directoryPath = null;
 
-				if (this.mSettings != null && this.mSettings.Type == ConnectionType.Access2003)
+				if (this.mSettings != null && this.mSettings.Type == ConnectionType.Jet)
 				{
 					directoryPath = System.IO.Path.GetDirectoryName(this.mSettings.DatabaseName);
 
@@ -801,7 +802,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 						// source.Save write through it. The result is false when not connected.
 						using (DataChangeManager dcm = this.mConnection.GetQueryManager(this.mCurrentTransaction, cmdText, source.Id))
 						{
-							saved = source.Save(dcm, SaveObjectMode.User);
+							saved = source.Save(dcm, SaveObjectMode.RecordSelected);
 						}
 					}
 					else
@@ -1019,7 +1020,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 		{
 			if (user == null) throw new ArgumentNullException("user");
 
-			return MakeDeploymentId(user.DomainName.GetNETBIOSDomainName(), user.AccountName);
+			return MakeDeploymentId(ActiveDirectoryUtilities.GetNETBIOSDomainName(user.DomainName), user.AccountName);
 		}
 
 
@@ -1060,7 +1061,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 					{
 						// Only the most recent file for the user is read; null means the directory
 						// holds no file for the user.
-						fileInfo = this.GetMostRecentFile(user);
+						fileInfo = this.GetMostRecentFile(user, false);
 						if (fileInfo != null)
 						{
 							deployment = DeploymentStatus.DeserialiseFromFile(fileInfo.FilePath);

@@ -314,7 +314,7 @@ namespace Evtalor.Exchange.TransportAgent.CustomActions
                         }
                         else if (assemblyExists)
                         {
-                            var status = agent.GetRegistrationStatus(definition);
+                            var status = agent.GetRegistrationStatus(new TransportAgentDefinition(definition.Identity, assemblyFullPath, definition.Factory));
                             session.Log(string.Format("The registration status of the Transport Agent is {0}", status));
 
                             // Unknown is treated like a wrong registration, so the agent is

@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using Evtalor.Common.SmartAssembly.Attributes;
+using SmartAssembly.Attributes;
 using Evtalor.Outlook.ProfileSections;
 using Evtalor.Outlook.Enumerations;
 using Evtalor.Outlook.Operations;

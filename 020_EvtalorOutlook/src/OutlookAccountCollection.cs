@@ -1,4 +1,4 @@
-using Evtalor.Common.SmartAssembly.Attributes;
+using SmartAssembly.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

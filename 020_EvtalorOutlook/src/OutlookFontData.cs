@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Text;
+using System.Linq;
+using System.Collections.Generic;
 using Evtalor.Common;
 using Evtalor.Outlook.Enumerations;
 using Evtalor.RuntimeSupport;

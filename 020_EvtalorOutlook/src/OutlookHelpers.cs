@@ -2,6 +2,7 @@ using System;
 using Evtalor.Outlook.Enumerations;
 using System.IO;
 using System.Text;
+using Evtalor.Common.Singleton;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.Outlook.Operations;
@@ -397,7 +398,7 @@ namespace Evtalor.Outlook
         /// other types go through Convert.ToString. A blank result always becomes null, and
         /// trimming is applied only to non-blank results.
         /// </summary>
-        internal static string DecodeStringValue(object value, Encoding encoding, bool trimSpaces)
+        internal static string DecodeStringValue(object value, Encoding encoding, bool trimSpaces = false)
         {
             string retVal = null;
             if (value is string valueAsString)

@@ -109,11 +109,11 @@ namespace Evtalor.Outlook
                             {
                                 accounts = new OutlookAccountCollection(accountIDs.Count);
 
-                                // This value starts Unset and becomes True after the first
+                                // This value starts False and becomes True after the first
                                 // Exchange account has been created. Each account receives the
-                                // value as it stands at its own construction, so accounts after an
-                                // Exchange account get True.
-                                TripleState isPrincipalExchange = TripleState.Unset;
+                                // value as it stands at its own construction, so the first Exchange
+                                // account is the principal one and accounts after it get True.
+                                TripleState isPrincipalExchange = TripleState.False;
                                 for (int index = 0; index < accountIDs.Count; index++)
                                 {
                                     string accountID = accountIDs[index];

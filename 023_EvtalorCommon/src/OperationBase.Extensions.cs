@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Evtalor.Common
 {
-    public static class OperationBaseExtensions
+    public static partial class OperationBaseExtensions
     {
         public static void ReportCachedTo(this OperationBase operation, Session session)
         {

@@ -267,7 +267,7 @@ namespace Independentsoft.Exchange.Autodiscover
 				throw;
 			}
 
-			if (getUserSettingsResponse != null && getUserSettingsResponse.ErrorCode != ErrorCode.None)
+			if (getUserSettingsResponse != null && getUserSettingsResponse.ErrorCode != ErrorCode.NoError)
 			{
 				throw new AutodiscoverException(getUserSettingsResponse.ErrorCode, getUserSettingsResponse.ErrorMessage);
 			}
@@ -384,7 +384,7 @@ namespace Independentsoft.Exchange.Autodiscover
 				throw;
 			}
 
-			if (getDomainSettingsResponse != null && getDomainSettingsResponse.ErrorCode != ErrorCode.None)
+			if (getDomainSettingsResponse != null && getDomainSettingsResponse.ErrorCode != ErrorCode.NoError)
 			{
 				throw new AutodiscoverException(getDomainSettingsResponse.ErrorCode, getDomainSettingsResponse.ErrorMessage);
 			}
@@ -457,7 +457,7 @@ namespace Independentsoft.Exchange.Autodiscover
 				throw;
 			}
 
-			if (getFederationInformationResponse != null && getFederationInformationResponse.ErrorCode != ErrorCode.None)
+			if (getFederationInformationResponse != null && getFederationInformationResponse.ErrorCode != ErrorCode.NoError)
 			{
 				throw new AutodiscoverException(getFederationInformationResponse.ErrorCode, getFederationInformationResponse.ErrorMessage);
 			}

@@ -3,7 +3,7 @@ using Serilog.Events;
 
 namespace Serilog
 {
-	public static class LoggerConfigurationExtensions
+	public static partial class LoggerConfigurationExtensions
 	{
 
 		public static LoggerConfiguration SetMinimumLevel(this LoggerConfiguration loggerConfiguration, LogEventLevel level)

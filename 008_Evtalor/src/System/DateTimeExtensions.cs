@@ -2,7 +2,7 @@ namespace System
 {
     using Evtalor.Common;
 
-    public static class DateTimeExtensions
+    public static partial class DateTimeExtensions
 	{
         /// <summary>
         /// Generate a new date and time with a millisecond component always set to zero.

@@ -8,7 +8,7 @@ namespace System
 	using System.Text;
 	using Evtalor.Common;
 
-	public static class ExceptionExtensions
+	public static partial class ExceptionExtensions
 	{
         /// <summary>
         /// Report the exception message to the console.
@@ -191,7 +191,7 @@ namespace System
             string? text = null;
             if ( ex != null && !ex.StackTrace.IsNullOrWhiteSpace() )
             {
-                text = ex.StackTrace.FirstLine( skipStartBlankLines: true );
+                text = ex.StackTrace.FirstLine( trim: true );
                 if ( text.IsNullOrWhiteSpace() )
                 {
                     text = null;

@@ -2,7 +2,7 @@ using Evtalor.Common;
 
 namespace System;
 
-public static class Int32Extensions
+public static partial class Int32Extensions
 {
     public static string FormatInEnglish( this Int32 value )
     {

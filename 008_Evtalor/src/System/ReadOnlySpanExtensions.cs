@@ -1,6 +1,6 @@
 namespace System
 {
-	public static class ReadOnlySpanExtensions
+	public static partial class ReadOnlySpanExtensions
 	{
 		/// <summary>
 		/// Reports the zero-based index of the first occurrence in this instance of

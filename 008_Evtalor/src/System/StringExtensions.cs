@@ -9,7 +9,7 @@ using Evtalor.Common;
 
 namespace System
 {
-	public static class StringExtensions
+	public static partial class StringExtensions
 	{
 		public static bool Equals(this string str, string other, CharComparison comparison, CultureInfo? culture = null)
 		{

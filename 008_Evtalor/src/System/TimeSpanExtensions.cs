@@ -1,6 +1,7 @@
 namespace System
 {
 	using Evtalor.Common;
+	using System.Text;
 
 	public static class TimeSpanExtensions
 	{

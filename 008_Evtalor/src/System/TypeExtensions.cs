@@ -2,7 +2,7 @@ using System;
 
 namespace System
 {
-	public static class TypeExtensions
+	public static partial class TypeExtensions
 	{
 		public static bool ImplementsInterface(this System.Type type, Type interfaceType)
 		{

@@ -1,6 +1,6 @@
 namespace HtmlAgilityPack;
 
-internal static class HtmlDocumentExtensions
+internal static partial class HtmlDocumentExtensions
 {
 	/// <summary>
 	/// Only the first head style element is checked. With no attributes it counts as CSS; with

@@ -119,7 +119,7 @@ public static partial class HtmlNodeGeneralExtensions
 				empty = false;
 			}
 			// </xyz>
-			else if (node.NodeType == HtmlNodeType.Closing)
+			else if (node.Name.StartsWith("/"))
 			{
 				empty = true;
 			}

@@ -1,6 +1,6 @@
 namespace System;
 
-internal static class Int32Extensions
+public static partial class Int32Extensions
 {
 	/// <summary>
 	/// Null when either index is -1 (not found); a match at the separator index is not before it.

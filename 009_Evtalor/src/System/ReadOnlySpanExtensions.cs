@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 namespace System;
 
-internal static class ReadOnlySpanExtensions
+public static partial class ReadOnlySpanExtensions
 {
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal static bool SafeStartsWith(this ReadOnlySpan<char> span, string? value, StringComparison comparisonType)

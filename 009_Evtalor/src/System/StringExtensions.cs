@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 
 namespace System;
 
-public static class StringExtensions
+public static partial class StringExtensions
 {
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal static int SafeGetLength(this string? str)

@@ -2,6 +2,7 @@ using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using DeploymentInformation = Evtalor.EmailSignatureManager.Shared.Models.UserDeployment.DeploymentInformation;
 using Evtalor.RuntimeSupport;
+using Evtalor.Common.Singleton;
 using Evtalor.RuntimeSupport.ActiveDirectory;
 using System;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using System.Text;
 using System.Xml;
 
 using Evtalor.RuntimeSupport;
+using Evtalor.Common.Singleton;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using DeploymentInformation = Evtalor.EmailSignatureManager.Shared.Models.UserDeployment.DeploymentInformation;
@@ -132,7 +133,7 @@ namespace Evtalor.EmailSignatureManager.Shared.ClientServer {
 
 			// Only Agent and TransportAgent sources can be converted; any other source throws
 			// ApplicationException.
-			if (this.Source == RequestSource.Agent)
+			if (this.Source == RequestSource.DeploymentAgent)
 			{
 				//This source tells us the request was from an agent (which is the source of email signature related work)
 				d = new DeploymentStatusDetails(DeploymentStatusDetailsSource.Agent);
@@ -150,7 +151,7 @@ namespace Evtalor.EmailSignatureManager.Shared.ClientServer {
 
 			// True exactly when the source is TransportAgent, because any other non-Agent source
 			// has already thrown above.
-			bool injectionSignatures = this.Source != RequestSource.Agent;
+			bool injectionSignatures = this.Source != RequestSource.DeploymentAgent;
 
 			DeploymentStatusResult deploymentResult = this.Result.ToDeploymentStatusResult(injectionSignatures);
 

@@ -1,4 +1,3 @@
-using Evtalor.EmailSignatureManager.Agent.Provisioning.SignatureInjection;
 using Evtalor.Common;
 using System;
 using System.Collections.Generic;
@@ -180,12 +179,12 @@ namespace Evtalor.EmailSignatureManager.Shared.Enumerations
         /// </summary>
         private static string ToEnglishName(this TemplateInstallResultFlags value, bool isCombined)
         {
-            if (isCombined && value != TemplateInstallResultFlags.None)
+            if (isCombined && value != TemplateInstallResultFlags.Unknown)
             {
                 StringBuilder sb = new StringBuilder();
                 foreach (TemplateInstallResultFlags eachFlag in Enum.GetValues(typeof(TemplateInstallResultFlags)))
                 {
-                    if (eachFlag != TemplateInstallResultFlags.None && value.HasFlag(eachFlag))
+                    if (eachFlag != TemplateInstallResultFlags.Unknown && value.HasFlag(eachFlag))
                     {
                         string eachFlagStr = eachFlag.ToEnglishName(false);
                         sb.AppendIfNotEmpty(" | ").Append(eachFlagStr);

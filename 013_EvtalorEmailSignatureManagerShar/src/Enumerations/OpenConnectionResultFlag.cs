@@ -7,6 +7,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Enumerations
         /// renumbers the rest.
         /// </summary>
         Success = 0,
+        None = Success,
         Failure,
         UnrecognisedDatabaseFormat,
         DatabaseNotFound,

@@ -1,12 +1,13 @@
 namespace HtmlAgilityPack
 {
+    using Evtalor.EmailSignatureManager.Shared;
     using Evtalor.EmailSignatureManager.Shared.Parsing;
     using Evtalor.Common.Signatures.Injection;
     using System;
     using System.Collections.Generic;
     using System.Linq;
 
-    internal static class HtmlDocumentExtensions
+    internal static partial class HtmlDocumentExtensions
     {
         /// <summary>
         /// The loop repeats until no WordSection1 div is left. The descendant list is rebuilt each

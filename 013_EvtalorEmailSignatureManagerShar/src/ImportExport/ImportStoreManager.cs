@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Evtalor.Common;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
-using Evtalor.EmailSignatureManager.Shared.Messages;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using Evtalor.EmailSignatureManager.Shared.Permissions;
 using Evtalor.ExchangeWebServices;
@@ -234,13 +233,34 @@ namespace Evtalor.EmailSignatureManager.Shared.ImportExport
 		}
 
 		/// <summary>
+		/// Points the imported send-on-behalf settings at the imported templates' new IDs (as the users and groups
+		/// are): the common signatures and each sender's signatures; IDs that were not imported are dropped.
+		/// </summary>
+		internal void UpdateSendOnBehalOfSettings()
+		{
+			var setting = Settings?.GetById("SendOnBehalfConfiguration");
+			if (setting == null || string.IsNullOrWhiteSpace(setting.Value) || Templates == null)
+				return;
+
+			var collection = SendOnBehalfSettingsCollection.Deserialise(setting.Value);
+			foreach (SendOnBehalfSettings item in collection)
+			{
+				item.CommonSignatures = DeploymentData.UpdateTemplateLists(item.CommonSignatures, Templates);
+				foreach (SendOnBehalfOf sender in item.SendOnBehalfOfUsersAndGroups)
+					sender.Signatures = DeploymentData.UpdateTemplateLists(sender.Signatures, Templates);
+			}
+
+			setting.Value = collection.Serialise(false, true);
+		}
+
+		/// <summary>
 		/// Replaces any imported EWS environment with a default that has no mailbox access.
 		/// </summary>
 		internal void ResetEWSEnvironment()
 		{
 			Settings.Remove("EWSEnvironment");
 
-			var data = new EWSEnvironment { NoMailboxAccess = true }.Serialise();
+			var data = new EWSEnvironment { NoMailboxAccess = true }.Serialise(true);
 			Settings.Add("EWSEnvironment", data);
 		}
 
@@ -252,7 +272,7 @@ namespace Evtalor.EmailSignatureManager.Shared.ImportExport
 		{
 			var store = new Store(settings.Database);
 
-			if (store.OpenConnection(parentOperation) == OperationResult.Success)
+			if (store.OpenConnection(parentOperation) == OpenConnectionResultFlag.Success)
 				return new ImportStoreManager(store, settings, handler).Initialise(parentOperation);
 
 			store.DisposeWithoutException();
@@ -306,7 +326,7 @@ namespace Evtalor.EmailSignatureManager.Shared.ImportExport
 		/// </summary>
 		void IDisposable.Dispose()
 		{
-			if (this._transactionResult == BeginTransactionResult.BeganTransaction)
+			if (this._transactionResult == BeginTransactionResult.NewTransactionStarted)
 			{
 				using (var operation = ApplicationLog.OperationFactory.Build<SharedOperation>(nameof(ImportStoreManager), nameof(IDisposable.Dispose)))
 				{

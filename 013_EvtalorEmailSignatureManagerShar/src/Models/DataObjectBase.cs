@@ -28,13 +28,13 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         {
             if (IdIsString)
             {
-                return Save(manager, SaveObjectMode.Add, true, true);
+                return Save(manager, SaveObjectMode.AlwaysAddNewRow, true, true);
             }
             else
             {
                 ImportOriginalId = NumericId;
                 NumericId = 0;
-                return Save(manager, SaveObjectMode.Copy, true, true);
+                return Save(manager, SaveObjectMode.AlwaysAddNewRow, true, true);
             }
         }
 

@@ -116,7 +116,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                 {
                     if (item.IsChanged || forceSaveAll)
                     {
-                        var saved = item.Save(manager, SaveObjectMode.Add, true, false);
+                        var saved = item.Save(manager, SaveObjectMode.AlwaysAddNewRow, true, false);
                         success &= saved;
                     }
                 }

@@ -2,7 +2,6 @@ using Evtalor.Cryptography;
 using Evtalor.DataAccessShared;
 using Evtalor.DataAccessShared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
-using Evtalor.EmailSignatureManager.Shared.Signatures;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -389,7 +388,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             Guard.NotNull("manager", manager);
             Guard.EnumDefined<SaveObjectMode>("mode", mode);
             // Deleting is rejected here; this method only inserts and updates rows.
-            Guard.EnumIsNot("mode", mode, SaveObjectMode.Deleting);
+            Guard.EnumIsNot("mode", mode, SaveObjectMode.Unknown);
 
             bool success = false;
 

@@ -795,7 +795,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         }
 
 
-        internal static DeploymentData BuildRemoveInstalledSignatures(DeploymentExclusion exclusion)
+        internal static DeploymentData BuildRemoveInstalledSignatures(DeploymentExclusion exclusion = null)
         {
             DeploymentData data = new DeploymentData();
             // The constructor has already done this; the call has no further effect.

@@ -16,7 +16,6 @@ using System.Data;
 using Evtalor.Common;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
-using Evtalor.RuntimeSupport.Data;
 using Evtalor.DataAccessShared;
 using Evtalor.DataAccessShared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
@@ -59,6 +58,29 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         #region ~ Methods ~
 
         /// <summary>
+        /// Loads the exclusion from a Deployment_Exclusions row; the type comes from the TYPE setting packed in Data.
+        /// </summary>
+        internal override void Populate(IDataReader reader)
+        {
+            Guard.NotNull(nameof(reader), reader);
+
+            Id = reader.GetFieldValue<string>("ID", null);
+            Name = reader.GetFieldValue<string>("Name", null);
+            DistinguishedName = reader.GetFieldValue<string>("DN", null);
+            Description = reader.GetFieldValue<string>("Description", null);
+            Settings = reader.GetFieldValue<string>("Settings", null);
+            CreatedDateTime = reader.GetDateTimeFieldValue("Created_Time", DateTime.MinValue, DateTimeKind.Unspecified);
+            CreatedBy = reader.GetFieldValue<string>("Created_By", null);
+            ModifiedDateTime = reader.GetDateTimeFieldValue("Modified_Time", DateTime.MinValue, DateTimeKind.Unspecified);
+            ModifiedBy = reader.GetFieldValue<string>("Modified_By", null);
+
+            var data = SettingCollection.Unpack(reader.GetFieldValue<string>("Data", null) ?? string.Empty);
+            Type = GetValueFromSetting<string>(data, SETTING_NAME_TYPE, null).Deserialise(DeploymentExclusionType.Unknown);
+
+            MarkUnchanged();
+        }
+
+        /// <summary>
         /// Saves any changes made to the object and/or any child collections
         /// </summary>
         /// <param name="manager">The <see cref="DataChangeManager" /> handling database changes</param>
@@ -70,7 +92,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         {
             Guard.NotNull(nameof(manager), manager);
             Guard.EnumDefined(nameof(mode), mode);
-            Guard.EnumIsNot(nameof(mode), mode, SaveObjectMode.None);
+            Guard.EnumIsNot(nameof(mode), mode, SaveObjectMode.Unknown);
 
             var saved = false;
             var now = DateTime.Now;
@@ -472,7 +494,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                         // description and type. It can also queue an ID change for the next save.
                         UpdateFromObject(signingObject);
                         IsValid = RuntimeSupport.Enumerations.TripleState.True;
-                        result = IsChanged ? ValidateObjectResult.Updated : ValidateObjectResult.Valid;
+                        result = IsChanged ? ValidateObjectResult.UpdatedFromActiveDirectory : ValidateObjectResult.Valid;
                     }
                     else
                     {

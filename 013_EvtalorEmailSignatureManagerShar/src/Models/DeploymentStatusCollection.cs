@@ -207,7 +207,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                     if (ds.HasServiceResult)
                     {
                         isServiceError =
-                            ds.ServiceResult.Result == DeploymentStatusResult.Unknown ||
+                            ds.ServiceResult.Result == DeploymentStatusResult.Error ||
                             ds.ServiceResult.Result == DeploymentStatusResult.InvalidLicense ||
                             ds.ServiceResult.Result == DeploymentStatusResult.LicenseExceeded;
                     }
@@ -215,7 +215,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                     if (ds.HasAgentResult)
                     {
                         isAgentError =
-                            ds.AgentResult.Result == DeploymentStatusResult.Unknown ||
+                            ds.AgentResult.Result == DeploymentStatusResult.Error ||
                             ds.AgentResult.Result == DeploymentStatusResult.InvalidLicense ||
                             ds.AgentResult.Result == DeploymentStatusResult.LicenseExceeded;
                     }

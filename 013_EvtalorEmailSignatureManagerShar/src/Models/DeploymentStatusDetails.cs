@@ -4,6 +4,7 @@ using System.Text;
 using System.Xml;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.RuntimeSupport;
+using Evtalor.Common.Singleton;
 
 namespace Evtalor.EmailSignatureManager.Shared.Models
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Xml;
 using Evtalor.Common;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
@@ -111,6 +112,37 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             writer.WriteElementString(XML_ELEMENT_NAME_REASON, Reason);
             writer.WriteElementString(XML_ELEMENT_NAME_CUSTOM_DATA_REASON, CustomDataReason);
             writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads a Template element as written by Serialise; the reader is left on its end (or on it when empty).
+        /// </summary>
+        internal static GenerationFailedTemplate Deserialise(XmlReader reader)
+        {
+            Guard.NotNull(nameof(reader), reader);
+
+            var document = new XmlDocument();
+            using (XmlReader subtree = reader.ReadSubtree())
+            {
+                document.Load(subtree);
+            }
+
+            XmlElement root = document.DocumentElement;
+            string Text(string name) => root[name]?.InnerText;
+
+            var result = new GenerationFailedTemplate();
+            result.Name = Text(XML_ELEMENT_NAME_NAME) ?? result.Name;
+            result.Id = int.TryParse(Text(XML_ELEMENT_NAME_ID), out int id) ? id : result.Id;
+            result.Type = Text(XML_ELEMENT_NAME_TYPE).DeserialiseCaseInsensitive(result.Type);
+            result.Reason = Text(XML_ELEMENT_NAME_REASON) ?? result.Reason;
+
+            string customDataReason = Text(XML_ELEMENT_NAME_CUSTOM_DATA_REASON);
+            if (!string.IsNullOrWhiteSpace(customDataReason))
+            {
+                result.CustomDataReason = customDataReason.DeserialiseCaseInsensitive(default(CustomDataLoadExceptionReason));
+            }
+
+            return result;
         }
     }
 }

@@ -162,7 +162,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         {
             Guard.NotNull(nameof(manager), manager);
             Guard.EnumDefined(nameof(mode), mode);
-            Guard.EnumIsNot(nameof(mode), mode, Evtalor.DataAccessShared.Enumerations.SaveObjectMode.FailIfNotExists);
+            Guard.EnumIsNot(nameof(mode), mode, Evtalor.DataAccessShared.Enumerations.SaveObjectMode.Unknown);
 
             bool result = false;
 
@@ -732,7 +732,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                 {
                     // This runs in the finally block so IsValid always leaves Unknown once
                     // validation has been attempted. Valid maps to Yes and Invalid maps to No.
-                    this.IsValid = result != ValidateObjectResult.Invalid ? TripleState.Yes : TripleState.No;
+                    this.IsValid = result != ValidateObjectResult.Invalid ? TripleState.True : TripleState.False;
                 }
 
                 ab.SetReturnValue(EnumFormat.ToEnglishName(result));

@@ -381,6 +381,37 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
       writer.WriteEndElement();
     }
 
+    /// <summary>
+    /// Reads an entry written by Serialise; null for a node that is not an entry or has no usable identifier.
+    /// </summary>
+    internal static SendOnBehalfOf Deserialise(XmlNode node)
+    {
+      if (node == null || node.NodeType != XmlNodeType.Element || node.Name != ELEMENT_NAME_ROOT)
+      {
+        return null;
+      }
+
+      String Text(String name) => node[name]?.InnerText;
+
+      String id = Text(ELEMENT_NAME_ID);
+      if (String.IsNullOrWhiteSpace(id))
+      {
+        return null;
+      }
+
+      SendOnBehalfObjectType objectType = Text(ELEMENT_NAME_OBJECT_TYPE).DeserialiseCaseInsensitive(default(SendOnBehalfObjectType));
+      SendOnBehalfOf item = new SendOnBehalfOf(objectType, Utilities.ConvertIdToGuid(id))
+      {
+        DisplayName = Text(ELEMENT_NAME_DISPLAY_NAME),
+        CommonName = Text(ELEMENT_NAME_COMMON_NAME),
+        DistinguishedName = Text(ELEMENT_NAME_DISTINGUISHED_NAME),
+      };
+      item.mSignatures = Text(ELEMENT_NAME_SIGNATURES);
+      item.MarkUnchanged();
+
+      return item;
+    }
+
     internal virtual void MarkUnchanged()
     {
       this.IsChanged = false;

@@ -441,6 +441,39 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 			}
 
 		/// <summary>
+		/// Reads one settings element written by Serialise; null for a node that is not one.
+		/// </summary>
+		internal static SendOnBehalfSettings Deserialise(XmlNode node)
+			{
+			if (node == null || node.NodeType != XmlNodeType.Element || node.Name != ELEMENT_NAME_ROOT)
+				{
+				return null;
+				}
+
+			string Text(string name) => node[name]?.InnerText;
+
+			SendOnBehalfSettings settings = new SendOnBehalfSettings(Text(ELEMENT_NAME_APPLIES_TO).DeserialiseCaseInsensitive(default(SendOnBehalfObjectType)));
+			settings.Id = Text(ELEMENT_NAME_ID);
+			settings.DisplayName = Text(ELEMENT_NAME_DISPLAY_NAME);
+			settings.DistinguishedName = Text(ELEMENT_NAME_DISTINGUISHED_NAME);
+			settings.Ordinal = int.TryParse(Text(ELEMENT_NAME_ORDINAL), out int ordinal) ? ordinal : 0;
+			settings.Description = Text(ELEMENT_NAME_DESCRIPTION);
+			settings.IsDynamicDistributionList = Text(ELEMENT_NAME_IS_DYNAMIC_DISTRIBUTION_LIST).DeserialiseCaseInsensitive(TripleState.Unknown);
+
+			XmlNode senders = node[SendOnBehalfOfCollection.ELEMENT_NAME_ROOT];
+			if (senders != null)
+				{
+				settings.mSendOnBehalfOfUsersAndGroups = SendOnBehalfOfCollection.Deserialise(senders);
+				}
+
+			settings.UseCommonSignatures = Text(ELEMENT_NAME_USE_COMMON_SIGNATURES).DeserialiseToBoolean(false);
+			settings.CommonSignatures = Text(ELEMENT_NAME_COMMON_SIGNATURES);
+			settings.MarkUnchanged();
+
+			return settings;
+			}
+
+		/// <summary>
 		/// Where objects are stored in the database, serialise this object
 		/// </summary>
 		internal void Serialise(XmlWriter writer)

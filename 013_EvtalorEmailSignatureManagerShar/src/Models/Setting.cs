@@ -77,12 +77,12 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 		/// <param name="commit">Whether the changes should be commited to the database. If <see langword="false"/>, then the calling method <em>must</em> commit the <paramref name="manager"/>.</param>
 		/// <param name="isDuringImport">Should be <see langword="false"/> unless explicitly called from one of the <see cref="ImportFile"/> <c>Import*</c> methods; this avoids causing the <see cref="ImportFile"/> to be unnecessarily marked as changed.</param>
 		/// <exception cref="ArgumentNullException"><paramref name="manager"/> is a <see langword="null"/> reference.</exception>
-		/// <exception cref="ArgumentOutOfRangeException"><paramref name="mode"/> is not a defined value in <see cref="SaveObjectMode"/> or <see cref="SaveObjectMode.NotSaved"/>.</exception>
+		/// <exception cref="ArgumentOutOfRangeException"><paramref name="mode"/> is not a defined value in <see cref="SaveObjectMode"/> or <see cref="SaveObjectMode.Unknown"/>.</exception>
 		internal override bool Save(DataChangeManager manager, SaveObjectMode mode, bool commit = true, bool isDuringImport = false)
 		{
 			Guard.NotNull("manager", manager);
 			Guard.EnumDefined<SaveObjectMode>("mode", mode);
-			Guard.EnumIsNot<SaveObjectMode>("mode", mode, SaveObjectMode.NotSaved);
+			Guard.EnumIsNot<SaveObjectMode>("mode", mode, SaveObjectMode.Unknown);
 			bool saveSuccessful = false;
 			DataRow newRow;
 			bool isNewRow;

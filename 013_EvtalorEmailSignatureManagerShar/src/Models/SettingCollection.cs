@@ -248,7 +248,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 			{
 				// Each setting is staged without committing, so one CommitChanges call below
 				// stores them all.
-				setting.Save(manager, SaveObjectMode.NewRow, false, false);
+				setting.Save(manager, SaveObjectMode.AlwaysAddNewRow, false, false);
 			}
 			bool saveSuccessful = manager.CommitChanges(false, true);
 			if (saveSuccessful)

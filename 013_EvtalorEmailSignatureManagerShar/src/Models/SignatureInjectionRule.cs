@@ -142,7 +142,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         {
             Guard.NotNull(nameof(manager), manager);
             Guard.EnumDefined(nameof(mode), mode);
-            Guard.EnumIsNot(nameof(mode), mode, SaveObjectMode.None);
+            Guard.EnumIsNot(nameof(mode), mode, SaveObjectMode.Unknown);
 
             var saved = false;
             var now = DateTime.Now;

@@ -237,7 +237,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 		/// collection. In particular we want it to be possible to round-trip the value when stored in an <see cref="XmlTemplate"/>
 		/// object.
 		/// </summary>
-		public class SerialisableGroupCollection : List<SerialisableGroup>
+		public partial class SerialisableGroupCollection : List<SerialisableGroup>
         {
             private SerialisableGroupCollection()
             {
@@ -510,7 +510,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 
 			Guard.NotNull(nameof(manager), manager);
 			Guard.EnumDefined(nameof(mode), mode);
-			Guard.EnumIsNot(nameof(mode), mode, SaveObjectMode.Unspecified);
+			Guard.EnumIsNot(nameof(mode), mode, SaveObjectMode.Unknown);
 
 			// ReSharper disable once RedundantAssignment
 			Boolean committed = false;

@@ -250,7 +250,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 
                         // Each update is saved even after an earlier save failed, and any single
                         // failure makes the whole result false.
-                        success &= template.Save(manager, SaveObjectMode.Update, true);
+                        success &= template.Save(manager, SaveObjectMode.LocateRecord, true);
                     }
                 }
             }

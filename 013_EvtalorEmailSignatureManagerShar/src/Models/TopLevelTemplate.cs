@@ -58,5 +58,36 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 
             return this;
         }
+
+        /// <summary>
+        /// Adds every user (or group, or send-on-behalf identity) whose deployment installs this template, in any
+        /// role, and returns this so calls can be chained.
+        /// </summary>
+        internal TopLevelTemplate UpdateInUseBy(IDictionary<TemplateUser, DeploymentData> users)
+        {
+            if (_inUseBy == null)
+            {
+                ResetInUseBy();
+            }
+
+            if (users != null)
+            {
+                foreach (KeyValuePair<TemplateUser, DeploymentData> user in users)
+                {
+                    DeploymentData data = user.Value;
+                    bool uses = data != null &&
+                        ((data.Templates != null && data.Templates.Contains(Id)) ||
+                         data.DefaultSignature == Id || data.ReplyForwardSignature == Id || data.DefaultStationery == Id ||
+                         data.OWADefaultSignature == Id || data.MobileSignature == Id);
+
+                    if (uses && !_inUseBy.Contains(user.Key))
+                    {
+                        _inUseBy.Add(user.Key);
+                    }
+                }
+            }
+
+            return this;
+        }
     }
 }

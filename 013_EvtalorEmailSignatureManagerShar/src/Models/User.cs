@@ -342,7 +342,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         {
             Guard.NotNull("manager", manager);
             Guard.EnumDefined("mode", mode);
-            Guard.EnumIsNot("mode", mode, SaveObjectMode.None);
+            Guard.EnumIsNot("mode", mode, SaveObjectMode.Unknown);
 
             bool saved = false;
 
@@ -557,7 +557,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                         UpdateFromUser(u);
 
                         // Updated means the directory data differed from what was stored.
-                        result = IsChanged == true ? ValidateObjectResult.Updated : ValidateObjectResult.Valid;
+                        result = IsChanged == true ? ValidateObjectResult.UpdatedFromActiveDirectory : ValidateObjectResult.Valid;
                     }
                     else
                     {
@@ -578,7 +578,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                         IsChanged = isChanged;
                 }
 
-                logBlock.SetReturnValue(EnumFormat.ToEnglishName(result));
+                logBlock.SetReturnValue(Evtalor.EmailSignatureManager.Shared.Enumerations.EnumFormat.ToEnglishName(result));
             }
 
             return result;

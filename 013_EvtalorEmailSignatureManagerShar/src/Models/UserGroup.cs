@@ -531,7 +531,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                             // UpdateFromGroup goes through the property setters, which only set
                             // IsChanged when a value actually differs.
                             returnValue = this.IsChanged
-                                ? ValidateObjectResult.Changed
+                                ? ValidateObjectResult.UpdatedFromActiveDirectory
                                 : ValidateObjectResult.Valid;
                         }
                         else

@@ -33,11 +33,11 @@ namespace Evtalor.EmailSignatureManager.Shared.Operations {
 		#endregion
 		#region Properties
 
-		protected override bool SuppressAuditedBlockOutput => mSuppressAuditedBlockOutput;
+		protected internal override bool SuppressAuditedBlockOutput => mSuppressAuditedBlockOutput;
 
-		protected override bool ForceRawDataLogging => true;
+		protected internal override bool ForceRawDataLogging => true;
 
-		protected override bool ForceRecordMethodEntryExit => true;
+		protected internal override bool ForceRecordMethodEntryExit => true;
 
 		#endregion
 	}

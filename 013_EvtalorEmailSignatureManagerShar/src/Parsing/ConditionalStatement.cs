@@ -358,7 +358,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Parsing
                 parentOperation))
             {
                 bool? evaluation = Evaluate(operation);
-                if (_parser.Engine == ParseEngine.ExecuteDirectly)
+                if (_parser.Engine == ParseEngine.Classic)
                 {
                     if (evaluation.HasValue)
                     {

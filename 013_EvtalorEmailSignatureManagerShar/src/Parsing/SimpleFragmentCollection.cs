@@ -20,6 +20,25 @@ namespace Evtalor.EmailSignatureManager.Shared.Parsing
 		}
 
 		// methods...
+		/// <summary>
+		/// Adds output text; as a value it becomes a Scriban string literal (a quoted token stays as written, other
+		/// text is quoted and escaped).
+		/// </summary>
+		public void Add (string text, bool asValue)
+		{
+			if (asValue)
+			{
+				string value = text ?? string.Empty;
+				if (!(value.Length >= 2 && value.StartsWith("\"") && value.EndsWith("\"")))
+				{
+					value = "\"" + ScribanHelpers.Escape(value) + "\"";
+				}
+				text = value;
+			}
+
+			Add(new SimpleFragment(_parser, text));
+		}
+
 		public void Add (Expression expression, ConditionalStatement.IfOperatorType operatorType, ParserOperation parentOperation)
 		{
 			// The conversion produces its own fragments, and they are appended in order.

@@ -154,6 +154,14 @@ namespace Evtalor.EmailSignatureManager.Shared.Parsing
 		}
 
 		/// <summary>
+		/// The form ExCSS 4.3 calls, with the delimiter between name and value given.
+		/// </summary>
+		public virtual string Constraint(string name, string value, string constraintDelimiter)
+		{
+			return String.IsNullOrWhiteSpace(value) ? "(" + name + ")" : "(" + name + (constraintDelimiter ?? ":") + value + ")";
+		}
+
+		/// <summary>
 		/// "only" wins over "not" when both flags are set.
 		/// </summary>
 		public virtual string Medium(bool exclusive, bool inverse, string type, IEnumerable<IStyleFormattable> constraints)

@@ -50,7 +50,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Permissions
         {
             Guard.NotNull( "manager", manager );
             Guard.EnumDefined( "mode", mode );
-            Guard.EnumIsNot( "mode", mode, SaveObjectMode.Undefined );
+            Guard.EnumIsNot( "mode", mode, SaveObjectMode.Unknown );
 
             var changeWasMade = false;
 

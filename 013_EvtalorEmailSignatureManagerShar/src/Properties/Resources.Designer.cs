@@ -232,5 +232,78 @@ namespace Evtalor.EmailSignatureManager.Shared.Properties {
                 return ResourceManager.GetString("ImageScalingCorrectionBlockTwo", resourceCulture);
             }
         }
+    
+        
+        internal static string CreateDataSourcesTableAccess {
+            get {
+                return ResourceManager.GetString("CreateDataSourcesTableAccess", resourceCulture);
+            }
+        }
+        
+        internal static string CreateDataSourcesTableSQL {
+            get {
+                return ResourceManager.GetString("CreateDataSourcesTableSQL", resourceCulture);
+            }
+        }
+        
+        internal static string CreateSettingsTableAccess {
+            get {
+                return ResourceManager.GetString("CreateSettingsTableAccess", resourceCulture);
+            }
+        }
+        
+        internal static string CreateSettingsTableSQL {
+            get {
+                return ResourceManager.GetString("CreateSettingsTableSQL", resourceCulture);
+            }
+        }
+        
+        internal static string CreateStatusesTableAccess {
+            get {
+                return ResourceManager.GetString("CreateStatusesTableAccess", resourceCulture);
+            }
+        }
+        
+        internal static string CreateStatusesTableSQL {
+            get {
+                return ResourceManager.GetString("CreateStatusesTableSQL", resourceCulture);
+            }
+        }
+        
+        internal static string CreateTemplatesTableAccess {
+            get {
+                return ResourceManager.GetString("CreateTemplatesTableAccess", resourceCulture);
+            }
+        }
+        
+        internal static string CreateTemplatesTableSQL {
+            get {
+                return ResourceManager.GetString("CreateTemplatesTableSQL", resourceCulture);
+            }
+        }
+        
+        internal static string CreateUserGroupsTableAccess {
+            get {
+                return ResourceManager.GetString("CreateUserGroupsTableAccess", resourceCulture);
+            }
+        }
+        
+        internal static string CreateUserGroupsTableSQL {
+            get {
+                return ResourceManager.GetString("CreateUserGroupsTableSQL", resourceCulture);
+            }
+        }
+        
+        internal static string CreateUsersTableAccess {
+            get {
+                return ResourceManager.GetString("CreateUsersTableAccess", resourceCulture);
+            }
+        }
+        
+        internal static string CreateUsersTableSQL {
+            get {
+                return ResourceManager.GetString("CreateUsersTableSQL", resourceCulture);
+            }
+        }
     }
 }

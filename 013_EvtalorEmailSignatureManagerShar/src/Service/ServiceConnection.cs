@@ -119,7 +119,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Service {
 				if (IsServiceInstalled) {
 					_serviceController = new ServiceController("EVTALORESMS");
 				} else {
-					_serviceConnectionPoints = ActiveDirectoryUtilities.GetGenericServiceConnectionPoints(Evtalor.RuntimeSupport.ApplicationConstants.EmailSignatureManager.CLIENT_ACCESS_SERVICE_SCP_GUID, throwOnFailure: false);
+					_serviceConnectionPoints = ActiveDirectoryUtilities.GetGenericServiceConnectionPoints(Evtalor.RuntimeSupport.ApplicationConstants.EmailSignatureManager.CLIENT_ACCESS_SERVICE_SCP_GUID);
 				}
 			} catch (Exception ex) {
 				ApplicationLog.WriteFrameworkException(ex);
@@ -130,11 +130,9 @@ namespace Evtalor.EmailSignatureManager.Shared.Service {
 
 		#region Properties
 
-		[DebuggerStepperBoundary]
 		[DebuggerNonUserCode]
 		internal bool IsServiceInstalled { get; }
 
-		[DebuggerStepperBoundary]
 		[DebuggerNonUserCode]
 		internal bool IsClientAccessService { get; }
 

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace System
 {
-    internal static class DateTimeExtensions
+    public static partial class DateTimeExtensions
     {
         #region "DateTimeOffsetHelper"
 

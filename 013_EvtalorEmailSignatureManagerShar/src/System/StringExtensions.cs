@@ -5,7 +5,7 @@ namespace System
     /// <summary>
     /// A static class containing instance methods that extend the functionality of the string type.
     /// </summary>
-    public static class StringExtensions
+    public static partial class StringExtensions
     {
         #region Methods
         

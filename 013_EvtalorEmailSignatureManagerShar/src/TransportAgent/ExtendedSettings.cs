@@ -248,6 +248,19 @@ namespace Evtalor.EmailSignatureManager.Shared.TransportAgent {
         }
 
         /// <summary>
+        /// Reads back the elements written by <see cref="SerialiseExtended"/>
+        /// </summary>
+        protected override void DeserialiseExtended(string elementName, string value) {
+            switch (elementName) {
+                case Constants.XML_ELEMENT_NAME_CONNECTION_TIMEOUT: ConnectionTimeOut = XmlConvert.ToInt32(value); break;
+                case Constants.XML_ELEMENT_NAME_CONNECTION_FAILURE_INTERVAL: ConnectionFailureInterval = XmlConvert.ToInt32(value); break;
+                case Constants.XML_ELEMENT_NAME_DOMAIN_CACHE_REFRESH_INTERVAL: DomainCacheRefreshInterval = XmlConvert.ToInt32(value); break;
+                case Constants.XML_ELEMENT_NAME_INJECT_MESSAGE_PROCESSED_HEADER: InjectMessageProcessedHeader = Utilities.ConvertArgToBoolean(value, true); break;
+                case Constants.XML_ELEMENT_NAME_INJECT_SIGNATURE_INJECTED_HEADER: InjectSignatureInjectedHeader = Utilities.ConvertArgToBoolean(value, true); break;
+            }
+        }
+
+        /// <summary>
         /// Gets the current connection timeout property value
         /// </summary>
         public int ConnectionTimeOut { get; set; }

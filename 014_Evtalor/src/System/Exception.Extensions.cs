@@ -3,7 +3,7 @@ using Evtalor.ExceptionHandling;
 
 namespace System
 {
-    public static class ExceptionExtensions
+    public static partial class ExceptionExtensions
     {
         /// <summary>
         /// A null details object appends nothing, not even the blank separator line.

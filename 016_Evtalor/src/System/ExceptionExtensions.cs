@@ -10,7 +10,7 @@ using Evtalor.RuntimeSupport;
 
 namespace System
    {
-   internal static class ExceptionExtensions
+   public static partial class ExceptionExtensions
       {
       /// <summary>
       /// Walks the inner-exception chain and stops at the first ServiceRequestException whose

@@ -3,7 +3,7 @@ using Evtalor.RuntimeSupport;
 
 namespace Serilog;
 
-public static class LoggerConfigurationExtensions
+public static partial class LoggerConfigurationExtensions
 {
     public static LoggerConfiguration SetMinimumLevelFrom(this LoggerConfiguration loggerConfiguration, ILoggingConfiguration config)
     {

@@ -3,7 +3,7 @@ namespace System;
 /// <summary>
 ///     DateTime extension methods.
 /// </summary>
-public static class DateTimeExtensions
+public static partial class DateTimeExtensions
 {
     /// <summary>
     ///     Makes the DateTime have kind Local.

@@ -9,7 +9,7 @@ namespace System
     /// Caches reflection results per type for the life of the process; every cache is guarded by
     /// its own lock, so callers on any thread see one shared array per type.
     /// </summary>
-    internal static class TypeExtensions
+    static partial class TypeExtensions
     {
         private static readonly Dictionary<Type, PropertyInfo[]> sPropertyLookup = new Dictionary<Type, PropertyInfo[]>();
         private static readonly Dictionary<Type, string[]> sPropertiesToLoadLookup = new Dictionary<Type, string[]>();

@@ -21,7 +21,7 @@ namespace Evtalor.Common
 
 			if (args != null) {
 				foreach (var arg in args) {
-					if (arg.StartsWith("\"") && arg.EndsWith("\"")) {
+					if (arg.Length >= 2 && arg.StartsWith("\"") && arg.EndsWith("\"")) {
 						_arguments.Add(arg.Substring(1, arg.Length - 2));
 					}
 					else if (arg.StartsWith("/")) {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using NodaTime;
 using NodaTime.Extensions;
 using Rebex.Net;
+using Evtalor.RuntimeSupport;
 
 namespace Evtalor.Common
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Net;
 using Microsoft.Win32;
+using Evtalor.RuntimeSupport;
+using Evtalor.RuntimeSupport.Enumerations;
 
 namespace Evtalor.Common
 {
@@ -52,7 +54,7 @@ namespace Evtalor.Common
             }
         }
 
-        internal static CustomSecurityProtocolSetting? LoadFrom(RegistryHive hive, CommonOperation parentOperation)
+        internal static CustomSecurityProtocolSetting? LoadFrom(RegistryHive hive, OperationBase parentOperation)
         {
             CustomSecurityProtocolSetting? setting = null;
 

@@ -32,6 +32,20 @@ namespace Evtalor.Common
         /// Do not throw a OperationCanceledException to ensure the cancellation exception 
         /// is not wrapped by the HandleExceptionVoid method
         /// </summary>
-        DoNotRethrowCancellation = 0x00000008
+        DoNotRethrowCancellation = 0x00000008,
+
+        /// <summary>
+        /// Report the summary of the error to the log as a warning.
+        /// </summary>
+        Warning = 0x00000010,
+
+        // Names used by older code.
+        Rethrow = Report | Throw,
+        LogExceptionAndRethrowException = Report | Throw,
+        Swallow = Report,
+        LogExceptionAndSwallowException = Report,
+        LogError = Report,
+        ReturnFalse = Report,
+        DC_ContinueProcessing = ReportSummary
     }
 }

@@ -25,7 +25,7 @@ namespace Evtalor.Common
             }
             else
             {
-                EnumLookup<string> lookup = EnumLookup<string>.BuildUsing<SerialisableEnumAttribute>(enumType, decoratedOnly: true, supportUndecoated);
+                EnumLookup<string> lookup = EnumLookup<string>.BuildUsing<SerialisableEnumAttribute>(enumType, includeReverseLookups: true, supportUndecoated);
 
                 if (dict.TryAdd(enumType, lookup))
                 {

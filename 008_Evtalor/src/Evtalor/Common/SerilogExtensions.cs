@@ -1,3 +1,4 @@
+using Evtalor.RuntimeSupport;
 using System.Collections.Generic;
 using Serilog;
 using Serilog.Events;

@@ -143,7 +143,7 @@ public class WorkingFolder
         }
         else
         {
-            this._folder.Empty( doDeleteItself: true, parentOperation: parentOperation );
+            this._folder.Empty( recursive: true, parentOperation: parentOperation );
         }
 
         this.Refresh();
@@ -238,7 +238,7 @@ public class WorkingFolder
             foreach ( string expectedFile in expectedFiles )
             {
                 var info = this._folder.GetFile( expectedFile, null, true );
-                info.EnsurePermissionsInherited( reportChanges: false );
+                info.EnsurePermissionsInherited( refresh: false );
             }
         }
     }

@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace System.Collections;
 
-public static class IEnumerableExtensions
+public static partial class IEnumerableExtensions
 {
     /// <summary>
     ///  Determines whether the specified <see cref="IEnumerable"/> sequence is 'not null' and is not empty.

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace System.Drawing
 {
-	public static class ImageExtensions
+	public static partial class ImageExtensions
 	{
 		private static ImageCodecInfo GetCodecInfo(this Image image)
 		{

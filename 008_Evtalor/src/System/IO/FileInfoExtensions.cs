@@ -7,7 +7,7 @@ using Evtalor.Common;
 
 namespace System.IO
 {
-	public static class FileInfoExtensions
+	public static partial class FileInfoExtensions
 	{
 		public static FileInfo ChangeExtension(this FileInfo info, string extension)
 		{

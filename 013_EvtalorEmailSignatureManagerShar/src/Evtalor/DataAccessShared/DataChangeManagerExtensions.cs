@@ -14,7 +14,7 @@ namespace Evtalor.DataAccessShared
         /// </summary>
         internal static void SaveApplicationSetting(this DataChangeManager manager, string name, string value)
         {
-            manager.GetRowForObject(name, "Setting", Evtalor.DataAccessShared.Enumerations.SaveObjectMode.IgnoreCommittedRows,
+            manager.GetRowForObject(name, "Setting", Evtalor.DataAccessShared.Enumerations.SaveObjectMode.LocateRecord,
                 out DataRow row, out bool createdNewRow);
             if (createdNewRow)
             {
@@ -40,6 +40,13 @@ namespace Evtalor.DataAccessShared
         internal static void SaveApplicationSetting(this DataChangeManager manager, string name, Version value)
         {
             var stringValue = value.ToString(3);
+            manager.SaveApplicationSetting(name, stringValue);
+        }
+
+        internal static void SaveApplicationSetting(this DataChangeManager manager, string name, DateTime value)
+        {
+            // Stored in the round-trip form that ApplicationSettings.Populate reads back.
+            var stringValue = Evtalor.Common.SerialisationUtilities.SerialiseDateTime(value);
             manager.SaveApplicationSetting(name, stringValue);
         }
 

@@ -157,31 +157,31 @@ namespace Evtalor.Outlook
                         // Precedence is CopyImagesToLocalDrive, then SetSendPictures, then
                         // DeleteSendPicturesFromTheInternet; the first true flag decides.
                         bool hasSendPicturesSetting = false;
-                        TripleState sendPicturesWithDocumentSetting = TripleState.Undefined;
+                        TripleState sendPicturesWithDocumentSetting = TripleState.Unknown;
                         if (signSettings.CopyImagesToLocalDrive)
                         {
                             hasSendPicturesSetting = true;
                             // Copying images to the local drive forces On whatever
                             // SendPicturesFromTheInternet says.
-                            sendPicturesWithDocumentSetting = TripleState.On;
+                            sendPicturesWithDocumentSetting = TripleState.True;
                         }
                         else if (signSettings.SetSendPictures)
                         {
                             hasSendPicturesSetting = true;
-                            sendPicturesWithDocumentSetting = signSettings.SendPicturesFromTheInternet ? TripleState.On : TripleState.Off;
+                            sendPicturesWithDocumentSetting = signSettings.SendPicturesFromTheInternet ? TripleState.True : TripleState.False;
                         }
                         else if (signSettings.DeleteSendPicturesFromTheInternet)
                         {
                             hasSendPicturesSetting = true;
                             // Undefined here is an instruction to delete the stored value, not an
                             // absence of a setting; hasSendPicturesSetting tells the two apart.
-                            sendPicturesWithDocumentSetting = TripleState.Undefined;
+                            sendPicturesWithDocumentSetting = TripleState.Unknown;
                         }
                         
                         // Apply effective settings
                         if (hasSendPicturesSetting)
                         {
-                            if (sendPicturesWithDocumentSetting != TripleState.Undefined)
+                            if (sendPicturesWithDocumentSetting != TripleState.Unknown)
                             {
                                 var label = sendPicturesWithDocumentSetting.ToEnglishName();
                                 auditedSection.WriteLine("Setting 'Send Pictures With Document' to {0}", label);

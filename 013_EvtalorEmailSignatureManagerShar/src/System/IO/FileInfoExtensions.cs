@@ -6,7 +6,7 @@ namespace System.IO
     /// <summary>
     /// Turns files back into URIs.
     /// </summary>
-    public static class FileInfoExtensions
+    public static partial class FileInfoExtensions
     {
         #region "Methods"
 

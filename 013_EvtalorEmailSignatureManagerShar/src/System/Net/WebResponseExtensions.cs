@@ -6,7 +6,7 @@ namespace System.Net
     /// <summary>
     /// Extension methods for <see cref="WebResponse"/>.
     /// </summary>
-    public static class WebResponseExtensions
+    public static partial class WebResponseExtensions
     {
         /// <summary>
         /// Read the response data and attempt to produce some useful descriptive text.

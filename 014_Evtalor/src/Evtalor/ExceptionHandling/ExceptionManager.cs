@@ -116,6 +116,45 @@ namespace Evtalor.ExceptionHandling
         }
 
         /// <summary>
+        ///     Subscribes to the <see cref="ExceptionManager.ExceptionThrown" /> event, leaving any registered
+        ///     <see cref="IExtendedExceptionHandler" /> unchanged.
+        /// </summary>
+        public static void RegisterExceptionThrownHandler(ExceptionManagerEventHandler handler)
+        {
+	        ExceptionThrown += handler;
+	        Handlers.Add(handler);
+        }
+
+        /// <summary>
+        ///     Describes the exception: the operation's name, the exception (with inner exceptions and stack trace), the
+        ///     operation's stack trace and, if requested, the extended details.
+        /// </summary>
+        public string BuildDescription(bool includeExtendedDetails)
+        {
+	        var sb = new StringBuilder();
+	        if (!string.IsNullOrWhiteSpace(Operation?.Name))
+	        {
+		        sb.AppendLine("Operation: " + Operation.Name);
+	        }
+	        Exception?.WriteTo(sb);
+	        if (!string.IsNullOrWhiteSpace(Operation?.StackTrace))
+	        {
+		        sb.AppendLine();
+		        sb.AppendLine("Stack Trace:");
+		        sb.AppendLine(Operation.StackTrace);
+	        }
+	        if (includeExtendedDetails)
+	        {
+		        foreach (var details in _extendedDetails)
+		        {
+			        sb.AppendLine();
+			        details.AddToStringBuilder(sb);
+		        }
+	        }
+	        return sb.ToString();
+        }
+
+        /// <summary>
         ///     Unsubscribes to the <see cref="ExceptionManager.ExceptionThrown" /> event.  This method also removes the registered
         ///     handler from the list of registered handlers.
         /// </summary>

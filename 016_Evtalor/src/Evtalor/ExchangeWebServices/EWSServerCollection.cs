@@ -109,7 +109,7 @@ namespace Evtalor.ExchangeWebServices
                     Add(result.Server, AddServerStepTaken.AsStepTaken);
                     addServer = true;
                 }
-                else if (result.ErrorMessage.IsNotNullOrWhiteSpace())
+                else if (!result.ErrorMessage.IsNullOrWhiteSpace())
                 {
                     AddStepTaken(result.ErrorMessage);
                 }

@@ -167,7 +167,7 @@ namespace Evtalor.ExchangeWebServices
 	  {
 		System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
-		using (System.Xml.XmlWriter writer = RuntimeSupport.XmlSerialisationUtilities.GetXmlWriter(sb, false, encoding: System.Text.Encoding.Unicode, indent: false))
+		using (System.Xml.XmlWriter writer = RuntimeSupport.XmlSerialisationUtilities.GetXmlWriter(sb, encoding: System.Text.Encoding.Unicode, indent: false))
 		{
 		  Serialise(writer, elementName);
 		}
@@ -217,8 +217,8 @@ namespace Evtalor.ExchangeWebServices
 	  protected virtual void SerialiseProperties(System.Xml.XmlWriter writer)
 	  {
 		// Null or empty URLs produce no element, so when loaded back they keep their null default.
-		writer.WriteElementString(Constants.ELEMENT_NAME_FIXED_AUTODISCOVER_URL, AutodiscoverUrl, suppressEmpty: true);
-		writer.WriteElementString(Constants.ELEMENT_NAME_FIXED_EWS_URL, FixedEwsUrl, suppressEmpty: true);
+		writer.WriteElementString(Constants.ELEMENT_NAME_FIXED_AUTODISCOVER_URL, AutodiscoverUrl, omitIfNullOrEmpty: true);
+		writer.WriteElementString(Constants.ELEMENT_NAME_FIXED_EWS_URL, FixedEwsUrl, omitIfNullOrEmpty: true);
 
 		// NoScpLookup is only written where it can be configured, which keeps the output of other
 		// types free of a value they would ignore when read back.

@@ -543,7 +543,7 @@ namespace Evtalor.ExchangeWebServices
 
 				var srvRecordName = "_autodiscover._tcp." + domainName;
 
-				var srvRecords = DnsClient.Default.LookupSrvRecords(srvRecordName, false, false, true, true, null);
+				var srvRecords = Common.Dns.DnsClient.Default.LookupSrvRecords(srvRecordName, false, false, true, true);
 
 				cancelAutoDiscover = ShouldCancelAutodiscover(auditedBlock);
 

@@ -554,7 +554,7 @@ namespace Evtalor.ExchangeWebServices
                 }
 
                 // Permissions
-                SerialisablePermissions permissions = folder.BuildPermissionsCollection();
+                SerialisablePermissionCollection permissions = folder.BuildPermissionsCollection();
                 permissions.Serialise(writer, "Permissions", true);
             }
             finally
@@ -907,7 +907,7 @@ namespace Evtalor.ExchangeWebServices
         /// <param name="folders"></param>
         private void ExportFolder(CsvWriter writer, Folder folder, EWSMailbox mailbox, EWSSettingsType publicFolderSource, List<Folder> folders)
         {
-            SerialisablePermissions permissions = folder.BuildPermissionsCollection();
+            SerialisablePermissionCollection permissions = folder.BuildPermissionsCollection();
             // Each permission becomes its own CSV row repeating the mailbox and folder columns. A
             // folder with no permissions produces no rows, but it is still counted as written
             // below.

@@ -1,3 +1,4 @@
+using System;
 using Evtalor.ExchangeWebServices.Enumerations;
 
 namespace Evtalor.ExchangeWebServices

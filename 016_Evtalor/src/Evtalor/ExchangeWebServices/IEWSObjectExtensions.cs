@@ -8,6 +8,7 @@ using Evtalor.ExchangeWebServices.Mailboxes;
 using Evtalor.ExchangeWebServices.Operations;
 using Evtalor.ExchangeWebServices.Permissions;
 using Evtalor.RuntimeSupport;
+using Evtalor.RuntimeSupport.Enumerations;
 
 namespace Evtalor.ExchangeWebServices
 {
@@ -234,7 +235,7 @@ namespace Evtalor.ExchangeWebServices
                                 .Validate<ConvertIdResponse>(
                                     service: service,
                                     action: InvalidResponseAction.ThrowForAll,
-                                    log: log);
+                                    auditedBlock: log);
 
                             // The converted value may come back in either Id or FolderId; Id is
                             // checked first.
@@ -306,7 +307,7 @@ namespace Evtalor.ExchangeWebServices
                                 .Validate<ConvertIdResponse>(
                                     service: service,
                                     action: InvalidResponseAction.ThrowForAll,
-                                    log: log);
+                                    auditedBlock: log);
 
                             // The entry id comes back as base64 and is re-encoded as hex so it
                             // matches the format GetFolderIdFromEntryId accepts.

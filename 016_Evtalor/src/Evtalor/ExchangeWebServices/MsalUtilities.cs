@@ -110,7 +110,7 @@ namespace Evtalor.ExchangeWebServices
                 // recognised as one; every other type is used exactly as given.
                 if (type == EWSSettingsType.Generic || type == EWSSettingsType.Unknown)
                 {
-                    if (Office365Settings.IsOffice365URL(url))
+                    if (Office365Settings.IsOffice365URL(url, false))
                     {
                         type = EWSSettingsType.Office365;
                         typeName = EnumFormat.ToEnglishName(type);

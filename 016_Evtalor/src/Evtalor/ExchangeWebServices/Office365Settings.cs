@@ -11,10 +11,11 @@ using Evtalor.ExchangeWebServices.Enumerations;
 using Evtalor.ExchangeWebServices.Exceptions;
 using Evtalor.ExchangeWebServices.Operations;
 using Evtalor.MSAL;
+using Evtalor.MSAL.Enumerations;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.RuntimeSupport.ActiveDirectory.Enumerations;
-using Evtalor.RuntimeSupport.Dns;
+using Evtalor.Common.Dns;
 using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.RuntimeSupport.Operations;
 
@@ -934,7 +935,7 @@ public static EWSServer BuildServer(string emailAddress, ICredentials credential
                     // 3) Is there any MX records pointing to Office 365 for the domain (or a subset if the domain name has more than two labels)?
                     if (!isOffice365)
                     {
-                        MxRecordCollection mxRecords = DnsClient.Default.LookupMxRecords(address.Host, true, false, true, true);
+                        MxRecordCollection mxRecords = Common.Dns.DnsClient.Default.LookupMxRecords(address.Host, true, false, true, true);
 
                         if (mxRecords != null)
                         {
@@ -955,7 +956,7 @@ public static EWSServer BuildServer(string emailAddress, ICredentials credential
                     if (!isOffice365)
                     {
                         string hostName = "evtalor.usemx." + address.Host;
-                        TxtRecordCollection records = DnsClient.Default.LookupTxtRecords(hostName, false, false, true, true);
+                        TxtRecordCollection records = Common.Dns.DnsClient.Default.LookupTxtRecords(hostName, false, false, true, true);
 
                         if (records != null)
                         {

@@ -333,13 +333,13 @@ namespace Evtalor.ExchangeWebServices {
         internal void SerialiseTo(XmlWriter writer, string elementName, bool omitCredentials) {
             writer.WriteStartElement(elementName);
             writer.WriteAttributeString(Constants.XML_ATTRIBUTE_NAME_SOURCE_TYPE, this.SourceType);
-            writer.WriteElementString(Constants.XML_ELEMENT_NAME_AUTODISCOVER_URL, this.AutodiscoverUrl, omitEmptyValues: true);
-            writer.WriteElementString(Constants.XML_ELEMENT_NAME_INTERNAL_URL, this.InternalUrl, omitEmptyValues: true);
-            writer.WriteElementString(Constants.XML_ELEMENT_NAME_EXTERNAL_URL, this.ExternalUrl, omitEmptyValues: true);
-            writer.WriteElementString(Constants.XML_ELEMENT_NAME_GENERIC_URL, this.GenericUrl, omitEmptyValues: true);
-            writer.WriteElementString(Constants.XML_ELEMENT_NAME_MAILBOX_VERSION, this.MailboxVersion, omitEmptyValues: true);
-            writer.WriteElementString(Constants.XML_ELEMENT_NAME_CAS_VERSION, this.CASVersion, omitEmptyValues: true);
-            writer.WriteElementString(Constants.XML_ELEMENT_NAME_GENERIC_VERSION, this.GenericVersion, omitEmptyValues: true);
+            writer.WriteElementString(Constants.XML_ELEMENT_NAME_AUTODISCOVER_URL, this.AutodiscoverUrl, omitIfNullOrEmpty: true);
+            writer.WriteElementString(Constants.XML_ELEMENT_NAME_INTERNAL_URL, this.InternalUrl, omitIfNullOrEmpty: true);
+            writer.WriteElementString(Constants.XML_ELEMENT_NAME_EXTERNAL_URL, this.ExternalUrl, omitIfNullOrEmpty: true);
+            writer.WriteElementString(Constants.XML_ELEMENT_NAME_GENERIC_URL, this.GenericUrl, omitIfNullOrEmpty: true);
+            writer.WriteElementString(Constants.XML_ELEMENT_NAME_MAILBOX_VERSION, this.MailboxVersion, omitIfNullOrEmpty: true);
+            writer.WriteElementString(Constants.XML_ELEMENT_NAME_CAS_VERSION, this.CASVersion, omitIfNullOrEmpty: true);
+            writer.WriteElementString(Constants.XML_ELEMENT_NAME_GENERIC_VERSION, this.GenericVersion, omitIfNullOrEmpty: true);
             this.Identity?.Serialise(writer, Constants.XML_ELEMENT_NAME_IDENTITY);
             if (!omitCredentials) {
                 // The OAuth marker becomes a boolean element, which Deserialise turns back into

@@ -1,3 +1,4 @@
+using System;
 using Independentsoft.Exchange;
 using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.RuntimeSupport.ActiveDirectory.Enumerations;

@@ -1,3 +1,5 @@
+using System;
+using System.Net;
 using System.Text;
 
 using Independentsoft.Exchange;
@@ -8,7 +10,7 @@ using System.Diagnostics.CodeAnalysis;
 namespace Independentsoft.Exchange
    {
    /// <summary />
-   public static class ServiceExtensions
+   public static partial class ServiceExtensions
       {
       /// <summary>
       /// Reports options related to connecting to the specified Exchange web service end-point.  Provided to facilitate debugging.

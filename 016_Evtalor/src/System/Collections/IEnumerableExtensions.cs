@@ -8,10 +8,10 @@ using Independentsoft.Exchange;
 namespace System.Collections
    {
    /// <summary />
-   public static class IEnumerableExtensions
+   public static partial class IEnumerableExtensions
       {
       /// <summary />
-      internal static void ReportTo( this IEnumerable users, AuditedBlock auditedBlock, string verb, bool reportPermissions )
+      internal static void ReportTo( this IEnumerable users, AuditedBlock auditedBlock, string verb, bool reportPermissions = true )
          {
          // Only List<DelegateUser> and List<UserId> are accepted. A null collection falls through
          // with a count of zero and is reported as having no delegates.

@@ -6,7 +6,7 @@ using Rebex.Net;
 
 namespace System.Net
    {
-   internal static class WebResponseExtensions
+   public static partial class WebResponseExtensions
       {
       /// <summary>
       /// Reads the status code from either a Rebex or a framework HTTP response; any other response

@@ -3,7 +3,7 @@ using Evtalor.RuntimeSupport;
 
 namespace Evtalor.Common;
 
-public static class OperationBaseExtensions
+public static partial class OperationBaseExtensions
 {
     public static OperationBase TcpIp(this OperationBase operation, ReportLogLevel level, string msg)
     {

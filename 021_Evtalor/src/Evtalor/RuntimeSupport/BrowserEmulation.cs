@@ -9,6 +9,7 @@
 using System;
 using Microsoft.Win32;
 using Evtalor.Common;
+using Evtalor.Common.Singleton;
 
 namespace Evtalor.RuntimeSupport
 {

@@ -103,7 +103,7 @@ namespace Evtalor.RuntimeSupport
                     // The handler disposes only after notifying the manager. IsDisposed then lets
                     // CleanupConnectedClients drop it even when the notification skipped removal
                     // during a forced close.
-                    DisposeWithoutException();
+                    this.DisposeWithoutException();
                 }
             }
         }

@@ -88,7 +88,7 @@ namespace Evtalor.RuntimeSupport
     /// </summary>
     public static string GetProgressMessage(int objectsProcessed, int totalObjects)
     {
-      return $"{Evtalor.Common.SystemExtensions.FormatInEnglish(objectsProcessed)} of {Evtalor.Common.SystemExtensions.FormatInEnglish(totalObjects)}";
+      return $"{System.Int32Extensions.FormatInEnglish(objectsProcessed)} of {System.Int32Extensions.FormatInEnglish(totalObjects)}";
     }
   }
 }

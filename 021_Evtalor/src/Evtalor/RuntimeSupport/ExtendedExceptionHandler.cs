@@ -1,4 +1,5 @@
 using System;
+using Evtalor.Common.Singleton;
 using Evtalor.ExceptionHandling;
 using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.RuntimeSupport.Operations;

@@ -69,7 +69,7 @@ namespace Evtalor.RuntimeSupport
 
                     // Dns.GetHostAddresses blocks while resolving and throws when the lookup
                     // fails; that exception is not caught here.
-                    IPAddress[] ipAddresses = Dns.GetHostAddresses(HostName);
+                    IPAddress[] ipAddresses = System.Net.Dns.GetHostAddresses(HostName);
                     retVal.AddRange(ipAddresses);
 
                     if (retVal.Count == 1)

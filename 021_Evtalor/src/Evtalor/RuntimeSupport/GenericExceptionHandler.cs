@@ -9,6 +9,7 @@ namespace Evtalor.RuntimeSupport
   using System.Collections.Generic;
   using System.Linq;
   using Evtalor.Common;
+  using Evtalor.ExceptionHandling;
   using Evtalor.RuntimeSupport.Exceptions;
 
   public class GenericExceptionHandler : IDisposableWithState

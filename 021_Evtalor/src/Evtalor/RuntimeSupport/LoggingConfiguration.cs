@@ -100,6 +100,12 @@ namespace Evtalor.RuntimeSupport
 
         protected LoggingConfiguration() : base() { }
 
+        public LoggingConfiguration(System.Nullable<bool> verboseLogging, System.Nullable<bool> rawDataLogging) : this()
+        {
+            this._verboseLogging = verboseLogging;
+            this._rawDataLogging = rawDataLogging;
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="LoggingConfiguration"/> class.
         /// </summary>
@@ -188,7 +194,7 @@ namespace Evtalor.RuntimeSupport
         /// <summary>
         /// Gets a value which indicates whether Raw Data Logging is enabled.
         /// </summary>
-        public System.Nullable<bool> RawDataLogging
+        public virtual System.Nullable<bool> RawDataLogging
         {
             get
             {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Collections.Generic;
 using NodaTime;
 using Serilog.Events;
 using Rebex;

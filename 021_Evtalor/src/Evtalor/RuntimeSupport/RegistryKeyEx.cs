@@ -5,6 +5,7 @@ using System.Security;
 using System.Security.AccessControl;
 using System.Text;
 using Evtalor.Common;
+using Evtalor.Common.Singleton;
 using Evtalor.RuntimeSupport.Operations;
 using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.RuntimeSupport.Exceptions;
@@ -353,7 +354,7 @@ namespace Evtalor.RuntimeSupport
             return null;
         }
 
-        public TDataType GetValue<TDataType>(string valueName, TDataType defaultIfMissing)
+        public TDataType GetValue<TDataType>(string valueName, TDataType defaultIfMissing = default)
         {
             var registryValue = GetValueEx(valueName);
 

@@ -19,6 +19,15 @@ namespace Evtalor.RuntimeSupport
         Error,
 
         /// <summary>Fatal error entries.</summary>
-        Fatal
+        Fatal,
+
+        /// <summary>Progress entries of a timed (long-running) task.</summary>
+        TimedEvent,
+
+        /// <summary>No level (a level with no counterpart).</summary>
+        None,
+
+        /// <summary>Verbose entries: the same as raw data entries.</summary>
+        Verbose = RawData
     }
 }

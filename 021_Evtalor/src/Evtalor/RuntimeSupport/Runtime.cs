@@ -1,5 +1,5 @@
 using Org.BouncyCastle.Crypto.Digests;
-using Evtalor.Common;
+using Evtalor.RuntimeSupport;
 using Evtalor.Common.Singleton;
 using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.RuntimeSupport.Operations;
@@ -15,7 +15,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Security.Principal;
 using System.Text;
 
-namespace Evtalor.RuntimeSupport
+namespace Evtalor.Common
 {
     /// <summary>
     /// Provides supporting methods around .NET runtime
@@ -226,7 +226,7 @@ namespace Evtalor.RuntimeSupport
         /// </summary>
         public static void WriteException(Exception ex, StringBuilder sb, bool includeApplicationAndOSDetails)
         {
-            ex.Write(sb);
+            ex.WriteTo(sb);
 
             if (includeApplicationAndOSDetails)
             {

@@ -11,6 +11,8 @@ namespace Evtalor.RuntimeSupport
   using System.IO;
   using System.Text;
   using Evtalor.Common;
+  using Evtalor.Common.Singleton;
+  using Evtalor.ExceptionHandling;
   using Evtalor.RuntimeSupport.Enumerations;
   using Evtalor.RuntimeSupport.Exceptions;
 

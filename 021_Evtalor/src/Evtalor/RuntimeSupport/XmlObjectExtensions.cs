@@ -10,7 +10,7 @@ namespace Evtalor.RuntimeSupport
   using System.Text;
   using System.Xml;
   using Evtalor.Common;
-  using Evtalor.Common.Cryptography;
+  using Evtalor.Cryptography;
   using Evtalor.RuntimeSupport.Enumerations;
 
   public static class XmlObjectExtensions

@@ -5,7 +5,7 @@ namespace System.Drawing;
 /// <summary>
 /// The Image extensions.
 /// </summary>
-public static class ImageExtensions
+public static partial class ImageExtensions
 {
     /// <summary>
     /// Converts the image to a byte array.

@@ -3,7 +3,7 @@ using Evtalor.Common;
 
 namespace System.Collections.Generic;
 
-public static class ICollectionExtensions
+public static partial class ICollectionExtensions
 {
     public static bool NotNullNorEmpty<T>([NotNullWhen(true)] this ICollection<T>? collection)
         => collection is { Count: > 0 };

@@ -4,7 +4,7 @@ using Evtalor.Common;
 
 namespace System.Collections.Generic;
 
-public static class IEnumerableExtensions
+public static partial class IEnumerableExtensions
 {
     /// <summary>
     ///  Batches the source sequence into sized buckets.

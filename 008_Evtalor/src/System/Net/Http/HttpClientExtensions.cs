@@ -6,7 +6,7 @@ namespace System.Net.Http;
 /// <summary>
 ///  The <see cref="HttpClientExtensions"/> class defines extension methods for the <see cref="HttpClient"/> class.
 /// </summary>
-public static class HttpClientExtensions
+public static partial class HttpClientExtensions
 {
     /// <summary>
     ///  Sets the timeout/duration notion in the current <see cref="HttpClient.Timeout">Timeout</see> property.

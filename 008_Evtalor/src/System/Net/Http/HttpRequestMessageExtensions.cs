@@ -2,7 +2,7 @@ using Evtalor.Common;
 
 namespace System.Net.Http;
 
-public static class HttpRequestMessageExtensions
+public static partial class HttpRequestMessageExtensions
 {
     public static HttpRequestMessage WithUserAgent(this HttpRequestMessage request, string? userAgent)
     {

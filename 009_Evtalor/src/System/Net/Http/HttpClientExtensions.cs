@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 
 namespace System.Net.Http;
 
-public static class HttpClientExtensions
+public static partial class HttpClientExtensions
 {
 	public static HttpResponseMessage Send(this HttpClient client, HttpRequestMessage request, CancellationToken cancellationToken)
 	{

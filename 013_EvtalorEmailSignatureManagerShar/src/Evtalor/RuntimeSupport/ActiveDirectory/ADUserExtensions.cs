@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace Evtalor.RuntimeSupport.ActiveDirectory
 {
-    public static class ADUserExtensions
+    public static partial class ADUserExtensions
     {
         /// <summary>
         /// Sorts users by primary SMTP address and sets user.Tag to Unknown, Individual or Shared.

@@ -144,7 +144,7 @@ namespace System.Collections.Generic
     /// <summary>
     /// Provides extensions for <see cref="ICollection{T}"/> items.
     /// </summary>
-    public static class ICollectionExtensions
+    public static partial class ICollectionExtensions
     {
         public static TemplateCollection ToCollection(this ICollection<Template> templates)
         {
@@ -231,7 +231,7 @@ namespace System.Collections.Generic
     /// <summary>
     /// Provides extensions for <see cref="IEnumerable{T}"/> items.
     /// </summary>
-    internal static class IEnumerableExtensions
+    public static partial class IEnumerableExtensions
     {
         /// <summary>
         /// Cancelled anywhere in the sequence wins outright. Otherwise, any failure plus any

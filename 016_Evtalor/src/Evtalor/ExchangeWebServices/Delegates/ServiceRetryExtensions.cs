@@ -177,7 +177,7 @@ namespace Evtalor.ExchangeWebServices.Delegates
 									// into an exception, so the catch below reports it as a
 									// calendar permission failure.
 									if( result == null ) throw new NullReferenceException( "The FolderPermissions.SetCalendarFolderPermissions() method returned null" );
-									if( result.Result != OperationResult.Success )
+									if( result.Result != EWSCallResult.Success )
 									{
 										string operationResultDescription = result.Result.ToEnglishName();
 										string error = String.Format( "The FolderPermissions.SetCalendarFolderPermissions() method returned a result of '{0}'", operationResultDescription );

@@ -10,6 +10,8 @@ namespace Evtalor.ExchangeWebServices.Enumerations
 		ImpersonationError,
 		ExceptionThrown,
 		Failure,
-		Cancelled
+		Cancelled,
+		PartialSuccess,
+		None = Success
 	}
 }

@@ -24,6 +24,9 @@ namespace Evtalor.ExchangeWebServices.Enumerations
 		Generic,
 
 		[SerialisableEnum("Unknown")]
-		Unknown
+		Unknown,
+
+		[SerialisableEnum("None")]
+		None
 	}
 }

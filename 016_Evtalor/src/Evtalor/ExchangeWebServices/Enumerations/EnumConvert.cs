@@ -2,7 +2,7 @@ using System;
 using Independentsoft.Exchange;
 using Independentsoft.Exchange.Autodiscover;
 using StandardFolder = Independentsoft.Exchange.StandardFolder;
-using ContainerClass = Evtalor.ExchangeWebServices.ContainerClass;
+using ContainerClass = Evtalor.ExchangeWebServices.Enumerations.ContainerClass;
 
 namespace Evtalor.ExchangeWebServices.Enumerations
 {
@@ -72,7 +72,7 @@ namespace Evtalor.ExchangeWebServices.Enumerations
         /// </summary>
         /// <param name="value">The string to convert</param>
         /// <returns>The ContainerClass obtained by parsing the string</returns>
-        public static ContainerClass ToContainerClass(string value)
+        public static ContainerClass ToContainerClass(this string value)
         {
             // A null or empty string gives Unknown, while any other string that is not listed
             // gives Other. Callers can use this to tell a missing class from an unrecognised one.

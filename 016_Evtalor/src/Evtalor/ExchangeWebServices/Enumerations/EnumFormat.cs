@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Independentsoft.Exchange.Autodiscover;
 using Evtalor.Common;
-using ContainerClass = Evtalor.ExchangeWebServices.ContainerClass;
+using ContainerClass = Evtalor.ExchangeWebServices.Enumerations.ContainerClass;
 
 namespace Evtalor.ExchangeWebServices.Enumerations
 {

@@ -11,7 +11,7 @@ namespace Evtalor.ExchangeWebServices.Enumerations
         /// These overloads turn enum values into ints so flags can be mixed with raw integer masks
         /// and checked the same way.
         /// </summary>
-        public static bool IsRightSet(AccessRights rights, AccessRights right)
+        public static bool IsRightSet(this AccessRights rights, AccessRights right)
         {
             return IsRightSet(Convert.ToInt32(rights), Convert.ToInt32(right));
         }

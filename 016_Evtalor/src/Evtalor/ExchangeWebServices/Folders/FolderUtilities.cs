@@ -153,7 +153,7 @@ namespace Evtalor.ExchangeWebServices.Folders
         if (folder.RemoveInvalidUserIdentifier(identifier))
         {
           FolderChange change = folder.BuildFolderChange(isOnPremises);
-          string name = identifier.GetDisplayName(preferMail: true);
+          string name = identifier.GetDisplayName(includeEmailAddress: true);
           block.WriteLine("Applying the permissions to the folder with invalid identifier '{0}' removed...", name);
           returnValue = service.UpdateFolderWithRetry(folder.Folder, change);
           if (returnValue.ResponseCode == ResponseCode.NoError)
@@ -181,7 +181,7 @@ namespace Evtalor.ExchangeWebServices.Folders
           string name, reason;
           if (identifier != null)
           {
-            name = identifier.GetDisplayName(preferMail: true);
+            name = identifier.GetDisplayName(includeEmailAddress: true);
             reason = $"Failed to remove invalid identifier '{name}' from the permissions to be applied to the folder";
             returnValue = new CustomFailureResponse(folder.Folder, reason, ResponseCode.ErrorInvalidUserInfo);
             block.WriteLine("ERROR: Unable to handle invalid user identifier '{0}' because it was not present in the permissions to be applied", name);
@@ -313,7 +313,7 @@ namespace Evtalor.ExchangeWebServices.Folders
     /// isPublicFolder is treated like a public folder.
     /// </summary>
     public static FindFoldersFlags BuildFindFolderFlags(
-      bool includeSubFolders = true, bool? isPublicFolder = null)
+      this bool includeSubFolders, bool? isPublicFolder = null)
     {
       FindFoldersFlags findFlags = FindFoldersFlags.None;
       if (includeSubFolders)

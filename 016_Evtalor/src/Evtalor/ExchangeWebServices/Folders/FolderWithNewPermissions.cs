@@ -10,7 +10,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 {
   public class FolderWithNewPermissions
   {
-    public FolderWithNewPermissions(Folder folder, IList<CalendarPermission> permissions, DefaultFolder type, bool isPublicFolder)
+    public FolderWithNewPermissions(Folder folder, IList<CalendarPermission> permissions, DefaultFolder type, bool isPublicFolder = false)
     {
       this.FolderToUpdate = folder;
       this.PermissionsToApply = permissions;

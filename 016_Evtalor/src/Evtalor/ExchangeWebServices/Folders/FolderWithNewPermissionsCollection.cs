@@ -74,7 +74,7 @@ namespace Evtalor.ExchangeWebServices.Folders
             catch (Exception error)
             {
               ApplicationLog.WriteFrameworkException(error, operation, ExceptionLogLevel.Error);
-              WebExceptionWrapper.FromException(error)?.WriteExtendedDetails(includeStackTrace: false);
+              WebExceptionWrapper.FromException(error)?.WriteExtendedDetails(rawDataLoggingOnly: false);
               exceptions.Add(error);
 
               // Move onto the next server if this one failed...

@@ -32,7 +32,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 			Error = null;
 		}
 
-		internal ModifiedFolder(Folder folder, DefaultFolder type, bool isPublicFolder, IList<CalendarPermission> permissionsToApply, Service service)
+		internal ModifiedFolder(Folder folder, DefaultFolder type, bool isPublicFolder, IList<CalendarPermission> permissionsToApply = null, Service service = null)
 		{
             using var block = new AuditedBlock(new EWSOperation($"{nameof(Folders)}.{nameof(ModifiedFolder)}::ctor", false));
 
@@ -360,7 +360,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 			{
 				retVal = permissions.Contains(permission);
 
-				if (!retVal && !permissions.IsEmpty())
+				if (!retVal && !permissions.IsNullOrEmpty())
 				{
 					foreach (CalendarPermission existingPermission in permissions)
 					{

@@ -203,7 +203,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 			{
 				// some consumers read a 'Role' rather than ReadItems/DeleteItems/EditItems/FolderOwner/FolderContact
 				// so write out our calculated level as a role
-				this.CalculateLevel(enterCustomRole: false);
+				this.CalculateLevel(ignoreFolderVisibleForFreeBusy: false);
 
 				string levelName = this.Level.ToEnglishName();
 				writer.WriteElementString(XML_ELEMENT_NAME_ROLE, levelName);
@@ -267,7 +267,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 			writer.SetFieldValue("PermissionIsFolderVisible", this.IsFolderVisible);
 			writer.SetFieldValue("PermissionReadItems", SerialiseReadAccess(this.ReadItems));
 
-			this.CalculateLevel(enterCustomRole: false);
+			this.CalculateLevel(ignoreFolderVisibleForFreeBusy: false);
 			string levelName = this.Level.ToEnglishName();
 			writer.SetFieldValue("PermissionLevel", levelName);
 		}
@@ -369,7 +369,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 
 			// The level is not stored in the XML, so it is derived once all fields are read; a
 			// Role element, if present, falls into the default case and is ignored.
-			item.CalculateLevel(enterCustomRole: false);
+			item.CalculateLevel(ignoreFolderVisibleForFreeBusy: false);
 			return item;
 		}
 
@@ -638,7 +638,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 				this.ReadItems = CalendarPermissionReadAccess.None;
 			}
 
-			this.CalculateLevel(enterCustomRole: false);
+			this.CalculateLevel(ignoreFolderVisibleForFreeBusy: false);
 		}
 		#endregion
 

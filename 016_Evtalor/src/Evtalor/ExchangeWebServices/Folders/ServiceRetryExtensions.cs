@@ -116,7 +116,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 
                         return responses;
                     }
-                    else if (isSetPermissions && e.ResponseCode.ParseResponseCode() == ResponseCode.ErrorFolderNotFound)      //-V3105 ('XmlMessage' used after it was assigned)
+                    else if (isSetPermissions && EnumUtil.ParseResponseCode(e.ResponseCode) == ResponseCode.ErrorFolderNotFound)      //-V3105 ('XmlMessage' used after it was assigned)
                     {
                         //
                         // EXC-16435 Workaround: ErrorFolderNotFound error in the response for all EWS on-premise environment except for Exchange 2007.

@@ -8,17 +8,22 @@ namespace Evtalor.ExchangeWebServices.Operations
 	/// </summary>
 	public class EWSOperation : LegacyOperationBase
 	{
-		internal EWSOperation(string methodName, bool recordEntryAndExit)
+		internal EWSOperation(string methodName, bool recordEntryAndExit = true)
 			: base("Evtalor.ExchangeWebServices." + methodName + "()")
 		{
 			mRecordEntryAndExit = recordEntryAndExit;
+		}
+
+		internal EWSOperation(bool needAtom, string name)
+			: this(name, needAtom)
+		{
 		}
 
 
 		/// <summary>
 		/// Raw data is always logged for these operations.
 		/// </summary>
-		protected override bool ForceRawDataLogging
+		protected internal override bool ForceRawDataLogging
 		{
 			get
 			{
@@ -27,7 +32,7 @@ namespace Evtalor.ExchangeWebServices.Operations
 		}
 
 
-		protected override bool ForceRecordMethodEntryExit
+		protected internal override bool ForceRecordMethodEntryExit
 		{
 			get
 			{

@@ -1,6 +1,6 @@
 using Independentsoft.Exchange;
 
-using Evtalor.ExchangeWebServices.EWSUtilities;
+using static Evtalor.ExchangeWebServices.EWSUtilities;
 using Evtalor.ExchangeWebServices.Exceptions;
 
 namespace Evtalor.ExchangeWebServices.OutOfOffice

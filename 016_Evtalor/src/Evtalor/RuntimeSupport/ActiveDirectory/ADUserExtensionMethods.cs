@@ -4,6 +4,7 @@ using Evtalor.RuntimeSupport.Enumerations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Evtalor.ExchangeWebServices;
 using Evtalor.ExchangeWebServices.Enumerations;
 using Evtalor.ExchangeWebServices.Operations;
@@ -13,7 +14,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory {
   /// <summary>
   ///   Extension methods for ADUser.
   /// </summary>
-  public static class ADUserExtensions {
+  public static partial class ADUserExtensions {
 
     /// <summary>
     ///   Get a collection of Exchange WebServices server available to a user in the specified environment.
@@ -326,7 +327,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory {
               // clears the fixed URLs and disables the SCP lookup, so the nested call goes
               // straight to address-based autodiscover and cannot run the SCP search a second
               // time.
-              EWSSettingsBase clone = settings.Clone();
+              EWSSettingsBase clone = settings.Clone<EWSSettingsBase>();
 
               clone.AutodiscoverUrl = null;
               clone.FixedEwsUrl = null;

@@ -1,4 +1,5 @@
 using Evtalor.Common;
+using Evtalor.Common.Dns;
 using System;
 using System.Linq;
 using System.Net;

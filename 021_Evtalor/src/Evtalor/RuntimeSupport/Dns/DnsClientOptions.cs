@@ -18,6 +18,7 @@ namespace Evtalor.RuntimeSupport.Dns
 
         internal bool UseCache { get; set; }
         internal bool UseGoogleServers { get; set; }
+        internal IPEndPoint[] Servers { get; set; }
 
         /// <summary>
         /// Indicates that DNS requests can be cached.
@@ -56,9 +57,20 @@ namespace Evtalor.RuntimeSupport.Dns
         /// Indicates that DNS requests should be sent to the default DNS servers, i.e. servers specified by the computer's IP configuration.
         /// </summary>
         /// <returns>The <see cref="DnsClientOptions"/>.</returns>
+        /// <summary>
+        /// Indicates that DNS requests go to the specified servers (address and port).
+        /// </summary>
+        public DnsClientOptions WithServers(params IPEndPoint[] servers)
+        {
+            Servers = servers;
+
+            return this;
+        }
+
         public DnsClientOptions WithDefaultServers()
         {
             UseGoogleServers = false;
+            Servers = null;
 
             return this;
         }
@@ -67,7 +79,11 @@ namespace Evtalor.RuntimeSupport.Dns
         {
             global::DnsClient.LookupClientOptions lookupClientOptions = null;
 
-            if (UseGoogleServers)
+            if (Servers != null && Servers.Length > 0)
+            {
+                lookupClientOptions = new global::DnsClient.LookupClientOptions(Servers);
+            }
+            else if (UseGoogleServers)
             {
                 lookupClientOptions = new global::DnsClient.LookupClientOptions(new IPAddress[] { GooglePrimaryDnsServer, GoogleSecondaryDnsServer });
             }

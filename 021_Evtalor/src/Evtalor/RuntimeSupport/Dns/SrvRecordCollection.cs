@@ -4,6 +4,8 @@ using System.Xml;
 
 namespace Evtalor.RuntimeSupport.Dns
 {
+    using Evtalor.Common.Dns;
+
     public class SrvRecordCollection : DnsRecordCollectionBase<SrvRecord>
     {
         internal const string XML_ELEMENT_NAME_ROOT = "ServiceRecords";

@@ -5,6 +5,15 @@ namespace Evtalor.RuntimeSupport.Enumerations
     {
         AnyValue = 0,
         ValueIsTrue = 1,
-        ValueIsFalse = 2
+        ValueIsFalse = 2,
+
+        // Other names callers use for the same values.
+        Always = AnyValue,
+        True = ValueIsTrue,
+        TrueOnly = ValueIsTrue,
+        IsTrue = ValueIsTrue,
+        ValueTrue = ValueIsTrue,
+        IsNonDefault = ValueIsTrue,
+        IsFalse = ValueIsFalse
     }
 }

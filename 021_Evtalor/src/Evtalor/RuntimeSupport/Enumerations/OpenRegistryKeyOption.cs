@@ -10,6 +10,11 @@ namespace Evtalor.RuntimeSupport.Enumerations
         Use32BitView,
 
         /// <summary>The sub key is opened using the 64-bit view.</summary>
-        Use64BitView
+        Use64BitView,
+
+        // Other names callers use for the same values.
+        ReadOnly = None,
+        Read32Bit = Use32BitView,
+        Read64Bit = Use64BitView
     }
 }

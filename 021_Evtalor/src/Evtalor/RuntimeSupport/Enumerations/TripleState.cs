@@ -18,6 +18,22 @@ namespace Evtalor.RuntimeSupport.Enumerations
 
         /// <summary>Represents the <c>Always use defaults</c> case.</summary>
         [SerialisableEnum("Unknown")]
-        Unknown = 0
+        Unknown = 0,
+
+        // Other names callers use for the same three values.
+        [SerialisableEnum("True", "true")] Yes = True,
+        [SerialisableEnum("True", "true")] On = True,
+        [SerialisableEnum("True", "true")] SuccessOrTrue = True,
+        [SerialisableEnum("False", "false")] No = False,
+        [SerialisableEnum("False", "false")] Off = False,
+        [SerialisableEnum("False", "false")] FailureOrFalse = False,
+        [SerialisableEnum("Unknown")] Unset = Unknown,
+        [SerialisableEnum("Unknown")] Undefined = Unknown,
+        [SerialisableEnum("Unknown")] None = Unknown,
+        [SerialisableEnum("Unknown")] Error = Unknown,
+        [SerialisableEnum("Unknown")] NotSet = Unknown,
+        [SerialisableEnum("Unknown")] NotTested = Unknown,
+        [SerialisableEnum("Unknown")] Undetermined = Unknown,
+        [SerialisableEnum("Unknown")] UseDefault = Unknown
     }
 }

@@ -7,6 +7,7 @@ namespace Evtalor.RuntimeSupport.Enumerations
     public enum UserAccountControlFlags
     {
         Unknown                                     = 0,
+        None                                        = Unknown,
         ADS_UF_SCRIPT                               = 1,                        // 0x1
         ADS_UF_ACCOUNTDISABLE                       = 2,                        // 0x2
         ADS_UF_HOMEDIR_REQUIRED                     = 8,                        // 0x8;

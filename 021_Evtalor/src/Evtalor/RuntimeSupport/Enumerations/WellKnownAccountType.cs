@@ -50,6 +50,15 @@ namespace Evtalor.RuntimeSupport.Enumerations
         Normal,
 
         /// <summary>The type is unknown.</summary>
-        Unknown = 0
+        Unknown = 0,
+
+        // Other names callers use for the same accounts.
+        KeyDistributionCenter = krbtgt,
+        GpoCreatorOwners = GroupPolicyCreatorOwners,
+        RasAndIasServers = RASAndIASServers,
+        NotWellKnown = Normal,
+
+        /// <summary>A group local to a computer (not a domain account).</summary>
+        LocalComputerGroup
     }
 }

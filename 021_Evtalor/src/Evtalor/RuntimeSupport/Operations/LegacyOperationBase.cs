@@ -1,9 +1,10 @@
 using System.Xml;
+using Evtalor.ExceptionHandling;
 
 namespace Evtalor.RuntimeSupport.Operations
 {
 	/// <summary>Acts as a base class for audit operation used in legacy code.</summary>
-	public abstract class LegacyOperationBase
+	public abstract class LegacyOperationBase : IHandlingOperation
 	{
 		/// <summary>The name of the root element for serialising (internal) representations of instances of this class.</summary>
 		internal const string XML_ELEMENT_NAME_ROOT = "Operation";
@@ -38,6 +39,8 @@ namespace Evtalor.RuntimeSupport.Operations
 			get;
 			protected set;
 		}
+
+		string IHandlingOperation.Name => MethodName;
 
 		/// <summary>A value indicating whether the operation must force raw-data logging.</summary>
         /// <remarks>The default implementation returns <c>false</c>. Overriding classes which need to force raw-data logging can

@@ -8,7 +8,7 @@ using NodaTime;
 
 namespace System.Net.Http
 {
-    public static class HttpRequestMessageExtensions
+    public static partial class HttpRequestMessageExtensions
     {
         internal static async Task<HttpRequest> ToHttpRequestAsync(
             this HttpRequestMessage request,

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.DirectoryServices;
 using System.Security.AccessControl;

@@ -137,7 +137,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
         /// <param name="domain">The <see cref="Domain"/> or 
         /// <see cref="Forest"/> that this object was loaded from or <c>null</c> to use the 
         /// default search configuration for the environment.</param>
-        protected ADDomainObjectBase(Guid identifier, DomainInfo domain)
+        protected ADDomainObjectBase(Guid identifier, DomainInfo domain = null)
             : base(identifier, domain)
         {
         }
@@ -151,7 +151,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
         /// <param name="domain">The <see cref="Domain"/> or 
         /// <see cref="Forest"/> that this object was loaded from or <c>null</c> to use the 
         /// default search configuration for the environment.</param>
-        protected internal ADDomainObjectBase(DirectoryEntry entry, DomainInfo domain)
+        protected internal ADDomainObjectBase(DirectoryEntry entry, DomainInfo domain = null)
             : base(entry, domain)
         {
         }
@@ -168,7 +168,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
         /// <param name="domain">The <see cref="Domain"/> or 
         /// <see cref="Forest"/> that this object was loaded from or <c>null</c> to use the 
         /// default search configuration for the environment.</param>
-        protected internal ADDomainObjectBase(SearchResult result, string[] loadedProperties, DomainInfo domain)
+        protected internal ADDomainObjectBase(SearchResult result, string[] loadedProperties, DomainInfo domain = null)
             : base(result, loadedProperties, domain)
         {
         }

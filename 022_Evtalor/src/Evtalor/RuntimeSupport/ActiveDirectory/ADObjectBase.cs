@@ -21,7 +21,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 		/// <param name="domain">
 		/// The domain of the object (optional).
 		/// </param>
-		protected ADObjectBase(Guid identifier, DomainInfo domain)
+		protected ADObjectBase(Guid identifier, DomainInfo domain = null)
 		{
 			Identifier = identifier;
 			SetDomainName(domain);
@@ -38,7 +38,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 		/// <param name="domain">
 		/// The domain of the object (optional).
 		/// </param>
-		protected ADObjectBase(DirectoryEntry entry, DomainInfo domain)
+		protected ADObjectBase(DirectoryEntry entry, DomainInfo domain = null)
 			: this(entry.Guid, domain)
 		{
 			// Derived-class properties are filled from the entry before the domain name is set, so
@@ -64,7 +64,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 		/// <param name="domain">
 		/// The domain of the object (optional).
 		/// </param>
-		protected ADObjectBase(SearchResult result, string[] loadedProperties, DomainInfo domain)
+		protected ADObjectBase(SearchResult result, string[] loadedProperties = null, DomainInfo domain = null)
 		{
 			var guidBytes = result.GetPropertyValue<byte[]>("objectGUID");
 

@@ -570,7 +570,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 			writer.WriteElementString( Constants.XML_ELEMENT_NAME_USE_SSL, this.UseSSL, default( BooleanSerialisationMode ), OnlyWriteBooleanWhen.True );
             // An empty CustomRoot is still written as an element. Reading it back goes through the
             // setter and gives null again.
-            writer.WriteElementString( Constants.XML_ELEMENT_NAME_CUSTOM_ROOT, this.CustomRoot, allowEmpty: true );
+            writer.WriteElementString( Constants.XML_ELEMENT_NAME_CUSTOM_ROOT, this.CustomRoot, omitIfNullOrEmpty: false );
 
 			writer.WriteEndElement();
 		}

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Security.Principal;
 using Evtalor.Common;
 using Evtalor.RuntimeSupport.ActiveDirectory.Attributes;
+using Evtalor.RuntimeSupport.ActiveDirectory.Constants;
 using Evtalor.RuntimeSupport.ActiveDirectory.Enumerations;
 using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.RuntimeSupport.Operations;
@@ -1167,7 +1168,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                         string FilterTerm = ActiveDirectoryUtilities.EscapeLdapFilterTerm(this.DistinguishedName);
 
                         // Join the two filters so that only objects that match both will be returned
-                        string Filter = "(&(" + list.DDLFilter + ")(distinguishedName=" + FilterTerm + "))";
+                        string Filter = "(&" + list.DDLFilter + "(distinguishedName=" + FilterTerm + "))";
 
                         // The search is rooted at the list's base DN, so a user outside that
                         // subtree is reported as False even when the filter alone would match.
@@ -1219,7 +1220,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     string FilterTerm = ActiveDirectoryUtilities.EscapeLdapFilterTerm(this.DistinguishedName);
 
                     // Join the two filters so that only objects that match both will be returned
-                    string Filter = "(&(" + group.Query + ")(distinguishedName=" + FilterTerm + "))";
+                    string Filter = "(&" + group.Query + "(distinguishedName=" + FilterTerm + "))";
 
                     // The group's own search configuration decides where the query runs, so
                     // membership is judged in the same scope the group itself uses.
@@ -1610,7 +1611,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
             {
                 // Environment.UserName carries no domain part. The domain is supplied separately
                 // from the current user's domain name.
-                string CurrentUserFilter = ActiveDirectoryUtilities.BuildFilterFromName(Environment.UserName);
+                string CurrentUserFilter = ActiveDirectoryUtilities.BuildFilterFromName(Environment.UserName, DomainObjectDetails.ObjectType.User);
                 string CurrentUserDomain = ActiveDirectoryUtilities.CurrentUserDomainName;
                 ADSearchConfiguration Config = ADSearchConfiguration.LDAP;
 
@@ -2073,7 +2074,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
         /// <summary>
         /// Gets a collection of users using the specified filters to restrict the search.
         /// </summary>
-        public static ADUserCollection GetUsers(ADSearchConfiguration searchConfiguration, string filter, ADFilteringConfiguration filterConfiguration, int limit, bool corePropertiesOnly)
+        public static ADUserCollection GetUsers(ADSearchConfiguration searchConfiguration, string filter, ADFilteringConfiguration filterConfiguration, int limit = 0, bool corePropertiesOnly = false)
         {
             // If a raw filter was specified, use it to narrow the search...
             if (!System.StringExtensions.IsNullOrWhiteSpace(filter))

@@ -11,14 +11,19 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
         private readonly bool _writeOutputCacheOnDisposal = false;
         private readonly bool _recordEntryExit = true;
 
-        internal ActiveDirectoryOperation(string methodName, bool recordEntryExit, bool writeOutputCacheOnDisposal = false)
+        private readonly bool _needsPassOverride = false;
+        private readonly bool _traceErrorsInProduction = false;
+
+        internal ActiveDirectoryOperation(string methodName, bool recordEntryExit = true, bool writeOutputCacheOnDisposal = false, bool needsPassOverride = false, bool traceErrorsInProduction = false)
             : base(string.Concat("Evtalor.RuntimeSupport.ActiveDirectory.", methodName, "()"))
         {
             _recordEntryExit = recordEntryExit;
             _writeOutputCacheOnDisposal = writeOutputCacheOnDisposal;
+            _needsPassOverride = needsPassOverride;
+            _traceErrorsInProduction = traceErrorsInProduction;
         }
 
-        protected override bool ForceRawDataLogging
+        protected internal override bool ForceRawDataLogging
         {
             get
             {
@@ -28,7 +33,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
             }
         }
 
-        protected override bool ForceRecordMethodEntryExit
+        protected internal override bool ForceRecordMethodEntryExit
         {
             get
             {
@@ -36,7 +41,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
             }
         }
 
-        protected override bool ForceWriteOutputCacheOnDisposal
+        protected internal override bool ForceWriteOutputCacheOnDisposal
         {
             get
             {

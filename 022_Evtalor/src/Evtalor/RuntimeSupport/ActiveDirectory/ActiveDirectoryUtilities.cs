@@ -109,7 +109,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                                                             ADFilteringConfiguration filterConfiguration,
                                                             int limit,
                                                             bool corePropertiesOnly,
-                                                            ProgressTracker progress)
+                                                            ProgressTracker progress = null)
         {
             // Apply default configuration
             var actualConfig = searchConfiguration ?? ADSearchConfiguration.LDAP;
@@ -240,7 +240,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     {
 
                         // A limit of 0 means no cap, as the result messages below show.
-                        using (var results = searcher.FindAllWithRetry(limit: limit, defaultConfig: searchConfiguration))
+                        using (var results = searcher.FindAllWithRetry(limit: limit, config: searchConfiguration))
                         {
 
                             if (results != null)
@@ -248,8 +248,8 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
                                 returnValue = new ADUserCollection(results: results,
                                                                    filterConfiguration: filterConfiguration,
-                                                                   pullParentAndGroupMembershipInformation: pullParentAndGroupMembershipInformation,
-                                                                   propertiesLoaded: propertiesToLoad,
+                                                                   fullyPopulated: pullParentAndGroupMembershipInformation,
+                                                                   loadedProperties: propertiesToLoad,
                                                                    progress: progress,
                                                                    auditedBlock: auditor);
 
@@ -448,7 +448,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                                                               ADFilteringConfiguration filterConfiguration,
                                                               int limit,
                                                               bool corePropertiesOnly,
-                                                              ProgressTracker progress)
+                                                              ProgressTracker progress = null)
         {
             // Apply default configuration
             var actualConfig = searchConfiguration ?? ADSearchConfiguration.LDAP;
@@ -560,7 +560,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     {
 
                         // A limit of 0 means no cap.
-                        using (var results = searcher.FindAllWithRetry(limit: limit, defaultConfig: searchConfiguration))
+                        using (var results = searcher.FindAllWithRetry(limit: limit, config: searchConfiguration))
                         {
 
                             if (results != null)
@@ -568,8 +568,8 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
                                 returnValue = new ADGroupCollection(results: results,
                                                                     filterConfiguration: filterConfiguration,
-                                                                    pullParentAndGroupMembershipInformation: pullParentAndGroupMembershipInformation,
-                                                                    propertiesLoaded: propertiesToLoad,
+                                                                    fullyPopulated: pullParentAndGroupMembershipInformation,
+                                                                    loadedProperties: propertiesToLoad,
                                                                     progress: progress,
                                                                     auditedBlock: auditor);
 
@@ -889,7 +889,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     using (var searcher = new DirectorySearcher(searchRoot: entry, filter: filter, propertiesToLoad: propertiesToLoad, scope: SearchScope.Subtree))
                     {
 
-                        using (var results = searcher.FindAllWithRetry(limit: limit, defaultConfig: searchConfiguration))
+                        using (var results = searcher.FindAllWithRetry(limit: limit, config: searchConfiguration))
                         {
 
                             if (results != null)
@@ -908,10 +908,10 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                                         // null and are skipped without being counted as errors.
                                         var domainObject = ADDomainObjectBase.GetObjectFromSearchResult(result: result,
                                                                                                         filterConfiguration: filterConfiguration,
-                                                                                                        pullParentAndGroupMembershipInformation: pullParentAndGroupMembershipInformation,
-                                                                                                        propertiesLoaded: propertiesToLoad,
+                                                                                                        fullyPopulated: pullParentAndGroupMembershipInformation,
+                                                                                                        loadedProperties: propertiesToLoad,
                                                                                                         progress: progress,
-                                                                                                        declareErrorObjects: false);
+                                                                                                        recordEntryExit: false);
                                         if (domainObject != null)
                                         {
                                             returnValue.Add(domainObject);
@@ -1162,15 +1162,15 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
                                 // A single LDAP search with all user and group properties, so the
                                 // object is fully populated.
-                                var result = searcher.FindOneWithRetry(defaultConfig: config);
+                                var result = searcher.FindOneWithRetry(config: config);
                                 if (result != null)
                                 {
                                     returnValue = ADDomainObjectBase.GetObjectFromSearchResult(result: result,
                                                                                                filterConfiguration: null, // No need to filter when looking for one, single object
-                                                                                               pullParentAndGroupMembershipInformation: true,
-                                                                                               propertiesLoaded: propertiesToLoad,
+                                                                                               fullyPopulated: true,
+                                                                                               loadedProperties: propertiesToLoad,
                                                                                                progress: null,
-                                                                                               declareErrorObjects: false);
+                                                                                               recordEntryExit: false);
                                 }
 
                             }
@@ -1395,7 +1395,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     using (var searcher = new DirectorySearcher(searchRoot: entry, filter: filter, propertiesToLoad: propertiesToLoad, scope: SearchScope.Subtree))
                     {
 
-                        using (var results = searcher.FindAllWithRetry(limit: limit, defaultConfig: searchConfiguration))
+                        using (var results = searcher.FindAllWithRetry(limit: limit, config: searchConfiguration))
                         {
 
                             if (results != null)
@@ -1607,7 +1607,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
             using (var auditor = new AuditedBlock(new ActiveDirectoryOperation("ActiveDirectoryUtilities.GetAddressListsFromFilterImplementation")))
             {
-                using (var entry = BuildEntry(path: config.GetRootPath(domainName: domainName, style: ADSearchConfiguration.ConvertDomainNameMode.ConvertToConfigurationNamingContext, auditedBlock: auditor)))
+                using (var entry = BuildEntry(path: config.GetRootPath(domainName: domainName, convertMode: ADSearchConfiguration.ConvertDomainNameMode.ConvertToConfigurationNamingContext, auditedBlock: auditor)))
                 {
 
                     // Query Active Directory
@@ -1618,7 +1618,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     using (var searcher = new DirectorySearcher(searchRoot: entry, filter: filter, propertiesToLoad: propertiesToLoad, scope: SearchScope.Subtree))
                     {
 
-                        using (var results = searcher.FindAllWithRetry(limit: limit, defaultConfig: config))
+                        using (var results = searcher.FindAllWithRetry(limit: limit, config: config))
                         {
 
                             // Don't need to look for a count on zero - if no results, the object will be null
@@ -1949,7 +1949,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                         {
                             // The result collection is disposed in finally, because it outlives
                             // this using block.
-                            results = searcher.FindAllWithRetry(limit: 0, defaultConfig: null);
+                            results = searcher.FindAllWithRetry(limit: 0, config: null);
 
                             if (results == null)
                             {
@@ -3290,19 +3290,19 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
         #region "Object - Specific" Methods
         /// <summary>
-        /// Builds an exact sAMAccountName filter for a user or group name. Other object types give
-        /// null.
+        /// Builds an exact sAMAccountName filter for a user, group or computer name (computer
+        /// accounts end in "$"). Other object types give null.
         /// </summary>
         public static string BuildFilterFromName(string objectName, DomainObjectDetails.ObjectType type)
         {
             // Escape the name
             var sAMAccountName = EscapeLdapFilterTerm(objectName);
 
-            if (type == DomainObjectDetails.ObjectType.User)
+            if (type == DomainObjectDetails.ObjectType.User || type == DomainObjectDetails.ObjectType.Group)
             {
                 return "(sAMAccountName=" + sAMAccountName + ")";
             }
-            else if (type == DomainObjectDetails.ObjectType.Group)
+            else if (type == DomainObjectDetails.ObjectType.Computer)
             {
                 return "(sAMAccountName=" + sAMAccountName.EnsureEndsWith("$") + ")";
             }
@@ -3333,12 +3333,12 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
                     if (returnValue == null)
                     {
-                        returnValue = ADUser.GetFromCache(distinguishedName: distinguishedName, auditedBlock: auditor);
+                        returnValue = ADUser.GetFromCache(distinguishedName: distinguishedName, reportTo: auditor);
                     }
 
                     if (returnValue == null)
                     {
-                        returnValue = ADGroup.GetFromCache(distinguishedName: distinguishedName, auditedBlock: auditor);
+                        returnValue = ADGroup.GetFromCache(distinguishedName: distinguishedName, reportTo: auditor);
                     }
 
                     if (returnValue == null)
@@ -3535,8 +3535,8 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                             {
                                 resultsLoaded++;
                                 var domainObject = ADDomainObjectBase.GetObjectFromSearchResult(result: result,
-                                                                                                pullParentAndGroupMembershipInformation: pullParentAndGroupMembershipInformation,
-                                                                                                propertiesLoaded: propertiesToLoad,
+                                                                                                fullyPopulated: pullParentAndGroupMembershipInformation,
+                                                                                                loadedProperties: propertiesToLoad,
                                                                                                 auditedBlock: auditor);
                                 if (domainObject != null)
                                 {

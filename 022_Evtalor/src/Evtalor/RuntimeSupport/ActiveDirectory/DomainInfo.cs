@@ -1,3 +1,4 @@
+using System;
 using System.DirectoryServices;
 using Microsoft.Win32;
 using Evtalor.RuntimeSupport;

@@ -1,4 +1,5 @@
 using Evtalor.RuntimeSupport.ActiveDirectory.Attributes;
+using System;
 using System.DirectoryServices;
 using System.Diagnostics;
 

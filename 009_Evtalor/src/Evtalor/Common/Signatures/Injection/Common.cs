@@ -8,6 +8,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
+using Evtalor.EmailSignatureManager.Shared.Models;
 using Newtonsoft.Json;
 
 namespace Evtalor.Common.Signatures.Injection;
@@ -200,6 +201,11 @@ public class PlainTextInjectionEngine : InjectionEngineBase
 	{
 	}
 
+	protected override string BuildContentToInject(InjectionOperation parentOperation)
+	{
+		return _options.Signature?.PlainText;
+	}
+
 	/// <summary>
 	/// Never throws past the guard: any exception inside becomes a result with ThrownException set.
 	/// </summary>
@@ -279,7 +285,7 @@ public class PlainTextInjectionEngine : InjectionEngineBase
 	}
 }
 [DebuggerDisplay("HtmlDirectReplacementMatcher: {Term} ({Term.Length:#,##0} characters)")]
-public class HtmlDirectReplacementMatcher
+public partial class HtmlDirectReplacementMatcher
 {
 	private readonly string _term;
 
@@ -434,6 +440,9 @@ public sealed class SignatureDefinition : ISignature
 		set;
 	}
 
+	[JsonIgnore]
+	public bool CanEmbedImages => Html != null && !ImagesToEmbed.IsNullOrEmpty();
+
 	public SignatureDefinition()
 	{
 	}
@@ -488,7 +497,7 @@ public class SignatureWithEmbeddedImages : ISignature
 		[MemberNotNullWhen(true, "Images")]
 		get
 		{
-			return !Images.IsNullOrEmpty();
+			return !Images.IsNullOrEmptyGeneric();
 		}
 	}
 
@@ -665,7 +674,12 @@ public enum InjectionMethod
 	[SerialisableEnum("ReplaceText", null, false)]
 	MatchAndReplaceText,
 	[SerialisableEnum("BestLocation", null, false)]
-	BestLocation
+	BestLocation,
+	/// <summary>
+	/// Names used by part 013 (older engine).
+	/// </summary>
+	Normal = MatchAndReplaceText,
+	Default = BestLocation
 }
 public interface IUserDefinedInjectionRule
 {
@@ -754,7 +768,12 @@ public enum BuildStandardRulesOptions
 	/// 0x3F is the union of every flag above.
 	/// </summary>
 	Signature365Default = 0x3F,
-	None = 0
+	None = 0,
+	/// <summary>
+	/// Names used by part 013 (older engine).
+	/// </summary>
+	Normal = DefaultStandardReplacement,
+	DirectReplacement = DefaultDirectReplacement
 }
 public partial class TextChecksumGenerator : IDisposableWithState, IDisposable
 {

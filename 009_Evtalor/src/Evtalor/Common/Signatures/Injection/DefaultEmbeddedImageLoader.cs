@@ -3,7 +3,7 @@ using System.Net.Http;
 
 namespace Evtalor.Common.Signatures.Injection;
 
-public class DefaultEmbeddedImageLoader : IEmbeddedImageLoader
+public partial class DefaultEmbeddedImageLoader : IEmbeddedImageLoader
 {
 	private readonly string _formattedIdentifier;
 	private readonly string? _userAgent;

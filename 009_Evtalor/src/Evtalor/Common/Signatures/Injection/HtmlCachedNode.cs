@@ -93,7 +93,7 @@ namespace Evtalor.Common.Signatures.Injection
 				string text = GetText();
 				if (!(text is null))
 				{
-					_decodedText = CoreHtmlUtilities.DecodeHtmlFragment(text, expandBreaksToNewLines: false, ensureFullyEncoded: false);
+					_decodedText = CoreHtmlUtilities.DecodeHtmlFragment(text, decodeNewLines: false);
 				}
 			}
 			return _decodedText;

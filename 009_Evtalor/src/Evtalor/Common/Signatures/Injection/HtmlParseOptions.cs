@@ -15,7 +15,7 @@ namespace Evtalor.Common.Signatures.Injection
         {
             // This is set in the constructor, so JSON that omits this key still leaves the value
             // at Normal.
-            BlockQuoteHandling = Signatures.BlockQuoteSeparatorHandling.Normal;
+            BlockQuoteHandling = BlockQuoteSeparatorHandling.Normal;
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using HtmlAgilityPack;
 
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 

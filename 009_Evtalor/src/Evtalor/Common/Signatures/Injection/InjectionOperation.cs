@@ -3,7 +3,6 @@
  * entry naming the signature and the matched rule, and uses HTML or plain-text wording depending
  * on ContentIsHtml.
  */
-using Evtalor.Common.Base.Contracts;
 
 namespace Evtalor.Common.Signatures.Injection
 {

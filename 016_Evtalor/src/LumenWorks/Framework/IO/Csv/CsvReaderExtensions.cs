@@ -13,7 +13,7 @@ using Evtalor.ExchangeWebServices;
 using Evtalor.ExchangeWebServices.Delegates;
 using Evtalor.ExchangeWebServices.Exceptions;
 using Evtalor.ExchangeWebServices.Folders;
-using Evtalor.ExchangeWebServices.ImportManager;
+using static Evtalor.ExchangeWebServices.ImportManager;
 using Evtalor.ExchangeWebServices.Enumerations;
 
 using Evtalor.ThirdParty.ClassLibraries.Csv;

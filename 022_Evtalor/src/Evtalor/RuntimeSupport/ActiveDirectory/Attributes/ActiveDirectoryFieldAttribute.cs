@@ -15,7 +15,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory.Attributes
         /// <summary>
         /// Initialises a new instance of the <see cref="ActiveDirectoryFieldAttribute"/> class.
         /// </summary>
-        internal ActiveDirectoryFieldAttribute(string displayName, string canonicalName, ActiveDirectory.Enumerations.ActiveDirectoryFieldFlags flags)
+        internal ActiveDirectoryFieldAttribute(string displayName, string canonicalName, ActiveDirectory.Enumerations.ActiveDirectoryFieldFlags flags = ActiveDirectoryFieldFlags.None)
         {
             this.DisplayName = displayName;
             this.CanonicalName = canonicalName;

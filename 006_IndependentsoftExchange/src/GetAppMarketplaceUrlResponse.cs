@@ -1,0 +1,55 @@
+/*
+ * Reads the reply of GetAppMarketplaceUrl from a stream: the status fields and the marketplace URL.
+ */
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
+namespace Independentsoft.Exchange
+{
+    public class GetAppMarketplaceUrlResponse : Response
+    {
+        private string appMarketplaceUrl;
+
+        internal GetAppMarketplaceUrlResponse(Stream stream)
+        {
+            XmlTextReader reader = new XmlTextReader(stream);
+            reader.DtdProcessing = DtdProcessing.Prohibit;
+
+            while (reader.Read())
+            {
+                // The ResponseClass attribute sits on the response message element.
+                if (reader.IsStartElement() && reader.NamespaceURI == "http://schemas.microsoft.com/exchange/services/2006/messages" && reader.GetAttribute("ResponseClass") != null)
+                {
+                    responseClass = EnumUtil.ParseResponseClass(reader.GetAttribute("ResponseClass"));
+                }
+
+                if (reader.IsStartElement("ServerVersionInfo", "http://schemas.microsoft.com/exchange/services/2006/types"))
+                {
+                    serverVersionInfo = new ServerVersionInfo(reader);
+                }
+                else if (reader.IsStartElement("MessageText", "http://schemas.microsoft.com/exchange/services/2006/messages"))
+                {
+                    message = reader.ReadString();
+                }
+                else if (reader.IsStartElement("ResponseCode", "http://schemas.microsoft.com/exchange/services/2006/messages"))
+                {
+                    responseCode = EnumUtil.ParseResponseCode(reader.ReadString());
+                }
+                else if (reader.IsStartElement("MessageXml", "http://schemas.microsoft.com/exchange/services/2006/messages"))
+                {
+                    xmlMessage = reader.ReadInnerXml();
+                }
+                else if (reader.IsStartElement("AppMarketplaceUrl", "http://schemas.microsoft.com/exchange/services/2006/messages"))
+                {
+                    appMarketplaceUrl = reader.ReadString();
+                }
+            }
+        }
+
+        public string AppMarketplaceUrl
+        {
+            get { return appMarketplaceUrl; }
+        }
+    }
+}

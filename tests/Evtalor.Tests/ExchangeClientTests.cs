@@ -1,0 +1,188 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Xml.Linq;
+using Evtalor.Stubs.Exchange;
+using Independentsoft.Exchange;
+using Independentsoft.Exchange.Autodiscover;
+using Xunit;
+
+namespace Evtalor.Tests
+{
+    /// <summary>
+    /// The EWS client library (part 006) against the Exchange stand-in (stubs/Exchange).
+    /// </summary>
+    public class ExchangeClientTests
+    {
+        private const string Owner = "owner@contoso.test";
+        private const string Helper = "helper@contoso.test";
+
+        private static Service Open(EwsServer server, string impersonated = Owner)
+        {
+            return new Service(server.Url, new NetworkCredential("admin", "secret"), "Evtalor tests")
+            {
+                RequestServerVersion = RequestServerVersion.Exchange2013,
+                ExchangeImpersonation = new Identity(impersonated)
+            };
+        }
+
+        private static EwsServer Start()
+        {
+            EwsServer server = new EwsServer();
+            server.AddMailbox(Owner);
+            server.AddMailbox(Helper);
+            return server;
+        }
+
+        [Fact]
+        public void GetFolder_WithImpersonation_ReturnsTheImpersonatedUsersInbox()
+        {
+            using (EwsServer server = Start())
+            {
+                Folder inbox = Open(server).GetFolder(new StandardFolderId(StandardFolder.Inbox), new FolderShape(ShapeType.Default));
+
+                Assert.Equal("Inbox", inbox.DisplayName);
+                Assert.Contains("<t:PrimarySmtpAddress>" + Owner + "</t:PrimarySmtpAddress>", server.Requests.Last());
+                Assert.Contains("Version=\"Exchange2013\"", server.Requests.Last());
+            }
+        }
+
+        [Fact]
+        public void FindFolder_ThenUpdateFolderPermissions_StoresThePermission()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                FindFolderResponse found = service.FindFolder(new StandardFolderId(StandardFolder.MailboxRoot), new FolderShape(ShapeType.Default),
+                    new IsEqualTo(FolderPropertyPath.DisplayName, "Calendar"), new IndexedPageView(), FolderQueryTraversal.Shallow);
+                Folder calendar = Assert.Single(found.Folders);
+
+                PermissionSet permissions = new PermissionSet();
+                permissions.Permissions.Add(new Permission { UserId = new UserId(Helper), Level = PermissionLevel.Editor });
+                service.UpdateFolder(new List<FolderChange> { new FolderChange(calendar.FolderId, new Property(FolderPropertyPath.PermissionSet, permissions)) });
+
+                Permission stored = Assert.Single(service.GetFolder(calendar.FolderId, new FolderShape(ShapeType.AllProperties)).PermissionSet.Permissions);
+                Assert.Equal(Helper, stored.UserId.PrimarySmtpAddress);
+                Assert.Equal(PermissionLevel.Editor, stored.Level);
+            }
+        }
+
+        [Fact]
+        public void GetItem_WithShapeAndCustomPropertyName_ReturnsTheExtendedProperty()
+        {
+            using (EwsServer server = Start())
+            {
+                EwsItem stored = server.AddItem(server.AddMailbox(Owner), "inbox", "Signature");
+                stored.ExtendedProperties.Add(new XElement(EwsServer.T + "ExtendedProperty",
+                    new XElement(EwsServer.T + "ExtendedFieldURI", new XAttribute("PropertySetId", "2842957e-8ed9-439b-99b5-f681924bd972"),
+                        new XAttribute("PropertyName", "RawJSON"), new XAttribute("PropertyType", "String")),
+                    new XElement(EwsServer.T + "Value", "{\"Name\":\"Sig\"}")));
+
+                ItemShape shape = new ItemShape(ShapeType.IdOnly);
+                CustomPropertyName rawJson = new CustomPropertyName("RawJSON", "2842957E-8ED9-439B-99B5-F681924BD972", MapiPropertyType.String);
+                shape.PropertyPaths.Add(rawJson);
+                Item item = Open(server).GetItem(new ItemId(stored.Id), shape);
+
+                Assert.Equal("Signature", item.Subject);
+                Assert.Equal("{\"Name\":\"Sig\"}", item.ExtendedProperties.Single(p => p.PropertyPath.IsEqual(rawJson)).Value);
+            }
+        }
+
+        [Fact]
+        public void SetOutOfOffice_ThenGetOutOfOffice_ReturnsTheNewSettings()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                OutOfOffice oof = new OutOfOffice(OutOfOfficeState.Enabled) { ExternalAudience = ExternalAudience.Known, InternalReply = new ReplyBody("Away") };
+                service.SetOutOfOffice(oof, Owner);
+
+                OutOfOfficeResponse read = service.GetOutOfOffice(Owner);
+
+                Assert.Equal(OutOfOfficeState.Enabled, read.OutOfOffice.State);
+                Assert.Equal(ExternalAudience.Known, read.OutOfOffice.ExternalAudience);
+                Assert.Equal("Away", read.OutOfOffice.InternalReply.Message);
+            }
+        }
+
+        [Fact]
+        public void Delegates_AddUpdateGetRemove_RoundTrip()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                Mailbox mailbox = new Mailbox(Owner);
+                DelegateUser helper = new DelegateUser(new UserId(Helper)) { CalendarFolderPermissionLevel = DelegateFolderPermissionLevel.Reviewer };
+                service.AddDelegate(mailbox, new List<DelegateUser> { helper }, DeliverMeetingRequests.DelegatesOnly);
+                helper.CalendarFolderPermissionLevel = DelegateFolderPermissionLevel.Editor;
+                helper.ViewPrivateItems = true;
+                service.UpdateDelegate(mailbox, new List<DelegateUser> { helper }, DeliverMeetingRequests.DelegatesOnly);
+
+                DelegateResponse read = service.GetDelegate(mailbox, true);
+
+                DelegateUser user = Assert.Single(read.DelegateUserResponses).DelegateUser;
+                Assert.Equal(Helper, user.UserId.PrimarySmtpAddress);
+                Assert.Equal(DelegateFolderPermissionLevel.Editor, user.CalendarFolderPermissionLevel);
+                Assert.Equal(DelegateFolderPermissionLevel.NotDefined, user.InboxFolderPermissionLevel);
+                Assert.True(user.ViewPrivateItems);
+                Assert.Equal(DeliverMeetingRequests.DelegatesOnly, read.DeliverMeetingRequests);
+
+                service.RemoveDelegate(mailbox, new List<UserId> { new UserId(Helper) });
+                Assert.Empty(service.GetDelegate(mailbox, true).DelegateUserResponses);
+            }
+        }
+
+        [Fact]
+        public void ConvertId_FromHexEntryIdToEwsId_ReturnsTheSameBytes()
+        {
+            using (EwsServer server = Start())
+            {
+                ConvertIdResponse response = Open(server).ConvertId(new AlternateId(IdFormat.HexEntryId, "0A0B0C", Owner), IdFormat.EwsId);
+
+                Assert.Equal(IdFormat.EwsId, response.AlternateId.Format);
+                Assert.Equal("CgsM", response.AlternateId.Id);
+            }
+        }
+
+        [Fact]
+        public void Autodiscover_GetUserSettings_ReturnsTheEwsUrl()
+        {
+            using (EwsServer server = Start())
+            {
+                AutodiscoverService autodiscover = new AutodiscoverService(server.AutodiscoverUrl, new NetworkCredential("admin", "secret"), "Evtalor tests");
+
+                GetUserSettingsResponse response = autodiscover.GetUserSettings(Owner, new List<UserSettingName> { UserSettingName.ExternalEwsUrl });
+
+                Assert.Equal(ErrorCode.NoError, response.ErrorCode);
+                Assert.Equal(server.Url, response.UserResponses[0].UserSettings[UserSettingName.ExternalEwsUrl].Value);
+            }
+        }
+
+        [Fact]
+        public void CreateUserConfiguration_ThatAlreadyExists_RaisesServiceRequestException()
+        {
+            // The error sits on the CreateUserConfigurationResponseMessage inside the response.
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                UserConfigurationName name = new UserConfigurationName("OWA.UserOptions", new StandardFolderId(StandardFolder.Inbox));
+                service.CreateUserConfiguration(new UserConfiguration(name));
+
+                ServiceRequestException e = Assert.Throws<ServiceRequestException>(() => service.CreateUserConfiguration(new UserConfiguration(name)));
+
+                Assert.Equal("ErrorItemSave", e.ResponseCode);
+            }
+        }
+
+        [Fact]
+        public void Request_ForAMailboxTheServerDoesNotHave_RaisesServiceRequestException()
+        {
+            using (EwsServer server = Start())
+            {
+                ServiceRequestException e = Assert.Throws<ServiceRequestException>(() => Open(server, "nobody@contoso.test").GetFolder(new StandardFolderId(StandardFolder.Inbox)));
+
+                Assert.Equal("ErrorNonExistentMailbox", e.ResponseCode);
+            }
+        }
+    }
+}

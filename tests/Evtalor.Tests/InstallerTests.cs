@@ -1,0 +1,226 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Threading;
+using System.Xml.Linq;
+using Evtalor.Common;
+using Evtalor.RuntimeSupport.CustomActions;
+using Microsoft.Deployment.WindowsInstaller;
+using Microsoft.Win32;
+using Xunit;
+using EsmActions = Evtalor.EmailSignatureManager.Installer.CustomActions;
+using S365AgentActions = Evtalor.Signature365.ExchangeAgent.Installer.CustomActions;
+using ConnectorActions = DatabaseConnector.Installer.CustomActions;
+
+namespace Evtalor.Tests
+{
+    /// <summary>Installer custom actions (001-005, 015, 023) run with the Windows Installer stand-in's Session.</summary>
+    public class InstallerTests
+    {
+        private static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
+        private static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "Evtalor.InstallerTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>Writes a service executable (runs until stopped) with the given file version.</summary>
+        private static void WriteServiceExe(string path, string version)
+        {
+            var name = new AssemblyName(Path.GetFileNameWithoutExtension(path)) { Version = new Version(version) };
+            var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(name, AssemblyBuilderAccess.Save, Path.GetDirectoryName(path));
+            assembly.SetCustomAttribute(new CustomAttributeBuilder(typeof(AssemblyFileVersionAttribute).GetConstructor(new[] { typeof(string) }), new object[] { version }));
+            assembly.DefineVersionInfoResource();
+            var type = assembly.DefineDynamicModule(name.Name, Path.GetFileName(path)).DefineType("Service", TypeAttributes.Public);
+            var main = type.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
+            var il = main.GetILGenerator();
+            il.Emit(OpCodes.Ldc_I4_M1);
+            il.Emit(OpCodes.Call, typeof(Thread).GetMethod("Sleep", new[] { typeof(int) }));
+            il.Emit(OpCodes.Ret);
+            type.CreateType();
+            assembly.SetEntryPoint(main);
+            assembly.Save(Path.GetFileName(path));
+        }
+
+        [Fact]
+        public void NetCheck_fails_with_a_message_until_the_framework_release_is_in_the_registry()
+        {
+            const string key = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full";
+            Registry.LocalMachine.DeleteSubKeyTree(key, false);
+            try
+            {
+                var session = new Session();
+                Assert.Equal(ActionResult.Failure, NetCheck.CustomActions.VerifyInstallStateStandalone(session));
+                Assert.Equal(ActionResult.Failure, NetCheck.CustomActions.VerifyInstallState(session));
+                Assert.Equal(2, session.Messages.Count(m => m.Type == InstallMessage.Error && m.Text.Contains(".NET Framework v4.7.2")));
+
+                using (var full = Registry.LocalMachine.CreateSubKey(key))
+                {
+                    full.SetValue("Release", 461808, RegistryValueKind.DWord);
+                }
+
+                session = new Session();
+                Assert.Equal(ActionResult.Success, NetCheck.CustomActions.VerifyInstallStateStandalone(session));
+                Assert.Equal(ActionResult.Success, NetCheck.CustomActions.VerifyInstallState(session));
+                Assert.Empty(session.Messages);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(key, false);
+            }
+        }
+
+        [Fact]
+        public void CreateEventSource_creates_both_service_sources()
+        {
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + NewFolder());
+            var session = new Session();
+
+            Assert.Equal(ActionResult.Success, EsmActions.CreateEventSource(session));
+
+            Assert.True(EventLog.SourceExists("Evtalor Email Signature Manager Service"));
+            Assert.True(EventLog.SourceExists("Evtalor Email Signature Manager Client Access Service"));
+        }
+
+        [Fact]
+        public void Service_actions_register_start_detect_stop_and_unregister_the_ESM_services()
+        {
+            string appDir = NewFolder();
+            WriteServiceExe(Path.Combine(appDir, "Evtalor.EmailSignatureManager.Service.exe"), "7.2.0.1");
+            WriteServiceExe(Path.Combine(appDir, "Evtalor.EmailSignatureManager.ClientAccessService.exe"), "7.2.0.1");
+            try
+            {
+                // Fresh install: nothing registered, then both services registered and started.
+                var install = new Session { ["APPDIR"] = appDir };
+                Assert.Equal(ActionResult.Success, EsmActions.DetectServiceInstalled(install));
+                Assert.Equal(bool.FalseString, install["SERVICE_WAS_INSTALLED"]);
+                Assert.Equal(ActionResult.Success, EsmActions.UpdateServiceRegistration(install));
+                Assert.Equal(ServiceState.Running, ServiceHelper.GetServiceStatus("EVTALORESMS"));
+                Assert.Equal(ServiceState.Running, ServiceHelper.GetServiceStatus("EVTALORESMCAS"));
+
+                // Upgrade: the v7 service is detected and only stopped, not uninstalled.
+                var upgrade = new Session { ["APPDIR"] = appDir };
+                Assert.Equal(ActionResult.Success, EsmActions.DetectServiceInstalled(upgrade));
+                Assert.Equal(bool.TrueString, upgrade["SERVICE_WAS_INSTALLED"]);
+                Assert.Equal(Path.Combine(appDir, "Evtalor.EmailSignatureManager.Service.exe"), upgrade["ORIGINAL_SERVICE_PATH"]);
+                Assert.Equal("7.2.0.1", upgrade["ORIGINAL_SERVICE_VERSION"]);
+                Assert.Equal(ActionResult.Success, EsmActions.StopOrUninstallServices(upgrade));
+                Assert.Equal(bool.FalseString, upgrade["SERVICE_UNINSTALLED"]);
+                Assert.Equal(ServiceState.Stopped, ServiceHelper.GetServiceStatus("EVTALORESMS"));
+                Assert.Equal(ServiceState.Stopped, ServiceHelper.GetServiceStatus("EVTALORESMCAS"));
+
+                // Removal: both services are unregistered.
+                var removal = new Session { ["APPDIR"] = appDir, ["REMOVE"] = "ALL" };
+                Assert.Equal(ActionResult.Success, EsmActions.UpdateServiceRegistration(removal));
+                Assert.False(ServiceHelper.IsServiceInstalled("EVTALORESMS"));
+                Assert.False(ServiceHelper.IsServiceInstalled("EVTALORESMCAS"));
+            }
+            finally
+            {
+                ServiceHelper.Uninstall("EVTALORESMS");
+                ServiceHelper.Uninstall("EVTALORESMCAS");
+            }
+        }
+
+        [Fact]
+        public void Database_connector_actions_register_start_and_stop_its_service()
+        {
+            string appDir = NewFolder();
+            WriteServiceExe(Path.Combine(appDir, "Evtalor.Signature365.DatabaseConnector.Service.exe"), "1.0.0.0");
+            try
+            {
+                var session = new Session { ["APPDIR"] = appDir };
+                Assert.Equal(ActionResult.Success, ConnectorActions.CheckServiceRunning(session));
+                Assert.Equal(ActionResult.Success, ConnectorActions.UpdateServiceRegistration(session));
+                Assert.Equal(ActionResult.Success, ConnectorActions.StartService(session));
+                Assert.Equal(ServiceState.Running, ServiceHelper.GetServiceStatus("SIGNATURE365DCS"));
+
+                Assert.Equal(ActionResult.Success, ConnectorActions.CheckServiceRunning(session));
+                Assert.Equal(bool.TrueString, session["SERVICE_WAS_STOPPED"]);
+                Assert.Equal(ServiceState.Stopped, ServiceHelper.GetServiceStatus("SIGNATURE365DCS"));
+            }
+            finally
+            {
+                ServiceHelper.Uninstall("SIGNATURE365DCS");
+            }
+        }
+
+        [Fact]
+        public void Data_folder_is_prepared_and_the_deployment_folder_backed_up()
+        {
+            string appDir = NewFolder();
+            Directory.CreateDirectory(Path.Combine(appDir, "DeploymentBackup", "old"));
+            Directory.CreateDirectory(Path.Combine(appDir, "Deployment"));
+            File.WriteAllText(Path.Combine(appDir, "Deployment", "signature.htm"), "current");
+            var session = new Session { ["APPDIR"] = appDir };
+
+            Assert.Equal(ActionResult.Success, EsmActions.RenameDeploymentFolder(session));
+            Assert.False(Directory.Exists(Path.Combine(appDir, "Deployment")));
+            Assert.True(File.Exists(Path.Combine(appDir, "DeploymentBackup", "signature.htm")));
+            Assert.False(Directory.Exists(Path.Combine(appDir, "DeploymentBackup", "old")));
+
+            // The folder is created; Mono has no file ACLs, so setting its permissions fails there.
+            ActionResult result = EsmActions.ProcessDataFolder(session);
+            Assert.True(Directory.Exists(WorkingFolder.StandardDataFolder.FullName));
+            Assert.Equal(IsMono ? ActionResult.Failure : ActionResult.Success, result);
+        }
+
+        [Fact]
+        public void Transport_agent_is_installed_enabled_kept_and_re_registered_through_the_Exchange_shell()
+        {
+            string exchange = NewFolder(), appDir = NewFolder(), movedDir = NewFolder();
+            File.WriteAllText(Path.Combine(appDir, "s365ea.dll"), "agent");
+            File.WriteAllText(Path.Combine(movedDir, "s365ea.dll"), "agent");
+            string agentsConfig = Path.Combine(exchange, "TransportRoles", "Shared", "agents.config");
+            Func<XElement[]> agents = () => XDocument.Load(agentsConfig).Descendants("agent").ToArray();
+
+            using (var setup = Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\ExchangeServer\v15\Setup"))
+            {
+                setup.SetValue("MsiInstallPath", exchange);
+            }
+            try
+            {
+                Assert.Equal(ActionResult.Success, S365AgentActions.UpdateTransportAgentRegistration(new Session { ["APPDIR"] = appDir }));
+                var agent = Assert.Single(agents());
+                Assert.Equal("Evtalor Signature 365 Exchange Agent", (string)agent.Attribute("name"));
+                Assert.Equal(Path.Combine(appDir, "s365ea.dll"), (string)agent.Attribute("assemblyPath"));
+                Assert.Equal("true", (string)agent.Attribute("enabled"));
+
+                // A correct registration is left as it is.
+                var repair = new Session { ["APPDIR"] = appDir };
+                Assert.Equal(ActionResult.Success, S365AgentActions.UpdateTransportAgentRegistration(repair));
+                Assert.Contains("The registration status of the Transport Agent is CorrectlyRegistered", repair.LogLines);
+
+                // Installed elsewhere: removed and registered again with the new path.
+                Assert.Equal(ActionResult.Success, S365AgentActions.UpdateTransportAgentRegistration(new Session { ["APPDIR"] = movedDir }));
+                Assert.Equal(Path.Combine(movedDir, "s365ea.dll"), (string)Assert.Single(agents()).Attribute("assemblyPath"));
+
+                // Uninstall removes it.
+                Assert.Equal(ActionResult.Success, S365AgentActions.UpdateTransportAgentRegistration(new Session { ["APPDIR"] = movedDir, ["AI_INSTALL_MODE"] = "Remove" }));
+                Assert.Empty(agents());
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"Software\Microsoft\ExchangeServer", false);
+            }
+        }
+
+        [Fact]
+        public void Transport_agent_DLL_check_passes_without_asking_when_IIS_holds_no_lock()
+        {
+            string appDir = NewFolder();
+            File.WriteAllText(Path.Combine(appDir, "s365ea.dll"), "agent");
+            var session = new Session { ["APPDIR"] = appDir, UserInterface = m => MessageResult.No };
+
+            Assert.Equal(ActionResult.Success, S365AgentActions.CheckAndReleaseTransportAgentDLL(session));
+
+            Assert.Contains("There were no locks found in the Transport Agent DLL", session.LogLines);
+            Assert.Empty(session.Messages);
+        }
+    }
+}
