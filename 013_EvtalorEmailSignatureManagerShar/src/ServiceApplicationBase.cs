@@ -9,7 +9,6 @@ using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.RuntimeSupport.Operations;
-using Evtalor.RuntimeSupport.ServiceProcess;
 
 #endregion
 
@@ -77,7 +76,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
 		#region ILicensedApplication implementation
 
-		Products ILicensedApplication.Product => Products.ExchangeSignatureManager;
+		Products ILicensedApplication.Product => Products.EmailSignatureManager;
 
 		/// <summary>
 		/// Members a service cannot supply throw instead of returning a default, so any licensing

@@ -94,5 +94,13 @@ namespace Evtalor.EmailSignatureManager.Shared
 
             return content;
         }
+
+        /// <summary>
+        /// The folder beside an installed signature that holds its images, as Outlook names it: "&lt;name&gt;_files".
+        /// </summary>
+        internal static string GetFolderNameForImages(string folder, string templateName)
+        {
+            return System.IO.Path.Combine(folder, templateName + "_files");
+        }
     }
 }

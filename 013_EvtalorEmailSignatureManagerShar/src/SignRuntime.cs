@@ -19,6 +19,7 @@ using Evtalor.EmailSignatureManager.Shared.Models;
 using Evtalor.EmailSignatureManager.Shared.Operations;
 using Evtalor.ExceptionHandling;
 using Evtalor.ExchangeWebServices;
+using Evtalor.ExchangeWebServices.Enumerations;
 using Evtalor.Licensing;
 using Evtalor.Licensing.Enumerations;
 using Evtalor.RuntimeSupport;
@@ -1010,7 +1011,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                             RecordInDeploymentLog(LogLineFlags.WriteToAllWithIndent, "Note: The signature settings for the user are being written direct to the database.");
                         }
 
-                        if (deploymentData.Source == DeploymentDataSource.DeploymentRecord)
+                        if (deploymentData.Source == DeploymentDataSource.User)
                         {
                             ab.WriteLine("Using the deployment data specified for the user");
                             RecordInDeploymentLog(LogLineFlags.WriteToAllInNewSection, "Using the deployment data specified for the user.");
@@ -1353,7 +1354,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     // OWA changes and roaming clean-up apply only to data from a user record or a
                     // group, never to exclusions, and only when the mailbox can be accessed.
-                    if (((deploymentData.Source == DeploymentDataSource.DeploymentRecord) || (deploymentData.Source == DeploymentDataSource.Group))
+                    if (((deploymentData.Source == DeploymentDataSource.User) || (deploymentData.Source == DeploymentDataSource.Group))
                         && !ewsUser.NoMailboxAccess)
                     {
                         if (deploymentData.ClearOWADefaultSignature)
@@ -1383,7 +1384,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                             RecordInDeploymentLog(LogLineFlags.WriteToAllInNewSection, "OWA signature is set to <Do Not Change>.");
                         }
 
-                        if (roamingFlags != RoamingSignaturesUpdateFlags.None)
+                        if (roamingFlags != RoamingSignaturesUpdateFlags.RemoveNone)
                         {
                             // Roaming signatures are left alone when OWA is set to <Do Not
                             // Change>, so a deployment cannot remove signatures the user is meant
@@ -1399,7 +1400,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                                     // first one that provides both a service and a mailbox.
                                     if (e.SourceType == EWSSettingsType.Exchange)
                                     {
-                                        Service service = null;
+                                        Independentsoft.Exchange.Service service = null;
                                         Mailbox mailbox = null;
 
                                         e.GetServiceAndMailbox(true, ref service, ref mailbox);
@@ -1549,7 +1550,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                 // A null group collection throws rather than being treated as no membership, so a
                 // directory failure can never deploy a signature meant for non-members.
-                groups = user.GetGroups(searchConfiguration, includeNestedGroups);
+                groups = user.GetGroups(searchConfiguration, includeNestedGroups, true);
                 if (groups == null)
                     throw new NullReferenceException("Failed to load the groups of which the user is a member");
 
@@ -1743,7 +1744,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                     }
                     else if (uri.IsAbsoluteUri && !uri.IsFile)
                     {
-                        Bitmap bitmap = ImageUtilities.DownloadImage(uri, ab.ConvertedOperation);
+                        Bitmap bitmap = (Bitmap)ImageUtilities.DownloadImage(uri, ab.ConvertedOperation);
                         size = bitmap.Size;
                     }
 

@@ -214,6 +214,37 @@ namespace Evtalor.Stubs.Exchange
             Reply(context, 200, Envelope(response));
         }
 
+        // The roles Exchange names from a permission's rights: create items, create subfolders, owner, visible, contact, edit, delete, read.
+        private static readonly string[][] Roles =
+        {
+            new[] { "Owner", "true", "true", "true", "true", "true", "All", "All", "FullDetails" },
+            new[] { "PublishingEditor", "true", "true", "false", "true", "false", "All", "All", "FullDetails" },
+            new[] { "Editor", "true", "false", "false", "true", "false", "All", "All", "FullDetails" },
+            new[] { "PublishingAuthor", "true", "true", "false", "true", "false", "Owned", "Owned", "FullDetails" },
+            new[] { "Author", "true", "false", "false", "true", "false", "Owned", "Owned", "FullDetails" },
+            new[] { "NoneditingAuthor", "true", "false", "false", "true", "false", "None", "Owned", "FullDetails" },
+            new[] { "Reviewer", "false", "false", "false", "true", "false", "None", "None", "FullDetails" },
+            new[] { "Contributor", "true", "false", "false", "true", "false", "None", "None", "None" },
+            new[] { "FreeBusyTimeAndSubjectAndLocation", "false", "false", "false", "false", "false", "None", "None", "TimeAndSubjectAndLocation" },
+            new[] { "FreeBusyTimeOnly", "false", "false", "false", "false", "false", "None", "None", "TimeOnly" },
+            new[] { "None", "false", "false", "false", "false", "false", "None", "None", "None" },
+        };
+        private static readonly string[] RightNames = { "CanCreateItems", "CanCreateSubFolders", "IsFolderOwner", "IsFolderVisible", "IsFolderContact", "EditItems", "DeleteItems", "ReadItems" };
+
+        /// <summary>A permission sent with the Custom level gets the role its rights match, as Exchange reports it.</summary>
+        private static XElement NameLevels(XElement permissionSet)
+        {
+            foreach (XElement level in permissionSet.Descendants().Where(e => (e.Name == T + "PermissionLevel" || e.Name == T + "CalendarPermissionLevel") && e.Value == "Custom"))
+            {
+                // A right left out of the request has its default: false, or None for the item access rights.
+                string[] rights = RightNames.Select((r, i) => (level.Parent.Element(T + r)?.Value ?? (i < 5 ? "false" : "None")).ToLowerInvariant()).ToArray();
+                string[] role = Roles.FirstOrDefault(x => x.Skip(1).Select(v => v.ToLowerInvariant()).SequenceEqual(rights)
+                    && (level.Name == T + "CalendarPermissionLevel" || !x[0].StartsWith("FreeBusy")));
+                if (role != null) level.Value = role[0];
+            }
+            return permissionSet;
+        }
+
         /// <summary>UserIds naming a known mailbox by address or SID get both and the display name, as Exchange returns them.</summary>
         private XElement WithSids(XElement element)
         {
@@ -401,7 +432,7 @@ namespace Evtalor.Stubs.Exchange
                 foreach (XElement set in change.Descendants(T + "SetFolderField"))
                 {
                     XElement value = set.Descendants(T + "PermissionSet").FirstOrDefault();
-                    if (value != null) folder.PermissionSet = WithSids(new XElement(value));
+                    if (value != null) folder.PermissionSet = NameLevels(WithSids(new XElement(value)));
                     XElement displayName = set.Descendants(T + "DisplayName").FirstOrDefault();
                     if (displayName != null) folder.DisplayName = displayName.Value;
                 }

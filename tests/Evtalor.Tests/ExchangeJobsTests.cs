@@ -55,15 +55,15 @@ namespace Evtalor.Tests
         {
             var alice = new EWSMailbox(DirectoryUser("aarcher@evtalor.test"), Environment());
             var settings = new DelegateSettings();
-            settings.Delegates.Add(new DelegateUser(new UserId(Bob)) { CalendarFolderPermissionLevel = DelegateFolderPermissionLevel.Editor, InboxFolderPermissionLevel = DelegateFolderPermissionLevel.Reviewer, ReceiveCopiesOfMeetingMessages = true });
+            settings.Delegates.Add(new DelegateUser(new UserId(Bob)) { CalendarFolderPermissionLevel = DelegateFolderPermissionLevel.Editor, InboxFolderPermissionLevel = DelegateFolderPermissionLevel.Author, ReceiveCopiesOfMeetingMessages = true });
             settings.Delegates.Add(new DelegateUser(new UserId(Carol)) { TasksFolderPermissionLevel = DelegateFolderPermissionLevel.Author });
             ApplyDelegatesResult added = alice.ApplyDelegates(settings, DelegatesUpdateMode.Append);
             Assert.Equal(EWSCallResult.Success, added.Result);
             Assert.Equal(2, added.Changes.AddCount);
 
-            // Overwrite: Bob is updated (calendar Editor -> Reviewer), Carol is removed.
+            // Overwrite: Bob is updated (calendar Editor -> Author), Carol is removed.
             settings.Delegates.RemoveAt(1);
-            settings.Delegates[0].CalendarFolderPermissionLevel = DelegateFolderPermissionLevel.Reviewer;
+            settings.Delegates[0].CalendarFolderPermissionLevel = DelegateFolderPermissionLevel.Author;
             ApplyDelegatesResult changed = alice.ApplyDelegates(settings, DelegatesUpdateMode.Overwrite);
             Assert.Equal(EWSCallResult.Success, changed.Result);
             Assert.Equal(1, changed.Changes.UpdateCount);
@@ -73,8 +73,8 @@ namespace Evtalor.Tests
             Assert.Equal(EWSCallResult.Success, now.Result);
             DelegateUser bob = Assert.Single(now.Delegates);
             Assert.Equal(Bob, bob.UserId.PrimarySmtpAddress, StringComparer.OrdinalIgnoreCase);
-            Assert.Equal(DelegateFolderPermissionLevel.Reviewer, bob.CalendarFolderPermissionLevel);
-            Assert.Equal(DelegateFolderPermissionLevel.Reviewer, bob.InboxFolderPermissionLevel);
+            Assert.Equal(DelegateFolderPermissionLevel.Author, bob.CalendarFolderPermissionLevel);
+            Assert.Equal(DelegateFolderPermissionLevel.Author, bob.InboxFolderPermissionLevel);
             Assert.True(bob.ReceiveCopiesOfMeetingMessages);
         }
 

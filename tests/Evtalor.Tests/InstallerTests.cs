@@ -7,6 +7,9 @@ using System.Reflection.Emit;
 using System.Threading;
 using System.Xml.Linq;
 using Evtalor.Common;
+using Evtalor.EmailSignatureManager.Shared;
+using Evtalor.EmailSignatureManager.Shared.Enumerations;
+using Evtalor.ExchangeWebServices;
 using Evtalor.RuntimeSupport.CustomActions;
 using Microsoft.Deployment.WindowsInstaller;
 using Microsoft.Win32;
@@ -72,6 +75,50 @@ namespace Evtalor.Tests
             finally
             {
                 Registry.LocalMachine.DeleteSubKeyTree(key, false);
+            }
+        }
+
+        /// <summary>Makes the ESM database named by the settings (if new) and stores the EWS environment in it.</summary>
+        private static void SaveEnvironment(ConfigurationSettings settings, EWSEnvironment environment)
+        {
+            using (var store = new Store(settings))
+            {
+                Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(OpenConnectionOptions.Default, null));
+                Assert.True(store.CreateNewDatabase());
+                var applicationSettings = store.LoadApplicationSettings();
+                Assert.True(store.Upgrade(applicationSettings));
+                applicationSettings.EWSEnvironment = environment.Serialise(true);
+                Assert.True(store.SaveApplicationSettings(applicationSettings, SaveApplicationSettingsScope.EWSEnvironment));
+            }
+        }
+
+        [Fact]
+        public void CheckEnvironmentConfiguration_blocks_the_upgrade_only_for_an_Office_365_setup()
+        {
+            FileInfo settingsFile = ConfigurationSettings.GetDefaultConfigurationFile();
+            settingsFile.Delete();
+            try
+            {
+                var none = new Session();
+                Assert.Equal(ActionResult.Success, EsmActions.CheckEnvironmentConfiguration(none));
+                Assert.Contains(none.LogLines, l => l.EndsWith("Configuration settings not found; nothing to do"));
+
+                var settings = new ConfigurationSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(NewFolder(), "Evtalor.EmailSignatureManager.Database.vdb5") };
+                Assert.True(settings.Save());
+                SaveEnvironment(settings, new EWSEnvironment { OnPremisesSettings = new OnPremisesSettings() });
+                var onPremises = new Session();
+                Assert.Equal(ActionResult.Success, EsmActions.CheckEnvironmentConfiguration(onPremises));
+                Assert.Empty(onPremises.Messages);
+
+                SaveEnvironment(settings, new EWSEnvironment { OnPremisesSettings = new OnPremisesSettings(), Office365Settings = Office365Settings.BuildForModernAuthentication() });
+                var office365 = new Session();
+                Assert.Equal(ActionResult.Failure, EsmActions.CheckEnvironmentConfiguration(office365));
+                Assert.Contains(office365.Messages, m => m.Type == InstallMessage.Error && m.Text.Contains("Office 365 and Exchange Online"));
+                Assert.Contains(office365.LogLines, l => l.StartsWith("ERROR: ") && l.EndsWith("Office 365 or hosted Exchange detected; installation not permitted"));
+            }
+            finally
+            {
+                settingsFile.Delete();
             }
         }
 
