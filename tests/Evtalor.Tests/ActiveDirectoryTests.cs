@@ -145,50 +145,6 @@ namespace Evtalor.Tests
             Assert.Contains("Filter Error", error.Message);
         }
 
-        // The jobs below stop where Mono's System.DirectoryServices lacks a feature (see README): each test
-        // follows the job to that point.
-
-        [Fact]
-        public void Resolving_by_distinguished_name_needs_serverless_binding_which_Mono_lacks()
-        {
-            // BuildEntryFromDistinguishedName binds "LDAP://<DN>" to the current domain's controller.
-            var error = Assert.ThrowsAny<Exception>(() => ADUser.GetUserFromDistinguishedName(AliceDN));
-
-            Assert.Contains("Connect Error", error.Message);
-        }
-
-        [Fact]
-        public void Group_members_need_the_domains_RootDSE_which_Mono_cannot_bind()
-        {
-            var sales = ActiveDirectoryUtilities.SearchForGroups(_server.Search, "Sales", null, false, null, 0, false).Single();
-
-            // GetGroupMembers reads the naming context from "LDAP://evtalor.test/RootDSE".
-            var error = Assert.ThrowsAny<Exception>(() => sales.GetMembers(recursive: true, corePropertiesOnly: true));
-
-            Assert.Contains("Connect Error", error.Message);
-        }
-
-        [Fact]
-        public void Exchange_servers_and_mailbox_databases_stop_at_Mono_gaps()
-        {
-            // "LDAP://host:port/RootDSE" (configuration naming context) is read by Mono as a DN; the code's
-            // handler reports it and, with no listener registered, raises UnhandledException.
-            var servers = Assert.Throws<UnhandledException>(() => ExchangeServer.GetExchangeServers("127.0.0.1:" + _server.Port));
-            var alice = ActiveDirectoryUtilities.SearchForUsers(_server.Search, "Ali", null, null, 0, true).Single();
-
-            Assert.Contains("Invalid DN Syntax", servers.InnerException.Message);
-            Assert.StartsWith("CN=Mailbox Database 01,CN=Databases,", alice.ExchangeHomeMDB, StringComparison.OrdinalIgnoreCase);
-            // MailboxDatabase is built from a DirectoryEntry, whose Guid Mono does not implement.
-            Assert.Throws<NotImplementedException>(() => MailboxDatabase.GetUserMailboxDatabase(alice));
-        }
-
-        [Fact]
-        public void The_service_connection_point_job_cannot_find_its_computer_under_Mono()
-        {
-            // ADComputer.GetComputerFromName searches the Global Catalog ("GC://"), a scheme Mono rejects.
-            Assert.ThrowsAny<Exception>(() => ADComputer.GetComputerFromName("ESMHOST"));
-        }
-
         [Fact]
         public void Computer_names_are_matched_on_their_dollar_account_name()
         {

@@ -128,13 +128,13 @@ namespace Evtalor.Tests
 
                 SetDefaultLevel(publicFolders, sales, DefaultFolder.None, true, CalendarPermissionLevel.Reviewer);
                 ImportManager import = Importer(csv);
-                Assert.True(import.RunImport(0, 0, 0, false));
+                Assert.True(import.RunImport(0, -1, -1, false));
                 import.CompleteImport();
                 Assert.All(import.Results, r => Assert.True(r.Success));
                 Assert.Equal(CalendarPermissionLevel.Author, DefaultLevelOf(publicFolders, sales));
 
                 File.WriteAllLines(broken, BlankField(csv, "Can Create Items"));
-                var error = Assert.Throws<MissingCsvFieldException>(() => Importer(broken).RunImport(0, 0, 0, false));
+                var error = Assert.Throws<MissingCsvFieldException>(() => Importer(broken).RunImport(0, -1, -1, false));
                 Assert.Contains("PermissionCanCreateItems", error.Message);
             }
             finally

@@ -17,6 +17,7 @@ using Xunit;
 using EsmActions = Evtalor.EmailSignatureManager.Installer.CustomActions;
 using S365AgentActions = Evtalor.Signature365.ExchangeAgent.Installer.CustomActions;
 using ConnectorActions = DatabaseConnector.Installer.CustomActions;
+using ServiceState = Evtalor.RuntimeSupport.CustomActions.ServiceState;
 
 namespace Evtalor.Tests
 {
