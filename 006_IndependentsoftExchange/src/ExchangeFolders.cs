@@ -30,6 +30,7 @@ SearchFolders = 14,
 VoiceMail = 15,
 ArchiveDeletedItems = 16,
 ArchiveMessageFolderRoot = 17,
+ArchiveMailboxRoot = ArchiveMessageFolderRoot,
 ArchiveRecoverableItemsDeletions = 18,
 ArchiveRecoverableItemsPurges = 19,
 ArchiveRecoverableItemsRoot = 20,
@@ -160,7 +161,10 @@ public enum StandardUser
 {
 Default = 0,
 Anonymous = 1,
-None = 2
+None = 2,
+Notset = None,
+Other = None,
+Unassigned = None
 }
 
 public enum SubscriptionStatus

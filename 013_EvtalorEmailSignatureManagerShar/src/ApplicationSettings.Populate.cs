@@ -133,6 +133,21 @@ namespace Evtalor.EmailSignatureManager.Shared
   }
 
   /// <summary>
+  /// The EWS user with the servers cached in the user's deployment record (when there is one).
+  /// </summary>
+  public EWSUser GetEWSUser(Evtalor.RuntimeSupport.ActiveDirectory.ADUser directoryUser, Models.UserDeployment deployment)
+  {
+   EWSServerCollection cachedServers = null;
+   DateTime whenCachedUtc = DateTime.MinValue;
+   if (deployment != null && !String.IsNullOrWhiteSpace(deployment.EWSData))
+   {
+    cachedServers = EWSServerCollection.Deserialise(deployment.EWSData);
+    whenCachedUtc = deployment.EWSDataStoredUtc;
+   }
+   return GetEWSUser(directoryUser, cachedServers, whenCachedUtc);
+  }
+
+  /// <summary>
   /// Parses Client Access Service details written as "[cas://]host[:port]"; the port defaults to 5757.
   /// </summary>
   public static bool TryGetClientAccessServiceDetails(string candidate, out string host, out int port)

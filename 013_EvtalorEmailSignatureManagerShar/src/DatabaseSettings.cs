@@ -153,8 +153,9 @@ namespace Evtalor.EmailSignatureManager.Shared
 			WriteIfSet(writer, Constants.XML_ELEMENT_NAME_USER_NAME, UserName);
 			if (!string.IsNullOrEmpty(Password))
 			{
-				// The password is kept protected when the entropy for protection is available.
-				bool protect = EntropyBytes.GetEntropyBytes?.Invoke() != null;
+				// The password is kept protected in the settings file (the document form) when the entropy for
+				// protection is available; the element form travels to other machines, which could not read it.
+				bool protect = asDocument && EntropyBytes.GetEntropyBytes?.Invoke() != null;
 				writer.WriteStartElement(Constants.XML_ELEMENT_NAME_PASSWORD);
 				writer.WriteAttributeString(Constants.XML_ATTRIBUTE_NAME_PROTECTED, protect ? "true" : "false");
 				writer.WriteString(protect ? CryptographicUtilities.Protect(Password, PassPhrases.ProtectedString) : Password);

@@ -126,13 +126,19 @@ namespace Evtalor.Tests
         [Fact]
         public void CreateEventSource_creates_both_service_sources()
         {
+            string previous = Environment.GetEnvironmentVariable("MONO_EVENTLOG_TYPE");
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + NewFolder());
-            var session = new Session();
+            try
+            {
+                Assert.Equal(ActionResult.Success, EsmActions.CreateEventSource(new Session()));
 
-            Assert.Equal(ActionResult.Success, EsmActions.CreateEventSource(session));
-
-            Assert.True(EventLog.SourceExists("Evtalor Email Signature Manager Service"));
-            Assert.True(EventLog.SourceExists("Evtalor Email Signature Manager Client Access Service"));
+                Assert.True(EventLog.SourceExists("Evtalor Email Signature Manager Service"));
+                Assert.True(EventLog.SourceExists("Evtalor Email Signature Manager Client Access Service"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", previous);
+            }
         }
 
         [Fact]

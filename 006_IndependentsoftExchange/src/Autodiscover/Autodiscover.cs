@@ -168,6 +168,11 @@ RedirectUrl = 93,
 EwsPartnerUrl = 94,
 CertPrincipalName = 95,
 GroupingInformation = 96,
-MapiHttpEnabled = 97
+MapiHttpEnabled = 97,
+EwsExternalUrl = ExternalEwsUrl,
+Version = CasVersion,
+ServerVersion = MailboxVersion,
+SmtpAddress = AutoDiscoverSMTPAddress,
+HotmailEditMessagesCommandText = 98
 }
 }

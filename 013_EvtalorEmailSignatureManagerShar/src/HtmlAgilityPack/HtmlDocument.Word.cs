@@ -75,7 +75,7 @@ namespace HtmlAgilityPack
         }
     }
 
-    internal static class HtmlAttributeExtensions
+    internal static class HtmlAttributeTransformationExtensions
     {
         /// <summary>
         /// Returns true when the attribute is to be removed (xmlns and lang, as asked); a style attribute is

@@ -37,6 +37,18 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory.Enumerations
         /// <summary>
         /// An unknown type of identity.
         /// </summary>
-        Unknown
+        Unknown,
+
+        /// <summary>
+        /// The user is identified by their security identifier.
+        /// </summary>
+        Sid,
+
+        // The names the Exchange code (016) uses for the identities above.
+        PrimarySmtpAddress = PrimarySMTPAddress,
+        SmtpAddress = PrimarySMTPAddress,
+        EmailAddress = MailProperty,
+        UnknownLikelytoBeSmtpAddress = MailProperty,
+        PrincipalName = UserPrincipalName
     }
 }
