@@ -127,6 +127,7 @@ namespace Evtalor.EmailSignatureManager.Service
             if (!IsLicensed)
             {
                 Log.Warning("The service is not licensed; the deployment cycle was not run.");
+                _worker.LastWorkStarted = NodaTime.SystemClock.Instance.GetCurrentInstant();
                 return false;
             }
 

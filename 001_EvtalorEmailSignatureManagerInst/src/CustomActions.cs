@@ -671,9 +671,9 @@ namespace Evtalor.EmailSignatureManager.Installer
                     var computer = ADComputer.GetCurrentComputer();
 
                     string connectionPoint = $"cas://{computer.DNSHostName}";
-                    // allowMove lets an existing connection point with this name and GUID be moved
-                    // to this computer instead of failing.
-                    Guid guid = computer.ManageServiceConnectionPoint("Email Signature Manager Client Access Service", ApplicationConstants.EmailSignatureManager.CLIENT_ACCESS_SERVICE_SCP_GUID, connectionPoint, allowMove: true);
+                    // createIfMissing adds the connection point under this computer when it does
+                    // not exist yet; an existing one is updated.
+                    Guid guid = computer.ManageServiceConnectionPoint("Email Signature Manager Client Access Service", ApplicationConstants.EmailSignatureManager.CLIENT_ACCESS_SERVICE_SCP_GUID, connectionPoint, createIfMissing: true);
 
                     // Success is never assigned here, so this action returns NotExecuted even when
                     // the connection point is created.

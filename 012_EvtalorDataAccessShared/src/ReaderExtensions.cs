@@ -81,7 +81,7 @@ namespace Evtalor.DataAccessShared
         /// <exception cref="ArgumentNullException">Thrown when the reader or field name argument cannot be an empty reference.</exception>
         /// <exception cref="InvalidCastException">Thrown when the field value cannot be casted to the requested type.</exception>
         public static TDataType GetFieldValue<TDataType>(this IDataReader reader, string fieldName,
-                                                         TDataType defaultIfNull, bool allowMissing = false)
+                                                         TDataType defaultIfNull = default, bool allowMissing = false)
         {
             Guard.NotNull("reader", reader);
             Guard.NotNullEmptyOrWhitespace("fieldName", fieldName);
@@ -147,7 +147,7 @@ namespace Evtalor.DataAccessShared
         /// <param name="kind">The kind to assign to the retrieved date value, if successful.</param>
         /// <returns>The typed date field value, usually from a query execution.</returns>
         public static DateTime GetDateTimeFieldValue(this IDataReader reader, string fieldName,
-                                                     DateTime defaultIfNull, DateTimeKind kind)
+                                                     DateTime defaultIfNull = default, DateTimeKind kind = DateTimeKind.Unspecified)
         {
             DateTime value = defaultIfNull;
             // An absent field throws from the indexer. defaultIfNull covers only DBNull and other

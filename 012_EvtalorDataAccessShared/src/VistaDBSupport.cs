@@ -615,7 +615,7 @@ namespace Evtalor.DataAccessShared
 				var copyFileName = fileName + ".tmp";
 				// Any leftover temporary copy from an earlier run must be removed first, or
 				// File.Copy would fail because the target already exists.
-				FileUtilities.DeleteFile( copyFileName, throwIfNot: true, parent: block.ConvertedOperation );
+				FileUtilities.DeleteFile( copyFileName, rethrow: true, parentOperation: block.ConvertedOperation );
 				File.Copy( fileName, copyFileName );
 
 				// repair the copy, then rename old file and copy to main file
@@ -628,7 +628,7 @@ namespace Evtalor.DataAccessShared
 				var old = fileName + ".backupCopy";
 				// Only one backup is kept. The previous ".backupCopy" is deleted before the
 				// original is moved onto that name.
-				FileUtilities.DeleteFile( old, throwIfNot: true, parent: block.ConvertedOperation );
+				FileUtilities.DeleteFile( old, rethrow: true, parentOperation: block.ConvertedOperation );
 				// The original is moved aside before the repaired copy takes its name, because
 				// File.Move does not overwrite an existing file.
 				File.Move( fileName, old );

@@ -1394,16 +1394,16 @@ namespace Evtalor.EmailSignatureManager.Shared
                                 string flagsString = roamingFlags.Serialise();
                                 ab.WriteLine("Removing roaming signature settings and definitions: " + flagsString);
 
-                                foreach (EWSServer e in ewsUser.GetServers())
+                                foreach (EWSServer e in ewsUser.GetServers(true))
                                 {
-                                    // Only Exchange servers are used, and the loop stops at the
+                                    // Only Exchange Online (Office 365) servers are used, and the loop stops at the
                                     // first one that provides both a service and a mailbox.
-                                    if (e.SourceType == EWSSettingsType.Exchange)
+                                    if (e.SourceType == EWSSettingsType.Office365)
                                     {
                                         Independentsoft.Exchange.Service service = null;
                                         Mailbox mailbox = null;
 
-                                        e.GetServiceAndMailbox(true, ref service, ref mailbox);
+                                        e.GetServiceAndMailbox(true, out service, out mailbox);
 
                                         if ((service != null) && (mailbox != null))
                                         {

@@ -4,7 +4,8 @@
  *   advapi32: the registry functions of RegistryKeyEx (RegOpenKeyEx, RegCreateKeyEx, RegQueryValueEx, RegSetValueEx,
  *             RegEnumKeyEx, RegEnumValue, RegDeleteValue, RegDeleteKey, RegDeleteKeyEx, RegCloseKey) and the service
  *             control functions (OpenSCManager, OpenService, CreateService, DeleteService, QueryServiceStatus,
- *             QueryServiceConfig, ChangeServiceConfig, StartService, ControlService, CloseServiceHandle);
+ *             QueryServiceConfig, ChangeServiceConfig, ChangeServiceConfig2 (description), StartService, ControlService,
+ *             CloseServiceHandle);
  *   kernel32: FormatMessage (system messages of Win32 error codes) and GetPrivateProfileSection (INI files);
  *   psapi:    EmptyWorkingSet (returns freed heap memory to the system).
  *
@@ -939,6 +940,22 @@ int DeleteService(uintptr_t h)
     int rc = RegDeleteKeyExW(0x80000002u, wname, KEY_WOW64_64KEY, 0);
     free(wname);
     return rc == ERROR_SUCCESS ? 1 : fail(rc == ERROR_FILE_NOT_FOUND ? ERROR_SERVICE_DOES_NOT_EXIST : rc);
+}
+
+#define SERVICE_CONFIG_DESCRIPTION 1
+
+/* SERVICE_CONFIG_DESCRIPTION only: info points to { WCHAR *lpDescription }, kept as the key's "Description" value. */
+int ChangeServiceConfig2W(uintptr_t h, DWORD infoLevel, void *info)
+{
+    static const WCHAR empty[] = { 0 };
+    svc_t *s = get_svc(h);
+    if (!s || !s->name) return fail(ERROR_INVALID_HANDLE);
+    if (infoLevel != SERVICE_CONFIG_DESCRIPTION || !info) return fail(ERROR_INVALID_PARAMETER);
+    const WCHAR *text = *(const WCHAR **)info;
+    char *dir = service_dir(s->name);
+    set_string(dir, "Description", REG_SZ, text ? text : empty);
+    free(dir);
+    return 1;
 }
 
 /* ---------------------------------------------------------------- kernel32 */

@@ -113,25 +113,33 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void Exports_public_folder_permissions_to_CSV_imports_them_back_and_rejects_a_row_missing_a_field()
+        public void Exports_a_mailboxs_permissions_and_delegates_to_CSV_imports_them_back_and_rejects_a_row_missing_a_field()
         {
-            var publicFolders = new PublicFolderAccess(Alice, Settings());
-            Folder sales = publicFolders.GetPublicFolders().Folders.First(f => f.DisplayName == "Sales");
-            SetDefaultLevel(publicFolders, sales, DefaultFolder.None, true, CalendarPermissionLevel.Author);
+            // The import reloads each mailbox by its DN alone ("LDAP://<DN>", no server), which Mono cannot bind:
+            // the product's directory cache (as the signing cycle uses it) serves the user loaded below.
+            ActiveDirectoryUtilities.EnableCaching();
+            var alice = new EWSMailbox(DirectoryUser("aarcher@evtalor.test"), Environment());
+            Folder inbox = alice.GetFolders().Folders.First(f => f.DisplayName == "Inbox");
+            SetDefaultLevel(alice, inbox, DefaultFolder.Inbox, false, CalendarPermissionLevel.Reviewer);
+            var delegates = new DelegateSettings();
+            delegates.Delegates.Add(new DelegateUser(new UserId(Bob)) { CalendarFolderPermissionLevel = DelegateFolderPermissionLevel.Editor });
+            alice.ApplyDelegates(delegates, DelegatesUpdateMode.Overwrite);
             string csv = Path.Combine(Path.GetTempPath(), "esm-export-" + Guid.NewGuid().ToString("N") + ".csv");
             string broken = Path.ChangeExtension(csv, ".broken.csv");
             try
             {
-                var export = new ExportManager(sales, "Sales", false);
-                export.Initialise(publicFolders, Environment(), null, false);
+                var export = new ExportManager(alice, "Alice", false);
+                export.Initialise(alice, Environment(), null, false);
                 Assert.True(export.ExportToCsv(csv, 0, false));
 
-                SetDefaultLevel(publicFolders, sales, DefaultFolder.None, true, CalendarPermissionLevel.Reviewer);
+                SetDefaultLevel(alice, inbox, DefaultFolder.Inbox, false, CalendarPermissionLevel.None);
+                alice.ApplyDelegates(new DelegateSettings(), DelegatesUpdateMode.Overwrite);
                 ImportManager import = Importer(csv);
                 Assert.True(import.RunImport(0, -1, -1, false));
                 import.CompleteImport();
                 Assert.All(import.Results, r => Assert.True(r.Success));
-                Assert.Equal(CalendarPermissionLevel.Author, DefaultLevelOf(publicFolders, sales));
+                Assert.Equal(CalendarPermissionLevel.Reviewer, DefaultLevelOf(alice, inbox));
+                Assert.Equal(DelegateFolderPermissionLevel.Editor, Assert.Single(alice.GetDelegates().Delegates).CalendarFolderPermissionLevel);
 
                 File.WriteAllLines(broken, BlankField(csv, "Can Create Items"));
                 var error = Assert.Throws<MissingCsvFieldException>(() => Importer(broken).RunImport(0, -1, -1, false));
@@ -139,6 +147,7 @@ namespace Evtalor.Tests
             }
             finally
             {
+                ActiveDirectoryUtilities.DisableCaching();
                 File.Delete(csv);
                 File.Delete(broken);
             }

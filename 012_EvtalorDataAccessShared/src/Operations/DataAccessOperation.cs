@@ -9,6 +9,10 @@ namespace Evtalor.DataAccessShared.Operations
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private bool mSuppressAuditedBlockOutput = false;
 
+		internal DataAccessOperation(string methodName) :
+			this(methodName, false, null, false)
+		{ }
+
 		internal DataAccessOperation(string methodName, string stackTrace) :
 			this(methodName, false, stackTrace, false)
 		{ }
@@ -37,8 +41,8 @@ namespace Evtalor.DataAccessShared.Operations
 		/// <summary>
 		/// Always true, so every data access operation logs raw data whatever the base default is.
 		/// </summary>
-		protected override bool ForceRawDataLogging { get { return true; } }
+		protected internal override bool ForceRawDataLogging { get { return true; } }
 
-		protected override bool SuppressAuditedBlockOutput { get { return this.mSuppressAuditedBlockOutput; } }
+		protected internal override bool SuppressAuditedBlockOutput { get { return this.mSuppressAuditedBlockOutput; } }
 	}
 }

@@ -36,5 +36,10 @@ namespace Evtalor.EmailSignatureManager.Shared.Enumerations
         WriteToAllWithIndent = 135,
 
         DoubleIndent = 256,
+
+        /// <summary>
+        /// A list of lines is written under its header only when this is set.
+        /// </summary>
+        WriteHeaderIfSet = 512,
     }
 }

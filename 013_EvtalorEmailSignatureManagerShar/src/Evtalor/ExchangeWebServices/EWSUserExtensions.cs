@@ -20,7 +20,7 @@ namespace Evtalor.ExchangeWebServices
     // These extensions to the EWSUser class are in the EWS API for its integration into
     // the Email Signature Manager (in contrast to the general-purpose EWS API).
 
-    public static class EWSUserExtensions
+    public static partial class EWSUserExtensions
     {
         /// <summary>
         /// Reads the deployment log XML from the user's mailbox, trying each discovered EWS server
@@ -49,16 +49,13 @@ namespace Evtalor.ExchangeWebServices
                 {
                     if (!ewsUser.NoMailboxAccess)
                     {
-                        EWSServerCollection allServers = ewsUser.GetServers(preferUsedServer: true);
+                        EWSServerCollection allServers = ewsUser.GetServers(true);
                         auditor.WriteLine("Discovered {0} Exchange Web Services server(s)", allServers.Count);
                         foreach (EWSServer server in allServers)
                         {
                             try
                             {
-                                // The service and mailbox are passed by ref, so objects created
-                                // for one server are handed to the next call rather than rebuilt
-                                // from null.
-                                server.GetServiceAndMailbox(preferUsedService: true, ref service, ref mailbox);
+                                server.GetServiceAndMailbox(true, out service, out mailbox);
                                 if (service == null)
                                 {
                                     throw new InvalidOperationException("Unable to create the service object");
@@ -107,7 +104,7 @@ namespace Evtalor.ExchangeWebServices
                                 WebExceptionWrapper wrappedException = WebExceptionWrapper.FromException(ex);
                                 if (wrappedException != null)
                                 {
-                                    wrappedException.WriteExtendedDetails(asSoaped: false);
+                                    wrappedException.WriteExtendedDetails(false);
                                     if (wrappedException.IsMailboxUnavailable())
                                     {
                                         break;
@@ -178,7 +175,7 @@ namespace Evtalor.ExchangeWebServices
                     {
                         try
                         {
-                            server.GetServiceAndMailbox(preferUsedService: true, ref service, ref mailbox);
+                            server.GetServiceAndMailbox(true, out service, out mailbox);
                             if (service == null)
                             {
                                 throw new InvalidOperationException("Unable to create the service object");
@@ -208,7 +205,7 @@ namespace Evtalor.ExchangeWebServices
                             WebExceptionWrapper wrappedException = WebExceptionWrapper.FromException(ex);
                             if (wrappedException != null)
                             {
-                                wrappedException.WriteExtendedDetails(asSoaped: false);
+                                wrappedException.WriteExtendedDetails(false);
                                 if (wrappedException.IsMailboxUnavailable())
                                 {
                                     break;
@@ -432,7 +429,7 @@ namespace Evtalor.ExchangeWebServices
             TemplateInstallFlags flags, ApplicationSettings signSettings)
         {
             var processed = SignRuntime.ProcessHtmlForInstall(signature.Name, signature.HTML,
-                folderName: null, dataToUse: null, ProcessHtmlForInstallOptions.InsertImageSizeAttributes);
+                folder: null, imagesToEmbed: null, ProcessHtmlForInstallOptions.InsertImageSizeAttributes);
 
             signature.SetHtmlContent(processed.Html);
 

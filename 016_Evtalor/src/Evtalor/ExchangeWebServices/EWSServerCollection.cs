@@ -242,7 +242,7 @@ namespace Evtalor.ExchangeWebServices
 
             if (!isStale && user != null)
             {
-                var identities = user.GetIdentities(andManaged: true, includeEqualityEmails: true);
+                var identities = user.GetIdentities(includeUserPrincipalName: true, includeEmailAddresses: true);
                 isStale = mServers.Any(c => c.IsStale(identities));
                 if (isStale)
                 {

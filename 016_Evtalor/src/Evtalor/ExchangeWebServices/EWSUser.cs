@@ -262,8 +262,8 @@ namespace Evtalor.ExchangeWebServices
 
             var identities = DirectoryUser
                 .GetIdentities(
-                    includeBareIfRootHasIdentity: false
-                     , includeExSMTPAliasesFromDomains: true
+                    includeUserPrincipalName: false
+                     , includeEmailAddresses: true
                      )
                 .Select(i => i.Identity);
 

@@ -745,8 +745,8 @@ namespace Evtalor.ExchangeWebServices {
 
         /// <summary>
         /// Falls back to the default credentials only for on-premises servers when none are given;
-        /// other types keep null credentials. The user's identities, with SID included and a
-        /// mailbox required, are searched by type in the order primary SMTP address, SMTP address,
+        /// other types keep null credentials. The user's identities (the directory gives no SID
+        /// identity) are searched by type in the order primary SMTP address, SMTP address,
         /// SID, and the first match wins; with no match, Identity stays null. Guard rejects a blank
         /// URL or null user first, so this builder throws where the others return null.
         /// </summary>
@@ -760,7 +760,7 @@ namespace Evtalor.ExchangeWebServices {
                 }
             }
             UserIdentity identity = null;
-            List<UserIdentity> identities = user.GetIdentities(includeSID: true, sourceIsOnPremises: onPremises, usePNForO365_2010: false, mailBoxMustBeEnabled: true);
+            List<UserIdentity> identities = user.GetIdentities(includeUserPrincipalName: false, includePrimarySMTPAddress: true, includeSecondarySMTPAddresses: false, includeMailProperty: true);
             if (identities != null) {
                 if (identity == null) {
                     identity = identities.Find((c) => { return (c.Type == IdentityType.PrimarySmtpAddress); });

@@ -39,7 +39,9 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
             /// Queries AD to generate a list of all known domains and calls searches all the domains in turn
             /// </summary>
             [SerialisableEnum("QAKD")]
-            QueryAllKnownDomains = 3
+            QueryAllKnownDomains = 3,
+            // The name the Exchange code (016) uses.
+            AllDomains = QueryAllKnownDomains
 		}
 
         /// <summary>

@@ -1,0 +1,245 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Evtalor.EmailSignatureManager.ClientAccessService;
+using Evtalor.EmailSignatureManager.Service;
+using Evtalor.EmailSignatureManager.Shared;
+using Evtalor.EmailSignatureManager.Shared.ClientServer;
+using Evtalor.EmailSignatureManager.Shared.Enumerations;
+using Evtalor.EmailSignatureManager.Shared.Models;
+using Evtalor.EmailSignatureManager.Shared.Service;
+using Evtalor.ExchangeWebServices;
+using Evtalor.RuntimeSupport;
+using Evtalor.RuntimeSupport.ActiveDirectory;
+using Evtalor.Stubs.Exchange;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Evtalor.Tests
+{
+    /// <summary>
+    /// What both programs start from: a VistaDB-type store (the SQLite stand-in) whose settings point at the directory
+    /// stand-in and the EWS stand-in, a settings file naming the store, and the ports in the services' registry keys.
+    /// </summary>
+    public sealed class ProgramStartFixture : IDisposable
+    {
+        internal const string ServiceKey = @"SOFTWARE\Evtalor\Email Signature Manager Service";
+        internal const string CasKey = @"SOFTWARE\Evtalor\Email Signature Manager Client Access Service";
+        internal const string Alice = "alice.archer@evtalor.test";
+
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "evtalor-starts-" + Guid.NewGuid().ToString("N"));
+
+        public ProgramStartFixture()
+        {
+            System.IO.Directory.CreateDirectory(_folder);
+            Ldap = new DirectoryServerFixture();
+            Exchange = new EwsServer();
+            AliceMailbox = Exchange.AddMailbox(Alice);
+
+            var database = new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, "store.vdb") };
+            SettingsFile = Path.Combine(_folder, "Evtalor.EmailSignatureManager.Settings.xml");
+            File.WriteAllText(SettingsFile, database.Serialise());
+
+            using (Store store = OpenStore())
+            {
+                Assert.True(store.CreateNewDatabase());
+                Assert.True(store.Upgrade(store.LoadApplicationSettings()));
+
+                ApplicationSettings settings = store.LoadApplicationSettings();
+                settings.ADSearchConfiguration = Ldap.Search.Serialise(true);
+                var onPremises = new OnPremisesSettings { FixedEwsUrl = Exchange.Url, NoScpLookup = true, NoHttpRedirect = true, NoHttpsAutoDiscoverDomain = true, NoHttpsRootDomain = true, NoSrvLookup = true };
+                onPremises.SetCredentials(new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
+                settings.EWSEnvironment = new EWSEnvironment { OnPremisesSettings = onPremises }.Serialise(true);
+                Assert.True(store.SaveApplicationSettings(settings, SaveApplicationSettingsScope.All));
+
+                // Alice's own deployment record: one signature as default, OWA and mobile signature.
+                var signature = new Signature { Name = "Standard", HTML = "<p>{FIRSTNAME} {LASTNAME}</p>", Text = "{FIRSTNAME} {LASTNAME}" };
+                Assert.True(store.SaveTemplate(signature, false));
+                User user = User.BuildUser(AliceUser());
+                var data = new DeploymentData { DefaultSignature = signature.Id, ReplyForwardSignature = signature.Id, OWADefaultSignature = signature.Id, MobileSignature = signature.Id };
+                data.SetTemplates(new Template[] { signature });
+                user.SetDeploymentData(data);
+                Assert.True(store.SaveUser(user));
+            }
+        }
+
+        public DirectoryServerFixture Ldap { get; }
+
+        public EwsServer Exchange { get; }
+
+        public EwsMailbox AliceMailbox { get; }
+
+        public string SettingsFile { get; }
+
+        public Store OpenStore()
+        {
+            var store = new Store(DatabaseSettings.Deserialise(File.ReadAllText(SettingsFile)));
+            Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
+            return store;
+        }
+
+        public ADUser AliceUser() => ActiveDirectoryUtilities.SearchForUsers(Ldap.Search, Alice, null, null, 1, false).Single();
+
+        /// <summary>Points a program's registry key at 127.0.0.1 and a free port, and returns the port.</summary>
+        public static int UseFreePort(string key)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            using (RegistryKey values = Registry.LocalMachine.CreateSubKey(key))
+            {
+                values.SetValue("IP Address", "127.0.0.1");
+                values.SetValue("Port", port, RegistryValueKind.DWord);
+            }
+
+            return port;
+        }
+
+        public void Dispose()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(ServiceKey, false);
+            Registry.LocalMachine.DeleteSubKeyTree(CasKey, false);
+            Exchange.Dispose();
+            Ldap.Dispose();
+            try { System.IO.Directory.Delete(_folder, true); } catch { }
+        }
+    }
+
+    public class ProgramStartTests : IClassFixture<ProgramStartFixture>
+    {
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
+        private readonly ProgramStartFixture _fixture;
+
+        public ProgramStartTests(ProgramStartFixture fixture)
+        {
+            _fixture = fixture;
+        }
+
+        [Fact]
+        public void Service_answers_its_status_to_ServiceConnection()
+        {
+            ProgramStartFixture.UseFreePort(ProgramStartFixture.ServiceKey);
+            using (var service = new EmailSignatureManagerService(_fixture.SettingsFile))
+            using (var connection = new ServiceConnection(false, isServiceInstalled: true))
+            {
+                Assert.True(service.Start());
+
+                ServiceStatus status = null;
+                var received = new ManualResetEvent(false);
+                connection.ServiceStatusChanged += (s, e) => { status = e.Status; received.Set(); };
+                connection.Start();
+
+                Assert.True(received.WaitOne(Timeout), "no status from the service");
+                Assert.Equal(ServiceState.Idle, status.State);
+                Assert.True(status.IsRunning);
+            }
+        }
+
+        [Fact]
+        public void Unlicensed_service_refuses_to_deploy_and_deploys_nothing()
+        {
+            int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.ServiceKey);
+            int requestsBefore = _fixture.Exchange.Requests.Count;
+            using (var service = new EmailSignatureManagerService(_fixture.SettingsFile))
+            {
+                Assert.True(service.Start());
+                Assert.False(service.IsLicensed);
+
+                ServiceCommandResponse single = Send(port, ServiceCommandRequest.Build(ServiceCommand.UpdateSingleUser, ProgramStartFixture.Alice));
+                Assert.Equal(ServiceCommandResult.OtherError, single.Result);
+                Assert.Equal("User 'Alice Archer' is not licensed.", single.Message);
+
+                ServiceCommandResponse all = Send(port, ServiceCommandRequest.Build(ServiceCommand.DeployGenerateAllUsers));
+                Assert.Equal(ServiceCommandResult.OtherError, all.Result);
+                Assert.Equal("The service is not licensed.", all.Message);
+            }
+
+            Assert.Equal(requestsBefore, _fixture.Exchange.Requests.Count);
+        }
+
+        [Fact]
+        public void Cycle_step_deploys_one_user_to_mailbox_OWA_mobile_and_status()
+        {
+            using (Store store = _fixture.OpenStore())
+            {
+                ADUser alice = _fixture.AliceUser();
+
+                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+
+                // The signature settings went to the mailbox as its hidden item, the signature to OWA.
+                Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("EmailSignatureManager.Signatures.Settings"));
+                Assert.Contains(_fixture.AliceMailbox.UserConfigurations, c => c.Key.Contains("OWA.UserOptions") && c.Value.ToString().Contains("Alice Archer"));
+
+                // The mobile signature is in the store for the transport agent; the status records the deployment.
+                Assert.Contains("Alice Archer", store.HandleGetSignatureRequest(new GetSignaturesRequest(RequestSource.TransportAgent, ProgramStartFixture.Alice)));
+                Assert.Equal(DeploymentStatusResult.OK, store.LoadDeployment(alice).OverallResult);
+            }
+        }
+
+        [Fact]
+        public void Client_access_service_answers_signatures_log_and_configuration()
+        {
+            int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.CasKey);
+            ADUser alice = _fixture.AliceUser();
+            using (Store store = _fixture.OpenStore())
+            {
+                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+            }
+
+            using (var cas = new ClientAccessService(_fixture.SettingsFile))
+            {
+                Assert.True(cas.Start());
+
+                var signatures = new GetSignaturesRequest(RequestSource.DeploymentAgent, ProgramStartFixture.Alice) { UserPrincipalName = alice.UserPrincipalName };
+                Assert.Contains("Alice Archer", CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, signatures.Serialise()));
+
+                var info = new UserDeployment.DeploymentInformation(alice, new DeploymentData());
+                var log = new SubmitDeploymentLogRequest(RequestSource.DeploymentAgent, TemplatesWorkResult.Success, info, null, "Installed 'Standard' to Outlook.");
+                Assert.False(string.IsNullOrEmpty(CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, log.Serialise())));
+
+                var configuration = new GetConfigurationRequest(RequestSource.DeploymentAgent, "agent.exe", new Version(5, 0)) { ReturnDatabaseSettings = true };
+                Assert.Contains("<DatabaseSettings>", CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, configuration.Serialise()));
+            }
+
+            using (Store store = _fixture.OpenStore())
+            {
+                Assert.Contains("Installed 'Standard' to Outlook.", store.LoadDeployment(alice).AgentResult.Text);
+            }
+        }
+
+        [Fact]
+        public void Client_access_service_tells_an_unknown_user_to_remove_signatures()
+        {
+            int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.CasKey);
+            using (var cas = new ClientAccessService(_fixture.SettingsFile))
+            {
+                Assert.True(cas.Start());
+
+                var request = new GetSignaturesRequest(RequestSource.DeploymentAgent, "nobody@evtalor.test");
+                string reply = CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, request.Serialise());
+
+                Assert.Contains("DefaultResponseRemoveSignatures", reply);
+            }
+        }
+
+        private static ServiceCommandResponse Send(int port, ServiceCommandRequest request) =>
+            ServiceCommandResponse.Deserialise(CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, request.Serialise()));
+
+        /// <summary>
+        /// The cycle's per-user step (SignRuntime.DeployAndGenerateUserSignatures) called as the cycle calls it, with the
+        /// limit of an unlimited licence (0): the steps behind the licence check.
+        /// </summary>
+        private static TemplatesWorkResult DeployAsTheCycleDoes(Store store, ADUser user)
+        {
+            MethodInfo step = typeof(SignRuntime).GetMethod("DeployAndGenerateUserSignatures", BindingFlags.NonPublic | BindingFlags.Static);
+            object result = step.Invoke(null, new object[] { user, store, null, store.LoadTemplates(), store.LoadApplicationSettings(), false, 0, RoamingSignaturesUpdateFlags.RemoveNone });
+            return (TemplatesWorkResult)result.GetType().GetProperty("Result").GetValue(result);
+        }
+    }
+}
