@@ -19,7 +19,7 @@ namespace Evtalor.EmailSignatureManager.Shared
     /// Holds the HTML and template name for one template's processing. The fields are only set in
     /// the constructor.
     /// </summary>
-    public class AddVectorMarkupLanguageEngine
+    public partial class AddVectorMarkupLanguageEngine
     {
         private readonly String _html;
         private readonly String _templateName;

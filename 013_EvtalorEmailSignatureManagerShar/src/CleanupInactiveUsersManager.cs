@@ -48,6 +48,7 @@ namespace Evtalor.EmailSignatureManager.Shared
             _loadFailedUsers = loadFailedUsers;
             _loadFailedGroups = loadFailedGroups;
             _failedUsers = failedUsers;
+            _inactiveRecords = store.GetInactiveUserLookups() ?? new List<LookupRecord>();
 
             _tracker = new ProgressTracker("Cleaning-up old users");
         }

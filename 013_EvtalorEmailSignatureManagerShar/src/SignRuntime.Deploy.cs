@@ -71,13 +71,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                             if (method.IsOWAInstallSupported())
                             {
-                                LookupOWASignatureResult lookup;
-                                lock (store)
-                                {
-                                    lookup = store.GetOWASignature(user, false);
-                                }
-
-                                bool installed = ewsUser.InstallSignatureToOWA(generatedSignature, owaFlags, signSettings, deploymentData, lookup, false, false);
+                                bool installed = ewsUser.InstallSignatureToOWA(generatedSignature, owaFlags, signSettings, deploymentData, null, false, false);
                                 returnResult |= installed ? TemplateInstallResultFlags.InstalledToOWA : TemplateInstallResultFlags.OWAInstallFailed;
                             }
                             else

@@ -20,7 +20,7 @@ namespace Evtalor.EmailSignatureManager.Shared {
     /// this class never deletes any signature or stationery template! Once it adds a template, it will
     /// never remove it - except when the mechanism to disable per-user signatures is active.
     /// </remarks>
-    public class TemplateInstaller {
+    public partial class TemplateInstaller {
         private readonly OutlookSettings _outlookSettings;
         private readonly OutlookProfileCollection _outlookProfiles;
         private readonly ApplicationSettings _signSettings;
@@ -119,7 +119,7 @@ namespace Evtalor.EmailSignatureManager.Shared {
                                 // A custom-data reason takes precedence over the client-side flag,
                                 // so a template with both is logged as a custom data source error.
                                 // A null reason or Unknown falls through to the next test.
-                                if (failed.CustomDataReason != null && failed.CustomDataReason != DebugReason.Unknown) {
+                                if (failed.CustomDataReason != null && failed.CustomDataReason != CustomDataLoadExceptionReason.Unknown) {
                                     preserveReason = "of a transitory error with the custom data source";
                                 } else if (failed.IsClientSideFailure) {
                                     preserveReason = "a client-side error occurred";

@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.Text;
 using Microsoft.Win32;
 using SmartAssembly.Attributes;
-using Evtalor.Common.Utility;
-using Evtalor.Common.Version;
 using Evtalor.Cryptography;
 using Evtalor.Licensing.Enumerations;
 using Evtalor.RuntimeSupport;

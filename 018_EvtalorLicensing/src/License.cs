@@ -11,7 +11,6 @@ using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.Common;
 
 using Evtalor.Licensing.Enumerations;
-using Evtalor.Cryptography.Embedded;
 
 namespace Evtalor.Licensing
 {

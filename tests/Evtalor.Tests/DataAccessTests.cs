@@ -8,16 +8,19 @@ using Xunit;
 namespace Evtalor.Tests
 {
     /// <summary>Part 012 (Evtalor.DataAccessShared) on a VistaDB-type database file (the VistaDB stand-in, SQLite underneath).</summary>
-    public class DataAccessTests
+    public class DataAccessTests : IDisposable
     {
         private const string CreateTemplates = "CREATE TABLE Templates (ID int IDENTITY(1,1) NOT NULL CONSTRAINT PK_Templates PRIMARY KEY, " +
             "Name nvarchar(255) NULL, Template_HTML nvarchar(max) NULL, Active bit NOT NULL DEFAULT 0, Modified_Time datetime NULL)";
 
-        private static string NewDatabaseFile()
+        private readonly string mFolder = Path.Combine(Path.GetTempPath(), "Evtalor.Tests", Guid.NewGuid().ToString("N"));
+
+        public void Dispose() => Directory.Delete(mFolder, true);
+
+        private string NewDatabaseFile()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "Evtalor.Tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return Path.Combine(folder, "Store.vdb5");
+            Directory.CreateDirectory(mFolder);
+            return Path.Combine(mFolder, "Store.vdb5");
         }
 
         private static IDbConnection Open(string file, bool readOnly = false)

@@ -10,6 +10,12 @@ namespace Evtalor.EmailSignatureManager.Shared.Enumerations
     [DoNotPruneType, Serializable]
     public enum CustomDataLoadExceptionReason
     {
+        /// <summary>
+        /// The reason is not known
+        /// </summary>
+        [SerialisableEnum("Unknown")]
+        Unknown = -1,
+
         #region Data source errors
 
         /// <summary>

@@ -7,6 +7,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Enumerations
     {
         Leave = 0,
         Set = 1,
-        Verify = 2
+        Verify = 2,
+        Clear = 3
     }
 }

@@ -10,7 +10,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
     /// <summary>
     /// Installed templates of one type, keyed by string.
     /// </summary>
-    internal class InstalledTemplateCollection : Dictionary<string, InstalledTemplateInfo>
+    internal partial class InstalledTemplateCollection : Dictionary<string, InstalledTemplateInfo>
     {
         internal static class Constants
         {

@@ -30,6 +30,12 @@ namespace Evtalor.Licensing.Enumerations
         [SerialisableEnum("PM")] PerMailbox = 3,
 
         /// <summary>
+        /// Per Licence: the limit is the number of licences (013 SignRuntime). The stored code is not
+        /// known from the tree; "PL" follows the pattern of the codes above.
+        /// </summary>
+        [SerialisableEnum("PL")] PerLicence = 4,
+
+        /// <summary>
         /// "RESERVED" [Do not use].
         /// </summary>
         [SerialisableEnum("Reserved")] Reserved = 99

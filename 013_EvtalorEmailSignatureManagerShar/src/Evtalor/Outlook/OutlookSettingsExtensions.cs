@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 namespace Evtalor.Outlook
 {
-    public static class OutlookSettingsExtensions
+    public static partial class OutlookSettingsExtensions
     {
         /// <summary>
         /// Applies compose format, fonts and the picture-sending option to the client, only when

@@ -148,7 +148,7 @@ namespace Independentsoft.Exchange
 
             using (AuditedBlock ab = new AuditedBlock(new SignSharedOperation("MailboxExtensions.RemoveRoamingSignatureSettings")))
             {
-                FindItemResponse response = service.FindItem(new StandardFolderId(StandardFolder.MsgFolderRoot, mailbox), new List<PropertyPath> { RoamingIdentifierProperty });
+                FindItemResponse response = service.FindItem(new StandardFolderId(StandardFolder.MailboxRoot, mailbox), new List<PropertyPath> { RoamingIdentifierProperty });
                 foreach (Item item in response.Items.Where(i => i.IsRoamingSignatureSettings(RoamingIdentifierProperty)))
                 {
                     service.DeleteItem(item.ItemId, DeleteType.HardDelete);
@@ -168,7 +168,7 @@ namespace Independentsoft.Exchange
 
             using (AuditedBlock ab = new AuditedBlock(new SignSharedOperation("MailboxExtensions.RemoveRoamingSignatureDefinitions")))
             {
-                var folders = service.FindFolder(new List<FolderId> { new StandardFolderId(StandardFolder.MsgFolderRoot, mailbox) }, new FolderShape(ShapeType.Default), FolderQueryTraversal.Deep);
+                var folders = service.FindFolder(new List<FolderId> { new StandardFolderId(StandardFolder.MailboxRoot, mailbox) }, new FolderShape(ShapeType.Default), FolderQueryTraversal.Deep);
                 foreach (FindFolderResponse folderResponse in folders)
                 {
                     foreach (Folder folder in folderResponse.Folders)

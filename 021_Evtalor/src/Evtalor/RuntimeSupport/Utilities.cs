@@ -60,7 +60,7 @@ namespace Evtalor.RuntimeSupport
         /// The bytes of <paramref name="target"/> with <paramref name="insert"/> placed at <paramref name="index"/>: either
         /// over the bytes there (<paramref name="overwrite"/>, growing the array if it runs past the end) or shifting them on.
         /// </summary>
-        public static byte[] InsertBytes(byte[] target, byte[] insert, int index, bool overwrite)
+        public static byte[] InsertBytes(byte[] target, byte[] insert, int index, bool overwrite = false)
         {
             int length = overwrite ? Math.Max(target.Length, index + insert.Length) : target.Length + insert.Length;
             var result = new byte[length];

@@ -44,6 +44,9 @@ namespace Evtalor.RuntimeSupport.Enumerations
 
         /// <summary>An unknown product.</summary>
         [SerialisableEnum("Unknown")]
-		Unknown = 0
+		Unknown = 0,
+
+		// Another name callers use for the same value.
+		[SerialisableEnum("Unknown")] NotSet = Unknown
 	}
 }
