@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Xml;
 using Evtalor.Common;
 using Evtalor.EmailSignatureManager.Shared;
+using Evtalor.ExceptionHandling;
 using Evtalor.EmailSignatureManager.Shared.ClientServer;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.RuntimeSupport;
@@ -31,6 +32,10 @@ namespace Evtalor.EmailSignatureManager.ClientAccessService
 
         public bool Start()
         {
+            // Framework exceptions are logged (ExtendedExceptionHandler) and, unless another handler takes them, handled.
+            if (!ExceptionManager.IsHandlerRegistered(OnExceptionThrown))
+                ExceptionManager.RegisterExceptionThrownHandler(OnExceptionThrown, ExtendedExceptionHandler.Instance);
+
             ConfigurationSettings configuration = (_settingsFile != null)
                 ? ConfigurationSettings.FromDatabaseSettings(DatabaseSettings.Deserialise(File.ReadAllText(_settingsFile)))
                 : ConfigurationSettings.Load();
@@ -52,6 +57,12 @@ namespace Evtalor.EmailSignatureManager.ClientAccessService
 
             Log.Information("Email Signature Manager Client Access Service started on {Address}:{Port}", address, Port);
             return true;
+        }
+
+        private static void OnExceptionThrown(object sender, ExceptionManagerEventArgs e)
+        {
+            if (ExceptionManager.GetRegisteredHandlerCount(OnExceptionThrown) == 0)
+                e.Handled = true;
         }
 
         public void Stop()

@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Evtalor.Common;
 using Evtalor.EmailSignatureManager.Shared;
+using Evtalor.ExceptionHandling;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using Evtalor.EmailSignatureManager.Shared.Service;
@@ -44,6 +45,10 @@ namespace Evtalor.EmailSignatureManager.Service
 
         public bool Start()
         {
+            // Framework exceptions are logged (ExtendedExceptionHandler) and, unless another handler takes them, handled.
+            if (!ExceptionManager.IsHandlerRegistered(OnExceptionThrown))
+                ExceptionManager.RegisterExceptionThrownHandler(OnExceptionThrown, ExtendedExceptionHandler.Instance);
+
             UpdateFromRegistry();
 
             ConfigurationSettings configuration = (_settingsFile != null)
@@ -89,6 +94,12 @@ namespace Evtalor.EmailSignatureManager.Service
             Log.Information("Email Signature Manager service started on {Address}:{Port}; deployment every {Interval} minute(s)",
                 ApplicationSettings.GetServiceIPAddress(), Port, _settings.ServiceInterval);
             return true;
+        }
+
+        private static void OnExceptionThrown(object sender, ExceptionManagerEventArgs e)
+        {
+            if (ExceptionManager.GetRegisteredHandlerCount(OnExceptionThrown) == 0)
+                e.Handled = true;
         }
 
         public void Stop()

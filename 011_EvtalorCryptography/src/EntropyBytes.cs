@@ -54,6 +54,7 @@ namespace Evtalor.Cryptography
                 using (var generator = RandomNumberGenerator.Create())
                     generator.GetBytes(entropyBytes);
                 EntropyFile.Delete();
+                EntropyFile.Directory.Create();
                 File.WriteAllBytes(EntropyFile.FullName, entropyBytes);
             }
 

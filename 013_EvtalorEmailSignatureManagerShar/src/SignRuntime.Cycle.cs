@@ -1,13 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using Microsoft.Win32;
 using Evtalor.Common;
+using Evtalor.DataAccessShared;
+using Evtalor.DataAccessShared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using Evtalor.EmailSignatureManager.Shared.Operations;
 using Evtalor.ExchangeWebServices;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
+using Evtalor.RuntimeSupport.ActiveDirectory.Enumerations;
 
 namespace Evtalor.EmailSignatureManager.Shared
 {
@@ -167,6 +172,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 
             InitialiseDeploymentLog();
 
+            // Exceptions handled while deploying to the user go into the user's deployment log.
+            using (new DeploymentExceptionHandler())
             using (AuditedBlock ab = new AuditedBlock(new DeploymentOperation("DeployAndGenerateUserSignatures")))
             {
                 try
@@ -243,6 +250,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                     {
                         store.SaveDeployment(status);
                         store.SaveUserDeployment(deployment);
+                        CreateUserLookupRecordsFromExchange(store, user);
                         store.MarkUserActive(user);
                     }
 
@@ -265,6 +273,78 @@ namespace Evtalor.EmailSignatureManager.Shared
             }
 
             return new DeployToUserResult(user, returnResult);
+        }
+
+        /// <summary>
+        /// Writes the user's lookup records (user principal name and each e-mail address, to the user's id), active, so
+        /// Store.GetUserLookup finds the user for the Client Access Service and the transport agent.
+        /// </summary>
+        private static CreateUserLookupRecordsResult CreateUserLookupRecordsFromExchange(Store store, ADUser user)
+        {
+            CreateUserLookupRecordsResult returnResult = CreateUserLookupRecordsResult.Failed;
+
+            using (AuditedBlock ab = new AuditedBlock(new DeploymentOperation("CreateUserLookupRecordsFromExchange")))
+            {
+                try
+                {
+                    List<UserIdentity> identities = user.GetIdentities(true, true);
+
+                    if ((identities == null) || (identities.Count == 0))
+                    {
+                        returnResult = CreateUserLookupRecordsResult.NoIdentities;
+                    }
+                    else
+                    {
+                        SettingCollection data = new SettingCollection();
+                        data.Add(LookupRecord.SETTING_NAME_PRIMARY_SMTP_ADDRESS,
+                            identities.FirstOrDefault(e => e.Type == IdentityType.PrimarySMTPAddress)?.Identity ?? user.Mail);
+                        data.Add(LookupRecord.SETTING_NAME_EMAIL_USAGE, user.GetEmailAddressUsage().Serialise());
+
+                        foreach (UserIdentity e in identities)
+                        {
+                            bool isPrincipalName = e.Type == IdentityType.UserPrincipalName;
+                            string key = isPrincipalName ? e.Identity : e.GetMailAddress();
+
+                            if (!string.IsNullOrWhiteSpace(key))
+                            {
+                                WriteLookupRecord(store, isPrincipalName ? LookupRecord.UserPrincipalNameTableName : LookupRecord.EmailAddressTableName,
+                                    isPrincipalName ? LookupRecord.SourceFieldNameUserPrincipalName : LookupRecord.SourceFieldNameEmailAddress,
+                                    key.ToLowerInvariant(), user.Identifier.ConvertGuidToId(), data.PackToString());
+                            }
+                        }
+
+                        returnResult = CreateUserLookupRecordsResult.Success;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    ab.HandleFrameworkException(ex);
+                }
+                finally
+                {
+                    ab.SetReturnValue(returnResult.ToEnglishName());
+                }
+            }
+
+            return returnResult;
+        }
+
+        private static void WriteLookupRecord(Store store, string tableName, string keyFieldName, string key, string id, string data)
+        {
+            using (DataChangeManager manager = store.GetTableManager(tableName))
+            {
+                manager.GetRowForObject(key, keyFieldName, SaveObjectMode.LocateRecord, out DataRow row, out bool isNew);
+
+                row[keyFieldName] = key;
+                row["ID"] = id;
+                row["Active"] = true;
+                row["Data"] = data;
+
+                if (isNew)
+                    manager.AddNewRowToTable(row);
+
+                manager.CommitChanges(true);
+            }
         }
 
         /// <summary>

@@ -42,7 +42,10 @@ namespace Evtalor.Licensing
 
             // The XML is serialised first and only then wrapped in Base64, so a decoder must
             // reverse the two steps in the opposite order.
-            string xml = XmlObjectExtensions.Serialise(document, indent, encoding);
+            var output = new StringBuilder();
+            using (var writer = XmlSerialisationUtilities.GetXmlWriter(output, indent, encoding, false))
+                document.Save(writer);
+            string xml = output.ToString();
 
             if (encodeToBase64)
                 return Base64Cryptography.EncodeToBase64(xml, encoding);

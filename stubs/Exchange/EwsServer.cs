@@ -93,6 +93,8 @@ namespace Evtalor.Stubs.Exchange
                 EwsFolder folder = new EwsFolder { Id = NewId(), DisplayName = char.ToUpper(name[0]) + name.Substring(1), ParentId = name == "msgfolderroot" ? null : mailbox.Folders["msgfolderroot"].Id };
                 mailbox.Folders[name] = folder;
             }
+            // The root of the mailbox (above the top of the information store) keeps configurations such as OWA.UserOptions.
+            mailbox.Folders["root"] = new EwsFolder { Id = NewId(), DisplayName = "Root" };
             // The calendar holds calendar permissions and is answered as a CalendarFolder.
             mailbox.Folders["calendar"].PermissionSet = EwsFolder.Permissions("CalendarPermission", "CalendarPermissionLevel");
             mailboxes[smtpAddress] = mailbox;
@@ -173,6 +175,8 @@ namespace Evtalor.Stubs.Exchange
                 case "FindFolder": response = FindFolder(mailbox, operation); break;
                 case "UpdateFolder": response = UpdateFolder(mailbox, operation); break;
                 case "GetItem": response = GetItem(mailbox, operation); break;
+                case "FindItem": response = FindItem(mailbox, operation); break;
+                case "CreateItem": response = CreateItem(mailbox, operation); break;
                 case "GetUserOofSettingsRequest": response = new XElement(M + "GetUserOofSettingsResponse", Message("ResponseMessage"), mailbox.OofSettings ?? new XElement(T + "OofSettings", new XElement(T + "OofState", "Disabled"), new XElement(T + "ExternalAudience", "None")), new XElement(M + "AllowExternalOof", "All")); break;
                 case "SetUserOofSettingsRequest":
                     mailbox.OofSettings = new XElement(operation.Element(T + "UserOofSettings"));
@@ -465,6 +469,59 @@ namespace Evtalor.Stubs.Exchange
                     new XElement(T + "ItemClass", item.ItemClass), new XElement(T + "Subject", item.Subject), properties))));
             }
             return new XElement(M + "GetItemResponse", messages);
+        }
+
+        /// <summary>The items of a folder (shallow), each with the extended properties the shape asks for.</summary>
+        private XElement FindItem(EwsMailbox mailbox, XElement operation)
+        {
+            EwsFolder folder = LookUpFolder(mailbox, operation.Element(M + "ParentFolderIds").Elements().First());
+            if (folder == null)
+            {
+                return new XElement(M + "FindItemResponse", new XElement(M + "ResponseMessages", Error("FindItemResponseMessage", "ErrorFolderNotFound", "The specified folder could not be found in the store.")));
+            }
+            List<XElement> wanted = operation.Descendants(T + "ExtendedFieldURI").ToList();
+            List<EwsItem> items = mailbox.Items.Where(i => i.FolderId == folder.Id).ToList();
+            return new XElement(M + "FindItemResponse", new XElement(M + "ResponseMessages", Message("FindItemResponseMessage",
+                new XElement(M + "RootFolder", new XAttribute("TotalItemsInView", items.Count), new XAttribute("IncludesLastItemInRange", "true"),
+                    new XElement(T + "Items", items.Select(i => ItemXml(i, wanted)))))));
+        }
+
+        /// <summary>New items in the folder named by SavedItemFolderId (else the drafts), keeping subject, class and extended properties.</summary>
+        private XElement CreateItem(EwsMailbox mailbox, XElement operation)
+        {
+            XElement target = operation.Element(M + "SavedItemFolderId")?.Elements().First();
+            EwsFolder folder = target == null ? mailbox.Folders["drafts"] : LookUpFolder(mailbox, target);
+            XElement messages = new XElement(M + "ResponseMessages");
+            foreach (XElement element in operation.Element(M + "Items").Elements())
+            {
+                if (folder == null)
+                {
+                    messages.Add(Error("CreateItemResponseMessage", "ErrorFolderNotFound", "The specified folder could not be found in the store."));
+                    continue;
+                }
+                EwsItem item = new EwsItem { Id = NewId(), FolderId = folder.Id, Subject = (string)element.Element(T + "Subject"), ItemClass = (string)element.Element(T + "ItemClass") ?? "IPM.Note" };
+                item.ExtendedProperties.AddRange(element.Elements(T + "ExtendedProperty").Select(p => new XElement(p)));
+                StoreOf(mailbox, folder).Items.Add(item);
+                messages.Add(Message("CreateItemResponseMessage", new XElement(M + "Items", new XElement(T + "Message",
+                    new XElement(T + "ItemId", new XAttribute("Id", item.Id), new XAttribute("ChangeKey", "ck"))))));
+            }
+            return new XElement(M + "CreateItemResponse", messages);
+        }
+
+        private static XElement ItemXml(EwsItem item, List<XElement> wanted)
+        {
+            // Extended properties are returned only when the shape asks for them (by name and set, or by tag).
+            IEnumerable<XElement> properties = item.ExtendedProperties.Where(p => wanted.Any(w =>
+            {
+                XElement uri = p.Element(T + "ExtendedFieldURI");
+                return (w.Attribute("PropertyTag") != null && string.Equals((string)w.Attribute("PropertyTag"), (string)uri.Attribute("PropertyTag"), StringComparison.OrdinalIgnoreCase))
+                    || (w.Attribute("PropertyName") != null && string.Equals((string)w.Attribute("PropertyName"), (string)uri.Attribute("PropertyName"), StringComparison.OrdinalIgnoreCase)
+                        && string.Equals((string)w.Attribute("PropertySetId"), (string)uri.Attribute("PropertySetId"), StringComparison.OrdinalIgnoreCase));
+            }));
+            return new XElement(T + "Message",
+                new XElement(T + "ItemId", new XAttribute("Id", item.Id), new XAttribute("ChangeKey", "ck")),
+                new XElement(T + "ParentFolderId", new XAttribute("Id", item.FolderId)),
+                new XElement(T + "ItemClass", item.ItemClass), new XElement(T + "Subject", item.Subject), properties);
         }
 
         private XElement Delegates(EwsMailbox mailbox, string name, List<XElement> users)

@@ -49,7 +49,7 @@ namespace Evtalor.Tests
                 Assert.True(store.CreateNewDatabase());
 
                 ApplicationSettings oldest = store.LoadApplicationSettings();
-                Assert.Equal(new Version(4, 0, 0), oldest.SettingsVersion);
+                Assert.Equal(new Version(8, 0, 0), oldest.SettingsVersion);
                 Assert.True(oldest.IsUpgradeRequired);
 
                 Assert.True(store.Upgrade(oldest));

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Evtalor.Common;
 using Evtalor.EmailSignatureManager.Shared;
 using Evtalor.EmailSignatureManager.Shared.Parsing;
@@ -68,6 +70,52 @@ namespace Evtalor.Tests
 
             Assert.Equal("{{FirstName}} {{LastName | string.upcase}}{{if Mobile}}m{{else}}x{{end}}{{BOGUS}}", parsed.Content);
             Assert.Contains(parsed.Resolver.GetErrors(), e => e.StartsWith("BOGUS"));
+        }
+            [Fact]
+        public void DesignerHtmlIsCleanedForUseAsASignature()
+        {
+            const string word = "<!DOCTYPE html><html xmlns:o=\"urn:schemas-microsoft-com:office:office\"><head><meta name=Generator content=\"Microsoft Word 15\">" +
+                "<link rel=File-List href=\"x_files/filelist.xml\"></head><body lang=EN-GB><div class=WordSection1><P><STRONG>Ann</STRONG> <EM>Smith</EM><o:p></o:p></P></div></body></html>";
+
+            string clean = new HtmlTransformationEngine(word).Transform(new HtmlTransformationEngineOptions(), new TestOperation());
+
+            Assert.DoesNotContain("DOCTYPE", clean);
+            Assert.DoesNotContain("Generator", clean);
+            Assert.DoesNotContain("File-List", clean);
+            Assert.DoesNotContain("xmlns:o", clean);
+            Assert.DoesNotContain("lang=", clean);
+            Assert.DoesNotContain("o:p", clean);
+            Assert.DoesNotContain("WordSection1", clean);
+            Assert.Contains("<p><b>Ann</b> <i>Smith</i></p>", clean);
+        }
+
+        [Fact]
+        public void HtmlIsPreparedForInstallIntoAFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "evtalor-install-" + Guid.NewGuid().ToString("N"));
+            using (var images = new ImageServer(40, 20))
+            {
+                try
+                {
+                    string html = "<html><head><meta http-equiv=Content-Type content=\"text/html; charset=Unicode\"></head><body><p>Ann</p><img src=\"" + images.Url + "logo.png\"></body></html>";
+                    // Every step: charset, image sizes, local image copies, VML.
+                    object options = Enum.ToObject(typeof(SignRuntime).Assembly.GetType("Evtalor.EmailSignatureManager.Shared.Enumerations.ProcessHtmlForInstallOptions"), 15);
+                    object result = Internals.Call(typeof(SignRuntime), null, "ProcessHtmlForInstall", "Sig", html, new DirectoryInfo(folder), null, options);
+                    Internals.Call(result.GetType(), result, "WriteFileListFile", Path.Combine(folder, "Sig.htm"));
+                    string updated = Internals.Get<string>(result, "Html");
+
+                    Assert.Contains("charset=Windows-1252", updated);
+                    Assert.Contains("width=\"40\" height=\"20\"", updated);
+                    Assert.Contains("<v:imagedata src=\"Sig_files/logo.png\"", updated);
+                    Assert.Contains("<img v:shapes=\"Picture_x0020_1\" src=\"Sig_files/logo.png\"", updated);
+                    Assert.True(File.Exists(Path.Combine(folder, "Sig_files", "logo.png")));
+                    Assert.Contains("logo.png", File.ReadAllText(Path.Combine(folder, "Sig_files", "filelist.xml")));
+                }
+                finally
+                {
+                    try { Directory.Delete(folder, true); } catch { }
+                }
+            }
         }
     }
 }

@@ -455,7 +455,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
                 try
                 {
                     manager.SubscribeToRowUpdatedHandler();
-                    success = manager.CommitChanges(isBulkImport: !isDuringImport);
+                    success = manager.CommitChanges(false, !isDuringImport);
                     if(success)
                     {
                         if(isNewRow)

@@ -175,7 +175,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             {
                 // Revision tracking is turned off during imports. An overlap or an empty change
                 // set does not throw here; it simply reports false.
-                saved = manager.CommitChanges(throwOnOveralapOrNoChange: false, enableRevisionTracking: !isDuringImport);
+                saved = manager.CommitChanges(false, !isDuringImport);
                 if (saved)
                 {
                     // The object is marked unchanged only after a successful commit. If the commit

@@ -49,6 +49,9 @@ namespace Evtalor.Common
                     return (TValueType)(object)(Convert.ToInt64(value, CultureInfo.InvariantCulture) != 0);
                 }
 
+                if (targetType == typeof(Version) && value is string versionText)
+                    return (TValueType)(object)new Version(versionText);
+
                 if (targetType.IsEnum)
                 {
                     if (value is string enumText)
