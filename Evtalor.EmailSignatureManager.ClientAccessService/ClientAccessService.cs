@@ -55,7 +55,7 @@ namespace Evtalor.EmailSignatureManager.ClientAccessService
             IPAddress address = ApplicationSettings.GetClientAccessServiceIPAddress() ?? IPAddress.Any;
             StartListening(address, ApplicationSettings.GetClientAccessServiceIPPort());
 
-            Log.Information("Email Signature Manager Client Access Service started on {Address}:{Port}", address, Port);
+            Log.Information("Email Signature Manager Client Access Service started on {Address:l}:{Port}", address.ToString(), Port);
             return true;
         }
 

@@ -68,6 +68,12 @@ namespace Evtalor.EmailSignatureManager.Service
             }
 
             _settings = _store.LoadApplicationSettings();
+            if (_settings == null)
+            {
+                Log.Error("The store {Database} holds no application settings", configuration.DatabaseName);
+                return false;
+            }
+
             try
             {
                 IsLicensed = _settings.LoadApplicationLicence(this);
@@ -91,8 +97,8 @@ namespace Evtalor.EmailSignatureManager.Service
             _status.Started();
             _timer = new Timer(_ => OnTimer(), null, LOOP_INTERVAL, LOOP_INTERVAL);
 
-            Log.Information("Email Signature Manager service started on {Address}:{Port}; deployment every {Interval} minute(s)",
-                ApplicationSettings.GetServiceIPAddress(), Port, _settings.ServiceInterval);
+            Log.Information("Email Signature Manager service started on {Address:l}:{Port}; deployment every {Interval} minute(s)",
+                ApplicationSettings.GetServiceIPAddress().ToString(), Port, _settings.ServiceInterval);
             return true;
         }
 

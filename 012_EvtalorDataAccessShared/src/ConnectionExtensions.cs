@@ -134,12 +134,11 @@ namespace Evtalor.DataAccessShared
             bool retVal = false;
 
             // Dropping a table that does not exist returns true, so callers can use this as
-            // "ensure absent". A VistaDB table that exists falls through to the exception below,
-            // since VistaDB is answered in IsTableDefined but not handled here.
+            // "ensure absent".
             if ( IsTableDefined( connection, tableName ) )
             {
-                // SQL Server statements always qualify names with the dbo schema; OLE DB
-                // statements use the bare bracketed name.
+                // SQL Server statements always qualify names with the dbo schema; OLE DB and
+                // VistaDB statements use the bare bracketed name.
                 if ( connection as SqlConnection != null )
                 {
                     // Names are bracketed and concatenated, not passed as parameters, so a name
@@ -149,7 +148,7 @@ namespace Evtalor.DataAccessShared
                     // including -1 for a DDL statement, counts as success.
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 ); 
                 }
-                else if (connection as OleDbConnection != null)
+                else if (connection as OleDbConnection != null || connection.IsVistaDBConnection())
                 {
                     string sqlQuery = "DROP TABLE [" + tableName + "]";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 ); 
@@ -270,7 +269,7 @@ namespace Evtalor.DataAccessShared
                         sqlQuery += $" DEFAULT {defaultValue}";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
                 }
-                else if (connection as OleDbConnection != null)
+                else if (connection as OleDbConnection != null || connection.IsVistaDBConnection())
                 {
                     string extra = canBeNull ? string.Empty : " NOT NULL";
                     // OLE DB syntax needs the COLUMN keyword after ADD; SQL Server's branch omits
@@ -310,7 +309,7 @@ namespace Evtalor.DataAccessShared
                     string sqlQuery = "ALTER TABLE [dbo].[" + tableName + "] ALTER COLUMN [" + fieldName + "] " + newType + extra;
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
                 }
-                else if (connection as OleDbConnection != null)
+                else if (connection as OleDbConnection != null || connection.IsVistaDBConnection())
                 {
                     string extra = canBeNull ? string.Empty : " NOT NULL";
                     string sqlQuery = "ALTER TABLE [" + tableName + "] ALTER COLUMN [" + fieldName + "] " + newType + extra;
@@ -406,7 +405,7 @@ namespace Evtalor.DataAccessShared
                     string sqlQuery = "ALTER TABLE [dbo].[" + tableName + "] ADD CONSTRAINT [" + keyName + "] PRIMARY KEY CLUSTERED ([" + fieldName + "])";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
                 }
-                else if (connection as OleDbConnection != null)
+                else if (connection as OleDbConnection != null || connection.IsVistaDBConnection())
                 {
                     string sqlQuery = "ALTER TABLE [" + tableName + "] ADD CONSTRAINT [" + keyName + "] PRIMARY KEY ([" + fieldName + "])";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
@@ -439,7 +438,7 @@ namespace Evtalor.DataAccessShared
                     string sqlQuery = "ALTER TABLE [dbo].[" + tableName + "] DROP CONSTRAINT [" + keyName + "]";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
                 }
-                else if (connection as OleDbConnection != null)
+                else if (connection as OleDbConnection != null || connection.IsVistaDBConnection())
                 {
                     string sqlQuery = "ALTER TABLE [" + tableName + "] DROP CONSTRAINT [" + keyName + "]";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
@@ -560,7 +559,7 @@ namespace Evtalor.DataAccessShared
                     string sqlQuery = "CREATE INDEX [" + indexName + "] ON [dbo].[" + tableName + "] ([" + fieldName + "])";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
                 }
-                else if (connection as OleDbConnection != null)
+                else if (connection as OleDbConnection != null || connection.IsVistaDBConnection())
                 {
                     string sqlQuery = "CREATE INDEX [" + indexName + "] ON [" + tableName + "] ([" + fieldName + "])";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
@@ -592,7 +591,7 @@ namespace Evtalor.DataAccessShared
                     string sqlQuery = "DROP INDEX [" + indexName + "] ON [dbo].[" + tableName + "]";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
                 }
-                else if (connection as OleDbConnection != null)
+                else if (connection as OleDbConnection != null || connection.IsVistaDBConnection())
                 {
                     string sqlQuery = "DROP INDEX [" + indexName + "] ON [" + tableName + "]";
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );

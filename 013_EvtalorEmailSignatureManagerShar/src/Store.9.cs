@@ -122,9 +122,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 
         /// <summary>
         /// Makes an empty database into what the installer's template database held: the original tables
-        /// (Data_Sources, Settings, Statuses, Templates, User_Groups, Users), made in their 8.0 form, and settings
-        /// version 8.0 (the column changes before 8.0 are for SQL Server and Access databases of earlier releases).
-        /// <see cref="Upgrade"/> then creates and brings up to date every other table.
+        /// (Data_Sources, Settings, Statuses, Templates, User_Groups, Users) and a settings version of the oldest
+        /// release the code upgrades from. <see cref="Upgrade"/> then creates and brings up to date every other table.
         /// Tables that already exist are left alone.
         /// </summary>
         public bool CreateNewDatabase()
@@ -163,7 +162,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                         if (mConnection.ExecuteQueryScalar<int>(mCurrentTransaction, "SELECT COUNT(*) FROM Settings") == 0)
                         {
                             mConnection.ExecuteQuery(mCurrentTransaction, "INSERT INTO Settings (Setting, [Value]) VALUES (@p1, @p2)",
-                                ApplicationSettings.Constants.SETTING_NAME_CURRENT_VERSION, ApplicationSettings.Constants.SETTINGS_VERSION_800.ToString(3));
+                                ApplicationSettings.Constants.SETTING_NAME_CURRENT_VERSION, ApplicationSettings.Constants.SETTINGS_VERSION_400.ToString(3));
                         }
 
                         result = true;

@@ -106,6 +106,36 @@ namespace VistaDB.Provider
 
 		protected override DbCommand CreateDbCommand() => new VistaDBCommand { Connection = this };
 
+		/// <summary>As from VistaDB, a primary key is listed under the name its CONSTRAINT clause gave it (SQLite lists
+		/// its own name, e.g. sqlite_autoindex_&lt;table&gt;_1), and an index under its name within its table.</summary>
+		public override DataTable GetSchema(string collectionName)
+		{
+			var schema = base.GetSchema(collectionName);
+			if (String.Equals(collectionName, "INDEXES", StringComparison.OrdinalIgnoreCase))
+			{
+				foreach (DataRow row in schema.Rows)
+				{
+					var table = Convert.ToString(row["TABLE_NAME"]);
+					var name = Convert.ToBoolean(row["PRIMARY_KEY"]) ? DeclaredPrimaryKeyName(table) : Convert.ToString(row["INDEX_NAME"]);
+					if (name != null)
+					{
+						row["INDEX_NAME"] = name.StartsWith(table + "$", StringComparison.OrdinalIgnoreCase) ? name.Substring(table.Length + 1) : name;
+					}
+				}
+			}
+			return schema;
+		}
+
+		private string DeclaredPrimaryKeyName(string tableName)
+		{
+			using (var command = new SqliteCommand("SELECT sql FROM sqlite_master WHERE type = 'table' AND name = @name", Inner))
+			{
+				command.Parameters.Add(new SqliteParameter("@name", tableName));
+				var match = Regex.Match(Convert.ToString(command.ExecuteScalar()), @"\bCONSTRAINT\s+\[?(\w+)\]?\s+PRIMARY\s+KEY", RegexOptions.IgnoreCase);
+				return match.Success ? match.Groups[1].Value : null;
+			}
+		}
+
 		protected override DbTransaction WrapTransaction(SqliteTransaction transaction) => new VistaDBTransaction(this, transaction);
 	}
 
@@ -153,14 +183,22 @@ namespace VistaDB.Provider
 
 		protected override DbParameter CreateProviderParameter() => new VistaDBParameter();
 
-		/// <summary>The T-SQL forms the product sends: @@IDENTITY, nvarchar(max) and the like, int IDENTITY(seed,step).</summary>
+		/// <summary>The T-SQL forms the product sends: @@IDENTITY, DROP INDEX .. ON, ALTER COLUMN, nvarchar(max) and the like,
+		/// int IDENTITY(seed,step). Adding or dropping a primary key on an existing table (ALTER TABLE .. CONSTRAINT) is
+		/// beyond SQLite and fails.</summary>
 		protected override string Translate(string commandText)
 		{
 			if (commandText.Trim().Equals(IdentityQuery, StringComparison.OrdinalIgnoreCase))
 			{
 				return "SELECT last_insert_rowid()";
 			}
-			var text = Regex.Replace(commandText, @"\b(n?)varchar\s*\(\s*max\s*\)", "$1text", RegexOptions.IgnoreCase);
+			// An index name belongs to its table in T-SQL but to the whole database in SQLite: it is kept as "<table>$<name>".
+			var text = Regex.Replace(commandText, @"^(\s*CREATE\s+(?:UNIQUE\s+)?INDEX\s+)\[?(\w+)\]?(\s+ON\s+)\[?(\w+)\]?", "$1[$4$$$2]$3[$4]", RegexOptions.IgnoreCase);
+			text = Regex.Replace(text, @"^\s*DROP\s+INDEX\s+\[?(\w+)\]?\s+ON\s+\[?(\w+)\]?\s*$", "DROP INDEX [$2$$$1]", RegexOptions.IgnoreCase);
+			// SQLite has no ALTER COLUMN; a declared type there is only an affinity, and the product only widens text or date
+			// columns within theirs, so the column is just checked to exist (its nullability stays as made).
+			text = Regex.Replace(text, @"^\s*ALTER\s+TABLE\s+(\[[^\]]+\]|\w+)\s+ALTER\s+COLUMN\s+(\[[^\]]+\]|\w+)\s.*$", "SELECT $2 FROM $1 LIMIT 0", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			text = Regex.Replace(text, @"\b(n?)varchar\s*\(\s*max\s*\)", "$1text", RegexOptions.IgnoreCase);
 			text = Regex.Replace(text, @"\bvarbinary\s*\(\s*max\s*\)", "blob", RegexOptions.IgnoreCase);
 			// A key column numbered by the engine is SQLite's INTEGER PRIMARY KEY; AUTOINCREMENT keeps numbers from being reused.
 			text = Regex.Replace(text, @"\bint\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)([^,]*?\bPRIMARY\s+KEY)", "INTEGER$1 AUTOINCREMENT", RegexOptions.IgnoreCase);

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Evtalor.DataAccessShared;
 using Evtalor.DataAccessShared.Enumerations;
 using Xunit;
@@ -37,7 +38,7 @@ namespace Evtalor.Tests
                 Assert.Equal(DatabaseType.VistaDB, connection.DetermineDatabaseType());
                 Assert.False(connection.IsTableDefined("Templates"));
                 Assert.Equal(0, connection.ExecuteQuery(CreateTemplates));
-                connection.ExecuteQuery("CREATE INDEX IX_Templates_Name ON Templates (Name)");
+                Assert.True(connection.CreateIndex("Templates", "IX_Templates_Name", "Name"));
 
                 using (var manager = connection.GetTableManager("Templates", forInsertOnly: true))
                 {
@@ -73,7 +74,7 @@ namespace Evtalor.Tests
                 Assert.False(connection.IsFieldDefined("Templates", "Template_RTF"));
                 Assert.True(connection.IsIndexDefined("Templates", "IX_Templates_Name"));
                 Assert.False(connection.IsIndexDefined("Templates", "IX_Templates_Active"));
-                Assert.NotNull(connection.GetPrimaryKeyName("Templates"));
+                Assert.Equal("PK_Templates", connection.GetPrimaryKeyName("Templates"));
             }
         }
 
@@ -99,6 +100,26 @@ namespace Evtalor.Tests
             var ex = Assert.ThrowsAny<Exception>(() => Open(missing));
             Assert.True(VistaDBSupport.IsDatabaseNotFound(ex));
             Assert.False(Directory.Exists(Path.GetDirectoryName(missing)));
+        }
+
+        [Fact]
+        public void Schema_upgrade_calls_work_on_VistaDB_with_index_names_per_table()
+        {
+            using (var connection = Open(NewDatabaseFile()))
+            {
+                connection.ExecuteQuery(CreateTemplates);
+                connection.ExecuteQuery("CREATE TABLE Users (ID nvarchar(50) NOT NULL CONSTRAINT PK_Users PRIMARY KEY, Name nvarchar(255) NULL)");
+                Assert.True(connection.CreateIndex("Templates", "IX_Name", "Name"));
+                Assert.True(connection.CreateIndex("Users", "IX_Name", "Name"));
+                Assert.Equal(new[] { "IX_Name", "PK_Users" }, connection.GetIndexes("Users").OrderBy(n => n));
+                Assert.True(connection.DeleteIndex("Templates", "IX_Name"));
+                Assert.False(connection.IsIndexDefined("Templates", "IX_Name"));
+                Assert.True(connection.IsIndexDefined("Users", "IX_Name"));
+                Assert.True(connection.AddNewField("Users", "Active", "bit", false, 0));
+                Assert.True(connection.ChangeFieldType("Users", "Name", "nvarchar(max)", true));
+                Assert.True(connection.DeleteTable("Users"));
+                Assert.False(connection.IsTableDefined("Users"));
+            }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -13,8 +14,11 @@ using Evtalor.EmailSignatureManager.Shared;
 using Evtalor.EmailSignatureManager.Shared.ClientServer;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Models;
+using Evtalor.ExchangeWebServices;
 using Evtalor.Outlook;
 using Evtalor.RuntimeSupport.ActiveDirectory;
+using Evtalor.RuntimeSupport.Enumerations;
+using Evtalor.Stubs.Exchange;
 using Independentsoft.Exchange;
 using Microsoft.Win32;
 using Xunit;
@@ -101,30 +105,122 @@ namespace Evtalor.Tests
     }
 
     /// <summary>
-    /// Issue 10's deployment jobs: generation for a user (directory stand-in), deployment of one user through the EWS
-    /// stand-in and its read-back, the PC side for a seeded Outlook profile, and the per-user licence check.
+    /// The per-user licence check as the deployment cycle makes it (DeploymentStatusManager), on a new store.
     /// </summary>
-    public class DeploymentTests : IClassFixture<ProgramStartFixture>
+    public class DeploymentTests : IClassFixture<DirectoryServerFixture>, IDisposable
     {
-        private readonly ProgramStartFixture _fixture;
+        private readonly DirectoryServerFixture _directory;
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "evtalor-licence-" + Guid.NewGuid().ToString("N"));
 
-        public DeploymentTests(ProgramStartFixture fixture)
+        public DeploymentTests(DirectoryServerFixture directory)
         {
-            _fixture = fixture;
+            _directory = directory;
+            Directory.CreateDirectory(_folder);
         }
 
-        private static TemplatesWorkResult DeployAsTheCycleDoes(Store store, ADUser user)
+        public void Dispose()
         {
-            object result = Internals.Call(typeof(SignRuntime), null, "DeployAndGenerateUserSignatures",
-                user, store, null, store.LoadTemplates(), store.LoadApplicationSettings(), false, 0, RoamingSignaturesUpdateFlags.RemoveNone);
-            return Internals.Get<TemplatesWorkResult>(result, "Result");
+            try { Directory.Delete(_folder, true); } catch { }
+        }
+
+        private ADUser User(string mail) => ActiveDirectoryUtilities.SearchForUsers(_directory.Search, mail, null, null, 1, false).Single();
+
+        [Fact]
+        public void Licence_check_refuses_a_new_user_past_the_limit_and_keeps_a_licensed_one()
+        {
+            ADUser alice = User(ProgramStartFixture.Alice);
+            ADUser bob = User("bob.baker@evtalor.test");
+            using (var store = new Store(new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, "store.vdb") }))
+            {
+                Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
+                Assert.True(store.CreateNewDatabase());
+                Assert.True(store.Upgrade(store.LoadApplicationSettings()));
+
+                // Alice's deployment starts (as the cycle records it), so she holds a licence slot.
+                Internals.Call(typeof(Store), store, "WriteStartingDeploymentStatus", alice, true);
+                object forAlice = Internals.Call(typeof(Store), store, "WriteStartingDeploymentStatus", alice, false);
+                object forBob = Internals.New("Evtalor.EmailSignatureManager.Shared.DeploymentStatusManager",
+                    bob, Internals.New("Evtalor.EmailSignatureManager.Shared.Models.DeploymentStatus", bob), true);
+
+                Assert.False((bool)Internals.Call(forBob.GetType(), forBob, "IsLicensed", store, 1));
+                Assert.True((bool)Internals.Call(forBob.GetType(), forBob, "IsLicensed", store, 2));
+                Assert.True((bool)Internals.Call(forAlice.GetType(), forAlice, "IsLicensed", store, 1));
+                Assert.False((bool)Internals.Call(forAlice.GetType(), forAlice, "IsLicensed", store, -1));
+            }
+        }
+    }
+
+    /// <summary>Deployment to one user's mailbox through the EWS stand-in: the hidden settings item and OWA.</summary>
+    public class MailboxDeploymentTests : IClassFixture<DirectoryServerFixture>
+    {
+        private readonly DirectoryServerFixture _directory;
+
+        public MailboxDeploymentTests(DirectoryServerFixture directory)
+        {
+            _directory = directory;
+        }
+
+        [Fact]
+        public void Signature_settings_go_to_the_mailbox_are_read_back_by_the_PC_and_the_OWA_signature_is_installed()
+        {
+            using (var exchange = new EwsServer())
+            {
+                EwsMailbox mailbox = exchange.AddMailbox(ProgramStartFixture.Alice);
+                ADUser alice = ActiveDirectoryUtilities.SearchForUsers(_directory.Search, ProgramStartFixture.Alice, null, null, 1, false).Single();
+                ApplicationSettings settings = ApplicationSettings.BuildDefault();
+                settings.ADSearchConfiguration = _directory.Search.Serialise(true);
+                var onPremises = new OnPremisesSettings { FixedEwsUrl = exchange.Url, NoScpLookup = true, NoHttpRedirect = true, NoHttpsAutoDiscoverDomain = true, NoHttpsRootDomain = true, NoSrvLookup = true };
+                onPremises.SetCredentials(new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
+                var user = new EWSUser(alice, new EWSEnvironment { OnPremisesSettings = onPremises }, null, DateTime.MinValue);
+
+                Signature generated = TemplateHelper.BuildSignature(1, "Standard", "<p>Alice Archer</p>", "Alice Archer", null);
+                var data = new DeploymentData { DefaultSignature = 1, OWADefaultSignature = 1 };
+                data.SetTemplates(new Template[] { generated });
+
+                // Written twice: the second write replaces the hidden item rather than adding another.
+                var deployment = (UserDeployment)Internals.New("Evtalor.EmailSignatureManager.Shared.Models.UserDeployment", alice);
+                for (int i = 0; i < 2; i++)
+                {
+                    object written = Internals.Call(typeof(EWSUserExtensions), null, "WriteSignatureSettingsToMailbox",
+                        user, deployment, data, true, settings, data.Templates, new List<TopLevelTemplate> { generated }, new List<GenerationFailedTemplate>());
+                    Assert.Equal("Success", written.ToString());
+                }
+                Assert.Single(mailbox.Items, item => item.Subject == "EmailSignatureManager.Signatures.Settings");
+                Assert.Contains("Alice Archer", deployment.MailboxData);
+
+                var service = new Service(exchange.Url, new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
+                GetSignaturesResponse response = service.ReadSignatureResponseFromMailbox(ProgramStartFixture.Alice, alice.UserPrincipalName);
+                Assert.True(response.LoadedFromMailbox);
+                Assert.Equal("UPN:" + alice.UserPrincipalName, response.Identifier);
+                Assert.Equal("<p>Alice Archer</p>", response.Data.Templates.Cast<Template>().Single().HTML);
+                Assert.Equal(1, response.Data.DefaultSignature);
+
+                // A user without settings in the mailbox is told to remove the installed signatures.
+                GetSignaturesResponse missing = service.ReadSignatureResponseFromMailbox(ProgramStartFixture.Alice, "nobody@evtalor.test");
+                Assert.True(missing.IsDefaultResponseToRemoveSignatures && missing.SettingsWereMissingFromMailbox);
+
+                Assert.True(user.InstallSignatureToOWA(generated, TemplateInstallFlags.Install | TemplateInstallFlags.InstallAsDefault, settings, data, null, false, false));
+                string options = mailbox.UserConfigurations.Single(c => c.Key.EndsWith("/OWA.UserOptions")).Value.ToString();
+                Assert.Contains("signaturehtml", options);
+                Assert.Contains("Alice Archer", options);
+            }
+        }
+    }
+
+    /// <summary>Generation of a user's content (the directory stand-in supplies the user and groups).</summary>
+    public class GenerationTests : IClassFixture<DirectoryServerFixture>
+    {
+        private readonly DirectoryServerFixture _directory;
+
+        public GenerationTests(DirectoryServerFixture directory)
+        {
+            _directory = directory;
         }
 
         [Fact]
         public void Content_is_generated_with_campaign_disclaimer_and_image_sizes()
         {
             using (var images = new ImageServer(40, 20))
-            using (Store store = _fixture.OpenStore())
             {
                 Signature signature = TemplateHelper.BuildSignature(101, "Sales", "<html><head></head><body><p>{FIRSTNAME} {LASTNAME}</p><img src=\"" + images.Url + "logo.png\"></body></html>", "{FIRSTNAME} {LASTNAME}", null);
                 Template campaign = TemplateHelper.BuildNewTemplate(TemplateType.Campaign, "<p>Spring offer</p>");
@@ -136,12 +232,16 @@ namespace Evtalor.Tests
                 disclaimer.Name = "Legal";
                 disclaimer.Text = "Confidential";
                 var all = new DeploymentData();
+                foreach (Template template in new[] { signature, campaign, disclaimer })
+                    typeof(Template).GetProperty("DefinitionsAvailable").SetValue(template, true);   // as when loaded from the store
                 all.SetTemplates(new[] { signature, campaign, disclaimer });
                 TemplateCollection templates = all.Templates;
-                ADUser alice = _fixture.AliceUser();
+                ADUser alice = ActiveDirectoryUtilities.SearchForUsers(_directory.Search, ProgramStartFixture.Alice, null, null, 1, false).Single();
+                ApplicationSettings settings = ApplicationSettings.BuildDefault();
+                settings.ADSearchConfiguration = _directory.Search.Serialise(true);
 
                 object content = Internals.Call(typeof(SignRuntime).Assembly.GetType("Evtalor.EmailSignatureManager.Shared.TemplateExtensions"), null, "GenerateContent",
-                    signature, templates, ProcessTemplateOptions.None, alice, new UserData(alice), store.LoadApplicationSettings(), false);
+                    signature, templates, ProcessTemplateOptions.None, alice, new UserData(alice), settings, false);
 
                 string html = Internals.Get<string>(content, "Html");
                 Assert.Matches("Alice Archer</p>.*Spring offer.*Confidential to Alice", html.Replace("\r", "").Replace("\n", ""));
@@ -151,55 +251,11 @@ namespace Evtalor.Tests
                 Assert.StartsWith("Alice Archer", Internals.Get<string>(content, "PlainText"));
             }
         }
+    }
 
-        [Fact]
-        public void One_user_is_deployed_to_the_mailbox_and_the_PC_reads_the_settings_back()
-        {
-            ADUser alice = _fixture.AliceUser();
-            using (Store store = _fixture.OpenStore())
-            {
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
-            }
-
-            // Deploying again replaces the hidden item rather than adding another.
-            Assert.Single(_fixture.AliceMailbox.Items, i => i.Subject == "EmailSignatureManager.Signatures.Settings");
-
-            var service = new Service(_fixture.Exchange.Url, new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
-            GetSignaturesResponse response = service.ReadSignatureResponseFromMailbox(ProgramStartFixture.Alice, alice.UserPrincipalName);
-
-            Assert.True(response.LoadedFromMailbox);
-            Assert.Equal("UPN:" + alice.UserPrincipalName, response.Identifier);
-            Template installed = response.Data.Templates.Cast<Template>().Single();
-            Assert.Equal("Standard", installed.Name);
-            Assert.Contains("Alice Archer", installed.HTML);
-
-            // A user without settings in the mailbox is told to remove the installed signatures.
-            GetSignaturesResponse missing = service.ReadSignatureResponseFromMailbox(ProgramStartFixture.Alice, "nobody@evtalor.test");
-            Assert.True(missing.IsDefaultResponseToRemoveSignatures);
-            Assert.True(missing.SettingsWereMissingFromMailbox);
-        }
-
-        [Fact]
-        public void Licence_check_refuses_a_new_user_past_the_limit_and_keeps_a_licensed_one()
-        {
-            ADUser alice = _fixture.AliceUser();
-            ADUser bob = ActiveDirectoryUtilities.SearchForUsers(_fixture.Ldap.Search, "bob.baker@evtalor.test", null, null, 1, false).Single();
-            using (Store store = _fixture.OpenStore())
-            {
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
-
-                const string manager = "Evtalor.EmailSignatureManager.Shared.DeploymentStatusManager";
-                object forBob = Internals.New(manager, bob, Internals.New("Evtalor.EmailSignatureManager.Shared.Models.DeploymentStatus", bob), true);
-                object forAlice = Internals.New(manager, alice, store.LoadDeployment(alice), false);
-
-                Assert.False((bool)Internals.Call(forBob.GetType(), forBob, "IsLicensed", store, 1));
-                Assert.True((bool)Internals.Call(forBob.GetType(), forBob, "IsLicensed", store, 2));
-                Assert.True((bool)Internals.Call(forAlice.GetType(), forAlice, "IsLicensed", store, 1));
-                Assert.False((bool)Internals.Call(forAlice.GetType(), forAlice, "IsLicensed", store, -1));
-            }
-        }
-
+    /// <summary>The PC side: installing into the Outlook folders and profile of the current user.</summary>
+    public class OutlookDeploymentTests
+    {
         [Fact]
         public void PC_side_writes_the_signature_files_and_the_Outlook_defaults_for_a_seeded_profile()
         {

@@ -52,7 +52,6 @@ namespace Evtalor.Tests
                 ApplicationSettings settings = store.LoadApplicationSettings();
                 settings.ADSearchConfiguration = Ldap.Search.Serialise(true);
                 var onPremises = new OnPremisesSettings { FixedEwsUrl = Exchange.Url, NoScpLookup = true, NoHttpRedirect = true, NoHttpsAutoDiscoverDomain = true, NoHttpsRootDomain = true, NoSrvLookup = true };
-                onPremises.SetCredentials(new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
                 settings.EWSEnvironment = new EWSEnvironment { OnPremisesSettings = onPremises }.Serialise(true);
                 Assert.True(store.SaveApplicationSettings(settings, SaveApplicationSettingsScope.All));
 

@@ -1,10 +1,14 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
+using Evtalor.DataAccessShared;
 using Evtalor.EmailSignatureManager.Shared;
 using Evtalor.EmailSignatureManager.Shared.ClientServer;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
+using Evtalor.EmailSignatureManager.Shared.ImportExport;
 using Evtalor.EmailSignatureManager.Shared.Models;
+using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.Enumerations;
 using Xunit;
 
@@ -31,9 +35,9 @@ namespace Evtalor.Tests
             new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, fileName) };
 
         /// <summary>A connected store on a new database brought up to date by Upgrade.</summary>
-        private Store NewStore()
+        private Store NewStore(string fileName = "store.vdb")
         {
-            var store = new Store(Settings());
+            var store = new Store(Settings(fileName));
             Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
             Assert.True(store.CreateNewDatabase());
             Assert.True(store.Upgrade(store.LoadApplicationSettings()));
@@ -49,7 +53,7 @@ namespace Evtalor.Tests
                 Assert.True(store.CreateNewDatabase());
 
                 ApplicationSettings oldest = store.LoadApplicationSettings();
-                Assert.Equal(new Version(8, 0, 0), oldest.SettingsVersion);
+                Assert.Equal(new Version(4, 0, 0), oldest.SettingsVersion);
                 Assert.True(oldest.IsUpgradeRequired);
 
                 Assert.True(store.Upgrade(oldest));
@@ -134,6 +138,75 @@ namespace Evtalor.Tests
             DataSourceWorkResult result = Database.TestDatabase(new TestDatabaseSettings(settings, false));
 
             Assert.Equal(OpenConnectionResultFlag.DatabaseNotFound, result.Flag);
+        }
+
+        [Fact]
+        public void AnotherStoreIsImportedInPlaceOfTheTargetsData()
+        {
+            using (var source = NewStore("source.vdb"))
+            {
+                Assert.True(source.SaveTemplate(new Signature { Name = "Imported", HTML = "<p>i</p>", Text = "i" }, false));
+                source.CreateDefaultRules();
+            }
+
+            using (var target = NewStore())
+            {
+                Assert.True(target.SaveTemplate(new Signature { Name = "Replaced", HTML = "<p>r</p>", Text = "r" }, false));
+
+                var settings = new ImportStoreSettings(Settings("source.vdb"), ImportDataTypes.Templates | ImportDataTypes.InjectionRules);
+                ImportStoreResult result = new ImportStoreEngine(target, settings).Import(null);
+
+                Assert.Equal(ImportStoreResultCode.Success, result.ResultCode);
+                Assert.Equal(new[] { "Imported" }, target.LoadTemplates(true).Cast<Template>().Select(t => t.Name));
+                Assert.Contains(target.LoadSignatureInjectionRules(), r => r.IsDefaultRule);
+            }
+        }
+
+        [Fact]
+        public void DeploymentLogFromTheAgentIsKeptInTheUsersStatus()
+        {
+            using (var store = NewStore())
+            {
+                // The agent sends back the deployment information the service handed it, with its log.
+                string xml = new SubmitDeploymentLogRequest(RequestSource.DeploymentAgent, TemplatesWorkResult.Success, null, "alice.archer@evtalor.test", "Signatures deployed").Serialise()
+                    .Replace("<ExecutableFullFileName>", "<DeploymentInformation><StatusId>EVTALOR\\aarcher</StatusId><StatusName>Alice Archer</StatusName></DeploymentInformation><ExecutableFullFileName>");
+
+                Assert.NotEmpty(store.HandleSubmitDeploymentLogRequest(SubmitDeploymentLogRequest.Deserialise(xml)));
+
+                DeploymentStatus status = store.LoadDeployment("EVTALOR\\aarcher");
+                Assert.Equal("Alice Archer", status.Name);
+                Assert.Equal("Signatures deployed", status.AgentResult.Text);
+                Assert.Equal(DeploymentStatusResult.OK, status.OverallResult);
+                Assert.Single(store.LoadDeployments());
+            }
+        }
+
+        [Fact]
+        public void MobileSignatureOfAnOlderReleaseIsMigratedAndGotByEmailAddress()
+        {
+            using (var store = new Store(Settings()))
+            {
+                Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
+                Assert.True(store.CreateNewDatabase());
+
+                // The transport agent tables an older release left: a pre-generated signature and the address lookup.
+                string id = Guid.NewGuid().ConvertGuidToId();
+                using (IDbConnection legacy = Database.OpenConnectionDirect(Settings(), false, null))
+                {
+                    legacy.ExecuteQuery("CREATE TABLE Transport_Agent_Signatures (ID nvarchar(50) NOT NULL PRIMARY KEY, TemplateID int NULL, TemplateName nvarchar(255) NULL, SignatureHtml nvarchar(max) NULL, SignatureText nvarchar(max) NULL, SignatureRtf nvarchar(max) NULL, Active bit NOT NULL)");
+                    legacy.ExecuteQuery("CREATE TABLE User_Lookup (ID nvarchar(50) NOT NULL, EmailLowered nvarchar(320) NOT NULL PRIMARY KEY, Active bit NOT NULL, Data nvarchar(max) NULL)");
+                    legacy.ExecuteQuery("INSERT INTO Transport_Agent_Signatures (ID, TemplateName, SignatureHtml, SignatureText, Active) VALUES (@p1, @p2, @p3, @p4, @p5)", id, "Mobile", "<p>Alice</p>", "Alice", true);
+                    legacy.ExecuteQuery("INSERT INTO User_Lookup (ID, EmailLowered, Active) VALUES (@p1, @p2, @p3)", id, "alice.archer@evtalor.test", true);
+                }
+
+                Assert.True(store.Upgrade(store.LoadApplicationSettings()));
+
+                var request = new GetSignaturesRequest(RequestSource.TransportAgent, "Alice.Archer@evtalor.test");
+                string response = store.HandleGetSignatureRequest(GetSignaturesRequest.Deserialise(request.Serialise()));
+
+                Assert.Contains("<Result>Success</Result>", response);
+                Assert.Contains("<HTML>&lt;p&gt;Alice&lt;/p&gt;</HTML>", response);
+            }
         }
     }
 }

@@ -105,9 +105,8 @@ namespace Evtalor.Tests
                     string updated = Internals.Get<string>(result, "Html");
 
                     Assert.Contains("charset=Windows-1252", updated);
-                    Assert.Contains("width=\"40\" height=\"20\"", updated);
                     Assert.Contains("<v:imagedata src=\"Sig_files/logo.png\"", updated);
-                    Assert.Contains("<img v:shapes=\"Picture_x0020_1\" src=\"Sig_files/logo.png\"", updated);
+                    Assert.Contains("<img v:shapes=\"Picture_x0020_1\" width=\"40\" height=\"20\" src=\"Sig_files/logo.png\">", updated);
                     Assert.True(File.Exists(Path.Combine(folder, "Sig_files", "logo.png")));
                     Assert.Contains("logo.png", File.ReadAllText(Path.Combine(folder, "Sig_files", "filelist.xml")));
                 }

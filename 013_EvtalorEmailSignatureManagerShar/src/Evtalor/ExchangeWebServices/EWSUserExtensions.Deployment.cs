@@ -19,7 +19,9 @@ namespace Evtalor.ExchangeWebServices
         /// <summary>
         /// Writes the user's signature settings (a GetSignaturesResponse with the generated Outlook templates, or, when
         /// not licensed, one that removes the installed signatures) as the hidden settings item in the user's mailbox,
-        /// replacing the earlier one, through the first server that succeeds.
+        /// replacing the earlier one, through the first server that succeeds. The XML is also kept in the user's
+        /// deployment record (MailboxData), from which the Client Access Service answers; in direct database mode it
+        /// goes there only.
         /// </summary>
         internal static EWSOperationResult WriteSignatureSettingsToMailbox(this EWSUser ewsUser, UserDeployment deployment, DeploymentData deploymentData,
             bool isLicensed, ApplicationSettings signSettings, TemplateCollection templatesInStore, List<TopLevelTemplate> outlookTemplates,
@@ -33,7 +35,7 @@ namespace Evtalor.ExchangeWebServices
             {
                 try
                 {
-                    if (ewsUser.NoMailboxAccess)
+                    if (!signSettings.DirectDatabaseMode && ewsUser.NoMailboxAccess)
                     {
                         auditor.WriteLine("NOTE: Unable to write the signature settings to the mailbox as there is no impersonation account");
                         SignRuntime.RecordInDeploymentLog(LogLineFlags.WriteToAllInNewSection, "ERROR: Unable to write the signature settings to the user's mailbox (no mailbox access).");
@@ -48,6 +50,15 @@ namespace Evtalor.ExchangeWebServices
                     string xml = new GetSignaturesResponse(workResult, user, data, failedTemplates, signSettings, false).Serialise();
                     string identifier = user.BuildIdentifier();
                     string configName = SignRuntime.Constants.MAILBOX_SIGNATURE_SETTINGS_IDENTIFIER;
+
+                    if (deployment != null)
+                    {
+                        deployment.MailboxData = xml;
+                        deployment.MailboxDataStoredUtc = DateTime.UtcNow;
+                    }
+
+                    if (signSettings.DirectDatabaseMode)
+                        return EWSOperationResult.Success;
 
                     foreach (EWSServer server in ewsUser.GetServers(true))
                     {
