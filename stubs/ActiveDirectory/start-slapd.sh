@@ -30,7 +30,9 @@ rootpw secret
 directory $DIR/db
 maxsize 67108864
 # Mono's System.DirectoryServices hands every value back as a string, and the code reads objectGUID/objectSid
-# as byte[] (Convert.ChangeType throws, so no object builds). Unless EVTALOR_AD_BINARY=read, these binary
+# as byte[] (Convert.ChangeType throws, so no object builds). Mono's DirectorySearcher and DirectoryEntry copy
+# Novell's LdapAttribute.StringValueArray whatever the attribute's syntax (octet string here), and an
+# 'objectGUID;binary' request gets nothing back, so no schema form helps. Unless EVTALOR_AD_BINARY=read, these binary
 # attributes may be used in filters but are not returned.
 access to attrs=objectGUID,objectSid,msExchMailboxGuid by * ${EVTALOR_AD_BINARY:-search}
 access to * by * write

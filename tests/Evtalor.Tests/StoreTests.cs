@@ -81,6 +81,39 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void UserRuleBasedGroupItsUserGroupAndExclusionAreSavedLoadedAndDeleted()
+        {
+            using (var store = NewStore())
+            {
+                RuleBasedGroup rules = RuleBasedGroup.Create("Sales");
+                Assert.True(store.SaveRuleBasedGroup(rules));
+                Assert.True(store.SaveUserGroup(UserGroup.BuildUserGroup(rules)));
+                var exclusion = new DeploymentExclusion { Id = Guid.NewGuid().ConvertGuidToId(), Type = DeploymentExclusionType.User, Name = "Bob Baker", DistinguishedName = "CN=Bob Baker,DC=evtalor,DC=test" };
+                Assert.True(store.SaveExclusion(exclusion));
+                var user = new User { Id = Guid.NewGuid().ConvertGuidToId(), Name = "Alice Archer", DistinguishedName = "CN=Alice Archer,DC=evtalor,DC=test" };
+                Assert.True(store.SaveUser(user));
+
+                Assert.Equal("Sales", store.LoadRuleBasedGroup(rules.Id).Name);
+                UserGroup group = store.LoadUserGroups(store.LoadRuleBasedGroups()).Single();
+                Assert.Equal("Sales", group.Name);
+                DeploymentExclusion loaded = store.LoadExclusions().Single();
+                Assert.Equal("CN=Bob Baker,DC=evtalor,DC=test", loaded.DistinguishedName);
+
+                User loadedUser = store.LoadUsers().Single();
+                Assert.Equal("Alice Archer", loadedUser.Name);
+
+                Assert.Equal(DeleteObjectResult.Success, store.DeleteUser(loadedUser));
+                Assert.Equal(DeleteObjectResult.Success, store.DeleteUserGroup(group));
+                Assert.Equal(DeleteObjectResult.Success, store.DeleteRuleBasedGroup(rules));
+                Assert.Equal(DeleteObjectResult.Success, store.DeleteExclusion(loaded));
+                Assert.Empty(store.LoadUserGroups());
+                Assert.Empty(store.LoadRuleBasedGroups());
+                Assert.Empty(store.LoadExclusions());
+                Assert.Empty(store.LoadUsers());
+            }
+        }
+
+        [Fact]
         public void DefaultInjectionRulesAreCreatedAndLoaded()
         {
             using (var store = NewStore())
@@ -169,7 +202,7 @@ namespace Evtalor.Tests
             {
                 // The agent sends back the deployment information the service handed it, with its log.
                 string xml = new SubmitDeploymentLogRequest(RequestSource.DeploymentAgent, TemplatesWorkResult.Success, null, "alice.archer@evtalor.test", "Signatures deployed").Serialise()
-                    .Replace("<ExecutableFullFileName>", "<DeploymentInformation><StatusId>EVTALOR\\aarcher</StatusId><StatusName>Alice Archer</StatusName></DeploymentInformation><ExecutableFullFileName>");
+                    .Replace("<Identifier>", "<DeploymentInformation><StatusId>EVTALOR\\aarcher</StatusId><StatusName>Alice Archer</StatusName></DeploymentInformation><Identifier>");
 
                 Assert.NotEmpty(store.HandleSubmitDeploymentLogRequest(SubmitDeploymentLogRequest.Deserialise(xml)));
 

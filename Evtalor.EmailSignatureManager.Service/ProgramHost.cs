@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.ServiceProcess;
+using System.Threading;
+using Serilog;
+using Serilog.Core;
+using Serilog.Events;
+
+namespace Evtalor.EmailSignatureManager
+{
+    /// <summary>
+    /// The start both program exes share: [/settings=&lt;file&gt;] [/console] runs the program in the console (always under
+    /// Mono), else as its Windows service.
+    /// </summary>
+    internal static class ProgramHost
+    {
+        internal static int Run(string[] args, string serviceName, string description, Func<string, (Func<bool> Start, Action Stop)> build)
+        {
+            string settingsFile = args.FirstOrDefault(a => a.StartsWith("/settings=", StringComparison.OrdinalIgnoreCase))?.Substring(10);
+            bool console = Type.GetType("Mono.Runtime") != null || Environment.UserInteractive || args.Contains("/console", StringComparer.OrdinalIgnoreCase);
+
+            if (console)
+                Log.Logger = new LoggerConfiguration().MinimumLevel.Information().WriteTo.Sink(new ConsoleSink()).CreateLogger();
+
+            var program = build(settingsFile);
+
+            if (!console)
+            {
+                ServiceBase.Run(new WindowsService(serviceName, description, program.Start, program.Stop));
+                return 0;
+            }
+
+            if (!program.Start())
+                return 1;
+
+            var stop = new ManualResetEvent(false);
+            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+            Console.WriteLine("Press Ctrl+C to stop.");
+            stop.WaitOne();
+            program.Stop();
+            return 0;
+        }
+
+        private sealed class WindowsService : ServiceBase
+        {
+            private readonly string _description;
+            private readonly Func<bool> _start;
+            private readonly Action _stop;
+
+            internal WindowsService(string serviceName, string description, Func<bool> start, Action stop)
+            {
+                ServiceName = serviceName;
+                _description = description;
+                _start = start;
+                _stop = stop;
+            }
+
+            protected override void OnStart(string[] args)
+            {
+                if (!_start())
+                    throw new InvalidOperationException(_description + " failed to start");
+            }
+
+            protected override void OnStop() => _stop();
+        }
+
+        private sealed class ConsoleSink : ILogEventSink
+        {
+            public void Emit(LogEvent logEvent) =>
+                Console.WriteLine("{0:HH:mm:ss} {1} {2}", logEvent.Timestamp, logEvent.Level, logEvent.RenderMessage());
+        }
+    }
+}
