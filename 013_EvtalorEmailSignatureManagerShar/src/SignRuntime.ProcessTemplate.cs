@@ -54,7 +54,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                     ParsedTemplate parsed = new TemplateParser(ParseEngine.Classic, definition, isHtml, true).WithResolver(resolver).Parse(operation);
                     content = parsed.Content;
 
-                    foreach (ParseException exception in parsed.Exceptions)
+                    foreach (ParseException exception in parsed.Exceptions ?? new ParseException[0])
                     {
                         RecordInDeploymentLog(LogLineFlags.WriteToAllWithIndent, "ERROR: Template '{0}' ({1}): {2}", name, format, exception.Message);
                     }

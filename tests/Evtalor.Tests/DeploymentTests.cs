@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -50,6 +51,72 @@ namespace Evtalor.Tests
 
         internal static T Get<T>(object target, string property) =>
             (T)target.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    /// <summary>
+    /// Mono gap (README): Mono's System.DirectoryServices can't make three lookups the deployment makes for a user of the
+    /// directory stand-in: it hands binary attributes over as lossy strings (objectGUID, objectSid) and binds no serverless
+    /// path (LDAP://evtalor.test/RootDSE, LDAP://CN=Partitions,…, LDAP://evtalor.test/&lt;SID=…&gt;). This leaves what each
+    /// lookup would have left, where the code keeps it, and everything after runs as the code has it. The group membership
+    /// goes into the product's AD cache as the cycle has it (caching on); disposing turns caching off, as the cycle's end does.
+    /// </summary>
+    internal static class MonoDirectoryGaps
+    {
+        internal static IDisposable Fill(DirectoryServerFixture directory, params ADUser[] users)
+        {
+            var netBiosNames = (Dictionary<string, string>)typeof(ActiveDirectoryUtilities).GetField("sDomainNETBIOSNameCache", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var caching = new CachingOff();
+            ActiveDirectoryUtilities.EnableCaching();
+            try
+            {
+                foreach (ADUser user in users)
+                {
+                    ADGroupCollection Groups(string filter) => (ADGroupCollection)Internals.Call(typeof(ActiveDirectoryUtilities), null, "GetGroupsFromFilter", directory.Search, filter, user.DomainName, null, 0, true, null);
+
+                    // ADObjectBase(SearchResult): Identifier = new Guid(objectGUID), the bytes the stand-in holds.
+                    typeof(ADObjectBase).GetProperty("Identifier").SetValue(user, new Guid(ReadBinary(directory, user.DistinguishedName, "objectGUID")));
+
+                    // GetNETBIOSDomainName: the nETBIOSName of the stand-in domain's crossRef (stubs/ActiveDirectory/directory.ldif).
+                    lock (netBiosNames)
+                        netBiosNames[user.DomainName.ToLowerInvariant()] = "EVTALOR";
+
+                    // ADUser.GetGroups: its own member search, plus the primary group it binds by SID (the stand-in's primaryGroupToken).
+                    foreach (bool nested in new[] { false, true })
+                    {
+                        ADGroupCollection groups = Groups("(&(member=" + ActiveDirectoryUtilities.EscapeLdapFilterTerm(user.DistinguishedName) + ")(objectClass=group))");
+                        groups.Add(Groups("(&(objectClass=group)(primaryGroupToken=" + Internals.Call(typeof(ADUser), user, "GetPrimaryGroupId") + "))").Single());
+                        if (nested)
+                            Internals.Call(typeof(ADGroupCollection), groups, "AddNestedGroups", directory.Search, true);
+                        Internals.Call(typeof(ADUser), null, "AddMembershipToCache", user, groups, nested);
+                    }
+                }
+            }
+            catch
+            {
+                caching.Dispose();
+                throw;
+            }
+
+            return caching;
+        }
+
+        /// <summary>A binary attribute as the stand-in holds it (read as its admin: Mono's reads can't carry it).</summary>
+        private static byte[] ReadBinary(DirectoryServerFixture directory, string dn, string attribute)
+        {
+            var start = new ProcessStartInfo("ldapsearch", "-x -LLL -o ldif-wrap=no -H ldap://127.0.0.1:" + directory.Port +
+                " -D CN=admin,DC=evtalor,DC=test -w secret -s base -b \"" + dn + "\" " + attribute) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process search = Process.Start(start))
+            {
+                string line = search.StandardOutput.ReadToEnd().Split('\n').Single(l => l.StartsWith(attribute + ":: "));
+                search.WaitForExit();
+                return Convert.FromBase64String(line.Substring(attribute.Length + 3));
+            }
+        }
+
+        private sealed class CachingOff : IDisposable
+        {
+            public void Dispose() => ActiveDirectoryUtilities.DisableCaching();
+        }
     }
 
     /// <summary>A PNG of a given size on 127.0.0.1 (any path), for the image steps that download images.</summary>
@@ -130,6 +197,7 @@ namespace Evtalor.Tests
         {
             ADUser alice = User(ProgramStartFixture.Alice);
             ADUser bob = User("bob.baker@evtalor.test");
+            using (MonoDirectoryGaps.Fill(_directory, alice, bob))
             using (var store = new Store(new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, "store.vdb") }))
             {
                 Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
@@ -150,7 +218,7 @@ namespace Evtalor.Tests
         }
     }
 
-    /// <summary>Deployment to one user's mailbox through the EWS stand-in: the hidden settings item and OWA.</summary>
+    /// <summary>Deployment to one user's mailbox through the EWS stand-in: the hidden settings item (OWA: the cycle's test).</summary>
     public class MailboxDeploymentTests : IClassFixture<DirectoryServerFixture>
     {
         private readonly DirectoryServerFixture _directory;
@@ -161,12 +229,13 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void Signature_settings_go_to_the_mailbox_are_read_back_by_the_PC_and_the_OWA_signature_is_installed()
+        public void Signature_settings_go_to_the_mailbox_and_are_read_back_by_the_PC()
         {
             using (var exchange = new EwsServer())
             {
                 EwsMailbox mailbox = exchange.AddMailbox(ProgramStartFixture.Alice);
                 ADUser alice = ActiveDirectoryUtilities.SearchForUsers(_directory.Search, ProgramStartFixture.Alice, null, null, 1, false).Single();
+                using IDisposable gaps = MonoDirectoryGaps.Fill(_directory, alice);
                 ApplicationSettings settings = ApplicationSettings.BuildDefault();
                 settings.ADSearchConfiguration = _directory.Search.Serialise(true);
                 var onPremises = new OnPremisesSettings { FixedEwsUrl = exchange.Url, NoScpLookup = true, NoHttpRedirect = true, NoHttpsAutoDiscoverDomain = true, NoHttpsRootDomain = true, NoSrvLookup = true };
@@ -198,11 +267,6 @@ namespace Evtalor.Tests
                 // A user without settings in the mailbox is told to remove the installed signatures.
                 GetSignaturesResponse missing = service.ReadSignatureResponseFromMailbox(ProgramStartFixture.Alice, "nobody@evtalor.test");
                 Assert.True(missing.IsDefaultResponseToRemoveSignatures && missing.SettingsWereMissingFromMailbox);
-
-                Assert.True(user.InstallSignatureToOWA(generated, TemplateInstallFlags.Install | TemplateInstallFlags.InstallAsDefault, settings, data, null, false, false));
-                string options = mailbox.UserConfigurations.Single(c => c.Key.EndsWith("/OWA.UserOptions")).Value.ToString();
-                Assert.Contains("signaturehtml", options);
-                Assert.Contains("Alice Archer", options);
             }
         }
     }
@@ -237,6 +301,7 @@ namespace Evtalor.Tests
                 all.SetTemplates(new[] { signature, campaign, disclaimer });
                 TemplateCollection templates = all.Templates;
                 ADUser alice = ActiveDirectoryUtilities.SearchForUsers(_directory.Search, ProgramStartFixture.Alice, null, null, 1, false).Single();
+                using IDisposable gaps = MonoDirectoryGaps.Fill(_directory, alice);
                 ApplicationSettings settings = ApplicationSettings.BuildDefault();
                 settings.ADSearchConfiguration = _directory.Search.Serialise(true);
 

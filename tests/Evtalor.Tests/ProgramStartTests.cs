@@ -58,7 +58,9 @@ namespace Evtalor.Tests
                 // Alice's own deployment record: one signature as default, OWA and mobile signature.
                 var signature = new Signature { Name = "Standard", HTML = "<p>{FIRSTNAME} {LASTNAME}</p>", Text = "{FIRSTNAME} {LASTNAME}" };
                 Assert.True(store.SaveTemplate(signature, false));
-                User user = User.BuildUser(AliceUser());
+                ADUser alice = AliceUser();
+                using IDisposable gaps = MonoDirectoryGaps.Fill(Ldap, alice);
+                User user = User.BuildUser(alice);
                 var data = new DeploymentData { DefaultSignature = signature.Id, ReplyForwardSignature = signature.Id, OWADefaultSignature = signature.Id, MobileSignature = signature.Id };
                 data.SetTemplates(new Template[] { signature });
                 user.SetDeploymentData(data);
@@ -165,15 +167,15 @@ namespace Evtalor.Tests
         [Fact]
         public void Cycle_step_deploys_one_user_to_mailbox_OWA_mobile_and_status()
         {
+            ADUser alice = _fixture.AliceUser();
+            using (MonoDirectoryGaps.Fill(_fixture.Ldap, alice))
             using (Store store = _fixture.OpenStore())
             {
-                ADUser alice = _fixture.AliceUser();
-
                 Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
 
                 // The signature settings went to the mailbox as its hidden item, the signature to OWA.
                 Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("EmailSignatureManager.Signatures.Settings"));
-                Assert.Contains(_fixture.AliceMailbox.UserConfigurations, c => c.Key.Contains("OWA.UserOptions") && c.Value.ToString().Contains("Alice Archer"));
+                Assert.Contains(_fixture.AliceMailbox.UserConfigurations, c => c.Key.EndsWith("/OWA.UserOptions") && c.Value.ToString().Contains("signaturehtml") && c.Value.ToString().Contains("Alice Archer"));
 
                 // The mobile signature is in the store for the transport agent; the status records the deployment.
                 Assert.Contains("Alice Archer", store.HandleGetSignatureRequest(new GetSignaturesRequest(RequestSource.TransportAgent, ProgramStartFixture.Alice)));
@@ -186,6 +188,7 @@ namespace Evtalor.Tests
         {
             int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.CasKey);
             ADUser alice = _fixture.AliceUser();
+            using (MonoDirectoryGaps.Fill(_fixture.Ldap, alice))
             using (Store store = _fixture.OpenStore())
             {
                 Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
@@ -236,8 +239,12 @@ namespace Evtalor.Tests
         /// </summary>
         private static TemplatesWorkResult DeployAsTheCycleDoes(Store store, ADUser user)
         {
+            // The EWS account is given to the loaded settings: its password can't be stored here, as 010's encryption key is the
+            // tree's placeholder (DES refuses it; README).
+            ApplicationSettings settings = store.LoadApplicationSettings();
+            settings.GetEWSEnvironment().OnPremisesSettings.SetCredentials(new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
             MethodInfo step = typeof(SignRuntime).GetMethod("DeployAndGenerateUserSignatures", BindingFlags.NonPublic | BindingFlags.Static);
-            object result = step.Invoke(null, new object[] { user, store, null, store.LoadTemplates(), store.LoadApplicationSettings(), false, 0, RoamingSignaturesUpdateFlags.RemoveNone });
+            object result = step.Invoke(null, new object[] { user, store, null, store.LoadTemplates(), settings, false, 0, RoamingSignaturesUpdateFlags.RemoveNone });
             return (TemplatesWorkResult)result.GetType().GetProperty("Result").GetValue(result);
         }
     }

@@ -71,7 +71,8 @@ namespace Evtalor.Tests
             Assert.Equal("{{FirstName}} {{LastName | string.upcase}}{{if Mobile}}m{{else}}x{{end}}{{BOGUS}}", parsed.Content);
             Assert.Contains(parsed.Resolver.GetErrors(), e => e.StartsWith("BOGUS"));
         }
-            [Fact]
+
+        [Fact]
         public void DesignerHtmlIsCleanedForUseAsASignature()
         {
             const string word = "<!DOCTYPE html><html xmlns:o=\"urn:schemas-microsoft-com:office:office\"><head><meta name=Generator content=\"Microsoft Word 15\">" +
