@@ -1,14 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Evtalor.DataAccessShared;
 using Evtalor.EmailSignatureManager.Shared;
 using Evtalor.EmailSignatureManager.Shared.ClientServer;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.ImportExport;
 using Evtalor.EmailSignatureManager.Shared.Models;
+using Evtalor.ExchangeWebServices;
 using Evtalor.RuntimeSupport;
+using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.RuntimeSupport.Enumerations;
 using Xunit;
 
@@ -31,11 +35,11 @@ namespace Evtalor.Tests
             try { Directory.Delete(_folder, true); } catch { }
         }
 
-        private DatabaseSettings Settings(string fileName = "store.vdb") =>
+        internal DatabaseSettings Settings(string fileName = "store.vdb") =>
             new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, fileName) };
 
         /// <summary>A connected store on a new database brought up to date by Upgrade.</summary>
-        private Store NewStore(string fileName = "store.vdb")
+        internal Store NewStore(string fileName = "store.vdb")
         {
             var store = new Store(Settings(fileName));
             Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
@@ -239,6 +243,181 @@ namespace Evtalor.Tests
 
                 Assert.Contains("<Result>Success</Result>", response);
                 Assert.Contains("<HTML>&lt;p&gt;Alice&lt;/p&gt;</HTML>", response);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The per-user records of the Store (statuses, deployment records, lookups, pre-generated signatures) for users of
+    /// the directory stand-in, as the service's cycle and the Client Access Service call them.
+    /// </summary>
+    public class DeployedUserStoreTests : IClassFixture<DirectoryServerFixture>, IDisposable
+    {
+        private readonly DirectoryServerFixture _directory;
+        private readonly StoreTests _stores = new StoreTests();   // its folder and new stores
+
+        public DeployedUserStoreTests(DirectoryServerFixture directory)
+        {
+            _directory = directory;
+        }
+
+        public void Dispose() => _stores.Dispose();
+
+        private ADUser User(string mail) => ActiveDirectoryUtilities.SearchForUsers(_directory.Search, mail, null, null, 1, false).Single();
+
+        private static object Call(Store store, string name, params object[] args) => Internals.Call(typeof(Store), store, name, args);
+
+        /// <summary>
+        /// The records the cycle's per-user step leaves (SignRuntime.DeployAndGenerateUserSignatures): the deployment record
+        /// with its information and, when given, the signature settings as written in direct database mode, then the lookups.
+        /// </summary>
+        private static void Deploy(Store store, ADUser user, DeploymentData data = null, Signature signature = null)
+        {
+            var deployment = (UserDeployment)Internals.New("Evtalor.EmailSignatureManager.Shared.Models.UserDeployment", user);
+            var information = new UserDeployment.DeploymentInformation(user, data ?? new DeploymentData());
+            typeof(UserDeployment).GetProperty("Information").SetValue(deployment, typeof(UserDeployment.DeploymentInformation)
+                .GetMethod("Serialise", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(bool) }, null).Invoke(information, new object[] { true }));
+            typeof(UserDeployment).GetProperty("Active").SetValue(deployment, true);
+            if (signature != null)
+            {
+                ApplicationSettings settings = ApplicationSettings.BuildDefault();
+                settings.DirectDatabaseMode = true;
+                var ewsUser = new EWSUser(user, new EWSEnvironment(), null, DateTime.MinValue);
+                Assert.Equal("Success", Internals.Call(typeof(EWSUserExtensions), null, "WriteSignatureSettingsToMailbox",
+                    ewsUser, deployment, data, true, settings, data.Templates, new List<TopLevelTemplate> { signature }, new List<GenerationFailedTemplate>()).ToString());
+            }
+            Assert.True(store.SaveUserDeployment(deployment));
+            Assert.Equal("Success", Internals.Call(typeof(SignRuntime), null, "CreateUserLookupRecordsFromExchange", store, user).ToString());
+        }
+
+        [Fact]
+        public void StartingAndFinishedDeploymentStatusesAreWrittenAndLoaded()
+        {
+            ADUser alice = User(ProgramStartFixture.Alice);
+            using (MonoDirectoryGaps.Fill(_directory, alice))
+            using (Store store = _stores.NewStore())
+            {
+                object manager = Call(store, "WriteStartingDeploymentStatus", alice, true);
+                Assert.Equal("First time deployment for this user is in progress.", store.LoadDeployment(alice).ServiceResult.Text);
+
+                Internals.Call(manager.GetType(), manager, "SetThisResult", TemplatesWorkResult.Success);
+                Assert.True((bool)Call(store, "WriteFinishedDeploymentStatus", manager, "Installed 'Standard' to Outlook.", true));
+
+                DeploymentStatus status = store.LoadDeployments().Single();
+                Assert.Equal(Store.MakeDeploymentId(alice), status.Id);
+                Assert.EndsWith("Installed 'Standard' to Outlook.", status.ServiceResult.Text);
+                Assert.Equal(DeploymentStatusResult.OK, status.OverallResult);
+                Assert.True(status.Active);
+            }
+        }
+
+        [Fact]
+        public void DeploymentIsFoundByEmailAddressAndUpnWithTheGivenPrecedence()
+        {
+            ADUser alice = User(ProgramStartFixture.Alice);
+            ADUser bob = User("bob.baker@evtalor.test");
+            using (MonoDirectoryGaps.Fill(_directory, alice, bob))
+            using (Store store = _stores.NewStore())
+            {
+                Deploy(store, alice);
+                Deploy(store, bob);
+
+                Assert.Equal(alice.Identifier, store.GetDeploymentInformation("Alice.Archer@evtalor.test", null, TripleState.Unknown).AccountIdentifier);
+                Assert.Equal(bob.Identifier, store.GetDeploymentInformation(null, bob.UserPrincipalName.ToUpperInvariant(), TripleState.Unknown).AccountIdentifier);
+                Assert.Equal(alice.Identifier, store.GetDeploymentInformation(ProgramStartFixture.Alice, bob.UserPrincipalName, TripleState.True).AccountIdentifier);
+                Assert.Equal(bob.Identifier, store.GetDeploymentInformation(ProgramStartFixture.Alice, bob.UserPrincipalName, TripleState.False).AccountIdentifier);
+                Assert.Null(store.GetDeploymentInformation("nobody@evtalor.test", null, TripleState.Unknown));
+            }
+        }
+
+        [Fact]
+        public void InactiveUserIsMarkedAndItsRecordsDeleted()
+        {
+            ADUser alice = User(ProgramStartFixture.Alice);
+            ADUser bob = User("bob.baker@evtalor.test");
+            using (MonoDirectoryGaps.Fill(_directory, alice, bob))
+            using (Store store = _stores.NewStore())
+            {
+                foreach (ADUser user in new[] { alice, bob })
+                {
+                    Call(store, "WriteStartingDeploymentStatus", user, true);
+                    Deploy(store, user);
+                }
+
+                Assert.True((bool)Call(store, "MarkUserInactive", bob));
+                Assert.Empty(store.GetUserLookups(bob));
+                Assert.False(store.LoadUserDeployment(bob).Active);
+                Assert.Equal(bob.Identifier.ConvertGuidToId(), ((List<LookupRecord>)Call(store, "GetInactiveUserLookups")).Single().Identifier);
+
+                Assert.True((bool)Call(store, "DeleteInactiveUsers"));
+                Assert.Equal(Store.MakeDeploymentId(alice), store.LoadDeployments().Single().Id);
+                Assert.Empty((List<LookupRecord>)Call(store, "GetInactiveUserLookups"));
+                Assert.NotEmpty(store.GetUserLookups(alice));
+            }
+        }
+
+        [Fact]
+        public void MobileSignatureIsSavedAndGotByEmailAddress()
+        {
+            ADUser alice = User(ProgramStartFixture.Alice);
+            using (MonoDirectoryGaps.Fill(_directory, alice))
+            using (Store store = _stores.NewStore())
+            {
+                Deploy(store, alice);
+                Signature generated = TemplateHelper.BuildSignature(1, "Mobile", "<p>Alice Archer</p>", "Alice Archer", null);
+
+                object saved = Call(store, "SaveMobileDeviceSignature", alice, generated);
+                Assert.True(Internals.Get<bool>(saved, "Success"));
+
+                LookupMobileDeviceSignatureResult found = store.GetMobileDeviceSignature("Alice.Archer@evtalor.test");
+                Assert.Equal("Mobile", found.Signature.Name);
+                Assert.Equal("<p>Alice Archer</p>", found.Signature.Html);
+                Assert.True(found.Active);
+                Assert.Equal(alice.Identifier, found.Info.AccountIdentifier);
+            }
+        }
+
+        [Fact]
+        public void OwaSignatureIsReadFromItsRow()
+        {
+            ADUser alice = User(ProgramStartFixture.Alice);
+            using (MonoDirectoryGaps.Fill(_directory, alice))
+            using (Store store = _stores.NewStore())
+            {
+                Deploy(store, alice);
+                // Nothing in the tree writes OWA_Signatures: the row has the columns of the Store's own table script.
+                using (IDbConnection connection = Database.OpenConnectionDirect(_stores.Settings(), false, null))
+                    connection.ExecuteQuery("INSERT INTO OWA_Signatures (ID, TemplateID, TemplateName, SignatureHtml, SignatureText, Active, WhenGeneratedUtc, LastInstallResult, LastInstalledHtmlSha1) VALUES (@p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9)",
+                        alice.Identifier.ConvertGuidToId(), 1, "Standard", "<p>Alice</p>", "Alice", true, DateTime.UtcNow, true, "0123456789abcdef0123456789abcdef01234567");
+
+                var found = (LookupOWASignatureResult)Call(store, "GetOWASignature", alice, true);
+
+                Assert.Equal("<p>Alice</p>", found.Signature.Html);
+                Assert.True(found.LastInstallResult);
+                Assert.Equal("0123456789abcdef0123456789abcdef01234567", found.LastInstalledHtmlSha1);
+                Assert.Equal(alice.Identifier, found.Info.AccountIdentifier);
+            }
+        }
+
+        [Fact]
+        public void SignatureRequestFromTheDeploymentAgentGetsTheDeployedUsersSettings()
+        {
+            ADUser alice = User(ProgramStartFixture.Alice);
+            using (MonoDirectoryGaps.Fill(_directory, alice))
+            using (Store store = _stores.NewStore())
+            {
+                Signature generated = TemplateHelper.BuildSignature(1, "Standard", "<p>Alice Archer</p>", "Alice Archer", null);
+                var data = new DeploymentData { DefaultSignature = 1 };
+                data.SetTemplates(new Template[] { generated });
+                Deploy(store, alice, data, generated);
+
+                var request = new GetSignaturesRequest(RequestSource.DeploymentAgent, ProgramStartFixture.Alice) { UserPrincipalName = alice.UserPrincipalName, EmailAddressTakesPrecedence = TripleState.True };
+                string response = store.HandleGetSignatureRequest(GetSignaturesRequest.Deserialise(request.Serialise()));
+
+                GetSignaturesResponse received = GetSignaturesResponse.Deserialise(response, null, false);
+                Assert.Equal(TemplatesWorkResult.Success, received.Result);
+                Assert.Equal("<p>Alice Archer</p>", received.Data.Templates.Cast<Template>().Single().HTML);
+                Assert.Equal(1, received.Data.DefaultSignature);
             }
         }
     }

@@ -745,7 +745,8 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             {
                using (var reader = XmlSerialisationUtilities.GetXmlReaderForString(xml))
                {
-                  while (reader.Read())
+                  // The reader starts on the root element (GetXmlReaderForString moves to it), so that node is looked at first.
+                  for (bool read = true; read; read = reader.Read())
                   {
                      if (reader.NodeType == XmlNodeType.Element)
                      {
