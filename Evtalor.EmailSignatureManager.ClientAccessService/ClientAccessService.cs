@@ -1,13 +1,10 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml;
 using Evtalor.Common;
 using Evtalor.EmailSignatureManager.Shared;
-using Evtalor.ExceptionHandling;
 using Evtalor.EmailSignatureManager.Shared.ClientServer;
-using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.RuntimeSupport;
 using Serilog;
 
@@ -32,37 +29,15 @@ namespace Evtalor.EmailSignatureManager.ClientAccessService
 
         public bool Start()
         {
-            // Framework exceptions are logged (ExtendedExceptionHandler) and, unless another handler takes them, handled.
-            if (!ExceptionManager.IsHandlerRegistered(OnExceptionThrown))
-                ExceptionManager.RegisterExceptionThrownHandler(OnExceptionThrown, ExtendedExceptionHandler.Instance);
-
-            ConfigurationSettings configuration = (_settingsFile != null)
-                ? ConfigurationSettings.FromDatabaseSettings(DatabaseSettings.Deserialise(File.ReadAllText(_settingsFile)))
-                : ConfigurationSettings.Load();
-            if (configuration == null)
-            {
-                Log.Error("No settings file: {File}", ConfigurationSettings.GetDefaultConfigurationFile().FullName);
+            ProgramHost.HandleFrameworkExceptions();
+            if (!ProgramHost.OpenStore(_settingsFile, out _store, out _))
                 return false;
-            }
-
-            _store = new Store(configuration);
-            if (_store.OpenConnection(null) != OpenConnectionResultFlag.Success)
-            {
-                Log.Error("Unable to open the store {Database}", configuration.DatabaseName);
-                return false;
-            }
 
             IPAddress address = ApplicationSettings.GetClientAccessServiceIPAddress() ?? IPAddress.Any;
             StartListening(address, ApplicationSettings.GetClientAccessServiceIPPort());
 
             Log.Information("Email Signature Manager Client Access Service started on {Address:l}:{Port}", address.ToString(), Port);
             return true;
-        }
-
-        private static void OnExceptionThrown(object sender, ExceptionManagerEventArgs e)
-        {
-            if (ExceptionManager.GetRegisteredHandlerCount(OnExceptionThrown) == 0)
-                e.Handled = true;
         }
 
         public void Stop()

@@ -1,10 +1,8 @@
 using System;
-using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using Evtalor.Common;
 using Evtalor.EmailSignatureManager.Shared;
-using Evtalor.ExceptionHandling;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using Evtalor.EmailSignatureManager.Shared.Service;
@@ -45,27 +43,12 @@ namespace Evtalor.EmailSignatureManager.Service
 
         public bool Start()
         {
-            // Framework exceptions are logged (ExtendedExceptionHandler) and, unless another handler takes them, handled.
-            if (!ExceptionManager.IsHandlerRegistered(OnExceptionThrown))
-                ExceptionManager.RegisterExceptionThrownHandler(OnExceptionThrown, ExtendedExceptionHandler.Instance);
+            ProgramHost.HandleFrameworkExceptions();
 
             UpdateFromRegistry();
 
-            ConfigurationSettings configuration = (_settingsFile != null)
-                ? ConfigurationSettings.FromDatabaseSettings(DatabaseSettings.Deserialise(File.ReadAllText(_settingsFile)))
-                : ConfigurationSettings.Load();
-            if (configuration == null)
-            {
-                Log.Error("No settings file: {File}", ConfigurationSettings.GetDefaultConfigurationFile().FullName);
+            if (!ProgramHost.OpenStore(_settingsFile, out _store, out ConfigurationSettings configuration))
                 return false;
-            }
-
-            _store = new Store(configuration);
-            if (_store.OpenConnection(null) != OpenConnectionResultFlag.Success)
-            {
-                Log.Error("Unable to open the store {Database}", configuration.DatabaseName);
-                return false;
-            }
 
             _settings = _store.LoadApplicationSettings();
             if (_settings == null)
@@ -100,12 +83,6 @@ namespace Evtalor.EmailSignatureManager.Service
             Log.Information("Email Signature Manager service started on {Address:l}:{Port}; deployment every {Interval} minute(s)",
                 ApplicationSettings.GetServiceIPAddress().ToString(), Port, _settings.ServiceInterval);
             return true;
-        }
-
-        private static void OnExceptionThrown(object sender, ExceptionManagerEventArgs e)
-        {
-            if (ExceptionManager.GetRegisteredHandlerCount(OnExceptionThrown) == 0)
-                e.Handled = true;
         }
 
         public void Stop()

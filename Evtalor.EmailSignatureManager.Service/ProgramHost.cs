@@ -1,7 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.ServiceProcess;
 using System.Threading;
+using Evtalor.EmailSignatureManager.Shared;
+using Evtalor.EmailSignatureManager.Shared.Enumerations;
+using Evtalor.ExceptionHandling;
+using Evtalor.RuntimeSupport;
 using Serilog;
 using Serilog.Core;
 using Serilog.Events;
@@ -39,6 +44,47 @@ namespace Evtalor.EmailSignatureManager
             stop.WaitOne();
             program.Stop();
             return 0;
+        }
+
+        /// <summary>
+        /// Framework exceptions are logged (ExtendedExceptionHandler) and, unless another handler takes them, handled.
+        /// </summary>
+        internal static void HandleFrameworkExceptions()
+        {
+            if (!ExceptionManager.IsHandlerRegistered(OnExceptionThrown))
+                ExceptionManager.RegisterExceptionThrownHandler(OnExceptionThrown, ExtendedExceptionHandler.Instance);
+        }
+
+        private static void OnExceptionThrown(object sender, ExceptionManagerEventArgs e)
+        {
+            if (ExceptionManager.GetRegisteredHandlerCount(OnExceptionThrown) == 0)
+                e.Handled = true;
+        }
+
+        /// <summary>
+        /// Opens the store the settings file (ConfigurationSettings XML; null for the default file) names; false (logged)
+        /// when there are no settings or the store does not open.
+        /// </summary>
+        internal static bool OpenStore(string settingsFile, out Store store, out ConfigurationSettings configuration)
+        {
+            store = null;
+            configuration = (settingsFile != null)
+                ? ConfigurationSettings.FromDatabaseSettings(DatabaseSettings.Deserialise(File.ReadAllText(settingsFile)))
+                : ConfigurationSettings.Load();
+            if (configuration == null)
+            {
+                Log.Error("No settings file: {File}", ConfigurationSettings.GetDefaultConfigurationFile().FullName);
+                return false;
+            }
+
+            store = new Store(configuration);
+            if (store.OpenConnection(null) != OpenConnectionResultFlag.Success)
+            {
+                Log.Error("Unable to open the store {Database}", configuration.DatabaseName);
+                return false;
+            }
+
+            return true;
         }
 
         private sealed class WindowsService : ServiceBase

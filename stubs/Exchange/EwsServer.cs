@@ -101,13 +101,6 @@ namespace Evtalor.Stubs.Exchange
             return mailbox;
         }
 
-        public EwsFolder AddFolder(EwsMailbox mailbox, string parent, string displayName)
-        {
-            EwsFolder folder = new EwsFolder { Id = NewId(), DisplayName = displayName, ParentId = mailbox.Folders[parent].Id };
-            mailbox.Folders[folder.Id] = folder;
-            return folder;
-        }
-
         public EwsFolder AddPublicFolder(string displayName)
         {
             EwsFolder folder = new EwsFolder { Id = NewId(), DisplayName = displayName, ParentId = publicFolders.Folders["publicfoldersroot"].Id };

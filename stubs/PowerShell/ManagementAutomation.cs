@@ -41,7 +41,6 @@ namespace System.Management.Automation
     {
         public SwitchParameter(bool isPresent) { IsPresent = isPresent; }
         public bool IsPresent { get; }
-        public bool ToBool() => IsPresent;
         public override string ToString() => IsPresent ? "$true" : "$false";
     }
 

@@ -12,7 +12,7 @@ namespace Evtalor.Tests
 {
     public class CoreTests
     {
-        private sealed class TestOperation : OperationBase
+        internal sealed class TestOperation : OperationBase
         {
             private TestOperation(string className, string methodName) : base(className, methodName) { }
 

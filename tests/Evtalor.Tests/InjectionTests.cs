@@ -39,14 +39,16 @@ namespace Evtalor.Tests
             Assert.True(signatureIndex < result.UpdatedContent.IndexOf("appendonsend", StringComparison.Ordinal));
         }
 
-        [Fact]
-        public void Placeholder_IsReplacedWithSignature()
+        [Theory]
+        [InlineData("<p>Hello</p><p>{0}</p><p>Regards</p>", "{{Signature365Signature}}", "Fixed Signature 365 Placeholder (One)")]
+        [InlineData("<div>See you then</div><div>{0}</div>", "Sent from my iPhone", "Apple iPhone English")]
+        public void PlaceholderOrMobileFooter_IsReplacedWithSignature(string body, string replaced, string ruleName)
         {
-            var result = InjectHtml("<html><body><p>Hello</p><p>{{Signature365Signature}}</p><p>Regards</p></body></html>");
+            var result = InjectHtml("<html><body>" + string.Format(body, replaced) + "</body></html>");
 
             Assert.True(result.WasUpdated);
-            Assert.Equal("Fixed Signature 365 Placeholder (One)", result.MatchedRule.Name);
-            Assert.Equal("<html><body><p>Hello</p><p>" + SignatureHtml + "</p><p>Regards</p></body></html>", result.UpdatedContent);
+            Assert.Equal(ruleName, result.MatchedRule.Name);
+            Assert.Equal("<html><body>" + string.Format(body, SignatureHtml) + "</body></html>", result.UpdatedContent);
         }
 
         [Fact]
@@ -57,16 +59,6 @@ namespace Evtalor.Tests
             Assert.True(result.WasUpdated);
             Assert.Equal("<html><body><div>Quick note</div><div></div></body></html>", result.UpdatedContent);
             Assert.Equal("Blank Signature (Built-In)", result.Signature.Name);
-        }
-
-        [Fact]
-        public void MobileFooter_IsReplacedWithSignature()
-        {
-            var result = InjectHtml("<html><body><div>See you then</div><div>Sent from my iPhone</div></body></html>");
-
-            Assert.True(result.WasUpdated);
-            Assert.Equal("Apple iPhone English", result.MatchedRule.Name);
-            Assert.Equal("<html><body><div>See you then</div><div>" + SignatureHtml + "</div></body></html>", result.UpdatedContent);
         }
 
         [Fact]

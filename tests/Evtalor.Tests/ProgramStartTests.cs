@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using Evtalor.EmailSignatureManager.ClientAccessService;
 using Evtalor.EmailSignatureManager.Service;
@@ -243,9 +242,9 @@ namespace Evtalor.Tests
             // tree's placeholder (DES refuses it; README).
             ApplicationSettings settings = store.LoadApplicationSettings();
             settings.GetEWSEnvironment().OnPremisesSettings.SetCredentials(new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
-            MethodInfo step = typeof(SignRuntime).GetMethod("DeployAndGenerateUserSignatures", BindingFlags.NonPublic | BindingFlags.Static);
-            object result = step.Invoke(null, new object[] { user, store, null, store.LoadTemplates(), settings, false, 0, RoamingSignaturesUpdateFlags.RemoveNone });
-            return (TemplatesWorkResult)result.GetType().GetProperty("Result").GetValue(result);
+            object result = Internals.Call(typeof(SignRuntime), null, "DeployAndGenerateUserSignatures",
+                user, store, null, store.LoadTemplates(), settings, false, 0, RoamingSignaturesUpdateFlags.RemoveNone);
+            return Internals.Get<TemplatesWorkResult>(result, "Result");
         }
     }
 }

@@ -13,13 +13,6 @@ namespace Evtalor.Tests
     /// </summary>
     public class TemplateTests
     {
-        private sealed class TestOperation : OperationBase
-        {
-            internal TestOperation() : base("TemplateTests", "Parse") { }
-
-            protected override string NamespaceName => "Evtalor.Tests";
-        }
-
         /// <summary>User data as a fixed table of field values.</summary>
         private sealed class FixedValues : IFieldValueResolver
         {
@@ -56,7 +49,7 @@ namespace Evtalor.Tests
             const string template = "{FIRSTNAME:U} {LASTNAME:L} {TITLE:T}|{COMPANY:R(\"^Ltd\",\"Limited\")}|" +
                 "{$if TITLE = \"Sales Manager\" $and COMPANY}A{$else}B{$}|{$ifno FAX}nofax{$}|{$if MOBILE $or PHONE}call{$}|{UNKNOWN}";
 
-            ParsedTemplate parsed = new TemplateParser(ParseEngine.Classic, template, false).WithResolver(resolver).Parse(new TestOperation());
+            ParsedTemplate parsed = new TemplateParser(ParseEngine.Classic, template, false).WithResolver(resolver).Parse(new CoreTests.TestOperation("TemplateTests", "Parse", null));
 
             Assert.Equal("ANN smith Sales Manager|Acme Limited|A|nofax|call|{UNKNOWN}", parsed.Content);
             Assert.Contains(((IFieldValueResolver)resolver).GetErrors(), e => e.Contains("UNKNOWN"));
@@ -66,7 +59,7 @@ namespace Evtalor.Tests
         public void ClassicTemplateIsConvertedToScriban()
         {
             ParsedTemplate parsed = new TemplateParser(ParseEngine.ConvertToScriban, "{FIRSTNAME} {LASTNAME:U}{$if MOBILE}m{$else}x{$}{BOGUS}", false)
-                .Parse(new TestOperation());
+                .Parse(new CoreTests.TestOperation("TemplateTests", "Parse", null));
 
             Assert.Equal("{{FirstName}} {{LastName | string.upcase}}{{if Mobile}}m{{else}}x{{end}}{{BOGUS}}", parsed.Content);
             Assert.Contains(parsed.Resolver.GetErrors(), e => e.StartsWith("BOGUS"));
@@ -78,7 +71,7 @@ namespace Evtalor.Tests
             const string word = "<!DOCTYPE html><html xmlns:o=\"urn:schemas-microsoft-com:office:office\"><head><meta name=Generator content=\"Microsoft Word 15\">" +
                 "<link rel=File-List href=\"x_files/filelist.xml\"></head><body lang=EN-GB><div class=WordSection1><P><STRONG>Ann</STRONG> <EM>Smith</EM><o:p></o:p></P></div></body></html>";
 
-            string clean = new HtmlTransformationEngine(word).Transform(new HtmlTransformationEngineOptions(), new TestOperation());
+            string clean = new HtmlTransformationEngine(word).Transform(new HtmlTransformationEngineOptions(), new CoreTests.TestOperation("TemplateTests", "Parse", null));
 
             Assert.DoesNotContain("DOCTYPE", clean);
             Assert.DoesNotContain("Generator", clean);

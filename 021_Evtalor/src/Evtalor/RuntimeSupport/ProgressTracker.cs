@@ -12,7 +12,6 @@ namespace Evtalor.RuntimeSupport
         private int _objectsCompleted;
         private int _errorsEncountered;
         private volatile string _currentOperation;
-        private volatile bool _hasStarted;
         private volatile bool _hasFinished;
 
         public ProgressTracker(string currentOperation)
@@ -26,8 +25,6 @@ namespace Evtalor.RuntimeSupport
             get => _currentOperation;
             set => _currentOperation = value;
         }
-
-        public bool HasStarted => _hasStarted;
 
         public bool HasFinished => _hasFinished;
 
@@ -56,7 +53,6 @@ namespace Evtalor.RuntimeSupport
 
         public void ProcessStarted()
         {
-            _hasStarted = true;
             _hasFinished = false;
         }
 

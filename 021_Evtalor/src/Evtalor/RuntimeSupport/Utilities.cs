@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Net;
 using System.Reflection;
-using System.Text;
 using Evtalor.Common;
 using Evtalor.Common.Singleton;
 
@@ -12,44 +11,22 @@ namespace Evtalor.RuntimeSupport
     public static class Utilities
     {
         /// <summary>
-        /// Reads a switch or setting value as a boolean: 1/true/yes/on/y are true, 0/false/no/off/n are false;
-        /// a missing, blank or unrecognised value gives <paramref name="defaultValue"/>.
+        /// Reads a switch or setting value as a boolean, as <see cref="AppCommandLineArguments.ConvertArgToBoolean"/> does
+        /// (true/1/yes/y/on are true, any other value false); a missing or blank value gives <paramref name="defaultValue"/>.
         /// </summary>
         public static bool ConvertArgToBoolean(this string value, bool defaultValue = false)
         {
-            switch (value?.Trim().ToLowerInvariant())
-            {
-                case "1":
-                case "true":
-                case "yes":
-                case "on":
-                case "y":
-                    return true;
-                case "0":
-                case "false":
-                case "no":
-                case "off":
-                case "n":
-                    return false;
-                default:
-                    return defaultValue;
-            }
+            return AppCommandLineArguments.ConvertArgToBoolean(value, defaultValue);
         }
 
         /// <summary>The bytes as upper-case hex digits, two per byte, first byte first.</summary>
         public static string EncodeToHexString(this byte[] data)
         {
-            var sb = new StringBuilder(data.Length * 2);
-            foreach (byte b in data)
-            {
-                sb.Append(b.ToString("X2"));
-            }
-
-            return sb.ToString();
+            return data.ToOctetString(null);
         }
 
         /// <summary>A copy of <paramref name="length"/> bytes of <paramref name="data"/>, starting at <paramref name="offset"/>.</summary>
-        public static byte[] GetBytes(byte[] data, int offset, int length)
+        public static byte[] GetBytes(this byte[] data, int offset, int length)
         {
             var result = new byte[length];
             Array.Copy(data, offset, result, 0, length);

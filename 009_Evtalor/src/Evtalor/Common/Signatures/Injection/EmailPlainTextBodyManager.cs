@@ -12,29 +12,6 @@ namespace Evtalor.Common.Signatures.Injection
             _source = source;
         }
 
-        public PlainTextInjectionResult Update(InjectionEngineOptions options, OperationBase? parentOperation)
-        {
-            Guard.NotNull(nameof(options), options);
-
-            PlainTextInjectionResult result = null!;
-            using (var op = new InjectionOperation(nameof(EmailPlainTextBodyManager), nameof(Update), parentOperation))
-            {
-                op.Verbose("Processing the plain-text content ({ContentLengthBefore:#,##0} characters)", _body.Length);
-
-                result = PerformInjection(options, op);
-
-                if (result.WasUpdated)
-                {
-                    op.Verbose("The plain-text content was updated ({ContentLengthAfter:#,##0} characters)", result.UpdatedContent.Length);
-                }
-                else
-                {
-                    op.Verbose("The plain-text content is unchanged");
-                }
-            }
-            return result;
-        }
-
         private PlainTextInjectionResult PerformInjection(InjectionEngineOptions options, OperationBase parentOperation)
         {
             var injector = options.BuildForPlainText();
