@@ -62,7 +62,7 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void PlainTextBody_GetsSignatureAfterText()
+        public void PlainTextBody_GetsSignatureAfterTextOnce()
         {
             var rules = InjectionHelper.BuildStandardRules(BuildStandardRulesOptions.Signature365Default);
             var engine = new InjectionEngineOptions(rules, Signature).BuildForPlainText();
@@ -72,6 +72,9 @@ namespace Evtalor.Tests
             Assert.True(result.WasUpdated);
             Assert.Equal("Best Location", result.MatchedRule.Name);
             Assert.Equal("Hi Bob,\r\n\r\nSee you tomorrow." + Environment.NewLine + Environment.NewLine + "Alice Example", result.UpdatedContent);
+
+            // A body that already holds the signature is left as it is.
+            Assert.False(engine.Inject(new EmailPlainTextBodySource(result.UpdatedContent), null).WasUpdated);
         }
 
         [Fact]
@@ -82,6 +85,16 @@ namespace Evtalor.Tests
             Assert.False(result.WasUpdated);
             Assert.Null(result.UpdatedContent);
             Assert.IsType<SourceNotValidForInjectionException>(result.ThrownException);
+        }
+
+        [Fact]
+        public void BodyNestedDeeperThanAllowed_GivesMaximumNestedChildNodesExceeded()
+        {
+            var options = new HtmlParseOptions { MaximumNestedChildNodes = 3 };
+
+            var ex = Assert.Throws<MaximumNestedChildNodesExceededException>(() => EmailHtmlBodySource.Build("<html><body><div><div><div>Hi</div></div></div></body></html>", options));
+
+            Assert.Same(options, ex.Options);
         }
 
         [Fact]

@@ -46,13 +46,19 @@ internal partial class BestLocationInjectionRule
 	}
 
 	/// <summary>
-	/// Plain text: above the first separator when asked to stop there, else after the last non-whitespace character.
+	/// Plain text: nothing when the text already holds the content to inject; above the first separator when asked to stop
+	/// there, else after the last non-whitespace character.
 	/// </summary>
 	protected override EmailContentTransformation? TryApplyTo(EmailPlainTextBodySource source, string contentToInject, InjectionEngineOptions options, OperationBase parentOperation)
 	{
 		using (InjectionOperation operation = new InjectionOperation(nameof(BestLocationInjectionRule), nameof(TryApplyTo), parentOperation))
 		{
 			string text = source.PlainText;
+			if (!string.IsNullOrWhiteSpace(contentToInject) && text.IndexOf(contentToInject, StringComparison.Ordinal) != -1)
+			{
+				operation.Debug("The plain-text content already holds the content to inject");
+				return null;
+			}
 			int separatorIndex = options.StopAtFirstSeparator ? source.SeparatorIndex : -1;
 			int searchLength = _options.AnywhereInMessage || separatorIndex == -1 ? text.Length : separatorIndex;
 			if (!string.IsNullOrWhiteSpace(_options.DoNotAddIfMessageContains)

@@ -25,9 +25,9 @@ namespace Evtalor.Common.Signatures.Injection
 			{
 				_document.LoadHtml(html);
 			}
-			catch (ApplicationException ex) when (options.MaximumNestedChildNodes.HasValue)
+			catch (Exception ex) when (options.MaximumNestedChildNodes.HasValue && ex.GetType() == typeof(Exception))
 			{
-				// HtmlAgilityPack throws this when OptionMaxNestedChildNodes is exceeded.
+				// HtmlAgilityPack (1.12.4) throws a plain Exception when OptionMaxNestedChildNodes is exceeded.
 				throw new MaximumNestedChildNodesExceededException(options, ex);
 			}
 			Errors = (_document.ParseErrors ?? Enumerable.Empty<HtmlParseError>()).ToList();
