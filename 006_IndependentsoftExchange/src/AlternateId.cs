@@ -54,6 +54,7 @@ namespace Independentsoft.Exchange
             id = reader.GetAttribute("Id");
             itemId = reader.GetAttribute("ItemId");
             folderId = reader.GetAttribute("FolderId");
+            mailbox = reader.GetAttribute("Mailbox");
 
             string formatText = reader.GetAttribute("Format");
 

@@ -43,7 +43,7 @@ namespace Independentsoft.Exchange
 					folderId = new StandardFolderId(reader);
 				}
 
-				if(reader.LocalName == "UserConfigurationName" && reader.NamespaceURI == "http://schemas.microsoft.com/exchange/services/2006/messages" && (reader.NodeType == System.Xml.XmlNodeType.EndElement || reader.IsEmptyElement))
+				if(reader.LocalName == "UserConfigurationName" && reader.NamespaceURI == "http://schemas.microsoft.com/exchange/services/2006/types" && (reader.NodeType == System.Xml.XmlNodeType.EndElement || reader.IsEmptyElement))
 				{
 					break;
 				}

@@ -141,6 +141,7 @@ namespace Evtalor.Tests
 
                 Assert.Equal(IdFormat.EwsId, response.AlternateId.Format);
                 Assert.Equal("CgsM", response.AlternateId.Id);
+                Assert.Equal(Owner, response.AlternateId.Mailbox);
             }
         }
 
@@ -159,7 +160,7 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void CreateUserConfiguration_ThatAlreadyExists_RaisesServiceRequestException()
+        public void CreateUserConfiguration_IsGotByItsName_AndCreatingItAgainRaisesServiceRequestException()
         {
             // The error sits on the CreateUserConfigurationResponseMessage inside the response.
             using (EwsServer server = Start())
@@ -167,6 +168,10 @@ namespace Evtalor.Tests
                 Service service = Open(server);
                 UserConfigurationName name = new UserConfigurationName("OWA.UserOptions", new StandardFolderId(StandardFolder.Inbox));
                 service.CreateUserConfiguration(new UserConfiguration(name));
+
+                UserConfigurationName got = service.GetUserConfiguration(name, UserConfigurationProperty.All).UserConfiguration.Name;
+                Assert.Equal("OWA.UserOptions", got.Name);
+                Assert.Equal(StandardFolder.Inbox, ((StandardFolderId)got.FolderId).Id);
 
                 ServiceRequestException e = Assert.Throws<ServiceRequestException>(() => service.CreateUserConfiguration(new UserConfiguration(name)));
 

@@ -176,6 +176,10 @@ namespace Evtalor.Tests
                 Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("EmailSignatureManager.Signatures.Settings"));
                 Assert.Contains(_fixture.AliceMailbox.UserConfigurations, c => c.Key.EndsWith("/OWA.UserOptions") && c.Value.ToString().Contains("signaturehtml") && c.Value.ToString().Contains("Alice Archer"));
 
+                // Deployed again, OWA's options are updated under the name read back from Exchange.
+                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("UpdateUserConfiguration") && r.Contains("Name=\"OWA.UserOptions\""));
+
                 // The mobile signature is in the store for the transport agent; the status records the deployment.
                 Assert.Contains("Alice Archer", store.HandleGetSignatureRequest(new GetSignaturesRequest(RequestSource.TransportAgent, ProgramStartFixture.Alice)));
                 Assert.Equal(DeploymentStatusResult.OK, store.LoadDeployment(alice).OverallResult);

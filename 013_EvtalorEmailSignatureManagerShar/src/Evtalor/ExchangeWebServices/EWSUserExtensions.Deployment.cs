@@ -161,8 +161,6 @@ namespace Evtalor.ExchangeWebServices
                             bool create = configuration == null;
                             if (create)
                                 configuration = new UserConfiguration(name);
-                            else if (configuration.Name == null)
-                                configuration = CopyWithName(configuration, name);
 
                             foreach (var pair in values)
                             {
@@ -206,14 +204,6 @@ namespace Evtalor.ExchangeWebServices
             }
 
             return result;
-        }
-
-        private static UserConfiguration CopyWithName(UserConfiguration source, UserConfigurationName name)
-        {
-            var copy = new UserConfiguration(name);
-            foreach (var entry in source.Entries)
-                copy.Entries.Add(entry);
-            return copy;
         }
     }
 }
