@@ -1,6 +1,7 @@
 // Stand-in for the VistaDB embedded database engine (VistaDB.dll: VistaDB, VistaDB.Provider, VistaDB.DDA), which is
 // sold with a licence and not served. Only the members 012 (VistaDBSupport) calls. A VistaDB database file is an SQLite
 // database here, reached through Mono.Data.Sqlite; the T-SQL forms the product sends are rewritten into SQLite's.
+// As in VistaDB, opening a missing file fails (error 101); only CreateDatabase makes one.
 // Files made by the real engine cannot be read. A password is checked (wrong one: error 116) but does not encrypt.
 using System;
 using System.Data;
@@ -89,19 +90,17 @@ namespace VistaDB.Provider
 			ConnectionString = connectionString;
 		}
 
-		/// <summary>Opens the database file: a missing file is created when its folder exists (read/write only),
-		/// otherwise error 101; a password other than the one the file was made with gives error 116.</summary>
+		/// <summary>Opens the database file: a missing file gives error 101; a password other than the one the file was
+		/// made with gives error 116.</summary>
 		protected override SqliteConnection OpenEngine()
 		{
 			var builder = new VistaDBConnectionStringBuilder { ConnectionString = ConnectionString };
 			var fileName = builder.DataSource;
-			bool readOnly = builder.OpenMode == VistaDBDatabaseOpenMode.NonexclusiveReadOnly;
-			bool exists = !String.IsNullOrWhiteSpace(fileName) && File.Exists(fileName);
-			if (!exists && (readOnly || String.IsNullOrWhiteSpace(fileName) || !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(fileName)))))
+			if (String.IsNullOrWhiteSpace(fileName) || !File.Exists(fileName))
 			{
 				throw new VistaDBException(101, $"Database file '{fileName}' not found");
 			}
-			return VistaDBEngine.OpenFile(fileName, builder.Password, readOnly, !exists);
+			return VistaDBEngine.OpenFile(fileName, builder.Password, builder.OpenMode == VistaDBDatabaseOpenMode.NonexclusiveReadOnly, false);
 		}
 
 		protected override DbCommand CreateDbCommand() => new VistaDBCommand { Connection = this };
@@ -289,9 +288,17 @@ namespace VistaDB.DDA
 		string ObjectName { get; }
 	}
 
+	/// <summary>A database opened through direct data access.</summary>
+	public interface IVistaDBDatabase : IDisposable
+	{
+	}
+
 	/// <summary>Direct data access: whole-file operations.</summary>
 	public interface IVistaDBDDA
 	{
+		/// <summary>Makes a new, empty database file (error if the file exists), kept under the given password.</summary>
+		IVistaDBDatabase CreateDatabase(string fileName, bool stayExclusive, string encryptionPhrase, int pageSize, int LCID, bool caseSensitive);
+
 		void RepairDatabase(string fileName, string encryptionPhrase, OperationCallbackDelegate callback);
 
 		void PackDatabase(string fileName, string encryptionPhrase, bool backup, OperationCallbackDelegate callback);
@@ -351,8 +358,26 @@ namespace VistaDB.DDA
 			public string ObjectName { get; set; }
 		}
 
+		private sealed class Database : IVistaDBDatabase
+		{
+			private readonly SqliteConnection _connection;
+
+			internal Database(SqliteConnection connection) => _connection = connection;
+
+			public void Dispose() => _connection.Dispose();
+		}
+
 		private sealed class DirectDataAccess : IVistaDBDDA
 		{
+			public IVistaDBDatabase CreateDatabase(string fileName, bool stayExclusive, string encryptionPhrase, int pageSize, int LCID, bool caseSensitive)
+			{
+				if (File.Exists(fileName))
+				{
+					throw new IOException($"Database file '{fileName}' already exists");
+				}
+				return new Database(OpenFile(fileName, encryptionPhrase, false, true));
+			}
+
 			/// <summary>Checks the file (integrity_check) and rebuilds it (VACUUM); damage SQLite reports is raised.</summary>
 			public void RepairDatabase(string fileName, string encryptionPhrase, OperationCallbackDelegate callback)
 			{

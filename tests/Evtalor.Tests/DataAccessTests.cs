@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Evtalor.DataAccessShared;
 using Evtalor.DataAccessShared.Enumerations;
+using VistaDB.DDA;
 using Xunit;
 
 namespace Evtalor.Tests
@@ -21,8 +22,14 @@ namespace Evtalor.Tests
         private string NewDatabaseFile()
         {
             Directory.CreateDirectory(mFolder);
-            return Path.Combine(mFolder, "Store.vdb5");
+            string file = Path.Combine(mFolder, "Store.vdb5");
+            CreateVistaDBFile(file);
+            return file;
         }
+
+        /// <summary>Makes an empty VistaDB database file (opening a missing one fails, as in VistaDB).</summary>
+        internal static void CreateVistaDBFile(string fileName, string password = null) =>
+            VistaDBEngine.Connections.OpenDDA().CreateDatabase(fileName, false, password, 0, 0, false).Dispose();
 
         private static IDbConnection Open(string file, bool readOnly = false)
             => VistaDBSupport.OpenConnection(VistaDBSupport.BuildConnectionString(file, null, readOnly));

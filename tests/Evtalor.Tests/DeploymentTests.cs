@@ -197,6 +197,7 @@ namespace Evtalor.Tests
         {
             ADUser alice = User(ProgramStartFixture.Alice);
             ADUser bob = User("bob.baker@evtalor.test");
+            DataAccessTests.CreateVistaDBFile(Path.Combine(_folder, "store.vdb"));
             using (MonoDirectoryGaps.Fill(_directory, alice, bob))
             using (var store = new Store(new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, "store.vdb") }))
             {

@@ -82,6 +82,8 @@ namespace Evtalor.Tests
         /// <summary>Makes the ESM database named by the settings (if new) and stores the EWS environment in it.</summary>
         private static void SaveEnvironment(ConfigurationSettings settings, EWSEnvironment environment)
         {
+            if (!File.Exists(settings.DatabaseName))
+                DataAccessTests.CreateVistaDBFile(settings.DatabaseName);
             using (var store = new Store(settings))
             {
                 Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(OpenConnectionOptions.Default, null));
@@ -94,7 +96,7 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void CheckEnvironmentConfiguration_blocks_the_upgrade_only_for_an_Office_365_setup()
+        public void CheckEnvironmentConfiguration_blocks_the_upgrade_only_for_an_Office_365_setup_and_fails_without_its_database()
         {
             FileInfo settingsFile = ConfigurationSettings.GetDefaultConfigurationFile();
             settingsFile.Delete();
@@ -106,6 +108,10 @@ namespace Evtalor.Tests
 
                 var settings = new ConfigurationSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(NewFolder(), "Evtalor.EmailSignatureManager.Database.vdb5") };
                 Assert.True(settings.Save());
+                var missing = new Session();
+                Assert.Equal(ActionResult.Failure, EsmActions.CheckEnvironmentConfiguration(missing));
+                Assert.Contains(missing.Messages, m => m.Type == InstallMessage.Error && m.Text.EndsWith("Failed to open the connection to the ESM database: DatabaseNotFound"));
+
                 SaveEnvironment(settings, new EWSEnvironment { OnPremisesSettings = new OnPremisesSettings() });
                 var onPremises = new Session();
                 Assert.Equal(ActionResult.Success, EsmActions.CheckEnvironmentConfiguration(onPremises));

@@ -42,6 +42,7 @@ namespace Evtalor.Tests
             var database = new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, "store.vdb") };
             SettingsFile = Path.Combine(_folder, "Evtalor.EmailSignatureManager.Settings.xml");
             File.WriteAllText(SettingsFile, database.Serialise());
+            DataAccessTests.CreateVistaDBFile(database.DatabaseName);
 
             using (Store store = OpenStore())
             {

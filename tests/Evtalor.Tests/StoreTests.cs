@@ -41,6 +41,7 @@ namespace Evtalor.Tests
         /// <summary>A connected store on a new database brought up to date by Upgrade.</summary>
         internal Store NewStore(string fileName = "store.vdb")
         {
+            DataAccessTests.CreateVistaDBFile(Settings(fileName).DatabaseName);
             var store = new Store(Settings(fileName));
             Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
             Assert.True(store.CreateNewDatabase());
@@ -51,6 +52,7 @@ namespace Evtalor.Tests
         [Fact]
         public void NewDatabaseIsCreatedFromTheOldestVersionAndUpgraded()
         {
+            DataAccessTests.CreateVistaDBFile(Settings().DatabaseName);
             using (var store = new Store(Settings()))
             {
                 Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
@@ -221,6 +223,7 @@ namespace Evtalor.Tests
         [Fact]
         public void MobileSignatureOfAnOlderReleaseIsMigratedAndGotByEmailAddress()
         {
+            DataAccessTests.CreateVistaDBFile(Settings().DatabaseName);
             using (var store = new Store(Settings()))
             {
                 Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
