@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using Evtalor.Common;
 using Evtalor.DataAccessShared;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
+using Evtalor.ExceptionHandling;
 
 namespace Evtalor.EmailSignatureManager.Shared
 {
@@ -12,7 +13,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 	{
 		/// <summary>
 		/// Builds the connect string for the settings' connection type, opens the connection and maps a failure to
-		/// the flag the callers act on. Connection types that are not databases give Failure.
+		/// the flag the callers act on. Connection types that are not databases give Failure. A failure's exception is also
+		/// reported to the ExceptionManager's handlers (DatabaseTester takes its message from there), when any listen.
 		/// </summary>
 		public static OpenConnectionResult OpenConnection(DatabaseSettings settings, OpenConnectionOptions options, OperationBase parentOperation)
 		{
@@ -21,6 +23,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 
 			var flag = OpenConnectionResultFlag.Failure;
 			IDbConnection connection = null;
+			Exception failure = null;
 			using (var operation = new SharedOperation(nameof(Database), nameof(OpenConnection), parentOperation))
 			{
 				try
@@ -81,19 +84,27 @@ namespace Evtalor.EmailSignatureManager.Shared
 				}
 				catch (SqlException ex)
 				{
+					failure = ex;
 					flag = ex.Handle(operation);
 				}
 				catch (OleDbException ex)
 				{
+					failure = ex;
 					flag = ex.Handle(operation);
 				}
 				catch (Exception ex)
 				{
+					failure = ex;
 					operation.HandleException(ex, "Failed to open the database connection");
 					flag = VistaDBSupport.IsDatabaseNotFound(ex) ? OpenConnectionResultFlag.DatabaseNotFound
 						: VistaDBSupport.IsAuthenticationError(ex) ? OpenConnectionResultFlag.AuthenticationError
 						: OpenConnectionResultFlag.Failure;
 				}
+			}
+
+			if (failure != null && ExceptionManager.GetRegisteredHandlerCount() > 0)
+			{
+				ExceptionManager.HandleFrameworkException(failure);
 			}
 
 			return new OpenConnectionResult(flag, connection, options);

@@ -170,13 +170,22 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void TestingADatabaseInAMissingFolderGivesDatabaseNotFound()
+        public void TestingADatabaseInAMissingFolderOrWithAWrongPasswordGivesItsFlagAndMessage()
         {
             var settings = new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, "missing", "store.vdb") };
 
             DataSourceWorkResult result = Database.TestDatabase(new TestDatabaseSettings(settings, false));
 
             Assert.Equal(OpenConnectionResultFlag.DatabaseNotFound, result.Flag);
+            Assert.Equal("Database file '" + settings.DatabaseName + "' not found", result.ErrorMessage);
+
+            settings = Settings();
+            DataAccessTests.CreateVistaDBFile(settings.DatabaseName, "Passw0rd!");
+            settings.Password = "wrong";
+            result = Database.TestDatabase(new TestDatabaseSettings(settings, false));
+
+            Assert.Equal(OpenConnectionResultFlag.AuthenticationError, result.Flag);
+            Assert.Equal("Password not valid for database '" + settings.DatabaseName + "'", result.ErrorMessage);
         }
 
         [Fact]
