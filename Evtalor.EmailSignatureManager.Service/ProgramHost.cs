@@ -19,13 +19,16 @@ namespace Evtalor.EmailSignatureManager
     /// </summary>
     internal static class ProgramHost
     {
-        internal static int Run(string[] args, string serviceName, string description, Func<string, (Func<bool> Start, Action Stop)> build)
+        internal static int Run(string[] args, string serviceName, string registryKey, string description, Func<string, (Func<bool> Start, Action Stop)> build)
         {
             string settingsFile = args.FirstOrDefault(a => a.StartsWith("/settings=", StringComparison.OrdinalIgnoreCase))?.Substring(10);
             bool console = Type.GetType("Mono.Runtime") != null || Environment.UserInteractive || args.Contains("/console", StringComparer.OrdinalIgnoreCase);
 
-            if (console)
-                Log.Logger = new LoggerConfiguration().MinimumLevel.Information().WriteTo.Sink(new ConsoleSink()).CreateLogger();
+            // The logging switches of the command line (/verbose, /LogFile=<file> …), else those of the program's registry key.
+            var logging = UnattendedApplicationLoggingConfiguration.Build(args);
+            if (!logging.RequiresInitialisation())
+                logging = new UnattendedApplicationLoggingConfiguration(registryKey);
+            ApplicationLog.Initialise(logging, console ? new ILogEventSink[] { new ConsoleSink() } : new ILogEventSink[0]);
 
             var program = build(settingsFile);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -227,6 +228,59 @@ namespace Evtalor.Tests
 
                 Assert.Contains("DefaultResponseRemoveSignatures", reply);
             }
+        }
+
+        [Fact]
+        public void Programs_write_debug_lines_to_the_log_file_of_their_command_line_or_registry_key()
+        {
+            string folder = Path.GetDirectoryName(_fixture.SettingsFile);
+
+            string serviceLog = Path.Combine(folder, "service.log");
+            ProgramStartFixture.UseFreePort(ProgramStartFixture.ServiceKey);
+            AssertDebugLinesWritten(typeof(EmailSignatureManagerService), serviceLog, "/verbose", "\"/LogFile=" + serviceLog + "\"");
+
+            string casLog = Path.Combine(folder, "cas.log");
+            ProgramStartFixture.UseFreePort(ProgramStartFixture.CasKey);
+            using (RegistryKey values = Registry.LocalMachine.CreateSubKey(ProgramStartFixture.CasKey))
+            {
+                values.SetValue("Verbose Logging", 1, RegistryValueKind.DWord);
+                values.SetValue("Log File", casLog);
+            }
+            AssertDebugLinesWritten(typeof(ClientAccessService), casLog);
+        }
+
+        /// <summary>Runs a program's exe as its users do (mono, /settings=…) and waits for a debug line in the log file.</summary>
+        private void AssertDebugLinesWritten(Type program, string logFile, params string[] args)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + program.Assembly.Location + "\" \"/settings=" + _fixture.SettingsFile + "\" " + string.Join(" ", args))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            using (Process process = Process.Start(start))
+            {
+                process.BeginOutputReadLine();
+                try
+                {
+                    DateTime end = DateTime.Now + Timeout;
+                    while (!ReadShared(logFile).Contains("[DBG]") && DateTime.Now < end && !process.HasExited)
+                        Thread.Sleep(200);
+                    Assert.Contains("[DBG]", ReadShared(logFile));
+                }
+                finally
+                {
+                    if (!process.HasExited)
+                        process.Kill();
+                }
+            }
+        }
+
+        private static string ReadShared(string file)
+        {
+            if (!File.Exists(file))
+                return "";
+            using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return reader.ReadToEnd();
         }
 
         private static ServiceCommandResponse Send(int port, ServiceCommandRequest request) =>

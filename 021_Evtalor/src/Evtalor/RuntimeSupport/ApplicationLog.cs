@@ -7,6 +7,7 @@ using Evtalor.Common;
 using Evtalor.RuntimeSupport.Enumerations;
 using Evtalor.RuntimeSupport.Operations;
 using Serilog;
+using Serilog.Core;
 using Serilog.Events;
 
 namespace Evtalor.RuntimeSupport
@@ -53,6 +54,25 @@ namespace Evtalor.RuntimeSupport
 
         /// <summary>The name of the log file the running log was set up with.</summary>
         public static string LogFileBasisName { get; set; }
+
+        /// <summary>
+        /// Initialises the running log from a configuration: applies its switches, writes at the level they imply and, when it
+        /// names a log file, to that file as well as to the given sinks.
+        /// </summary>
+        public static void Initialise(ILoggingConfiguration config, params ILogEventSink[] sinks)
+        {
+            config.Apply();
+            LogFileBasisName = config.LogFileName;
+
+            var loggerConfiguration = new LoggerConfiguration().SetMinimumLevelFrom(config);
+            if (!string.IsNullOrWhiteSpace(LogFileBasisName))
+                loggerConfiguration.WriteTo.File(LogFileBasisName);
+            foreach (var sink in sinks)
+                loggerConfiguration.WriteTo.Sink(sink);
+
+            Log.CloseAndFlush();
+            Log.Logger = loggerConfiguration.CreateLogger();
+        }
 
         #region Silence and silent exception handling
 
