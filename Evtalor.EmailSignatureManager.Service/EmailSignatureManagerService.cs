@@ -194,7 +194,7 @@ namespace Evtalor.EmailSignatureManager.Service
         /// </summary>
         private ServiceCommandResponse UpdateSingleUser(ServiceCommandRequest request)
         {
-            ADUserCollection users = ActiveDirectoryUtilities.SearchForUsers(ADSearchConfiguration.Deserialise(_settings.ADSearchConfiguration),
+            ADUserCollection users = string.IsNullOrWhiteSpace(request.Data) ? null : ActiveDirectoryUtilities.SearchForUsers(ADSearchConfiguration.Deserialise(_settings.ADSearchConfiguration),
                 request.Data, null, null, 1, false);
             ADUser user = (users != null && users.Count > 0) ? users[0] : null;
 

@@ -231,6 +231,17 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void Service_finds_no_user_for_a_blank_name()
+        {
+            int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.ServiceKey);
+            using (var service = new EmailSignatureManagerService(_fixture.SettingsFile))
+            {
+                Assert.True(service.Start());
+                Assert.Equal("User '' was not found.", Send(port, ServiceCommandRequest.Build(ServiceCommand.UpdateSingleUser, "")).Message);
+            }
+        }
+
+        [Fact]
         public void Programs_write_debug_lines_to_the_log_file_of_their_command_line_or_registry_key()
         {
             string folder = Path.GetDirectoryName(_fixture.SettingsFile);
