@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using System.Xml;
 using Evtalor.Common;
 using Evtalor.DataAccessShared;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
@@ -28,6 +30,31 @@ namespace Evtalor.EmailSignatureManager.Shared
     }
    }
 
+   Populate(values);
+  }
+
+  /// <summary>
+  /// Reads settings written by <see cref="Serialise"/> (as a signatures response carries them to the PC): the elements
+  /// have the Settings table's names, but the client settings usage is written by its name.
+  /// </summary>
+  internal static ApplicationSettings Deserialise(XmlElement element)
+  {
+   var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+   foreach (XmlElement child in element.ChildNodes.OfType<XmlElement>())
+   {
+    values[child.Name] = child.InnerText;
+   }
+
+   ApplicationSettings settings = BuildDefault();
+   settings.Populate(values);
+   values.TryGetValue(Constants.SETTING_NAME_CLIENT_SETTINGS_USAGE, out string usage);
+   settings.ClientSettingsUsage = usage.DeserialiseCaseInsensitive(settings.ClientSettingsUsage);
+   settings.IsChanged = false;
+   return settings;
+  }
+
+  private void Populate(Dictionary<string, string> values)
+  {
    string Text(string name) => values.TryGetValue(name, out string value) ? value : null;
    bool Flag(string name, bool current) => Text(name).DeserialiseToBoolean(current);
    int Number(string name, int current) => Int32.TryParse(Text(name), out int number) ? number : current;

@@ -10,8 +10,8 @@ namespace Evtalor.EmailSignatureManager.Shared.ClientServer
 	public partial class GetSignaturesResponse
 	{
 		/// <summary>
-		/// Reads a response written by Serialise (as kept in the user's mailbox). The application settings are not read
-		/// back; the deployment data, its templates, the deployment information and the failed templates are.
+		/// Reads a response written by Serialise (as kept in the user's mailbox or sent by the Client Access Service): the
+		/// deployment data, its templates, the application settings, the deployment information and the failed templates.
 		/// </summary>
 		public static GetSignaturesResponse Deserialise(string xml, string identifier, bool loadedFromMailbox)
 		{
@@ -43,6 +43,8 @@ namespace Evtalor.EmailSignatureManager.Shared.ClientServer
 			Read(root[DeploymentInformation.ELEMENT_NAME_ROOT] ?? root[DeploymentInformation.ELEMENT_NAME_ROOT_OLD], reader => response.DeploymentInformation = DeploymentInformation.Deserialise(reader));
 			Read(root[Constants.XML_ELEMENT_NAME_FAILED_TEMPLATES], reader => response.FailedTemplates = DeserialiseFailedTemplates(reader));
 			response.Data = DeserialiseData(root[DeploymentData.Constants.XML_ELEMENT_NAME_ROOT]);
+			if (root[ApplicationSettings.Constants.XML_ELEMENT_NAME_ROOT] != null)
+				response.Settings = ApplicationSettings.Deserialise(root[ApplicationSettings.Constants.XML_ELEMENT_NAME_ROOT]);
 
 			return response;
 		}
