@@ -318,46 +318,82 @@ namespace Evtalor.Tests
         }
     }
 
+    /// <summary>
+    /// A user's PC as Outlook leaves it: an Outlook 16 profile seeded in Mono's registry as the default profile, with one POP
+    /// account for the user's address, and the user's Signatures and Stationery folders.
+    /// </summary>
+    internal sealed class SeededOutlookProfile : IDisposable
+    {
+        private const string OfficeKey = @"Software\Microsoft\Office\16.0\Outlook";
+        private readonly string _name = "evtalordeploy" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "evtalor-pc-" + Guid.NewGuid().ToString("N"));
+        private readonly string _emailAddress;
+
+        internal SeededOutlookProfile(string emailAddress)
+        {
+            _emailAddress = emailAddress;
+            Signatures = new DirectoryInfo(Path.Combine(_folder, "Signatures"));
+            Stationery = new DirectoryInfo(Path.Combine(_folder, "Stationery"));
+            using (RegistryKey accounts = Registry.CurrentUser.CreateSubKey(ProfileKey))
+            {
+                accounts.SetValue("{ED475418-B0D6-11D2-8C3B-00104B2A6676}", new byte[] { 1, 0, 0, 0 });
+                accounts.SetValue("{ED475420-B0D6-11D2-8C3B-00104B2A6676}", new byte[] { 3, 0, 0, 0 });
+                accounts.SetValue("First-Run", new byte[] { 1 });
+            }
+            using (RegistryKey pop = Registry.CurrentUser.CreateSubKey(ProfileKey + @"\00000001"))
+            {
+                pop.SetValue("Account Name", Encoding.Unicode.GetBytes("Mail\0"));
+                pop.SetValue("clsid", "{ED475411-B0D6-11D2-8C3B-00104B2A6676}");
+                pop.SetValue("Email", Encoding.Unicode.GetBytes(emailAddress + "\0"));
+            }
+            using (RegistryKey outlook = Registry.CurrentUser.CreateSubKey(OfficeKey))
+            {
+                outlook.SetValue("DefaultProfile", _name);
+            }
+        }
+
+        internal string ProfileKey => OfficeKey + @"\Profiles\" + _name + @"\9375CFF0413111d3B88A00104B2A6676";
+
+        internal OutlookSettings Outlook { get; } = new OutlookSettings(new Version(16, 0));
+
+        internal DirectoryInfo Signatures { get; }
+
+        internal DirectoryInfo Stationery { get; }
+
+        internal OutlookAccount Account => Outlook.GetProfiles().FindByName(_name).GetAccounts().Single();
+
+        internal string Signature(string fileName) => Path.Combine(Signatures.FullName, fileName);
+
+        /// <summary>The deployment agent's call for the user of this PC.</summary>
+        internal DeployTemplatesToCurrentUserResult Deploy(GetSignaturesResponse response, ConnectionType source) =>
+            SignRuntime.DeployTemplatesToCurrentUser(response, source, Outlook, Signatures, Stationery, _emailAddress);
+
+        public void Dispose()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(OfficeKey + @"\Profiles\" + _name, false);
+            using (RegistryKey outlook = Registry.CurrentUser.CreateSubKey(OfficeKey))
+            {
+                outlook.DeleteValue("DefaultProfile", false);
+            }
+            try { Directory.Delete(_folder, true); } catch { }
+        }
+    }
+
     /// <summary>The PC side: installing into the Outlook folders and profile of the current user.</summary>
     public class OutlookDeploymentTests
     {
         [Fact]
         public void PC_side_writes_the_signature_files_and_the_Outlook_defaults_for_a_seeded_profile()
         {
-            const string officeKey = @"Software\Microsoft\Office\16.0\Outlook";
-            string profileName = "evtalordeploy" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            string profileKey = officeKey + @"\Profiles\" + profileName + @"\9375CFF0413111d3B88A00104B2A6676";
-            string folder = Path.Combine(Path.GetTempPath(), "evtalor-pc-" + Guid.NewGuid().ToString("N"));
-            var signatures = new DirectoryInfo(Path.Combine(folder, "Signatures"));
-            var stationery = new DirectoryInfo(Path.Combine(folder, "Stationery"));
-
-            using (RegistryKey accounts = Registry.CurrentUser.CreateSubKey(profileKey))
+            using (var pc = new SeededOutlookProfile(ProgramStartFixture.Alice))
             {
-                accounts.SetValue("{ED475418-B0D6-11D2-8C3B-00104B2A6676}", new byte[] { 1, 0, 0, 0 });
-                accounts.SetValue("{ED475420-B0D6-11D2-8C3B-00104B2A6676}", new byte[] { 3, 0, 0, 0 });
-                accounts.SetValue("First-Run", new byte[] { 1 });
-            }
-            using (RegistryKey pop = Registry.CurrentUser.CreateSubKey(profileKey + @"\00000001"))
-            {
-                pop.SetValue("Account Name", Encoding.Unicode.GetBytes("Alice\0"));
-                pop.SetValue("clsid", "{ED475411-B0D6-11D2-8C3B-00104B2A6676}");
-                pop.SetValue("Email", Encoding.Unicode.GetBytes(ProgramStartFixture.Alice + "\0"));
-            }
-            using (RegistryKey outlook = Registry.CurrentUser.CreateSubKey(officeKey))
-            {
-                outlook.SetValue("DefaultProfile", profileName);
-            }
-
-            try
-            {
-                var outlookSettings = new OutlookSettings(new Version(16, 0));
                 ApplicationSettings settings = ApplicationSettings.BuildDefault();
                 settings.ForceDefaultSignatures = true;
 
                 // A signature recorded by an earlier run and no longer deployed.
-                signatures.Create();
-                File.WriteAllText(Path.Combine(signatures.FullName, "Old.htm"), "<p>old</p>");
-                var earlier = new InstalledTemplatesManager(signatures, stationery);
+                pc.Signatures.Create();
+                File.WriteAllText(pc.Signature("Old.htm"), "<p>old</p>");
+                var earlier = new InstalledTemplatesManager(pc.Signatures, pc.Stationery);
                 earlier.AddDeployedTemplate(TemplateHelper.BuildSignature(7, "Old", "<p>old</p>", "", null), true, false);
                 earlier.Save(ConnectionType.VistaDB, DateTime.UtcNow);
 
@@ -365,31 +401,19 @@ namespace Evtalor.Tests
                 var data = new DeploymentData { DefaultSignature = 1, ReplyForwardSignature = 1 };
                 data.SetTemplates(new Template[] { signature });
 
-                var manager = new InstalledTemplatesManager(signatures, stationery);
-                var installer = new TemplateInstaller(outlookSettings, outlookSettings.GetProfiles(), settings, manager, data);
-                Assert.Equal(InstallSignatureToOutlookResult.Success, Internals.Call(typeof(TemplateInstaller), installer, "InstallTemplate", signature, ProgramStartFixture.Alice));
-                Internals.Call(typeof(TemplateInstaller), installer, "CompleteDeployment", ProgramStartFixture.Alice);
+                Assert.Equal(TemplatesWorkResult.Success, pc.Deploy(GetSignaturesResponse.Build(data, settings), ConnectionType.VistaDB).Result);
 
-                Assert.Contains("charset=Windows-1252", File.ReadAllText(Path.Combine(signatures.FullName, "Standard.htm"), Encoding.GetEncoding(1252)));
-                Assert.Equal("Alice Archer", File.ReadAllText(Path.Combine(signatures.FullName, "Standard.txt"), Encoding.Unicode));
-                Assert.False(File.Exists(Path.Combine(signatures.FullName, "Old.htm")));
+                Assert.Contains("charset=Windows-1252", File.ReadAllText(pc.Signature("Standard.htm"), Encoding.GetEncoding(1252)));
+                Assert.Equal("Alice Archer", File.ReadAllText(pc.Signature("Standard.txt"), Encoding.Unicode));
+                Assert.False(File.Exists(pc.Signature("Old.htm")));
 
-                OutlookAccount account = outlookSettings.GetProfiles().FindByName(profileName).GetAccounts().Single();
+                OutlookAccount account = pc.Account;
                 Assert.Equal("Standard", account.NewSignature);
                 Assert.Equal("Standard", account.ReplySignature);
-                using (RegistryKey accounts = Registry.CurrentUser.OpenSubKey(profileKey))
+                using (RegistryKey accounts = Registry.CurrentUser.OpenSubKey(pc.ProfileKey))
                 {
                     Assert.Null(accounts.GetValue("First-Run"));
                 }
-            }
-            finally
-            {
-                Registry.CurrentUser.DeleteSubKeyTree(officeKey + @"\Profiles\" + profileName, false);
-                using (RegistryKey outlook = Registry.CurrentUser.CreateSubKey(officeKey))
-                {
-                    outlook.DeleteValue("DefaultProfile", false);
-                }
-                try { Directory.Delete(folder, true); } catch { }
             }
         }
     }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Evtalor.EmailSignatureManager.ClientAccessService;
 using Evtalor.EmailSignatureManager.Service;
@@ -15,6 +16,7 @@ using Evtalor.ExchangeWebServices;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.Stubs.Exchange;
+using Independentsoft.Exchange;
 using Microsoft.Win32;
 using Xunit;
 
@@ -29,6 +31,7 @@ namespace Evtalor.Tests
         internal const string ServiceKey = @"SOFTWARE\Evtalor\Email Signature Manager Service";
         internal const string CasKey = @"SOFTWARE\Evtalor\Email Signature Manager Client Access Service";
         internal const string Alice = "alice.archer@evtalor.test";
+        internal const string Bob = "bob.baker@evtalor.test";
 
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "evtalor-starts-" + Guid.NewGuid().ToString("N"));
 
@@ -38,6 +41,7 @@ namespace Evtalor.Tests
             Ldap = new DirectoryServerFixture();
             Exchange = new EwsServer();
             AliceMailbox = Exchange.AddMailbox(Alice);
+            Exchange.AddMailbox(Bob);
 
             var database = new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, "store.vdb") };
             SettingsFile = Path.Combine(_folder, "Evtalor.EmailSignatureManager.Settings.xml");
@@ -54,16 +58,19 @@ namespace Evtalor.Tests
                 settings.EWSEnvironment = new EWSEnvironment { OnPremisesSettings = onPremises }.Serialise(true);
                 Assert.True(store.SaveApplicationSettings(settings, SaveApplicationSettingsScope.All));
 
-                // Alice's own deployment record: one signature as default, OWA and mobile signature.
+                // Alice's and Bob's own deployment records: one signature as default, OWA and mobile signature.
                 var signature = new Signature { Name = "Standard", HTML = "<p>{FIRSTNAME} {LASTNAME}</p>", Text = "{FIRSTNAME} {LASTNAME}" };
                 Assert.True(store.SaveTemplate(signature, false));
-                ADUser alice = AliceUser();
-                using IDisposable gaps = MonoDirectoryGaps.Fill(Ldap, alice);
-                User user = User.BuildUser(alice);
-                var data = new DeploymentData { DefaultSignature = signature.Id, ReplyForwardSignature = signature.Id, OWADefaultSignature = signature.Id, MobileSignature = signature.Id };
-                data.SetTemplates(new Template[] { signature });
-                user.SetDeploymentData(data);
-                Assert.True(store.SaveUser(user));
+                ADUser[] people = { AliceUser(), FindUser(Bob) };
+                using IDisposable gaps = MonoDirectoryGaps.Fill(Ldap, people);
+                foreach (ADUser person in people)
+                {
+                    User user = User.BuildUser(person);
+                    var data = new DeploymentData { DefaultSignature = signature.Id, ReplyForwardSignature = signature.Id, OWADefaultSignature = signature.Id, MobileSignature = signature.Id };
+                    data.SetTemplates(new Template[] { signature });
+                    user.SetDeploymentData(data);
+                    Assert.True(store.SaveUser(user));
+                }
             }
         }
 
@@ -82,7 +89,9 @@ namespace Evtalor.Tests
             return store;
         }
 
-        public ADUser AliceUser() => ActiveDirectoryUtilities.SearchForUsers(Ldap.Search, Alice, null, null, 1, false).Single();
+        public ADUser AliceUser() => FindUser(Alice);
+
+        public ADUser FindUser(string mail) => ActiveDirectoryUtilities.SearchForUsers(Ldap.Search, mail, null, null, 1, false).Single();
 
         /// <summary>Points a program's registry key at 127.0.0.1 and a free port, and returns the port.</summary>
         public static int UseFreePort(string key)
@@ -114,6 +123,7 @@ namespace Evtalor.Tests
     public class ProgramStartTests : IClassFixture<ProgramStartFixture>
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
+        private static readonly NetworkCredential EwsAccount = new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR");
         private readonly ProgramStartFixture _fixture;
 
         public ProgramStartTests(ProgramStartFixture fixture)
@@ -229,6 +239,56 @@ namespace Evtalor.Tests
             }
         }
 
+        [Fact]
+        public void Client_access_service_signatures_are_deployed_into_each_users_Outlook()
+        {
+            int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.CasKey);
+            ADUser alice = _fixture.AliceUser();
+            ADUser bob = _fixture.FindUser(ProgramStartFixture.Bob);
+            GetSignaturesResponse older;
+            using (MonoDirectoryGaps.Fill(_fixture.Ldap, alice, bob))
+            using (Store store = _fixture.OpenStore())
+            {
+                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                // What Alice's PC would read from her mailbox before the next cycle.
+                older = new Service(_fixture.Exchange.Url, EwsAccount).ReadSignatureResponseFromMailbox(ProgramStartFixture.Alice, alice.UserPrincipalName);
+                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, bob));
+            }
+
+            using (var cas = new ClientAccessService(_fixture.SettingsFile))
+            {
+                Assert.True(cas.Start());
+                GetSignaturesResponse Ask(string mail, string upn) => GetSignaturesResponse.Deserialise(CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout,
+                    new GetSignaturesRequest(RequestSource.DeploymentAgent, mail) { UserPrincipalName = upn }.Serialise()), null, false);
+
+                using (var pc = new SeededOutlookProfile(ProgramStartFixture.Bob))
+                {
+                    Assert.Equal(TemplatesWorkResult.Success, pc.Deploy(Ask(ProgramStartFixture.Bob, bob.UserPrincipalName), ConnectionType.ClientAccessService).Result);
+                    Assert.Contains("Bob Baker", File.ReadAllText(pc.Signature("Standard.htm"), Encoding.GetEncoding(1252)));
+                    Assert.Equal("Standard", pc.Account.NewSignature);
+                }
+
+                using (var pc = new SeededOutlookProfile(ProgramStartFixture.Alice))
+                {
+                    Assert.Equal(TemplatesWorkResult.Success, pc.Deploy(Ask(ProgramStartFixture.Alice, alice.UserPrincipalName), ConnectionType.ClientAccessService).Result);
+                    Assert.Equal("Alice Archer", File.ReadAllText(pc.Signature("Standard.txt"), Encoding.Unicode));
+                    Assert.Equal("Standard", pc.Account.NewSignature);
+
+                    // The mailbox's older settings are refused and change nothing.
+                    DateTime written = File.GetLastWriteTimeUtc(pc.Signature("Standard.htm"));
+                    DeployTemplatesToCurrentUserResult refused = pc.Deploy(older, ConnectionType.ExchangeWebServices);
+                    Assert.Equal(PreventDeployTemplatesReason.SignaturesOutOfDate, refused.Reason);
+                    Assert.Equal(written, File.GetLastWriteTimeUtc(pc.Signature("Standard.htm")));
+
+                    // The Client Access Service tells a user it has no deployment for to remove the signatures.
+                    Assert.Equal(TemplatesWorkResult.Success, pc.Deploy(Ask("nobody@evtalor.test", null), ConnectionType.ClientAccessService).Result);
+                    Assert.Empty(pc.Signatures.GetFiles("Standard.*"));
+                    Assert.True(string.IsNullOrEmpty(pc.Account.NewSignature));
+                }
+            }
+        }
+
         private static ServiceCommandResponse Send(int port, ServiceCommandRequest request) =>
             ServiceCommandResponse.Deserialise(CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, request.Serialise()));
 
@@ -241,7 +301,7 @@ namespace Evtalor.Tests
             // The EWS account is given to the loaded settings: its password can't be stored here, as 010's encryption key is the
             // tree's placeholder (DES refuses it; README).
             ApplicationSettings settings = store.LoadApplicationSettings();
-            settings.GetEWSEnvironment().OnPremisesSettings.SetCredentials(new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
+            settings.GetEWSEnvironment().OnPremisesSettings.SetCredentials(EwsAccount);
             object result = Internals.Call(typeof(SignRuntime), null, "DeployAndGenerateUserSignatures",
                 user, store, null, store.LoadTemplates(), settings, false, 0, RoamingSignaturesUpdateFlags.RemoveNone);
             return Internals.Get<TemplatesWorkResult>(result, "Result");
