@@ -33,6 +33,7 @@
 #include <sys/stat.h>
 #include <sys/types.h>
 #include <sys/wait.h>
+#include <fcntl.h>
 
 typedef uint16_t WCHAR;
 typedef uint32_t DWORD;
@@ -895,6 +896,8 @@ int StartServiceW(uintptr_t h, DWORD argc, const WCHAR **argv)
     pid_t pid = fork();
     if (pid == 0) {
         setsid();
+        int devnull = open("/dev/null", O_RDWR);   /* a service has no console: it keeps none of the caller's */
+        if (devnull >= 0) { dup2(devnull, 0); dup2(devnull, 1); dup2(devnull, 2); }
         execvp(argvs[0], argvs);
         _exit(127);
     }
