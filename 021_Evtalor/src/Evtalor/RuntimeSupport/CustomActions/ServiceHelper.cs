@@ -273,7 +273,7 @@ namespace Evtalor.RuntimeSupport.CustomActions
 
         #region NATIVE
         [StructLayout(LayoutKind.Sequential)]
-        private struct SERVICE_STATUS
+        internal struct SERVICE_STATUS
         {
             public uint dwServiceType, dwCurrentState, dwControlsAccepted, dwWin32ExitCode, dwServiceSpecificExitCode, dwCheckPoint, dwWaitHint;
         }
@@ -294,10 +294,10 @@ namespace Evtalor.RuntimeSupport.CustomActions
         }
 
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        private static extern IntPtr OpenSCManagerW(string machineName, string databaseName, uint desiredAccess);
+        internal static extern IntPtr OpenSCManagerW(string machineName, string databaseName, uint desiredAccess);
 
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        private static extern IntPtr OpenServiceW(IntPtr manager, string serviceName, uint desiredAccess);
+        internal static extern IntPtr OpenServiceW(IntPtr manager, string serviceName, uint desiredAccess);
 
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern IntPtr CreateServiceW(IntPtr manager, string serviceName, string displayName, uint desiredAccess, uint serviceType, uint startType,
@@ -311,22 +311,22 @@ namespace Evtalor.RuntimeSupport.CustomActions
         private static extern bool ChangeServiceConfig2W(IntPtr service, uint infoLevel, ref SERVICE_DESCRIPTION info);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern bool QueryServiceStatus(IntPtr service, out SERVICE_STATUS status);
+        internal static extern bool QueryServiceStatus(IntPtr service, out SERVICE_STATUS status);
 
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern bool QueryServiceConfigW(IntPtr service, IntPtr config, int bufferSize, out int bytesNeeded);
 
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        private static extern bool StartServiceW(IntPtr service, int argumentCount, IntPtr arguments);
+        internal static extern bool StartServiceW(IntPtr service, int argumentCount, IntPtr arguments);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern bool ControlService(IntPtr service, uint control, out SERVICE_STATUS status);
+        internal static extern bool ControlService(IntPtr service, uint control, out SERVICE_STATUS status);
 
         [DllImport("advapi32.dll", SetLastError = true)]
         private static extern bool DeleteService(IntPtr service);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern bool CloseServiceHandle(IntPtr handle);
+        internal static extern bool CloseServiceHandle(IntPtr handle);
         #endregion
     }
 }
