@@ -16,6 +16,7 @@ using Microsoft.Win32;
 using Xunit;
 using EsmActions = Evtalor.EmailSignatureManager.Installer.CustomActions;
 using S365AgentActions = Evtalor.Signature365.ExchangeAgent.Installer.CustomActions;
+using EsmAgentActions = Evtalor.EmailSignatureManager.TransportAgent.Installer.CustomActions;
 using ConnectorActions = DatabaseConnector.Installer.CustomActions;
 using ServiceState = Evtalor.RuntimeSupport.CustomActions.ServiceState;
 
@@ -261,6 +262,43 @@ namespace Evtalor.Tests
             finally
             {
                 Registry.LocalMachine.DeleteSubKeyTree(@"Software\Microsoft\ExchangeServer", false);
+            }
+        }
+
+        [Fact]
+        public void Exchange_transport_service_is_stopped_and_started_again()
+        {
+            string appDir = NewFolder();
+            WriteServiceExe(Path.Combine(appDir, "MSExchangeTransport.exe"), "15.0.0.0");
+            try
+            {
+                Assert.Equal(UpdateServiceRegistrationResult.Registered, new Session { ["APPDIR"] = appDir }.UpdateServiceRegistration("MSExchangeTransport", "MSExchangeTransport.exe", "Microsoft Exchange Transport", "", ServiceBootFlag.AutoStart));
+                Assert.True(ServiceHelper.StartService("MSExchangeTransport"));
+
+                Assert.Equal(ActionResult.Success, EsmAgentActions.StopMSExchangeTransportService(new Session()));
+                Assert.Equal(ServiceState.Stopped, ServiceHelper.GetServiceStatus("MSExchangeTransport"));
+
+                Assert.Equal(ActionResult.Success, S365AgentActions.StartMSExchangeTransportService(new Session()));
+                Assert.Equal(ServiceState.Running, ServiceHelper.GetServiceStatus("MSExchangeTransport"));
+            }
+            finally
+            {
+                ServiceHelper.Uninstall("MSExchangeTransport");
+            }
+        }
+
+        [Fact]
+        public void Exchange_transport_service_actions_fail_without_a_message_when_it_is_not_installed()
+        {
+            var stop = new Session();
+            Assert.Equal(ActionResult.Failure, S365AgentActions.StopMSExchangeTransportService(stop));
+            var start = new Session();
+            Assert.Equal(ActionResult.Failure, EsmAgentActions.StartMSExchangeTransportService(start));
+
+            foreach (var session in new[] { stop, start })
+            {
+                Assert.Contains(session.LogLines, l => l.Contains("Service MSExchangeTransport was not found"));
+                Assert.Empty(session.Messages);
             }
         }
 
