@@ -29,12 +29,6 @@ rootdn "CN=admin,DC=evtalor,DC=test"
 rootpw secret
 directory $DIR/db
 maxsize 67108864
-# Mono's System.DirectoryServices hands every value back as a string, and the code reads objectGUID/objectSid
-# as byte[] (Convert.ChangeType throws, so no object builds). Mono's DirectorySearcher and DirectoryEntry copy
-# Novell's LdapAttribute.StringValueArray whatever the attribute's syntax (octet string here), and an
-# 'objectGUID;binary' request gets nothing back, so no schema form helps. Unless EVTALOR_AD_BINARY=read, these binary
-# attributes may be used in filters but are not returned.
-access to attrs=objectGUID,objectSid,msExchMailboxGuid by * ${EVTALOR_AD_BINARY:-search}
 access to * by * write
 overlay memberof
 memberof-group-oc group
@@ -54,5 +48,29 @@ while ! ldapsearch -x -H "ldap://127.0.0.1:$PORT" -s base -b "" "(objectClass=*)
   sleep 0.2
 done
 # Loaded through the server (not slapadd) so the memberof overlay fills memberOf.
-ldapadd -x -H "ldap://127.0.0.1:$PORT" -D "CN=admin,DC=evtalor,DC=test" -w secret -f "$HERE/directory.ldif" > "$DIR/ldapadd.log" 2>&1 || { cat "$DIR/ldapadd.log" >&2; kill $PID; exit 1; }
+# This machine's computer account, as joining the domain makes it (ADComputer.GetCurrentComputer looks it up by name).
+HOST=$(hostname -s)
+{ cat "$HERE/directory.ldif"; cat <<LDIF
+
+dn: CN=$HOST,OU=Servers,DC=evtalor,DC=test
+objectClass: top
+objectClass: person
+objectClass: organizationalPerson
+objectClass: user
+objectClass: computer
+objectClass: adObject
+objectGUID:: Pg0fawAAAECAAAAAAAAACg==
+whenCreated: 20240102030405Z
+cn: $HOST
+sn: $HOST
+sAMAccountName: $HOST\$
+dNSHostName: $(echo "$HOST" | tr A-Z a-z).evtalor.test
+operatingSystem: $(uname -s)
+objectCategory: computer
+userAccountControl: 4096
+primaryGroupID: 515
+objectSid:: AQUAAAAAAAUVAAAAVwQAAK4IAAAFDQAAVAQAAA==
+adName: $HOST
+LDIF
+} | ldapadd -x -H "ldap://127.0.0.1:$PORT" -D "CN=admin,DC=evtalor,DC=test" -w secret > "$DIR/ldapadd.log" 2>&1 || { cat "$DIR/ldapadd.log" >&2; kill $PID; exit 1; }
 echo "$PORT $PID"
