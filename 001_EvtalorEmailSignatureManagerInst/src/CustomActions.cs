@@ -675,9 +675,8 @@ namespace Evtalor.EmailSignatureManager.Installer
                     // not exist yet; an existing one is updated.
                     Guid guid = computer.ManageServiceConnectionPoint("Email Signature Manager Client Access Service", ApplicationConstants.EmailSignatureManager.CLIENT_ACCESS_SERVICE_SCP_GUID, connectionPoint, createIfMissing: true);
 
-                    // Success is never assigned here, so this action returns NotExecuted even when
-                    // the connection point is created.
                     session.Log($"Created Service Connection Point '{connectionPoint}' ({guid})");
+                    result = ActionResult.Success;
                 }
                 else
                 {
@@ -776,6 +775,7 @@ namespace Evtalor.EmailSignatureManager.Installer
                 computer.DeleteServiceConnectionPoint("Email Signature Manager Client Access Service");
 
                 session.Log("Deleted Service Connection Point '{0}'", "Email Signature Manager Client Access Service");
+                result = ActionResult.Success;
             }
             catch (Exception error)
             {
