@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -44,13 +45,14 @@ namespace Evtalor.Tests
                 _pid = output.Split(' ')[1];
             }
 
-            // The setting of the code's own: a custom search root naming the server and the domain.
-            Search = new ADSearchConfiguration("LDAP://127.0.0.1:" + Port + "/DC=evtalor,DC=test");
+            // The domain controller of the System.DirectoryServices stand-in (stubs/DirectoryServices), where the code's default
+            // search (the current domain over LDAP) goes.
+            Environment.SetEnvironmentVariable("EVTALOR_DOMAIN_CONTROLLER", "127.0.0.1:" + Port);
         }
 
         public int Port { get; }
 
-        public ADSearchConfiguration Search { get; }
+        public ADSearchConfiguration Search => ADSearchConfiguration.LDAP;
 
         public void Dispose()
         {
@@ -91,21 +93,52 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void Users_are_found_by_a_raw_filter()
+        public void Users_are_found_by_a_raw_filter_with_disabled_accounts_excluded()
         {
-            var users = ADUser.GetUsers(_server.Search, "(department=Sales)", null, 0, corePropertiesOnly: true);
+            var enabledOnly = new ADFilteringConfiguration { ExcludeDisabledAccounts = true };
 
-            Assert.Equal(new[] { "Alice Archer", "Bob Baker" }, users.Select(u => u.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "Alice Archer", "Bob Baker", "Carol Cole" }, Names(ADUser.GetUsers(_server.Search, "(company=Evtalor Test)", null, 0, corePropertiesOnly: true)));
+            Assert.Equal(new[] { "Alice Archer", "Bob Baker" }, Names(ADUser.GetUsers(_server.Search, "(company=Evtalor Test)", enabledOnly, 0, corePropertiesOnly: true)));
         }
 
         [Fact]
-        public void A_user_is_resolved_by_email_address_and_by_user_principal_name()
+        public void A_user_is_resolved_by_email_address_user_principal_name_and_DN_with_its_identifier_and_SIDs()
         {
             var byMail = Assert.Single(ActiveDirectoryUtilities.SearchForUsers(_server.Search, "alice.archer@evtalor.test", null, null, 0, true));
             var byName = ADUser.GetUserFromName("aarcher@evtalor.test", _server.Search);
+            var byDN = ADUser.GetUserFromDistinguishedName(AliceDN);
 
-            Assert.Equal("Alice Archer", byMail.Name);
-            Assert.Equal("alice.archer@evtalor.test", byName.Mail);
+            foreach (ADUser alice in new[] { byMail, byName, byDN })
+            {
+                Assert.Equal("alice.archer@evtalor.test", alice.Mail);
+                Assert.Equal(new Guid("6b1f0d3e-0000-4000-8000-000000000006"), alice.Identifier);
+                Assert.Equal("S-1-5-21-1111-2222-3333-1104", alice.Sid);
+                Assert.Equal("S-1-5-21-1111-2222-3333", alice.DomainSid);
+            }
+        }
+
+        [Fact]
+        public void A_users_groups_hold_the_primary_group_and_a_groups_members_the_nested_groups_members()
+        {
+            ADUser bob = ADUser.GetUserFromName("bbaker@evtalor.test", _server.Search);
+            ADGroup sales = Assert.Single(ActiveDirectoryUtilities.SearchForGroups(_server.Search, "Sales", null, false, null, 0, true));
+
+            Assert.Equal(new[] { "Domain Users", "Managers" }, Names(bob.GetGroups(_server.Search, false, true)));
+            Assert.Equal(new[] { "Domain Users", "Managers", "Sales" }, Names(bob.GetGroups(_server.Search, true, true)));
+            Assert.Equal(new[] { "Alice Archer" }, Names(sales.GetMembers(false, true)));
+            Assert.Equal(new[] { "Alice Archer", "Bob Baker" }, Names(sales.GetMembers(true, true)));
+        }
+
+        [Fact]
+        public void Exchange_servers_and_a_users_mailbox_database_come_from_the_configuration_partition()
+        {
+            ExchangeServer server = Assert.Single(ExchangeServer.GetExchangeServers("evtalor.test"));
+            MailboxDatabase database = MailboxDatabase.GetUserMailboxDatabase(ADUser.GetUserFromDistinguishedName(AliceDN));
+
+            Assert.Equal("EXCH01", server.Name);
+            Assert.Equal(new Version(15, 2, 1118, 7), server.Version);
+            Assert.Equal("Mailbox Database 01", database.DisplayName);
+            Assert.Equal("EXCH01", database.GetServerName());
         }
 
         [Fact]
@@ -140,9 +173,9 @@ namespace Evtalor.Tests
         [Fact]
         public void A_bad_filter_reaches_the_caller_as_the_directory_error()
         {
-            var error = Assert.ThrowsAny<Exception>(() => ADUser.GetUsers(_server.Search, "(&(objectClass=user)", null, 0, true));
+            var error = Assert.Throws<ArgumentException>(() => ADUser.GetUsers(_server.Search, "(&(objectClass=user)", null, 0, true));
 
-            Assert.Contains("Filter Error", error.Message);
+            Assert.EndsWith("search filter is invalid.", error.Message);
         }
 
         [Fact]
@@ -154,5 +187,7 @@ namespace Evtalor.Tests
             Assert.Equal("(sAMAccountName=ESMHOST$)", details.BuildFilterFromName());
             Assert.Equal("(sAMAccountName=Sales)", ActiveDirectoryUtilities.BuildFilterFromName("Sales", DomainObjectDetails.ObjectType.Group));
         }
+
+        private static IEnumerable<string> Names(IEnumerable<ADObjectBase> objects) => objects.Select(o => o.Name).OrderBy(n => n);
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -51,72 +50,6 @@ namespace Evtalor.Tests
 
         internal static T Get<T>(object target, string property) =>
             (T)target.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-    }
-
-    /// <summary>
-    /// Mono gap (README): Mono's System.DirectoryServices can't make three lookups the deployment makes for a user of the
-    /// directory stand-in: it hands binary attributes over as lossy strings (objectGUID, objectSid) and binds no serverless
-    /// path (LDAP://evtalor.test/RootDSE, LDAP://CN=Partitions,…, LDAP://evtalor.test/&lt;SID=…&gt;). This leaves what each
-    /// lookup would have left, where the code keeps it, and everything after runs as the code has it. The group membership
-    /// goes into the product's AD cache as the cycle has it (caching on); disposing turns caching off, as the cycle's end does.
-    /// </summary>
-    internal static class MonoDirectoryGaps
-    {
-        internal static IDisposable Fill(DirectoryServerFixture directory, params ADUser[] users)
-        {
-            var netBiosNames = (Dictionary<string, string>)typeof(ActiveDirectoryUtilities).GetField("sDomainNETBIOSNameCache", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            var caching = new CachingOff();
-            ActiveDirectoryUtilities.EnableCaching();
-            try
-            {
-                foreach (ADUser user in users)
-                {
-                    ADGroupCollection Groups(string filter) => (ADGroupCollection)Internals.Call(typeof(ActiveDirectoryUtilities), null, "GetGroupsFromFilter", directory.Search, filter, user.DomainName, null, 0, true, null);
-
-                    // ADObjectBase(SearchResult): Identifier = new Guid(objectGUID), the bytes the stand-in holds.
-                    typeof(ADObjectBase).GetProperty("Identifier").SetValue(user, new Guid(ReadBinary(directory, user.DistinguishedName, "objectGUID")));
-
-                    // GetNETBIOSDomainName: the nETBIOSName of the stand-in domain's crossRef (stubs/ActiveDirectory/directory.ldif).
-                    lock (netBiosNames)
-                        netBiosNames[user.DomainName.ToLowerInvariant()] = "EVTALOR";
-
-                    // ADUser.GetGroups: its own member search, plus the primary group it binds by SID (the stand-in's primaryGroupToken).
-                    foreach (bool nested in new[] { false, true })
-                    {
-                        ADGroupCollection groups = Groups("(&(member=" + ActiveDirectoryUtilities.EscapeLdapFilterTerm(user.DistinguishedName) + ")(objectClass=group))");
-                        groups.Add(Groups("(&(objectClass=group)(primaryGroupToken=" + Internals.Call(typeof(ADUser), user, "GetPrimaryGroupId") + "))").Single());
-                        if (nested)
-                            Internals.Call(typeof(ADGroupCollection), groups, "AddNestedGroups", directory.Search, true);
-                        Internals.Call(typeof(ADUser), null, "AddMembershipToCache", user, groups, nested);
-                    }
-                }
-            }
-            catch
-            {
-                caching.Dispose();
-                throw;
-            }
-
-            return caching;
-        }
-
-        /// <summary>A binary attribute as the stand-in holds it (read as its admin: Mono's reads can't carry it).</summary>
-        private static byte[] ReadBinary(DirectoryServerFixture directory, string dn, string attribute)
-        {
-            var start = new ProcessStartInfo("ldapsearch", "-x -LLL -o ldif-wrap=no -H ldap://127.0.0.1:" + directory.Port +
-                " -D CN=admin,DC=evtalor,DC=test -w secret -s base -b \"" + dn + "\" " + attribute) { UseShellExecute = false, RedirectStandardOutput = true };
-            using (Process search = Process.Start(start))
-            {
-                string line = search.StandardOutput.ReadToEnd().Split('\n').Single(l => l.StartsWith(attribute + ":: "));
-                search.WaitForExit();
-                return Convert.FromBase64String(line.Substring(attribute.Length + 3));
-            }
-        }
-
-        private sealed class CachingOff : IDisposable
-        {
-            public void Dispose() => ActiveDirectoryUtilities.DisableCaching();
-        }
     }
 
     /// <summary>A PNG of a given size on 127.0.0.1 (any path), for the image steps that download images.</summary>
@@ -197,7 +130,6 @@ namespace Evtalor.Tests
         {
             ADUser alice = User(ProgramStartFixture.Alice);
             ADUser bob = User("bob.baker@evtalor.test");
-            using (MonoDirectoryGaps.Fill(_directory, alice, bob))
             using (var store = new Store(new DatabaseSettings { Type = ConnectionType.VistaDB, DatabaseName = Path.Combine(_folder, "store.vdb") }))
             {
                 Assert.Equal(OpenConnectionResultFlag.Success, store.OpenConnection(null));
@@ -235,7 +167,6 @@ namespace Evtalor.Tests
             {
                 EwsMailbox mailbox = exchange.AddMailbox(ProgramStartFixture.Alice);
                 ADUser alice = ActiveDirectoryUtilities.SearchForUsers(_directory.Search, ProgramStartFixture.Alice, null, null, 1, false).Single();
-                using IDisposable gaps = MonoDirectoryGaps.Fill(_directory, alice);
                 ApplicationSettings settings = ApplicationSettings.BuildDefault();
                 settings.ADSearchConfiguration = _directory.Search.Serialise(true);
                 var onPremises = new OnPremisesSettings { FixedEwsUrl = exchange.Url, NoScpLookup = true, NoHttpRedirect = true, NoHttpsAutoDiscoverDomain = true, NoHttpsRootDomain = true, NoSrvLookup = true };
@@ -301,7 +232,6 @@ namespace Evtalor.Tests
                 all.SetTemplates(new[] { signature, campaign, disclaimer });
                 TemplateCollection templates = all.Templates;
                 ADUser alice = ActiveDirectoryUtilities.SearchForUsers(_directory.Search, ProgramStartFixture.Alice, null, null, 1, false).Single();
-                using IDisposable gaps = MonoDirectoryGaps.Fill(_directory, alice);
                 ApplicationSettings settings = ApplicationSettings.BuildDefault();
                 settings.ADSearchConfiguration = _directory.Search.Serialise(true);
 

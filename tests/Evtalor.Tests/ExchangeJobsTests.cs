@@ -115,9 +115,6 @@ namespace Evtalor.Tests
         [Fact]
         public void Exports_a_mailboxs_permissions_and_delegates_to_CSV_imports_them_back_and_rejects_a_row_missing_a_field()
         {
-            // The import reloads each mailbox by its DN alone ("LDAP://<DN>", no server), which Mono cannot bind:
-            // the product's directory cache (as the signing cycle uses it) serves the user loaded below.
-            ActiveDirectoryUtilities.EnableCaching();
             var alice = new EWSMailbox(DirectoryUser("aarcher@evtalor.test"), Environment());
             Folder inbox = alice.GetFolders().Folders.First(f => f.DisplayName == "Inbox");
             SetDefaultLevel(alice, inbox, DefaultFolder.Inbox, false, CalendarPermissionLevel.Reviewer);
@@ -147,7 +144,6 @@ namespace Evtalor.Tests
             }
             finally
             {
-                ActiveDirectoryUtilities.DisableCaching();
                 File.Delete(csv);
                 File.Delete(broken);
             }

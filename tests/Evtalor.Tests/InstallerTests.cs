@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -10,6 +11,8 @@ using Evtalor.Common;
 using Evtalor.EmailSignatureManager.Shared;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.ExchangeWebServices;
+using Evtalor.RuntimeSupport;
+using Evtalor.RuntimeSupport.ActiveDirectory;
 using Evtalor.RuntimeSupport.CustomActions;
 using Microsoft.Deployment.WindowsInstaller;
 using Microsoft.Win32;
@@ -275,6 +278,37 @@ namespace Evtalor.Tests
 
             Assert.Contains("There were no locks found in the Transport Agent DLL", session.LogLines);
             Assert.Empty(session.Messages);
+        }
+    }
+
+    /// <summary>001's service connection point actions against the directory stand-in: the SCP under this machine's computer account.</summary>
+    public class ServiceConnectionPointTests : IClassFixture<DirectoryServerFixture>
+    {
+        private const string CasService = @"SYSTEM\CurrentControlSet\Services\EVTALORESMCAS";
+
+        public ServiceConnectionPointTests(DirectoryServerFixture directory)
+        {
+        }
+
+        [Fact]
+        public void Client_access_service_connection_point_is_created_under_this_computer_updated_and_deleted()
+        {
+            List<string> Bindings() => ActiveDirectoryUtilities.GetGenericServiceConnectionPointsInDomain("evtalor.test", ApplicationConstants.EmailSignatureManager.CLIENT_ACCESS_SERVICE_SCP_GUID);
+            using (RegistryKey service = Registry.LocalMachine.CreateSubKey(CasService))
+                service.SetValue("ImagePath", "/opt/esm/Evtalor.EmailSignatureManager.ClientAccessService.exe");
+            try
+            {
+                Assert.Equal(ActionResult.Success, EsmActions.CreateServiceConnectionPoint(new Session()));
+                Assert.Equal(ActionResult.Success, EsmActions.CreateServiceConnectionPoint(new Session()));
+                Assert.Equal(new[] { "cas://" + Environment.MachineName.ToLowerInvariant() + ".evtalor.test" }, Bindings());
+
+                Assert.Equal(ActionResult.Success, EsmActions.DeleteServiceConnectionPoint(new Session()));
+                Assert.Empty(Bindings());
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(CasService, false);
+            }
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Evtalor.Tests
     /// <summary>Licence check (018), protected strings and certificates (010/011), MSAL token cache (019).</summary>
     public class LicensingTests
     {
-        private sealed class TestApplication : ILicensedApplication, IDisposable
+        internal sealed class TestApplication : ILicensedApplication, IDisposable
         {
             public string Id = "EvtalorLicensingTest" + Guid.NewGuid().ToString("N");
             public Products Product => Products.EmailSignatureManager;
@@ -52,7 +52,7 @@ namespace Evtalor.Tests
             }
         }
 
-        private static void Reload(TestApplication app, License fetched = null, bool issueEvaluation = false)
+        internal static void Reload(TestApplication app, License fetched = null, bool issueEvaluation = false)
         {
             CustomLicenseFetchEventHandler handler = (s, e) => { e.License = fetched; e.WasHandled = true; };
             ApplicationLicenseManager.Initialise(app);

@@ -14,6 +14,7 @@ using Evtalor.EmailSignatureManager.Shared.Service;
 using Evtalor.ExchangeWebServices;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
+using Evtalor.Licensing;
 using Evtalor.Stubs.Exchange;
 using Microsoft.Win32;
 using Xunit;
@@ -58,7 +59,6 @@ namespace Evtalor.Tests
                 var signature = new Signature { Name = "Standard", HTML = "<p>{FIRSTNAME} {LASTNAME}</p>", Text = "{FIRSTNAME} {LASTNAME}" };
                 Assert.True(store.SaveTemplate(signature, false));
                 ADUser alice = AliceUser();
-                using IDisposable gaps = MonoDirectoryGaps.Fill(Ldap, alice);
                 User user = User.BuildUser(alice);
                 var data = new DeploymentData { DefaultSignature = signature.Id, ReplyForwardSignature = signature.Id, OWADefaultSignature = signature.Id, MobileSignature = signature.Id };
                 data.SetTemplates(new Template[] { signature });
@@ -164,13 +164,14 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void Cycle_step_deploys_one_user_to_mailbox_OWA_mobile_and_status()
+        public void Deployment_cycle_deploys_all_users_and_one_user_to_mailbox_OWA_mobile_and_status()
         {
             ADUser alice = _fixture.AliceUser();
-            using (MonoDirectoryGaps.Fill(_fixture.Ldap, alice))
             using (Store store = _fixture.OpenStore())
             {
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, 0)));
+                Assert.Equal(new[] { @"EVTALOR\aarcher:OK", @"EVTALOR\bbaker:Skipped", @"EVTALOR\ccole:Skipped" }, store.LoadDeployments().Select(d => d.Id + ":" + d.OverallResult).OrderBy(d => d));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
 
                 // The signature settings went to the mailbox as its hidden item, the signature to OWA.
                 Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("EmailSignatureManager.Signatures.Settings"));
@@ -187,10 +188,9 @@ namespace Evtalor.Tests
         {
             int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.CasKey);
             ADUser alice = _fixture.AliceUser();
-            using (MonoDirectoryGaps.Fill(_fixture.Ldap, alice))
             using (Store store = _fixture.OpenStore())
             {
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
             }
 
             using (var cas = new ClientAccessService(_fixture.SettingsFile))
@@ -233,18 +233,25 @@ namespace Evtalor.Tests
             ServiceCommandResponse.Deserialise(CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, request.Serialise()));
 
         /// <summary>
-        /// The cycle's per-user step (SignRuntime.DeployAndGenerateUserSignatures) called as the cycle calls it, with the
-        /// limit of an unlimited licence (0): the steps behind the licence check.
+        /// The deployment cycle's entry, with the evaluation licence the code issues itself in force and the EWS account given to
+        /// the loaded settings (its password can't be stored here, as 010's encryption key is the tree's placeholder: README).
         /// </summary>
-        private static TemplatesWorkResult DeployAsTheCycleDoes(Store store, ADUser user)
+        private static TemplatesWorkResult DeployUnderEvaluation(Store store, Func<ApplicationSettings, TemplatesWorkResult> deploy)
         {
-            // The EWS account is given to the loaded settings: its password can't be stored here, as 010's encryption key is the
-            // tree's placeholder (DES refuses it; README).
             ApplicationSettings settings = store.LoadApplicationSettings();
             settings.GetEWSEnvironment().OnPremisesSettings.SetCredentials(new NetworkCredential("esmservice", "Passw0rd!", "EVTALOR"));
-            object result = Internals.Call(typeof(SignRuntime), null, "DeployAndGenerateUserSignatures",
-                user, store, null, store.LoadTemplates(), settings, false, 0, RoamingSignaturesUpdateFlags.RemoveNone);
-            return Internals.Get<TemplatesWorkResult>(result, "Result");
+            using (var application = new LicensingTests.TestApplication())
+            {
+                LicensingTests.Reload(application, issueEvaluation: true);
+                try
+                {
+                    return deploy(settings);
+                }
+                finally
+                {
+                    ApplicationLicenseManager.ReleaseCurrentLicenseAndActivation();
+                }
+            }
         }
     }
 }

@@ -294,7 +294,6 @@ namespace Evtalor.Tests
         public void StartingAndFinishedDeploymentStatusesAreWrittenAndLoaded()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
-            using (MonoDirectoryGaps.Fill(_directory, alice))
             using (Store store = _stores.NewStore())
             {
                 object manager = Call(store, "WriteStartingDeploymentStatus", alice, true);
@@ -316,7 +315,6 @@ namespace Evtalor.Tests
         {
             ADUser alice = User(ProgramStartFixture.Alice);
             ADUser bob = User("bob.baker@evtalor.test");
-            using (MonoDirectoryGaps.Fill(_directory, alice, bob))
             using (Store store = _stores.NewStore())
             {
                 Deploy(store, alice);
@@ -335,7 +333,6 @@ namespace Evtalor.Tests
         {
             ADUser alice = User(ProgramStartFixture.Alice);
             ADUser bob = User("bob.baker@evtalor.test");
-            using (MonoDirectoryGaps.Fill(_directory, alice, bob))
             using (Store store = _stores.NewStore())
             {
                 foreach (ADUser user in new[] { alice, bob })
@@ -360,7 +357,6 @@ namespace Evtalor.Tests
         public void MobileSignatureIsSavedAndGotByEmailAddress()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
-            using (MonoDirectoryGaps.Fill(_directory, alice))
             using (Store store = _stores.NewStore())
             {
                 Deploy(store, alice);
@@ -381,7 +377,6 @@ namespace Evtalor.Tests
         public void OwaSignatureIsReadFromItsRow()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
-            using (MonoDirectoryGaps.Fill(_directory, alice))
             using (Store store = _stores.NewStore())
             {
                 Deploy(store, alice);
@@ -403,7 +398,6 @@ namespace Evtalor.Tests
         public void SignatureRequestFromTheDeploymentAgentGetsTheDeployedUsersSettings()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
-            using (MonoDirectoryGaps.Fill(_directory, alice))
             using (Store store = _stores.NewStore())
             {
                 Signature generated = TemplateHelper.BuildSignature(1, "Standard", "<p>Alice Archer</p>", "Alice Archer", null);
