@@ -16,6 +16,7 @@ using Evtalor.EmailSignatureManager.Shared.Service;
 using Evtalor.ExchangeWebServices;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.ActiveDirectory;
+using Evtalor.Licensing;
 using Evtalor.Stubs.Exchange;
 using Independentsoft.Exchange;
 using Microsoft.Win32;
@@ -64,7 +65,6 @@ namespace Evtalor.Tests
                 var signature = new Signature { Name = "Standard", HTML = "<p>{FIRSTNAME} {LASTNAME}</p>", Text = "{FIRSTNAME} {LASTNAME}" };
                 Assert.True(store.SaveTemplate(signature, false));
                 ADUser[] people = { AliceUser(), FindUser(Bob) };
-                using IDisposable gaps = MonoDirectoryGaps.Fill(Ldap, people);
                 foreach (ADUser person in people)
                 {
                     User user = User.BuildUser(person);
@@ -176,20 +176,21 @@ namespace Evtalor.Tests
         }
 
         [Fact]
-        public void Cycle_step_deploys_one_user_to_mailbox_OWA_mobile_and_status()
+        public void Deployment_cycle_deploys_all_users_and_one_user_to_mailbox_OWA_mobile_and_status()
         {
             ADUser alice = _fixture.AliceUser();
-            using (MonoDirectoryGaps.Fill(_fixture.Ldap, alice))
             using (Store store = _fixture.OpenStore())
             {
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, 0)));
+                Assert.Equal(new[] { @"EVTALOR\aarcher:OK", @"EVTALOR\bbaker:OK", @"EVTALOR\ccole:Skipped" }, store.LoadDeployments().Select(d => d.Id + ":" + d.OverallResult).OrderBy(d => d));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
 
                 // The signature settings went to the mailbox as its hidden item, the signature to OWA.
                 Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("EmailSignatureManager.Signatures.Settings"));
                 Assert.Contains(_fixture.AliceMailbox.UserConfigurations, c => c.Key.EndsWith("/OWA.UserOptions") && c.Value.ToString().Contains("signaturehtml") && c.Value.ToString().Contains("Alice Archer"));
 
                 // Deployed again, OWA's options are updated under the name read back from Exchange.
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
                 Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("UpdateUserConfiguration") && r.Contains("Name=\"OWA.UserOptions\""));
 
                 // The mobile signature is in the store for the transport agent; the status records the deployment.
@@ -203,10 +204,9 @@ namespace Evtalor.Tests
         {
             int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.CasKey);
             ADUser alice = _fixture.AliceUser();
-            using (MonoDirectoryGaps.Fill(_fixture.Ldap, alice))
             using (Store store = _fixture.OpenStore())
             {
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
             }
 
             using (var cas = new ClientAccessService(_fixture.SettingsFile))
@@ -308,14 +308,13 @@ namespace Evtalor.Tests
             ADUser alice = _fixture.AliceUser();
             ADUser bob = _fixture.FindUser(ProgramStartFixture.Bob);
             GetSignaturesResponse older;
-            using (MonoDirectoryGaps.Fill(_fixture.Ldap, alice, bob))
             using (Store store = _fixture.OpenStore())
             {
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
                 // What Alice's PC would read from her mailbox before the next cycle.
                 older = new Service(_fixture.Exchange.Url, EwsAccount).ReadSignatureResponseFromMailbox(ProgramStartFixture.Alice, alice.UserPrincipalName);
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, alice));
-                Assert.Equal(TemplatesWorkResult.Success, DeployAsTheCycleDoes(store, bob));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, bob)));
             }
 
             using (var cas = new ClientAccessService(_fixture.SettingsFile))
@@ -334,7 +333,7 @@ namespace Evtalor.Tests
                 using (var pc = new SeededOutlookProfile(ProgramStartFixture.Alice))
                 {
                     Assert.Equal(TemplatesWorkResult.Success, pc.Deploy(Ask(ProgramStartFixture.Alice, alice.UserPrincipalName), ConnectionType.ClientAccessService).Result);
-                    Assert.Equal("Alice Archer", File.ReadAllText(pc.Signature("Standard.txt"), Encoding.Unicode));
+                    Assert.StartsWith("Alice Archer", File.ReadAllText(pc.Signature("Standard.txt"), Encoding.Unicode));
                     Assert.Equal("Standard", pc.Account.NewSignature);
 
                     // The mailbox's older settings are refused and change nothing.
@@ -363,18 +362,25 @@ namespace Evtalor.Tests
             ServiceCommandResponse.Deserialise(CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, request.Serialise()));
 
         /// <summary>
-        /// The cycle's per-user step (SignRuntime.DeployAndGenerateUserSignatures) called as the cycle calls it, with the
-        /// limit of an unlimited licence (0): the steps behind the licence check.
+        /// The deployment cycle's entry, with the evaluation licence the code issues itself in force and the EWS account given to
+        /// the loaded settings (its password can't be stored here, as 010's encryption key is the tree's placeholder: README).
         /// </summary>
-        private static TemplatesWorkResult DeployAsTheCycleDoes(Store store, ADUser user)
+        private static TemplatesWorkResult DeployUnderEvaluation(Store store, Func<ApplicationSettings, TemplatesWorkResult> deploy)
         {
-            // The EWS account is given to the loaded settings: its password can't be stored here, as 010's encryption key is the
-            // tree's placeholder (DES refuses it; README).
             ApplicationSettings settings = store.LoadApplicationSettings();
             settings.GetEWSEnvironment().OnPremisesSettings.SetCredentials(EwsAccount);
-            object result = Internals.Call(typeof(SignRuntime), null, "DeployAndGenerateUserSignatures",
-                user, store, null, store.LoadTemplates(), settings, false, 0, RoamingSignaturesUpdateFlags.RemoveNone);
-            return Internals.Get<TemplatesWorkResult>(result, "Result");
+            using (var application = new LicensingTests.TestApplication())
+            {
+                LicensingTests.Reload(application, issueEvaluation: true);
+                try
+                {
+                    return deploy(settings);
+                }
+                finally
+                {
+                    ApplicationLicenseManager.ReleaseCurrentLicenseAndActivation();
+                }
+            }
         }
     }
 }

@@ -306,7 +306,6 @@ namespace Evtalor.Tests
         public void StartingAndFinishedDeploymentStatusesAreWrittenAndLoaded()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
-            using (MonoDirectoryGaps.Fill(_directory, alice))
             using (Store store = _stores.NewStore())
             {
                 object manager = Call(store, "WriteStartingDeploymentStatus", alice, true);
@@ -328,7 +327,6 @@ namespace Evtalor.Tests
         {
             ADUser alice = User(ProgramStartFixture.Alice);
             ADUser bob = User("bob.baker@evtalor.test");
-            using (MonoDirectoryGaps.Fill(_directory, alice, bob))
             using (Store store = _stores.NewStore())
             {
                 Deploy(store, alice);
@@ -347,7 +345,6 @@ namespace Evtalor.Tests
         {
             ADUser alice = User(ProgramStartFixture.Alice);
             ADUser bob = User("bob.baker@evtalor.test");
-            using (MonoDirectoryGaps.Fill(_directory, alice, bob))
             using (Store store = _stores.NewStore())
             {
                 foreach (ADUser user in new[] { alice, bob })
@@ -372,7 +369,6 @@ namespace Evtalor.Tests
         public void MobileSignatureIsSavedAndGotByEmailAddress()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
-            using (MonoDirectoryGaps.Fill(_directory, alice))
             using (Store store = _stores.NewStore())
             {
                 Deploy(store, alice);
@@ -393,7 +389,6 @@ namespace Evtalor.Tests
         public void OwaSignatureIsReadFromItsRow()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
-            using (MonoDirectoryGaps.Fill(_directory, alice))
             using (Store store = _stores.NewStore())
             {
                 Deploy(store, alice);
@@ -415,7 +410,6 @@ namespace Evtalor.Tests
         public void SignatureRequestFromTheDeploymentAgentGetsTheDeployedUsersSettings()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
-            using (MonoDirectoryGaps.Fill(_directory, alice))
             using (Store store = _stores.NewStore())
             {
                 Signature generated = TemplateHelper.BuildSignature(1, "Standard", "<p>Alice Archer</p>", "Alice Archer", null);
