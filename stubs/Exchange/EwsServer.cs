@@ -167,7 +167,7 @@ namespace Evtalor.Stubs.Exchange
                 case "GetFolder": response = GetFolder(mailbox, operation); break;
                 case "FindFolder": response = FindFolder(mailbox, operation); break;
                 case "UpdateFolder": response = UpdateFolder(mailbox, operation); break;
-                case "GetItem": response = GetItem(mailbox, operation); break;
+                case "GetItem": response = GetItem(operation); break;
                 case "FindItem": response = FindItem(mailbox, operation); break;
                 case "CreateItem": response = CreateItem(mailbox, operation); break;
                 case "GetUserOofSettingsRequest": response = new XElement(M + "GetUserOofSettingsResponse", Message("ResponseMessage"), mailbox.OofSettings ?? new XElement(T + "OofSettings", new XElement(T + "OofState", "Disabled"), new XElement(T + "ExternalAudience", "None")), new XElement(M + "AllowExternalOof", "All")); break;
@@ -198,7 +198,7 @@ namespace Evtalor.Stubs.Exchange
                     break;
                 case "ConvertId": response = ConvertId(operation); break;
                 case "DeleteFolder": response = DeleteFolder(mailbox, operation); break;
-                case "DeleteItem": response = DeleteItem(mailbox, operation); break;
+                case "DeleteItem": response = DeleteItem(operation); break;
                 case "GetUserConfiguration":
                 case "CreateUserConfiguration":
                 case "UpdateUserConfiguration":
@@ -228,16 +228,28 @@ namespace Evtalor.Stubs.Exchange
         };
         private static readonly string[] RightNames = { "CanCreateItems", "CanCreateSubFolders", "IsFolderOwner", "IsFolderVisible", "IsFolderContact", "EditItems", "DeleteItems", "ReadItems" };
 
-        /// <summary>A permission sent with the Custom level gets the role its rights match, as Exchange reports it.</summary>
+        /// <summary>
+        /// A permission sent with the Custom level gets the role its rights match, and one sent with a role gets that role's rights,
+        /// as Exchange reports them.
+        /// </summary>
         private static XElement NameLevels(XElement permissionSet)
         {
-            foreach (XElement level in permissionSet.Descendants().Where(e => (e.Name == T + "PermissionLevel" || e.Name == T + "CalendarPermissionLevel") && e.Value == "Custom"))
+            foreach (XElement level in permissionSet.Descendants().Where(e => e.Name == T + "PermissionLevel" || e.Name == T + "CalendarPermissionLevel").ToList())
             {
-                // A right left out of the request has its default: false, or None for the item access rights.
-                string[] rights = RightNames.Select((r, i) => (level.Parent.Element(T + r)?.Value ?? (i < 5 ? "false" : "None")).ToLowerInvariant()).ToArray();
-                string[] role = Roles.FirstOrDefault(x => x.Skip(1).Select(v => v.ToLowerInvariant()).SequenceEqual(rights)
-                    && (level.Name == T + "CalendarPermissionLevel" || !x[0].StartsWith("FreeBusy")));
-                if (role != null) level.Value = role[0];
+                string[] role;
+                if (level.Value == "Custom")
+                {
+                    // A right left out of the request has its default: false, or None for the item access rights.
+                    string[] rights = RightNames.Select((r, i) => (level.Parent.Element(T + r)?.Value ?? (i < 5 ? "false" : "None")).ToLowerInvariant()).ToArray();
+                    role = Roles.FirstOrDefault(x => x.Skip(1).Select(v => v.ToLowerInvariant()).SequenceEqual(rights)
+                        && (level.Name == T + "CalendarPermissionLevel" || !x[0].StartsWith("FreeBusy")));
+                    if (role != null) level.Value = role[0];
+                }
+                else if ((role = Roles.FirstOrDefault(x => x[0] == level.Value)) != null)
+                {
+                    foreach (string right in RightNames) level.Parent.Element(T + right)?.Remove();
+                    level.AddBeforeSelf(RightNames.Select((r, i) => new XElement(T + r, role[i + 1])));
+                }
             }
             return permissionSet;
         }
@@ -367,12 +379,15 @@ namespace Evtalor.Stubs.Exchange
             return new XElement(M + "DeleteFolderResponse", messages);
         }
 
-        private XElement DeleteItem(EwsMailbox mailbox, XElement operation)
+        /// <summary>The mailboxes and the public folders: an item id names its item in whichever of them holds it, as in Exchange.</summary>
+        private IEnumerable<EwsMailbox> Stores => mailboxes.Values.Concat(new[] { publicFolders });
+
+        private XElement DeleteItem(XElement operation)
         {
             XElement messages = new XElement(M + "ResponseMessages");
             foreach (XElement id in operation.Element(M + "ItemIds").Elements())
             {
-                int removed = mailbox.Items.RemoveAll(i => i.Id == (string)id.Attribute("Id"));
+                int removed = Stores.Sum(m => m.Items.RemoveAll(i => i.Id == (string)id.Attribute("Id")));
                 messages.Add(removed == 0 ? Error("DeleteItemResponseMessage", "ErrorItemNotFound", "The specified object was not found in the store.") : Message("DeleteItemResponseMessage"));
             }
             return new XElement(M + "DeleteItemResponse", messages);
@@ -440,13 +455,13 @@ namespace Evtalor.Stubs.Exchange
             return new XElement(M + "UpdateFolderResponse", messages);
         }
 
-        private XElement GetItem(EwsMailbox mailbox, XElement operation)
+        private XElement GetItem(XElement operation)
         {
             List<XElement> wanted = operation.Descendants(T + "ExtendedFieldURI").ToList();
             XElement messages = new XElement(M + "ResponseMessages");
             foreach (XElement id in operation.Element(M + "ItemIds").Elements())
             {
-                EwsItem item = mailbox.Items.FirstOrDefault(i => i.Id == (string)id.Attribute("Id"));
+                EwsItem item = Stores.SelectMany(m => m.Items).FirstOrDefault(i => i.Id == (string)id.Attribute("Id"));
                 if (item == null)
                 {
                     messages.Add(Error("GetItemResponseMessage", "ErrorItemNotFound", "The specified object was not found in the store."));

@@ -81,10 +81,17 @@ namespace Evtalor.Tests
         [Fact]
         public void Applies_folder_permissions_to_a_mailbox_folder_and_a_public_folder()
         {
+            // Bob was given Reviewer by its name (as Outlook gives it); the job sends his entry back with the rights read.
+            EWSUtilities.GetExchangeWebServicesServers(Alice, Settings()).First().GetServiceAndMailbox(false, out Service service, out Mailbox mailbox);
+            Folder given = service.GetFolder(new StandardFolderId(StandardFolder.Inbox, mailbox), new FolderShape(ShapeType.AllProperties));
+            given.PermissionSet.Permissions.Add(new Permission { UserId = new UserId(Bob), Level = PermissionLevel.Reviewer });
+            service.UpdateFolder(new List<FolderChange> { new FolderChange(given.FolderId, new Property(FolderPropertyPath.PermissionSet, given.PermissionSet)) });
+
             var alice = new EWSMailbox(DirectoryUser("aarcher@evtalor.test"), Environment());
             Folder inbox = alice.GetFolders().Folders.First(f => f.DisplayName == "Inbox");
             Assert.Equal(EWSCallResult.Success, SetDefaultLevel(alice, inbox, DefaultFolder.Inbox, false, CalendarPermissionLevel.Reviewer).Result);
             Assert.Equal(CalendarPermissionLevel.Reviewer, DefaultLevelOf(alice, inbox));
+            Assert.Equal(CalendarPermissionLevel.Reviewer, alice.GetFolderWithPermissions(inbox).GetExistingPermissions().FindByUserId(new UserId(Bob))?.Level);
 
             var publicFolders = new PublicFolderAccess(Alice, Settings());
             Folder sales = publicFolders.GetPublicFolders().Folders.First(f => f.DisplayName == "Sales");
