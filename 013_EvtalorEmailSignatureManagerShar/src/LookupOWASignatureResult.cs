@@ -77,6 +77,14 @@ namespace Evtalor.EmailSignatureManager.Shared
 			LastInstalledTextSha1 = Convert.ToString(row[ "LastInstalledTextSha1" ]);
 		}
 
+		/// <summary>
+		/// The SHA-1 recorded for installed content (blank for none), as the hex digits the 40-character columns hold.
+		/// </summary>
+		internal static string Sha1Of(string content)
+		{
+			return (content ?? string.Empty).GenerateSha1Hash().EncodeToHexString();
+		}
+
 		internal void SetDeploymentInformation(UserDeployment deployment)
 		{
 			if (deployment != null)

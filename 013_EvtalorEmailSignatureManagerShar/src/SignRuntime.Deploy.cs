@@ -13,7 +13,8 @@ namespace Evtalor.EmailSignatureManager.Shared
     {
         /// <summary>
         /// Generates one signature for the user: into the Outlook list when the deployment data installs it there, and
-        /// straight into OWA when it is the OWA default. A user data load failure records the signature as failed.
+        /// straight into OWA when it is the OWA default, given the user's OWA record, which then records it. A user data
+        /// load failure records the signature as failed.
         /// </summary>
         private static TemplateInstallResultFlags DeploySignatureToUser(EWSUser ewsUser, Signature signature, Store store,
             TemplateCollection templatesInStore, DeploymentData deploymentData, ApplicationSettings signSettings,
@@ -71,7 +72,18 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                             if (method.IsOWAInstallSupported())
                             {
-                                bool installed = ewsUser.InstallSignatureToOWA(generatedSignature, owaFlags, signSettings, deploymentData, null, false, false);
+                                LookupOWASignatureResult owaSignature;
+                                lock (store)
+                                {
+                                    owaSignature = store.GetOWASignature(user, false);
+                                }
+
+                                bool installed = ewsUser.InstallSignatureToOWA(generatedSignature, owaFlags, signSettings, deploymentData, owaSignature, false, false);
+                                lock (store)
+                                {
+                                    store.SaveOWASignature(user, generatedSignature, installed);
+                                }
+
                                 returnResult |= installed ? TemplateInstallResultFlags.InstalledToOWA : TemplateInstallResultFlags.OWAInstallFailed;
                             }
                             else

@@ -269,6 +269,66 @@ namespace Evtalor.EmailSignatureManager.Shared
 
             return results;
         }
+
+        /// <summary>
+        /// Records the signature just installed to the user's OWA, active, with the install's result; the SHA-1s of its HTML
+        /// and text are recorded only when it was installed, so they always describe what OWA holds. As for mobile device
+        /// signatures, the generation time moves only when the content changed. Returns false on any failure.
+        /// </summary>
+        internal bool SaveOWASignature(ADUser user, Template signature, bool installResult)
+        {
+            bool saved = false;
+            using (AuditedBlock audit = new AuditedBlock(new StoreOperation(nameof(this.SaveOWASignature)), false, false, false))
+            {
+                audit.WriteLine("Writing OWA signature '{0}' ({1}) to the database for user '{2}' ({3})",
+                    signature.Name, signature.Id, user.DisplayOrCommonName, user.DistinguishedName);
+
+                try
+                {
+                    string query = "SELECT * FROM OWA_Signatures WHERE ID = @p1";
+                    string id = Utilities.ConvertGuidToId(user.Identifier);
+
+                    using (DataChangeManager manager = mConnection.GetQueryManager(mCurrentTransaction, query, id))
+                    {
+                        manager.GetRowForObject(id, "ID", SaveObjectMode.RecordSelected, out DataRow row, out bool addNew);
+
+                        if (addNew)
+                            row["ID"] = id;
+
+                        row.UpdateFieldValue("TemplateID", signature.Id != 0 ? (object)signature.Id : DBNull.Value);
+                        row.UpdateFieldValue("TemplateName", signature.Name);
+                        bool changed = row.UpdateFieldValue("SignatureHtml", string.IsNullOrWhiteSpace(signature.HTML) ? null : signature.HTML);
+                        changed |= row.UpdateFieldValue("SignatureText", string.IsNullOrWhiteSpace(signature.Text) ? null : signature.Text);
+
+                        if (addNew || changed)
+                            row.UpdateFieldValue("WhenGeneratedUtc", DateTime.UtcNow);
+
+                        row.UpdateFieldValue("LastInstallResult", installResult);
+                        if (installResult)
+                        {
+                            row.UpdateFieldValue("LastInstalledHtmlSha1", LookupOWASignatureResult.Sha1Of(signature.HTML));
+                            row.UpdateFieldValue("LastInstalledTextSha1", LookupOWASignatureResult.Sha1Of(signature.Text));
+                        }
+                        row.UpdateFieldValue("Active", true);
+
+                        if (addNew)
+                            manager.AddNewRowToTable(row);
+
+                        saved = manager.CommitChanges(false, true);
+                    }
+                }
+                catch (Exception exc)
+                {
+                    audit.HandleFrameworkException(exc);
+                }
+                finally
+                {
+                    audit.SetReturnValue(saved);
+                }
+            }
+
+            return saved;
+        }
         #endregion
         #region Permissions
         /// <summary>

@@ -114,7 +114,8 @@ namespace Evtalor.ExchangeWebServices
         /// <summary>
         /// Installs the signature into OWA: the HTML and text signature and the automatic-add options in the user's
         /// OWA.UserOptions configuration (root folder), created when missing, other options kept. Returns true once one
-        /// server has taken it.
+        /// server has taken it, or at once, leaving OWA alone, when only modified signatures are deployed to OWA and the
+        /// lookup's last installed SHA-1s are the signature's.
         /// </summary>
         public static Boolean InstallSignatureToOWA(this EWSUser ewsUser, Template signature, TemplateInstallFlags flags, ApplicationSettings signSettings,
             DeploymentData dataToUse, LookupOWASignatureResult signatureLookup, bool hasFallenBackToMailLocator, bool hasFallenBackToDirectXml)
@@ -127,6 +128,16 @@ namespace Evtalor.ExchangeWebServices
                 {
                     string html = signature.HTML ?? string.Empty;
                     string text = signature.Text ?? string.Empty;
+
+                    if (signatureLookup != null && signSettings.GetResolvedOnlyDeployModifiedOWASignatures(dataToUse)
+                        && signatureLookup.LastInstalledHtmlSha1 == LookupOWASignatureResult.Sha1Of(html)
+                        && signatureLookup.LastInstalledTextSha1 == LookupOWASignatureResult.Sha1Of(text))
+                    {
+                        SignRuntime.RecordInDeploymentLog(LogLineFlags.WriteToAllInNewSection, "Signature '{0}' is unchanged since it was installed to OWA.", signature.Name);
+                        auditor.SetMethodResult("Unchanged");
+                        return true;
+                    }
+
                     bool hasContent = !string.IsNullOrWhiteSpace(html) || !string.IsNullOrWhiteSpace(text);
                     bool autoAdd = hasContent && flags.HasFlag(TemplateInstallFlags.InstallAsDefault);
                     bool autoAddOnReply = hasContent && (flags.HasFlag(TemplateInstallFlags.InstallAsReplyForward) || flags.HasFlag(TemplateInstallFlags.InstallAsDefault));
