@@ -6,6 +6,7 @@ using Microsoft.Win32;
 using Evtalor.Common;
 using Evtalor.DataAccessShared;
 using Evtalor.DataAccessShared.Enumerations;
+using Evtalor.EmailSignatureManager.Shared.ClientServer;
 using Evtalor.EmailSignatureManager.Shared.Enumerations;
 using Evtalor.EmailSignatureManager.Shared.Models;
 using Evtalor.EmailSignatureManager.Shared.Operations;
@@ -161,8 +162,8 @@ namespace Evtalor.EmailSignatureManager.Shared
         }
 
         /// <summary>
-        /// One user's part of the cycle: licence check, deployment data, mailbox/OWA deployment, mobile signature and the
-        /// user's deployment status, recorded in the user's deployment log.
+        /// One user's part of the cycle: licence check, deployment data, the agent's log from the mailbox, mailbox/OWA
+        /// deployment, mobile signature and the user's deployment status, recorded in the user's deployment log.
         /// </summary>
         private static DeployToUserResult DeployAndGenerateUserSignatures(ADUser user, Store store, DeploymentData deploymentData,
             TemplateCollection templatesInStore, ApplicationSettings signSettings, bool reportProgress, int licenseLimit,
@@ -194,7 +195,6 @@ namespace Evtalor.EmailSignatureManager.Shared
                     }
 
                     DeploymentStatusManager statusManager = new DeploymentStatusManager(user, status ?? new DeploymentStatus(user), status == null);
-                    status = statusManager.OriginalStatus;
 
                     if (deployment == null)
                         deployment = new UserDeployment(user);
@@ -217,6 +217,11 @@ namespace Evtalor.EmailSignatureManager.Shared
                         deployment.Information = new UserDeployment.DeploymentInformation(user, deploymentData).Serialise(true);
 
                         EWSUser ewsUser = signSettings.GetEWSUser(user, deployment);
+
+                        // The log the agent left in the mailbox goes into the status as one submitted to the Client Access Service.
+                        SubmitDeploymentLogRequest agentLog = ewsUser.ReadSubmitLogRequestFromMailbox(deployment);
+                        if (agentLog != null)
+                            statusManager.AdditionalDetails.Add(agentLog.ToDeploymentDetails());
 
                         List<TemplateInstallResultFlags> installResults = DeploySignaturesToUser(ewsUser, store, deployment, deploymentData,
                             templatesInStore, signSettings, isLicensed, roamingFlags);
@@ -243,12 +248,11 @@ namespace Evtalor.EmailSignatureManager.Shared
                     }
 
                     statusManager.SetThisResult(returnResult);
-                    status.ServiceResult.SetAfterDeployment(statusManager.ThisResult, GetDeploymentLog());
                     deployment.Active = true;
 
                     lock (store)
                     {
-                        store.SaveDeployment(status);
+                        store.WriteFinishedDeploymentStatus(statusManager, GetDeploymentLog(), true);
                         store.SaveUserDeployment(deployment);
                         CreateUserLookupRecordsFromExchange(store, user);
                         store.MarkUserActive(user);
