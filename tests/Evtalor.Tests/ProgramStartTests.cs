@@ -200,6 +200,56 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void Deployment_cycle_records_OWA_signatures_leaves_unchanged_ones_alone_when_asked_and_stores_the_log_the_agent_left_in_the_mailbox()
+        {
+            ADUser[] users = { _fixture.AliceUser(), _fixture.FindUser(ProgramStartFixture.Bob) };
+            LookupOWASignatureResult Recorded(Store store, ADUser user) => (LookupOWASignatureResult)Internals.Call(typeof(Store), store, "GetOWASignature", user, false);
+            int OwaUpdates() => _fixture.Exchange.Requests.Count(r => r.Contains("UpdateUserConfiguration") && r.Contains("Name=\"OWA.UserOptions\""));
+            TemplatesWorkResult DeployModifiedOnly(Store store) => DeployUnderEvaluation(store, settings =>
+            {
+                settings.OnlyWriteModifiedTemplates = true;
+                return SignRuntime.DeployAndGenerateSignatures(store, settings, 0);
+            });
+
+            // Twice Bob's PC could not reach the Client Access Service, so its agent left its log in his mailbox, the later in place of the earlier.
+            foreach (string text in new[] { "Failed.", "Installed 'Standard' to Bob's Outlook." })
+            {
+                var log = new SubmitDeploymentLogRequest(RequestSource.DeploymentAgent, TemplatesWorkResult.Success,
+                    new UserDeployment.DeploymentInformation(users[1], new DeploymentData()), "UPN:" + users[1].UserPrincipalName, text);
+                Assert.True(new Service(_fixture.Exchange.Url, EwsAccount).WriteSubmitLogRequestToMailbox(ProgramStartFixture.Bob, log));
+            }
+
+            using (Store store = _fixture.OpenStore())
+            {
+                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, 0)));
+                Assert.All(users, user => Assert.True(Recorded(store, user).LastInstallResult));
+                Assert.Contains("Bob Baker", Recorded(store, users[1]).Signature.Html);
+                Assert.Contains("Installed 'Standard' to Bob's Outlook.", store.LoadDeployment(users[1]).AgentResult.Text);
+
+                // Only modified signatures to OWA: both are left alone until the template changes.
+                int updates = OwaUpdates();
+                Assert.Equal(TemplatesWorkResult.Success, DeployModifiedOnly(store));
+                Assert.Equal(updates, OwaUpdates());
+
+                Template standard = store.LoadTemplates().Single(t => t.Name == "Standard");
+                string html = standard.HTML;
+                standard.HTML += "<p>Sales</p>";
+                Assert.True(store.SaveTemplate(standard, false));
+                try
+                {
+                    Assert.Equal(TemplatesWorkResult.Success, DeployModifiedOnly(store));
+                    Assert.Equal(updates + 2, OwaUpdates());
+                    Assert.All(users, user => Assert.Contains("Sales", Recorded(store, user).Signature.Html));
+                }
+                finally
+                {
+                    standard.HTML = html;
+                    store.SaveTemplate(standard, false);
+                }
+            }
+        }
+
+        [Fact]
         public void Client_access_service_answers_signatures_log_and_configuration()
         {
             int port = ProgramStartFixture.UseFreePort(ProgramStartFixture.CasKey);
