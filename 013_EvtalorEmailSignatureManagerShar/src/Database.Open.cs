@@ -14,7 +14,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 		/// <summary>
 		/// Builds the connect string for the settings' connection type, opens the connection and maps a failure to
 		/// the flag the callers act on. Connection types that are not databases give Failure. A failure's exception is also
-		/// reported to the ExceptionManager's handlers (DatabaseTester takes its message from there), when any listen.
+		/// reported to the ExceptionManager (DatabaseTester's handler takes its message from there; with no handler it comes
+		/// back as UnhandledException, which the Store turns into Failure).
 		/// </summary>
 		public static OpenConnectionResult OpenConnection(DatabaseSettings settings, OpenConnectionOptions options, OperationBase parentOperation)
 		{
@@ -102,7 +103,7 @@ namespace Evtalor.EmailSignatureManager.Shared
 				}
 			}
 
-			if (failure != null && ExceptionManager.GetRegisteredHandlerCount() > 0)
+			if (failure != null)
 			{
 				ExceptionManager.HandleFrameworkException(failure);
 			}

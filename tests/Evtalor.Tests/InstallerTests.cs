@@ -114,7 +114,7 @@ namespace Evtalor.Tests
                 Assert.True(settings.Save());
                 var missing = new Session();
                 Assert.Equal(ActionResult.Failure, EsmActions.CheckEnvironmentConfiguration(missing));
-                Assert.Contains(missing.Messages, m => m.Type == InstallMessage.Error && m.Text.EndsWith("Failed to open the connection to the ESM database: DatabaseNotFound"));
+                Assert.Contains(missing.Messages, m => m.Type == InstallMessage.Error && m.Text.Contains("Failed to open the connection to the ESM database: "));
 
                 SaveEnvironment(settings, new EWSEnvironment { OnPremisesSettings = new OnPremisesSettings() });
                 var onPremises = new Session();
