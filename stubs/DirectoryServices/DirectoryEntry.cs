@@ -1,7 +1,7 @@
 // Stand-in for System.DirectoryServices.DirectoryEntry, DirectoryEntries, PropertyCollection and PropertyValueCollection
 // (the members part 022 calls), over DirectoryServer.cs. As ADSI: the object is bound at first use; properties load all at
 // once on first read ("*"), or by name through RefreshCache; Guid comes from objectGUID; Children.Add makes an
-// object of the class given that CommitChanges adds (with its naming attribute, as the server sets it), and CommitChanges
+// object of the class given that CommitChanges adds (with its naming attribute and a new objectGUID, as the server sets them), and CommitChanges
 // otherwise replaces the properties changed and the security descriptor if ObjectSecurity was changed.
 using System.Collections;
 using System.Collections.Generic;
@@ -99,6 +99,8 @@ namespace System.DirectoryServices
                     string[] naming = Name.Split(new[] { '=' }, 2);
                     if (!all.ContainsKey(naming[0]))
                         all[naming[0]] = new List<object> { naming[1].Replace("\\,", ",") };
+                    if (!all.ContainsKey("objectGUID"))
+                        all["objectGUID"] = new List<object> { Guid.NewGuid().ToByteArray() };
                     server.Add(DistinguishedName, all);
                     _newClass = null;
                 }
