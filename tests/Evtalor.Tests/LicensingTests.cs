@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -8,6 +9,7 @@ using Evtalor.Cryptography;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
@@ -145,12 +147,20 @@ namespace Evtalor.Tests
             }
         }
 
-        // Mono has no CertificateRequest: the test certificate is made with BouncyCastle.
+        // Mono has no CertificateRequest: the test certificate is made with BouncyCastle. Mono's PKCS#12 import drops a private
+        // key whose exponent or CRT parts are a byte short (a leading zero: about one key in 25), so the key has none.
         private static X509Certificate2 CreateSelfSignedCertificate()
         {
             var keyGenerator = new RsaKeyPairGenerator();
             keyGenerator.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            var keys = keyGenerator.GenerateKeyPair();
+            AsymmetricCipherKeyPair keys;
+            RsaPrivateCrtKeyParameters key;
+            do
+            {
+                keys = keyGenerator.GenerateKeyPair();
+                key = (RsaPrivateCrtKeyParameters)keys.Private;
+            }
+            while (key.Exponent.BitLength <= 2040 || new[] { key.P, key.Q, key.DP, key.DQ, key.QInv }.Any(part => part.BitLength <= 1016));
             var generator = new X509V3CertificateGenerator();
             generator.SetSerialNumber(BigInteger.One);
             generator.SetIssuerDN(new X509Name("CN=Evtalor Test"));
