@@ -164,7 +164,7 @@ namespace System.DirectoryServices.ActiveDirectory
             {
                 using (DirectoryServer server = DirectoryServer.Open(AdsPath.Parse("LDAP://" + Name)))
                 {
-                    string configuration = (string)DirectoryServer.First(server.Read("", "configurationNamingContext"), "configurationNamingContext");
+                    string configuration = server.RootDse("configurationNamingContext");
                     return (ForestMode)(DirectoryServer.First(server.Read("CN=Partitions," + configuration, "msDS-Behavior-Version"), "msDS-Behavior-Version") as int? ?? 0);
                 }
             }
@@ -173,7 +173,7 @@ namespace System.DirectoryServices.ActiveDirectory
         public static Forest GetCurrentForest()
         {
             using (DirectoryServer server = DirectoryServer.Open(AdsPath.Parse("LDAP://RootDSE")))
-                return new Forest(DirectoryServer.DnsName((string)DirectoryServer.First(server.Read("", "rootDomainNamingContext"), "rootDomainNamingContext")));
+                return new Forest(DirectoryServer.DnsName(server.RootDse("rootDomainNamingContext")));
         }
 
         public TrustRelationshipInformationCollection GetAllTrustRelationships() => new TrustRelationshipInformationCollection(Name, true);
@@ -200,7 +200,7 @@ namespace System.DirectoryServices.ActiveDirectory
                 .Where(unicast => unicast.Address.AddressFamily == AddressFamily.InterNetwork).Select(unicast => unicast.Address.GetAddressBytes()).ToList();
             using (DirectoryServer server = DirectoryServer.Open(AdsPath.Parse("LDAP://")))
             {
-                string configuration = (string)DirectoryServer.First(server.Read("", "configurationNamingContext"), "configurationNamingContext");
+                string configuration = server.RootDse("configurationNamingContext");
                 foreach (var subnet in server.Search("CN=Subnets,CN=Sites," + configuration, 1, "(objectClass=subnet)", new[] { "cn", "siteObject" }, 0, null))
                 {
                     string[] network = ((string)DirectoryServer.First(subnet.Value, "cn")).Split('/');

@@ -157,7 +157,7 @@ namespace System.DirectoryServices
         {
             string name = path.Object;
             if (name == null)
-                return (string)First(Read("", "defaultNamingContext"), "defaultNamingContext");
+                return RootDse("defaultNamingContext");
             if (name.Equals("RootDSE", StringComparison.OrdinalIgnoreCase))
                 return "";
             if (name.StartsWith("<GUID=", StringComparison.OrdinalIgnoreCase) || name.StartsWith("<SID=", StringComparison.OrdinalIgnoreCase))
@@ -186,6 +186,9 @@ namespace System.DirectoryServices
             }
             return name.Replace("\\/", "/");
         }
+
+        /// <summary>A naming context the server's RootDSE names.</summary>
+        internal string RootDse(string name) => (string)First(Read("", name), name);
 
         /// <summary>One object's attributes (all with none named); a missing object throws.</summary>
         internal Dictionary<string, List<object>> Read(string distinguishedName, params string[] attributes)

@@ -183,14 +183,14 @@ namespace Evtalor.Tests
             {
                 Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, 0)));
                 Assert.Equal(new[] { @"EVTALOR\aarcher:OK", @"EVTALOR\bbaker:OK", @"EVTALOR\ccole:Skipped" }, store.LoadDeployments().Select(d => d.Id + ":" + d.OverallResult).OrderBy(d => d));
-                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUser(store, alice));
 
                 // The signature settings went to the mailbox as its hidden item, the signature to OWA.
                 Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("EmailSignatureManager.Signatures.Settings"));
                 Assert.Contains(_fixture.AliceMailbox.UserConfigurations, c => c.Key.EndsWith("/OWA.UserOptions") && c.Value.ToString().Contains("signaturehtml") && c.Value.ToString().Contains("Alice Archer"));
 
                 // Deployed again, OWA's options are updated under the name read back from Exchange.
-                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUser(store, alice));
                 Assert.Contains(_fixture.Exchange.Requests, r => r.Contains("UpdateUserConfiguration") && r.Contains("Name=\"OWA.UserOptions\""));
 
                 // The mobile signature is in the store for the transport agent; the status records the deployment.
@@ -256,7 +256,7 @@ namespace Evtalor.Tests
             ADUser alice = _fixture.AliceUser();
             using (Store store = _fixture.OpenStore())
             {
-                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUser(store, alice));
             }
 
             using (var cas = new ClientAccessService(_fixture.SettingsFile))
@@ -360,11 +360,11 @@ namespace Evtalor.Tests
             GetSignaturesResponse older;
             using (Store store = _fixture.OpenStore())
             {
-                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUser(store, alice));
                 // What Alice's PC would read from her mailbox before the next cycle.
                 older = new Service(_fixture.Exchange.Url, EwsAccount).ReadSignatureResponseFromMailbox(ProgramStartFixture.Alice, alice.UserPrincipalName);
-                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, alice)));
-                Assert.Equal(TemplatesWorkResult.Success, DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, bob)));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUser(store, alice));
+                Assert.Equal(TemplatesWorkResult.Success, DeployUser(store, bob));
             }
 
             using (var cas = new ClientAccessService(_fixture.SettingsFile))
@@ -410,6 +410,10 @@ namespace Evtalor.Tests
 
         private static ServiceCommandResponse Send(int port, ServiceCommandRequest request) =>
             ServiceCommandResponse.Deserialise(CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, Timeout, request.Serialise()));
+
+        /// <summary>The deployment cycle for one user, as DeployUnderEvaluation runs it.</summary>
+        private static TemplatesWorkResult DeployUser(Store store, ADUser user) =>
+            DeployUnderEvaluation(store, settings => SignRuntime.DeployAndGenerateSignatures(store, settings, user));
 
         /// <summary>
         /// The deployment cycle's entry, with the evaluation licence the code issues itself in force and the EWS account given to
