@@ -48,9 +48,10 @@ namespace Independentsoft.Exchange
         /// <param name="collection"><see cref="AppointmentCollection"/> object to add to the end of the AppointmentCollection.</param>
         public void Add(AppointmentCollection collection)
         {
-            // Passing this same collection reads Count afresh on each pass while items are
-            // appended, so the loop never ends and grows the list until memory runs out.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once before the loop, so passing this same collection appends each
+            // of its existing items once.
+            int count = collection.Count;
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
