@@ -45,9 +45,9 @@ namespace Independentsoft.Exchange
         /// <param name="collection"><see cref="AttachmentCollection"/> object to add to the end of the AttachmentCollection.</param>
         public void Add(AttachmentCollection collection)
         {
-            // Passing this same collection never finishes, because Count grows with every item
-            // appended.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so passing this same collection appends its items one time.
+            int count = collection.Count;
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
