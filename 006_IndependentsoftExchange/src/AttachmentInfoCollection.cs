@@ -45,8 +45,9 @@ namespace Independentsoft.Exchange
         /// <param name="collection"><see cref="AttachmentInfoCollection"/> object to add to the end of the AttachmentInfoCollection.</param>
         public void Add(AttachmentInfoCollection collection)
         {
-            // Passing this same collection loops forever, since Count rises as items are appended.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so passing this same collection appends its items a single time.
+            int count = collection.Count;
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
