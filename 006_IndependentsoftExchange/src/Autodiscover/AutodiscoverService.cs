@@ -94,7 +94,7 @@ namespace Independentsoft.Exchange.Autodiscover
 					request.ClientCertificates.Add((Certificate)clientCertificate);
 				}
 				
-				byte[] requestBytes = requestEncoding.GetBytes(requestBody);
+				byte[] requestBytes = Encoding.UTF8.GetBytes(requestBody);
 				request.ContentLength = requestBytes.Length;
 				
 				using (Stream requestStream = request.GetRequestStream())
@@ -146,6 +146,11 @@ namespace Independentsoft.Exchange.Autodiscover
 			catch (Exception)
 			{
 				throw;
+			}
+
+			if (mobileSyncProvider == null)
+			{
+				throw new XmlException("The response does not contain an Autodiscover element.");
 			}
 
 			if (mobileSyncProvider.Error != null)
@@ -232,6 +237,8 @@ namespace Independentsoft.Exchange.Autodiscover
 			soapBody = soapBody + "</soap:Envelope>";
 
 			GetUserSettingsResponse getUserSettingsResponse = null;
+			List<string> visitedUrls = new List<string>();
+			visitedUrls.Add(new Uri(tempUrl).AbsoluteUri);
 
 			try
 			{
@@ -247,8 +254,7 @@ namespace Independentsoft.Exchange.Autodiscover
 							response.StatusCode == System.Net.HttpStatusCode.Redirect ||
 							response.StatusCode == System.Net.HttpStatusCode.TemporaryRedirect)
 						{
-							url = response.Headers["Location"];
-							tempUrl = url;
+							tempUrl = GetRedirectUrl(response, tempUrl, visitedUrls);
 						}
 						else
 						{
@@ -349,6 +355,8 @@ namespace Independentsoft.Exchange.Autodiscover
 			soapBody = soapBody + "</soap:Envelope>";
 
 			GetDomainSettingsResponse getDomainSettingsResponse = null;
+			List<string> visitedUrls = new List<string>();
+			visitedUrls.Add(new Uri(tempUrl).AbsoluteUri);
 
 			try
 			{
@@ -364,8 +372,7 @@ namespace Independentsoft.Exchange.Autodiscover
 							response.StatusCode == System.Net.HttpStatusCode.Redirect ||
 							response.StatusCode == System.Net.HttpStatusCode.TemporaryRedirect)
 						{
-							url = response.Headers["Location"];
-							tempUrl = url;
+							tempUrl = GetRedirectUrl(response, tempUrl, visitedUrls);
 						}
 						else
 						{
@@ -423,6 +430,8 @@ namespace Independentsoft.Exchange.Autodiscover
 			soapBody = soapBody + "</soap:Envelope>";
 
 			GetFederationInformationResponse getFederationInformationResponse = null;
+			List<string> visitedUrls = new List<string>();
+			visitedUrls.Add(new Uri(tempUrl).AbsoluteUri);
 			try
 			{
 				bool end = false;
@@ -437,8 +446,7 @@ namespace Independentsoft.Exchange.Autodiscover
 							response.StatusCode == System.Net.HttpStatusCode.Redirect ||
 							response.StatusCode == System.Net.HttpStatusCode.TemporaryRedirect)
 						{
-							url = response.Headers["Location"];
-							tempUrl = url;
+							tempUrl = GetRedirectUrl(response, tempUrl, visitedUrls);
 						}
 						else
 						{
@@ -510,6 +518,11 @@ namespace Independentsoft.Exchange.Autodiscover
 				throw;
 			}
 
+			if (outlookProvider == null)
+			{
+				throw new XmlException("The response does not contain an Autodiscover element.");
+			}
+
 			if (outlookProvider.Error != null)
 			{
 				throw new AutodiscoverException(outlookProvider.Error);
@@ -557,6 +570,33 @@ namespace Independentsoft.Exchange.Autodiscover
 		private static bool CertificateValidationCallBack(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
 		{
 			return sslPolicyErrors == SslPolicyErrors.None;
+		}
+
+		private static string GetRedirectUrl(HttpResponse response, string currentUrl, IList<string> visitedUrls)
+		{
+			string location = response.Headers["Location"];
+
+			if (String.IsNullOrEmpty(location))
+			{
+				throw new WebException("Redirect response does not contain a Location header.");
+			}
+
+			Uri current = new Uri(currentUrl);
+			Uri target = new Uri(current, location);
+
+			if (current.Scheme == Uri.UriSchemeHttps && target.Scheme != Uri.UriSchemeHttps)
+			{
+				throw new WebException("Redirect to " + target.AbsoluteUri + " is not allowed.");
+			}
+
+			if (visitedUrls.Contains(target.AbsoluteUri))
+			{
+				throw new WebException("Redirect loop detected at " + target.AbsoluteUri + ".");
+			}
+
+			visitedUrls.Add(target.AbsoluteUri);
+
+			return target.AbsoluteUri;
 		}
 
 		public bool AllowAutoRedirect
