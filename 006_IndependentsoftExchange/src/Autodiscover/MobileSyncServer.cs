@@ -26,9 +26,9 @@ namespace Independentsoft.Exchange.Autodiscover
 
 		private void Parse(XmlTextReader reader)
 		{
-			// The reader moves twice per pass, once in the condition and once at the bottom, so
-			// adjacent nodes can be skipped, among them the Server end tag.
-			while(reader.Read())
+			// The reader moves once per pass, at the bottom, and the loop ends at the
+			// end of the stream.
+			while(!reader.EOF)
 			{
 				if(reader.IsStartElement() && reader.LocalName == "Type" && reader.NamespaceURI == "http://schemas.microsoft.com/exchange/autodiscover/mobilesync/responseschema/2006")
 				{
