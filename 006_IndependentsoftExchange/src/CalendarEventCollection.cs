@@ -124,8 +124,10 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The CalendarEventCollection whose elements should be added to the end of this CalendarEventCollection.</param>
         public void Add(CalendarEventCollection collection)
         {
-            // Count is checked every pass, so adding a collection to itself never finishes.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself appends each element once.
+            int count = collection.Count;
+
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
