@@ -237,7 +237,8 @@ namespace Independentsoft.Exchange
 
             if (comment != null)
             {
-                requestString += "<t:Comment>" + Util.EncodeEscapeCharacters(comment) + "</t:Comment>";
+                ExtendedProperty commentExtendedProperty = new ExtendedProperty(MapiPropertyTag.PR_COMMENT, comment);
+                requestString += commentExtendedProperty.ToString();
             }
 
             // The hidden flag is written only when true; false is never sent, so the server's
