@@ -43,9 +43,10 @@ namespace Independentsoft.Exchange
         /// <param name="collection">ConversationCollection object to add to collection.</param>
         public void Add(ConversationCollection collection)
         {
-            // Items are read by index, so adding a collection to itself stops at its starting
-            // count and doubles it once instead of looping forever.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself doubles it once.
+            int count = collection.Count;
+
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
