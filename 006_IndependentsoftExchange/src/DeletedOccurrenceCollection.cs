@@ -54,9 +54,10 @@ namespace Independentsoft.Exchange
         /// <param name="collection">A DeletedOccurrenceCollection that contains the DeletedOccurrence objects to add.</param>
         public void Add(DeletedOccurrenceCollection collection)
         {
-            // Count is read again on every pass, so the loop takes in exactly the items the source
-            // holds while it runs.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once before the loop, so the loop takes in exactly the items the source
+            // holds when it starts.
+            int count = collection.Count;
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
