@@ -51,8 +51,9 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The DistributionListCollection whose elements should be added to the end of the DistributionListCollection.</param>
         public void Add(DistributionListCollection collection)
         {
-            // Adding a collection to itself grows Count on every pass, so that loop never ends.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself copies its current elements once.
+            int count = collection.Count;
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
