@@ -262,7 +262,7 @@ namespace Independentsoft.Exchange
                         if (part.Length > 0)
                         {
                             // Seconds with a fraction are split at the dot; the digits after it
-                            // are stored as they are in Milliseconds. For "6.250S" that gives
+                            // are read as thousandths into Milliseconds. For "6.250S" that gives
                             // Seconds 6 and Milliseconds 250.
                             int dot = part.IndexOf(".");
 
@@ -272,7 +272,7 @@ namespace Independentsoft.Exchange
                                 string last = part.Substring(dot + 1);
 
                                 retVal.Seconds = int.Parse(first);
-                                retVal.Milliseconds = int.Parse(last);
+                                retVal.Milliseconds = int.Parse((last + "000").Substring(0, 3));
                             }
                             else
                             {
@@ -331,7 +331,7 @@ namespace Independentsoft.Exchange
                 {
                     if (milliseconds > 0)
                     {
-                        retVal += seconds.ToString() + "." + milliseconds.ToString() + "S";
+                        retVal += seconds.ToString() + "." + milliseconds.ToString("000") + "S";
                     }
                     else
                     {
@@ -341,8 +341,8 @@ namespace Independentsoft.Exchange
                 else if (milliseconds > 0)
                 {
                     // Milliseconds without seconds print with a zero integer part; milliseconds
-                    // 250 gives "PT0.250S" only when the value has three digits, for example 250.
-                    retVal += "0." + milliseconds.ToString() + "S";
+                    // 250 gives "PT0.250S", padded to three digits.
+                    retVal += "0." + milliseconds.ToString("000") + "S";
                 }
             }
 
