@@ -77,7 +77,12 @@ namespace Independentsoft.Exchange
 			this.name = name;
 			this.contentType = contentType;
 			content = new byte[stream.Length];
-			stream.Read(content, 0, content.Length);
+			int offset = 0;
+			int read;
+			while(offset < content.Length && (read = stream.Read(content, offset, content.Length - offset)) > 0)
+			{
+				offset += read;
+			}
 		}
 
 
