@@ -50,10 +50,9 @@ namespace Independentsoft.Exchange
         /// </summary>
         public void Add(FindItemResponseCollection collection)
         {
-            // Adding a collection to itself ends, because Count grows while the loop runs only
-            // once the bound is reached; it copies one element per original index and appended
-            // ones too, so the result is not a clean doubling.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself doubles it once.
+            int count = collection.Count;
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
