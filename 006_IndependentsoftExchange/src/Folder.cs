@@ -299,7 +299,8 @@ namespace Independentsoft.Exchange
 
             if (this.comment != null)
             {
-                xml += "<t:Comment>" + Util.EncodeEscapeCharacters(this.comment) + "</t:Comment>";
+                ExtendedProperty commentProperty = new ExtendedProperty(MapiPropertyTag.PR_COMMENT, this.comment);
+                xml += commentProperty.ToString();
             }
 
             // Hidden is only sent when true; false is never written, so creating a folder never
