@@ -15,7 +15,7 @@ namespace Independentsoft.Exchange
         private IList<Property> propertiesToSet = new List<Property>();
         private IList<PropertyPath> propertiesToDelete = new List<PropertyPath>();
         /// <summary>
-        /// Never written by ToString, so anything added here is not sent in the change XML.
+        /// Written by ToString as append operations in the change XML.
         /// </summary>
         private IList<Property> propertiesToAppend = new List<Property>();
 
@@ -179,7 +179,7 @@ namespace Independentsoft.Exchange
         public override string ToString()
         {
             // Output order is fixed: folder id, then all set operations, then all delete
-            // operations.
+            // operations, then all append operations.
             string xml = "<t:FolderChange>";
 
             // With no folder id the element is still produced, without an id.
@@ -223,6 +223,22 @@ namespace Independentsoft.Exchange
                         xml += "<t:DeleteFolderField>";
                         xml += propertiesToDelete[i].ToString();
                         xml += "</t:DeleteFolderField>";
+                    }
+                }
+            }
+
+            if (this.propertiesToAppend != null && this.propertiesToAppend.Count > 0)
+            {
+                for (int i = 0; i < this.propertiesToAppend.Count; i++)
+                {
+                    if (propertiesToAppend[i] != null && propertiesToAppend[i].PropertyPath != null)
+                    {
+                        if (propertiesToAppend[i].Value != null || propertiesToAppend[i].Values.Count > 0)
+                        {
+                            xml += "<t:AppendToFolderField>";
+                            xml += propertiesToAppend[i].ToUpdateFolder();
+                            xml += "</t:AppendToFolderField>";
+                        }
                     }
                 }
             }
