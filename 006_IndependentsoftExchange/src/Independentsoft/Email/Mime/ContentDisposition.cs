@@ -116,11 +116,18 @@ namespace Independentsoft.Email.Mime
 
 			for (int i = 0; i < parameters.Count; i++)
 			{
-				// Skips parameters missing a name or value, and writes values as stored with no
-				// quotes added, e.g. attachment; filename=a.txt.
+				// Skips parameters missing a name or value, and writes values as stored, quoting
+				// those with a space or semicolon, e.g. attachment; filename=a.txt.
 				if (parameters[i].Name != null && parameters[i].Value != null)
 				{
-					value += "; " + parameters[i].Name + "=" + parameters[i].Value;
+					string paramValue = parameters[i].Value;
+
+					if (paramValue.IndexOfAny(new char[] { ' ', ';' }) > -1)
+					{
+						paramValue = "\"" + paramValue + "\"";
+					}
+
+					value += "; " + parameters[i].Name + "=" + paramValue;
 				}
 			}
 	
