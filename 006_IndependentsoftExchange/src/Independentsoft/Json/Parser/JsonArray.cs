@@ -3,6 +3,7 @@
  * each element's text to that element's own ToString.
  */
 using System;
+using System.Linq;
 
 namespace Independentsoft.Json.Parser
 {
@@ -58,7 +59,12 @@ namespace Independentsoft.Json.Parser
 
         public override int GetHashCode()
         {
-            return values.GetHashCode();
+            int hash = 1;
+            foreach (JsonValue value in values)
+            {
+                hash = unchecked(hash * 31 + (value == null ? 0 : value.GetHashCode()));
+            }
+            return hash;
         }
 
         public override bool Equals(Object obj)
@@ -76,7 +82,7 @@ namespace Independentsoft.Json.Parser
                 return false;
             }
             JsonArray other = (JsonArray)obj;
-            return values.Equals(other.values);
+            return values.SequenceEqual(other.values);
         }
     }
 }
