@@ -253,7 +253,13 @@ namespace Independentsoft.Json.Parser
 
         public override int GetHashCode()
         {
-            return members.GetHashCode();
+            int hash = 1;
+            foreach (Member member in members)
+            {
+                hash = unchecked(31 * hash + (member != null && member.Name != null ? member.Name.GetHashCode() : 0));
+                hash = unchecked(31 * hash + (member != null && member.Value != null ? member.Value.GetHashCode() : 0));
+            }
+            return hash;
         }
 
         public override bool Equals(Object obj)
@@ -271,7 +277,27 @@ namespace Independentsoft.Json.Parser
                 return false;
             }
             JsonObject other = (JsonObject)obj;
-            return members.Equals(other.members);
+            if (members.Count != other.members.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < members.Count; i++)
+            {
+                Member member = members[i];
+                Member otherMember = other.members[i];
+                if (member == null || otherMember == null)
+                {
+                    if (member != otherMember)
+                    {
+                        return false;
+                    }
+                }
+                else if (member.Name != otherMember.Name || !Object.Equals(member.Value, otherMember.Value))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 }
