@@ -30,11 +30,11 @@ namespace Independentsoft.Exchange
 		}
 
 		/// <summary>
-		/// Passing this collection to itself re-reads Count each step and never ends.
+		/// Count is read once, so passing this collection to itself appends each item once.
 		/// </summary>
 		public void Add(JournalCollection collection)
 		{
-			for(int i = 0; i < collection.Count; i++)
+			for(int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
