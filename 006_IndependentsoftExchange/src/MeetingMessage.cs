@@ -15,9 +15,9 @@ namespace Independentsoft.Exchange
         private const string TypesNamespace = "http://schemas.microsoft.com/exchange/services/2006/types";
 
         /// <summary>
-        /// These fields hold the meeting-specific state. Parse sets only appointmentId,
-        /// isDelegated, isOutOfDate, hasBeenProcessed and responseType. The others keep their
-        /// default values unless assigned elsewhere.
+        /// These fields hold the meeting-specific state. Parse sets each of them from its
+        /// matching element. A field whose element is absent keeps its default value unless
+        /// assigned elsewhere.
         /// </summary>
         internal ItemId appointmentId;
         internal bool isDelegated;
@@ -563,6 +563,20 @@ namespace Independentsoft.Exchange
                         this.responseType = EnumUtil.ParseResponseType(responseTypeText);
                     }
                 }
+                else if (reader.IsStartElement() && reader.LocalName == "UID" && reader.NamespaceURI == TypesNamespace)
+                {
+                    this.uid = reader.ReadString();
+                }
+                else if (reader.IsStartElement() && reader.LocalName == "RecurrenceId" && reader.NamespaceURI == TypesNamespace)
+                {
+                    string recurrenceIdText = reader.ReadString();
+                    this.recurrenceId = Util.ParseDateTime(recurrenceIdText);
+                }
+                else if (reader.IsStartElement() && reader.LocalName == "DateTimeStamp" && reader.NamespaceURI == TypesNamespace)
+                {
+                    string dateTimeStampText = reader.ReadString();
+                    this.dateTimeStamp = Util.ParseDateTime(dateTimeStampText);
+                }
                 else if (reader.IsStartElement() && reader.LocalName == "IsAssociated" && reader.NamespaceURI == TypesNamespace)
                 {
                     string isAssociatedText = reader.ReadString();
@@ -900,7 +914,7 @@ namespace Independentsoft.Exchange
         /// </summary>
         public string Uid
         {
-            // Parse never assigns this, so it is null unless it is set elsewhere in the library.
+            // Null when the response carried no UID element.
             get
             {
                 return uid;
@@ -912,8 +926,7 @@ namespace Independentsoft.Exchange
         /// </summary>
         public DateTime RecurrenceId
         {
-            // Parse never assigns this, so it is DateTime.MinValue unless it is set elsewhere in
-            // the library.
+            // DateTime.MinValue when the response carried no RecurrenceId element.
             get
             {
                 return recurrenceId;
@@ -925,8 +938,7 @@ namespace Independentsoft.Exchange
         /// </summary>
         public DateTime DateTimeStamp
         {
-            // Parse never assigns this, so it is DateTime.MinValue unless it is set elsewhere in
-            // the library.
+            // DateTime.MinValue when the response carried no DateTimeStamp element.
             get
             {
                 return dateTimeStamp;
