@@ -39,7 +39,7 @@ namespace Independentsoft.Exchange
                 {
                     this.serverVersionInfo = new ServerVersionInfo(reader);
                 }
-                else if ((reader.IsStartElement() && reader.LocalName == "GetRemindersResponse" && reader.NamespaceURI == Namespace.Messages))
+                else if ((reader.IsStartElement() && reader.LocalName == "PerformReminderActionResponse" && reader.NamespaceURI == Namespace.Messages))
                 {
                     string responseClassString = reader.GetAttribute("ResponseClass");
 
