@@ -60,9 +60,9 @@ namespace Independentsoft.Exchange
         public void Add(PostCollection collection)
         {
             // Passing the same collection appends a copy of its current contents, because Count is
-            // read again on each pass and grows during the loop. This keeps going until memory
-            // runs out.
-            for (int i = 0; i < collection.Count; i++)
+            // read once before the loop.
+            int count = collection.Count;
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
