@@ -492,9 +492,7 @@ namespace Independentsoft.Exchange
         /// </summary>
         public override string ToString()
         {
-            string xml = "<PreviewItemShape>";
-
-            xml = xml + "<t:BaseShape>" + EnumUtil.ParseShapeType(type) + "</t:BaseShape>";
+            string xml = "<t:BaseShape>" + EnumUtil.ParseShapeType(type) + "</t:BaseShape>";
 
             if (propertyPaths != null && propertyPaths.Count > 0)
             {
@@ -507,8 +505,6 @@ namespace Independentsoft.Exchange
 
                 xml += "</t:AdditionalProperties>";
             }
-
-            xml += "</PreviewItemShape>";
 
             return xml;
         }
