@@ -392,6 +392,8 @@ namespace Independentsoft.Exchange
                 // are prepended to the decoded bytes and the result is re-encoded as base64. This
                 // runs only when hasObjectValue is set, that is, for values from the byte-array or
                 // object constructors.
+                String originalValue = value;
+
                 if (hasObjectValue && value != null && propertyPath == MapiPropertyTag.PR_RTF_COMPRESSED)
                 {
                     byte[] binaryValue = Convert.FromBase64String(value);
@@ -420,9 +422,8 @@ namespace Independentsoft.Exchange
                             Byte[] byteArray = new Byte[memoryStream.Length];
                             Array.Copy(memoryStream.GetBuffer(), 0, byteArray, 0, byteArray.Length);
                             String base64String = Convert.ToBase64String(byteArray, 0, byteArray.Length);
-                            // This overwrites the value field itself. The ToString call below, and
-                            // any later read of Value, therefore see the wrapped form rather than
-                            // the original base64.
+                            // This temporarily replaces the value field so that the ToString call
+                            // below sees the wrapped form. The original base64 is restored after it.
                             value = base64String;
                         }
                     }
@@ -440,6 +441,7 @@ namespace Independentsoft.Exchange
                 // ToString escapes its value text, so in this branch even object-derived text is
                 // escaped.
                 str += ToString();
+                value = originalValue;
                 str += "</t:ExtendedProperty>";
                 str += "</t:Item>";
             }
