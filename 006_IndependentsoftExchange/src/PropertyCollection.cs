@@ -59,9 +59,9 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The PropertyCollection to add.</param>
         public void Add(PropertyCollection collection)
         {
-            // Reads Count and the indexer on every pass and appends entries in their existing
-            // order.
-            for (int i = 0; i < collection.Count; i++)
+            // Reads Count once before the loop and the indexer on every pass, and appends entries
+            // in their existing order.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
