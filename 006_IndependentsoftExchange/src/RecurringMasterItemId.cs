@@ -29,7 +29,7 @@ namespace Independentsoft.Exchange
 		{
             // Both attributes are read while the reader is still on the start element, because the
             // loop below moves it away. A missing attribute leaves its field null.
-            id = reader.GetAttribute("Id");
+            id = reader.GetAttribute("OccurrenceId");
             changeKey = reader.GetAttribute("ChangeKey");
 
 			// Advance until the closing RecurringMasterItemId tag in the types namespace, or stop
