@@ -62,8 +62,8 @@ namespace Independentsoft.Exchange
             // NewReminderTime out.
             if (newReminderTime.CompareTo(DateTime.MinValue) > 0)
             {
-                // Written with DateTime.ToString(), so the text follows the current culture.
-                xml += "<t:NewReminderTime>" + newReminderTime.ToString() + "</t:NewReminderTime>";
+                // Written in the schema date-time format, independent of the current culture.
+                xml += "<t:NewReminderTime>" + newReminderTime.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture) + "</t:NewReminderTime>";
             }
 
             xml += "</t:ReminderItemAction>";
