@@ -50,9 +50,10 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The ReplyAllItem objects which will be added to the end of the collection.</param>
         public void Add(ReplyAllItemCollection collection)
         {
-            // Passing this same collection is safe: Count is read on every pass, but the first
-            // pass already holds the old Count… Adding to it raises Count, so the loop never ends.
-            for (int i = 0; i < collection.Count; i++)
+            // Passing this same collection is safe: Count is read once before the loop, so
+            // elements added during the loop are not visited again.
+            int count = collection.Count;
+            for (int i = 0; i < count; i++)
             {
                 list.Add(collection[i]);
             }
