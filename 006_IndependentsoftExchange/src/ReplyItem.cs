@@ -650,9 +650,25 @@ namespace Independentsoft.Exchange
             }
 
 			// Every property stored in extendedProperties is written as it is, after the display
-			// name and comment properties above.
+			// name and comment properties above, except a display name or comment property that
+			// those fields have already written.
 			for(int i = 0; i < extendedProperties.Count; i++)
 			{
+				if(extendedProperties[i].PropertyPath is PropertyTag)
+				{
+					PropertyTag storedTag = (PropertyTag)extendedProperties[i].PropertyPath;
+
+					if(displayName != null && storedTag.Tag == MapiPropertyTag.PR_DISPLAY_NAME.Tag && storedTag.Type == MapiPropertyTag.PR_DISPLAY_NAME.Type)
+					{
+						continue;
+					}
+
+					if(comment != null && storedTag.Tag == MapiPropertyTag.PR_COMMENT.Tag && storedTag.Type == MapiPropertyTag.PR_COMMENT.Type)
+					{
+						continue;
+					}
+				}
+
 				xml += extendedProperties[i].ToString();
 			}
 
