@@ -50,7 +50,8 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The responses to add to the end of the ResponseCollection.</param>
 		public void Add(ResponseCollection collection)
 		{
-			for(int i = 0; i < collection.Count; i++)
+			int count = collection.Count;
+			for(int i = 0; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
