@@ -33,12 +33,12 @@ namespace Independentsoft.Exchange
         }
 
         /// <summary>
-        /// Passing this same collection keeps adding to the list while Count grows, so the loop
-        /// never ends.
+        /// Count is read once before the loop, so passing this same collection appends each of its
+        /// rules once.
         /// </summary>
         public void Add(RuleCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
