@@ -96,6 +96,7 @@ namespace Independentsoft.Exchange
                                     // leaves the reader on the node after the element, not on its
                                     // end tag.
                                     xmlMessage = reader.ReadInnerXml();
+                                    continue;
                                 }
                                 else if (reader.LocalName == "RuleOperationErrors" && reader.NamespaceURI == Namespace.Messages)
                                 {
