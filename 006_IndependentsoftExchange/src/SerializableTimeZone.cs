@@ -506,7 +506,7 @@ namespace Independentsoft.Exchange
             }
             else if(standardTimeZone == StandardTimeZone.Krasnoyarsk)
             {
-                offset = -480;
+                offset = -420;
                 daylightTime = new SerializableTimeZoneTime();
                 daylightTime.Offset = -60;
                 daylightTime.Time = new Time(2);
@@ -592,23 +592,23 @@ namespace Independentsoft.Exchange
 
             else if(standardTimeZone == StandardTimeZone.Adelaide)
             {
-                // The daylight rule is set in April and the standard rule in October. This is the
+                // The daylight rule is set in October and the standard rule in April. This is the
                 // reverse of the northern branches, and the month on each rule must stay as
                 // written.
                 offset = -570;
                 daylightTime = new SerializableTimeZoneTime();
                 daylightTime.Offset = -60;
-                daylightTime.Time = new Time(3);
+                daylightTime.Time = new Time(2);
                 daylightTime.DayOrder = DayOrder.First;
                 daylightTime.DayOfWeek = DayOfWeek.Sunday;
-                daylightTime.Month = Month.April;
+                daylightTime.Month = Month.October;
 
                 standardTime = new SerializableTimeZoneTime();
                 standardTime.Offset = 0;
-                standardTime.Time = new Time(2);
+                standardTime.Time = new Time(3);
                 standardTime.DayOrder = DayOrder.First;
                 standardTime.DayOfWeek = DayOfWeek.Sunday;
-                standardTime.Month = Month.October;
+                standardTime.Month = Month.April;
             }
             else if(standardTimeZone == StandardTimeZone.Darwin)
             {
@@ -887,9 +887,9 @@ namespace Independentsoft.Exchange
             }
             else if(standardTimeZone == StandardTimeZone.AtlanticCanada || standardTimeZone == StandardTimeZone.CapeVerde)
             {
-                offset = 240;
+                offset = standardTimeZone == StandardTimeZone.CapeVerde ? 60 : 240;
                 daylightTime = new SerializableTimeZoneTime();
-                daylightTime.Offset = -60;
+                daylightTime.Offset = standardTimeZone == StandardTimeZone.CapeVerde ? 0 : -60;
                 daylightTime.Time = new Time(2);
                 // These branches use the second Sunday of March and the first Sunday of November,
                 // as do the other branches with DayOrder.Second in March.
@@ -980,10 +980,11 @@ namespace Independentsoft.Exchange
             }
             else if(standardTimeZone == StandardTimeZone.Central || standardTimeZone == StandardTimeZone.Saskatchewan)
             {
-                // Both zones in this condition get the same transition rules.
+                // Both zones in this condition get the same transition dates. Saskatchewan's
+                // daylight rule adds no offset, so its bias stays 360 all year.
                 offset = 360;
                 daylightTime = new SerializableTimeZoneTime();
-                daylightTime.Offset = -60;
+                daylightTime.Offset = standardTimeZone == StandardTimeZone.Saskatchewan ? 0 : -60;
                 daylightTime.Time = new Time(2);
                 daylightTime.DayOrder = DayOrder.Second;
                 daylightTime.DayOfWeek = DayOfWeek.Sunday;
@@ -1071,11 +1072,11 @@ namespace Independentsoft.Exchange
             }
             else if(standardTimeZone == StandardTimeZone.Hawaii)
             {
-                // This branch gives a daylight rule with Offset -60, on the same dates as Pacific
-                // and Alaska.
+                // This branch gives a daylight rule with Offset 0, on the same dates as Pacific
+                // and Alaska, so the bias stays 600 all year.
                 offset = 600;
                 daylightTime = new SerializableTimeZoneTime();
-                daylightTime.Offset = -60;
+                daylightTime.Offset = 0;
                 daylightTime.Time = new Time(2);
                 daylightTime.DayOrder = DayOrder.Second;
                 daylightTime.DayOfWeek = DayOfWeek.Sunday;
