@@ -56,7 +56,7 @@ namespace Independentsoft.Exchange
 
             PropertyId timeZone = new PropertyId(0x8234, StandardPropertySet.Appointment, MapiPropertyType.String);
             PropertyId recurrencePatternDescription = new PropertyId(0x8232, StandardPropertySet.Appointment, MapiPropertyType.String);
-            CustomPropertyId guid = new CustomPropertyId(0x851E, "6ed8da90-450b-101b-98da-00aa003f1305", MapiPropertyType.BinaryArray);
+            CustomPropertyId guid = new CustomPropertyId(0x0003, "6ed8da90-450b-101b-98da-00aa003f1305", MapiPropertyType.Binary);
 
             PropertyId label = new PropertyId(0x8214, StandardPropertySet.Appointment, MapiPropertyType.Integer);
             PropertyId duration = new PropertyId(0x8213, StandardPropertySet.Appointment, MapiPropertyType.Integer);
