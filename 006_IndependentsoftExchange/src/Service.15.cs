@@ -887,8 +887,8 @@ namespace Independentsoft.Exchange
     }
 
     /// <summary>
-    /// The request has no parameters. This method returns the parsed response without the
-    /// ResponseClass check that the other methods make.
+    /// The request has no parameters. Error replies are turned into ServiceRequestException as
+    /// elsewhere.
     /// </summary>
     private GetAppManifestsResponse GetAppManifestsImplementation()
     {
@@ -915,6 +915,15 @@ namespace Independentsoft.Exchange
       catch (Exception)
       {
         throw;
+      }
+
+      if (response.ResponseClass == ResponseClass.Error)
+      {
+        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message2 = response.Message;
+        String message3 = response.XmlMessage;
+        ServerVersionInfo versionInfo = response.ServerVersionInfo;
+        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
       }
 
       return response;
