@@ -760,8 +760,8 @@ namespace Independentsoft.Exchange
         /// </summary>
         public OwaOptions GetOwaOptions()
         {
-            // Reads default to the Root folder, while CreateOwaOptions and DeleteOwaOptions
-            // default to Calendar, so the parameterless overloads do not all address the same
+            // Reads default to the Root folder, as do CreateOwaOptions, UpdateOwaOptions and
+            // DeleteOwaOptions, so the parameterless overloads all address the same
             // configuration.
             return GetOwaOptions(StandardFolder.Root);
         }
@@ -811,9 +811,8 @@ namespace Independentsoft.Exchange
         /// </param>
         public Response CreateOwaOptions(OwaOptions owaOptions)
         {
-            // The default folder here is Calendar, while GetOwaOptions and UpdateOwaOptions
-            // default to Root.
-            return CreateOwaOptions(owaOptions, StandardFolder.Calendar);
+            // The default folder here is Root, matching GetOwaOptions and UpdateOwaOptions.
+            return CreateOwaOptions(owaOptions, StandardFolder.Root);
         }
 
         /// <summary>
@@ -862,7 +861,7 @@ namespace Independentsoft.Exchange
         /// </param>       
         public Response UpdateOwaOptions(OwaOptions owaOptions)
         {
-            // The default folder here is Root, matching GetOwaOptions but not CreateOwaOptions or
+            // The default folder here is Root, matching GetOwaOptions, CreateOwaOptions and
             // DeleteOwaOptions.
             return UpdateOwaOptions(owaOptions, StandardFolder.Root);
         }
@@ -907,8 +906,8 @@ namespace Independentsoft.Exchange
         /// </summary>
         public Response DeleteOwaOptions()
         {
-            // The default folder here is Calendar, matching CreateOwaOptions.
-            return DeleteOwaOptions(StandardFolder.Calendar);
+            // The default folder here is Root, matching CreateOwaOptions.
+            return DeleteOwaOptions(StandardFolder.Root);
         }
 
         /// <summary>
