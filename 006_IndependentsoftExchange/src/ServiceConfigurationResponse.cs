@@ -67,6 +67,7 @@ namespace Independentsoft.Exchange
 							// ReadInnerXml keeps the children of MessageXml as raw markup text
 							// rather than parsing them.
 							xmlMessage = reader.ReadInnerXml();
+							continue;
 						}
 						else if (reader.IsStartElement() && reader.LocalName == "MailTipsConfiguration" && reader.NamespaceURI == Namespace.Messages)
 						{
