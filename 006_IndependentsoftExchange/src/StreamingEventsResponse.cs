@@ -25,8 +25,9 @@ namespace Independentsoft.Exchange
 
         /// <summary>
         /// Walks the whole SOAP envelope and stops at its end tag, so the stream must hold one
-        /// complete envelope. A truncated stream makes Read return false at end of file and the
-        /// loop never ends. Collections are appended to, not cleared, when Parse runs twice.
+        /// complete envelope. A stream that ends without the envelope end tag, such as a reply
+        /// that is not a SOAP envelope, stops the parse at the end of the stream. Collections are
+        /// appended to, not cleared, when Parse runs twice.
         /// </summary>
         public void Parse(Stream stream)
         {
@@ -102,7 +103,7 @@ namespace Independentsoft.Exchange
                                     break;
                                 }
 
-                                reader.Read();
+                                if (!reader.Read()) break;
                             }
                         }
                         else if (reader.IsStartElement() && reader.LocalName == "Notifications" && reader.NamespaceURI == Namespace.XMLNS_M)
@@ -122,7 +123,7 @@ namespace Independentsoft.Exchange
                                     break;
                                 }
 
-                                reader.Read();
+                                if (!reader.Read()) break;
                             }
                         }
                         
@@ -133,7 +134,7 @@ namespace Independentsoft.Exchange
                             break;
                         }
 
-                        reader.Read();
+                        if (!reader.Read()) break;
                     }                    
                 }
 
@@ -142,7 +143,7 @@ namespace Independentsoft.Exchange
                     break;
                 }
                 
-                reader.Read();
+                if (!reader.Read()) break;
             }
         }
 
