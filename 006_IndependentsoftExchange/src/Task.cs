@@ -792,6 +792,11 @@ namespace Independentsoft.Exchange
                 ExtendedProperty reminderSoundFileProperty = new ExtendedProperty(TaskPropertyPath.ReminderSoundFile, Util.EncodeEscapeCharacters(reminderSoundFile));
                 xml += reminderSoundFileProperty.ToString();
             }
+            if (reminderTime.CompareTo(DateTime.MinValue) > 0)
+            {
+                ExtendedProperty reminderTimeProperty = new ExtendedProperty(TaskPropertyPath.ReminderTime, reminderTime);
+                xml += reminderTimeProperty.ToString();
+            }
             if (owner != null)
             {
                 ExtendedProperty ownerProperty = new ExtendedProperty(TaskPropertyPath.Owner, Util.EncodeEscapeCharacters(owner));
