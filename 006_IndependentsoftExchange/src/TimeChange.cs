@@ -47,12 +47,11 @@ namespace Independentsoft.Exchange
         /// <param name="offsetMinutes">The time change minutes.</param>
         public TimeChange(int offsetHours, int offsetMinutes)
         {
-            // The sign is taken from the hours only; for -5, -30 the result is a negative 5 h 30
-            // min, but for 0, -30 the result is a positive 30 min because zero hours cannot carry
-            // the sign.
+            // The sign is taken from the hours, or from the minutes when the hours are zero; for
+            // -5, -30 the result is a negative 5 h 30 min, and for 0, -30 a negative 30 min.
             offset = new Duration();
 
-            if (offsetHours < 0)
+            if (offsetHours < 0 || (offsetHours == 0 && offsetMinutes < 0))
             {
                 offset.IsNegative = true;
             }
