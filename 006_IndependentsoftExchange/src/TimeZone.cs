@@ -404,7 +404,7 @@ namespace Independentsoft.Exchange
 			else if (standardTimeZone == StandardTimeZone.Krasnoyarsk)
 			{
 				name = "Krasnoyarsk";
-				offset = new Duration(0, 0, 0, 8);
+				offset = new Duration(0, 0, 0, 7);
 				offset.IsNegative = true;
 
 				daylightTime = new TimeChange();
@@ -516,7 +516,7 @@ namespace Independentsoft.Exchange
 			else if (standardTimeZone == StandardTimeZone.Vladivostok)
 			{
 				name = "Vladivostok";
-				offset = new Duration(0, 0, 0, 11);
+				offset = new Duration(0, 0, 0, 10);
 				offset.IsNegative = true;
 
 				daylightTime = new TimeChange();
