@@ -176,8 +176,6 @@ namespace Independentsoft.Exchange.UnifiedMessaging
                 request.KeepAlive = keepAlive;
                 request.Timeout = timeout;
                 request.Credentials = credentials;
-                // The header always says utf-8, so a RequestEncoding other than UTF8 sends bytes
-                // that no longer match the declared charset or the XML declaration.
                 request.ContentType = "text/xml; charset=utf-8";
                 request.UserAgent = "Exchange Web Services .NET 3.0, www.ewsvendor.example";
 
@@ -228,7 +226,7 @@ namespace Independentsoft.Exchange.UnifiedMessaging
                 soap += "</soap:Body>";
                 soap += "</soap:Envelope>";
 
-                byte[] requestBuffer = requestEncoding.GetBytes(soap);
+                byte[] requestBuffer = Encoding.UTF8.GetBytes(soap);
                 // ContentLength is the byte count after encoding, not the character count, so
                 // multi-byte characters are counted correctly.
                 request.ContentLength = requestBuffer.Length;
