@@ -54,10 +54,16 @@ namespace Independentsoft.Exchange
             }
 
             // Requires a seekable stream with a known Length, read from its current position.
-            byte[] buffer = new byte[stream.Length];
-            stream.Read(buffer, 0, buffer.Length);
+            byte[] buffer = new byte[stream.Length - stream.Position];
+            int total = 0;
+            int read;
 
-            data = Encoding.ASCII.GetString(buffer, 0, buffer.Length);
+            while (total < buffer.Length && (read = stream.Read(buffer, total, buffer.Length - total)) > 0)
+            {
+                total += read;
+            }
+
+            data = Encoding.ASCII.GetString(buffer, 0, total);
         }
 
         public UploadItem(Stream stream, FolderId parentFolderId)
