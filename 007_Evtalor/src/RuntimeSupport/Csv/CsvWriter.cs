@@ -167,9 +167,10 @@ namespace Evtalor.RuntimeSupport.Csv
 					// 24-hour clock.
 					stringValue = String.Format("{0:yyyy/MM/dd HH:mm:ss}", value);
 				} else if (value is Version) {
-					// ToString(4) throws ArgumentException unless all four version components are
-					// defined.
-					stringValue = ((Version) value).ToString(4);
+					// Undefined build or revision components are written as zero, so every version
+					// has four components.
+					Version version = (Version) value;
+					stringValue = new Version(version.Major, version.Minor, Math.Max(version.Build, 0), Math.Max(version.Revision, 0)).ToString(4);
 				} else {
 					stringValue = value.ToString();
 				}
