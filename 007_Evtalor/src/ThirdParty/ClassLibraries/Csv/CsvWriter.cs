@@ -302,6 +302,11 @@ namespace Evtalor.ThirdParty.ClassLibraries.Csv
             // Tracks the first column so a comma goes before every cell but the first; with fields
             // A, B and C and only B set to x, the line is ,x, followed by a line break.
             bool isFirstOutputRecord = true;
+            if (_stream == null)
+            {
+                _currentRecord.Clear();
+                return;
+            }
             foreach (KeyValuePair<string, CsvField> kvp in _fields)
             {
                 CsvField field = kvp.Value;
