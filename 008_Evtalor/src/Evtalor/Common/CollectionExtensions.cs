@@ -17,7 +17,7 @@ namespace Evtalor.Common
 				if (bucket.Count == size)
 				{
 					// when we reach the specified batch size, yield the bucket...
-					yield return bucket;
+					yield return new List<TSource>(bucket);
 
 					// and clear it before moving on.
 					bucket.Clear();
@@ -28,7 +28,7 @@ namespace Evtalor.Common
 			if (bucket.Count > 0)
 			{
 				// Yield the bucket...
-				yield return bucket;
+				yield return new List<TSource>(bucket);
 
 				// and clear it down again.
 				bucket.Clear();
