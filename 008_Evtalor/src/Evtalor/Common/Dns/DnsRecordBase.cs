@@ -44,6 +44,7 @@ namespace Evtalor.Common.Dns
         }
 
         protected DnsRecordBase(uint ttl)
+            : this()
         {
             if (ttl != 0)
             {
