@@ -83,6 +83,10 @@ namespace Evtalor.Common.Dns
                         else
                         {
                             reader.Skip();
+
+                            // Skip has already moved to the next node - examine it before reading on
+                            readSuccess = !reader.EOF;
+                            continue;
                         }
                     }
 
