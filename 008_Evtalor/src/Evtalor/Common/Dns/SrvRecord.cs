@@ -140,17 +140,17 @@ namespace Evtalor.Common.Dns
                 int comparePriority = Priority.CompareTo(o.Priority);
                 int compareWeight = o.Weight.CompareTo(Weight);
 
-                if (compareTarget != 0)
-                {
-                    return compareTarget;
-                }
-
                 if (comparePriority != 0)
                 {
                     return comparePriority;
                 }
 
-                return compareWeight;
+                if (compareWeight != 0)
+                {
+                    return compareWeight;
+                }
+
+                return compareTarget;
             }
 
             // Not a shared type
