@@ -145,7 +145,7 @@ namespace Evtalor.Common
                     if (kvp.Key.Equals(_defaultValue))
                         continue;
 
-                    if (value.HasFlag(kvp.Key))
+                    if (value.HasFlag(kvp.Key) && !lookup.Keys.Any(k => !k.Equals(kvp.Key) && value.HasFlag(k) && k.HasFlag(kvp.Key)))
                     {
                         // ...if this flag is present in the value...
                         sb.AppendIfNotEmpty(" | ");
