@@ -266,8 +266,8 @@ namespace Evtalor.Common
 			IntPtr Arguments);
 		private const uint FORMAT_MESSAGE_IGNORE_INSERTS = 0x00000200;
 		private const uint FORMAT_MESSAGE_FROM_SYSTEM = 0x00001000;
-		private const uint LANG_SYSTEM_DEFAULT = 0x400;
-		private const uint LANG_USER_DEFAULT = 0x800;
+		private const uint LANG_SYSTEM_DEFAULT = 0x800;
+		private const uint LANG_USER_DEFAULT = 0x400;
 
 		#endregion
 	}
