@@ -61,7 +61,7 @@ namespace Evtalor.Common
 			{
 				var myPath = Path.GetFullPath(me.FullName).EnsureEndsWith(Path.DirectorySeparatorChar);
 				var otherPath = Path.GetFullPath(other).EnsureEndsWith(Path.DirectorySeparatorChar);
-				return (string.Equals(myPath, otherPath, StringComparison.OrdinalIgnoreCase));
+				return (string.Equals(myPath, otherPath, IsUnixFileSystem ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase));
 			}
 			else
 			{
@@ -80,7 +80,7 @@ namespace Evtalor.Common
 			{
 				var myPath = Path.GetFullPath(me.FullName);
 				var otherPath = Path.GetFullPath(other);
-				return (string.Equals(myPath, otherPath, StringComparison.OrdinalIgnoreCase));
+				return (string.Equals(myPath, otherPath, IsUnixFileSystem ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase));
 			}
 			else
 			{
