@@ -53,7 +53,7 @@ namespace Evtalor.Common
 
          var left = Path.GetFullPath(me.FullName).EnsureEndsWith(Path.DirectorySeparatorChar);
          var right = Path.GetFullPath(other).EnsureEndsWith(Path.DirectorySeparatorChar);
-         return string.Equals(left, right, StringComparison.OrdinalIgnoreCase);
+         return string.Equals(left, right, IsUnixFileSystem ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
       }
 
       public static bool IsSameAs(this FileInfo me, FileInfo other)
@@ -69,7 +69,7 @@ namespace Evtalor.Common
 
          var left = Path.GetFullPath(me.FullName);
          var right = Path.GetFullPath(other);
-         return string.Equals(left, right, StringComparison.OrdinalIgnoreCase);
+         return string.Equals(left, right, IsUnixFileSystem ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
       }
 
       public static bool IsArchiveAttributeSet(this FileInfo info)
