@@ -175,7 +175,7 @@ namespace Evtalor.Common
             }
             else if (OncePerDay)
             {
-                _nextEventDueAt = BuildInstantAt(0, 0, 0) + Duration.FromDays(1);
+                _nextEventDueAt = BuildInstantAt(0, 0, 0) + _interval;
             }
             else
             {
