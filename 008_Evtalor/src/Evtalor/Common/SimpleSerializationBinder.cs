@@ -66,9 +66,9 @@ namespace Evtalor.Common
             Guard.MustDeriveFromType(nameof(type), type, typeof(object));
 
             // Registering a type again with the same name is allowed; a different name throws, and
-            // the comparison ignores case.
+            // the comparison is case-sensitive.
             if(_nameLookup.TryGetValue(type, out string currentName)) {
-                if(!name.Equals(currentName, StringComparison.OrdinalIgnoreCase)) {
+                if(!name.Equals(currentName, StringComparison.Ordinal)) {
                     throw new ArgumentException($"Type '{type.FullName}' has already been registered with name '{currentName}'");
                 }
             }
