@@ -270,9 +270,16 @@ namespace Evtalor.Common
         /// <returns>String quoted with leading and trailing <c>"</c> characters</returns>
         public static string EnsureQuoted( this string str )
         {
-            if ( !str.StartsWith( QUOTES ) && !str.EndsWith( QUOTES ) )
+            bool endsWithQuotes = str.EndsWith( QUOTES );
+
+            if ( !str.StartsWith( QUOTES ) )
             {
-                return QUOTES + str + QUOTES;
+                str = QUOTES + str;
+            }
+
+            if ( !endsWithQuotes )
+            {
+                str = str + QUOTES;
             }
 
             return str;
