@@ -23,7 +23,7 @@ namespace Evtalor.Common
 
         public static string Format(this TimeSpan ts)
         {
-            return string.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
+            return string.Format("{0:00}:{1:00}:{2:00}", (long)ts.TotalHours, ts.Minutes, ts.Seconds);
         }
 
         public static string FormatInEnglish(this TimeSpan ts)
