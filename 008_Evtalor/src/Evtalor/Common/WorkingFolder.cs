@@ -253,7 +253,7 @@ public class WorkingFolder
 
         try
         {
-            var currentUser = WindowsIdentity.GetCurrent();
+            using var currentUser = WindowsIdentity.GetCurrent();
             if ( currentUser != null && currentUser.User != null )
             {
                 domainUsersSid = new SecurityIdentifier( WellKnownSidType.AccountDomainUsersSid, currentUser.User.AccountDomainSid );
