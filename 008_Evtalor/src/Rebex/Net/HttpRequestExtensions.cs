@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -88,16 +89,13 @@ namespace Rebex.Net
 
                 if (contentType != null && contentType.Equals("text/plain", StringComparison.OrdinalIgnoreCase))
                 {
-                    var buffer = new byte[response.ContentLength];
                     var encoding = response.GetEncoding(defaultEncoding: Encoding.UTF8);
 
                     using (var stream = response.GetResponseStream())
+                    using (var buffer = new MemoryStream())
                     {
-                        var numBytes = 0;
-                        int read;
-                        while (numBytes < buffer.Length && (read = stream.Read(buffer, numBytes, buffer.Length - numBytes)) > 0)
-                            numBytes += read;
-                        result = encoding.GetString(buffer, 0, numBytes);
+                        stream.CopyTo(buffer);
+                        result = encoding.GetString(buffer.GetBuffer(), 0, (int)buffer.Length);
                     }
                 }
 
