@@ -11,7 +11,7 @@ namespace Serilog.Events
 
             var propertyNames = GetPropertyNames(template);
 
-            for (var index = 0; index < values.Length; index++)
+            for (var index = 0; index < values.Length && index < propertyNames.Count; index++)
             {
                 var key = propertyNames[index];
                 var invalidValue = new ScalarValue(values[index]);
