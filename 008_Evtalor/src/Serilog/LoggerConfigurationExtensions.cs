@@ -15,7 +15,7 @@ namespace Serilog
 				return loggerConfiguration.MinimumLevel.Debug();
 			}
 
-			return loggerConfiguration.MinimumLevel.Information();
+			return loggerConfiguration.MinimumLevel.Is(level);
 		}
 
 	}
