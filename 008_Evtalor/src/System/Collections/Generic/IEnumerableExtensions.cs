@@ -39,14 +39,14 @@ public static partial class IEnumerableExtensions
             if (bucket.Count == size)
             {
                 yield return bucket;
-                bucket.Clear();
+                bucket = new(size);
             }
         }
 
         if (bucket.Count > 0)
         {
             yield return bucket;
-            bucket.Clear();
+            bucket = new(size);
         }
     }
 
@@ -174,7 +174,7 @@ public static partial class IEnumerableExtensions
 
         else if (sequence != null)
         {
-            var iterator = sequence.GetEnumerator();
+            using var iterator = sequence.GetEnumerator();
             return iterator.MoveNext();
         }
 
