@@ -1,4 +1,5 @@
 using System.Text;
+using System.Threading.Tasks;
 using Evtalor.Common;
 
 namespace System.Diagnostics;
@@ -29,7 +30,7 @@ public static class ProcessStartInfoExtensions
         if (reportToConsole)
             Console.WriteLine();
 
-        Process process = Process.Start(startInfo);
+        using Process process = Process.Start(startInfo);
         StringBuilder output = new();
 
         // NOTE: Lambda expression used to avoid troubles with Code Cleanup removing 'unnecessary' event handler.
@@ -50,6 +51,7 @@ public static class ProcessStartInfoExtensions
 
         process.BeginOutputReadLine();
         // NOTE: Avoid process.BeginErrorReadLine().
+        Task<string>? errorTask = startInfo.RedirectStandardError ? process.StandardError.ReadToEndAsync() : null;
         process.WaitForExit();
 
         if (reportTo != null && output.Length > 0)
@@ -60,7 +62,7 @@ public static class ProcessStartInfoExtensions
         int exitCode = process.ExitCode;
         if (exitCode != 0)
         {
-            var message = process.StandardError.ReadToEnd();
+            var message = errorTask?.Result ?? process.StandardError.ReadToEnd();
             if (!message.IsNullOrWhiteSpace())
             {
                 throw new ApplicationException("The external process failed to complete: " + message);
