@@ -48,7 +48,7 @@ namespace System.IO.Compression
                     DirectoryInfo? parentDirectory = file.Directory!;
                     for (int n = 0; n < depth; n++)
                     {
-                        archiveEntryName = Path.Combine(parentDirectory!.Name, archiveEntryName);
+                        archiveEntryName = parentDirectory!.Name + "/" + archiveEntryName;
                         parentDirectory = parentDirectory.Parent;
                     }
                 }
