@@ -491,9 +491,9 @@ namespace System
 		/// <returns></returns>
 		public static string EnsureSingleQuoted(this string str)
 		{
-			if (!str.StartsWith(SINGLE_QUOTE) && !str.EndsWith(SINGLE_QUOTE))
+			if (!str.StartsWith(SINGLE_QUOTE) || !str.EndsWith(SINGLE_QUOTE))
 			{
-				return SINGLE_QUOTE + str + SINGLE_QUOTE;
+				return (str.StartsWith(SINGLE_QUOTE) ? String.Empty : SINGLE_QUOTE) + str + (str.EndsWith(SINGLE_QUOTE) ? String.Empty : SINGLE_QUOTE);
 			}
 
 			return str;
@@ -506,9 +506,9 @@ namespace System
 		/// <returns></returns>
 		public static string EnsureQuoted(this string str)
 		{
-			if (!str.StartsWith(QUOTES) && !str.EndsWith(QUOTES))
+			if (!str.StartsWith(QUOTES) || !str.EndsWith(QUOTES))
 			{
-				return QUOTES + str + QUOTES;
+				return (str.StartsWith(QUOTES) ? String.Empty : QUOTES) + str + (str.EndsWith(QUOTES) ? String.Empty : QUOTES);
 			}
 
 			return str;
