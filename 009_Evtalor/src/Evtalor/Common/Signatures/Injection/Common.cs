@@ -857,7 +857,10 @@ public partial class TextChecksumGenerator : IDisposableWithState, IDisposable
 	{
 		if (sampleSize > 0)
 		{
-			return new TextChecksumGenerator(sampleSize).Add(text).GenerateChecksum();
+			using (TextChecksumGenerator generator = new TextChecksumGenerator(sampleSize))
+			{
+				return generator.Add(text).GenerateChecksum();
+			}
 		}
 		return null;
 	}
