@@ -131,8 +131,15 @@ namespace Evtalor.Common.Signatures.Injection
                     // Looks like a (well-formed) original email address:
                     var email = text.Substring(2).TrimStart();
                     // MailAddress throws FormatException if the text after "E " is not a valid
-                    // address; nothing here catches it.
-                    _original = new MailAddress(email);
+                    // address; such text is skipped.
+                    try
+                    {
+                        _original = new MailAddress(email);
+                    }
+                    catch (FormatException)
+                    {
+                        continue;
+                    }
                     operation.Verbose("Found original email address {OriginalEmailAddress}", _original.Address);
                 }
 
