@@ -151,6 +151,7 @@ namespace Evtalor.Common.Signatures.Injection
                     // Reset block:
                     index = -1;
                     count = 0;
+                    hasLF = false;
                 }
             }
 
