@@ -7,7 +7,7 @@ public static partial class ReadOnlySpanExtensions
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal static bool SafeStartsWith(this ReadOnlySpan<char> span, string? value, StringComparison comparisonType)
 	{
-		if (value.Length > 0)
+		if (value?.Length > 0)
 		{
 			return span.StartsWith(value.AsSpan(), comparisonType);
 		}
@@ -17,7 +17,7 @@ public static partial class ReadOnlySpanExtensions
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal static bool SafeContains(this ReadOnlySpan<char> span, string? value, StringComparison comparisonType)
 	{
-		if (value.Length > 0)
+		if (value?.Length > 0)
 		{
 			return span.Contains(value.AsSpan(), comparisonType);
 		}
@@ -27,7 +27,7 @@ public static partial class ReadOnlySpanExtensions
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal static bool SafeEndsWith(this ReadOnlySpan<char> span, string? value, StringComparison comparisonType)
 	{
-		if (value.Length > 0)
+		if (value?.Length > 0)
 		{
 			return span.EndsWith(value.AsSpan(), comparisonType);
 		}
