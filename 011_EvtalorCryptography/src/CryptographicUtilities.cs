@@ -28,7 +28,7 @@ namespace Evtalor.Cryptography
         public static string UnprotectToString(string cipherText, string passPhrase, bool throwIfNoSaltBytes = true)
         {
             var bytes = Unprotect(cipherText, passPhrase, throwIfNoSaltBytes);
-            return Encoding.UTF8.GetString(bytes);
+            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
         }
     }
 }
