@@ -231,7 +231,15 @@ public class CommandBlock : IDisposable
     // if one has been require, write the return value from the executed procedure
     if (mWriteCommandReturnValueOnDispose)
     {
-      WriteCommandReturnValue();
+      try
+      {
+        WriteCommandReturnValue();
+      }
+      catch (Exception)
+      {
+        // No return value is available (the call failed, never ran, or its reader is still open);
+        // the command, transaction and audit block are still released below.
+      }
     }
 
     ReleaseCommand();
