@@ -81,9 +81,10 @@ namespace Evtalor.DataAccessShared
                         foreach( DataRow row in tableSchema.Rows )
                         {
                             // TABLE_NAME in the "Tables" collection also lists views for
-                            // SqlClient, so a view of that name makes this return true.
+                            // SqlClient, so TABLE_TYPE is checked to count base tables only.
                             string name = Convert.ToString(row["TABLE_NAME"]);
-                            if (tableName.Equals(name, StringComparison.OrdinalIgnoreCase))
+                            string type = Convert.ToString(row["TABLE_TYPE"]);
+                            if (tableName.Equals(name, StringComparison.OrdinalIgnoreCase) && "BASE TABLE".Equals(type, StringComparison.OrdinalIgnoreCase))
                             {
                                 retVal = true;
                                 break;
@@ -527,10 +528,8 @@ namespace Evtalor.DataAccessShared
         {
             Guard.NotNull( nameof( connection ), connection );
             Guard.NotNullEmptyOrWhitespace( nameof( tableName ), tableName );
-            // The guard checks tableName under indexName's label, so a null or blank indexName is
-            // not rejected here; with a null indexName the Find predicate throws a
-            // NullReferenceException on the first candidate.
-            Guard.NotNullEmptyOrWhitespace( nameof( indexName ), tableName );
+            // A null or blank indexName is rejected here.
+            Guard.NotNullEmptyOrWhitespace( nameof( indexName ), indexName );
 
             // GetIndexes returns null when GetSchema yields no table, and Find on null throws a
             // NullReferenceException rather than returning false.
@@ -546,9 +545,8 @@ namespace Evtalor.DataAccessShared
         {
             Guard.NotNull( nameof( connection ), connection );
             Guard.NotNullEmptyOrWhitespace( nameof( tableName ), tableName );
-            // The guard checks tableName under indexName's label, so a null or empty indexName is
-            // not caught before the statement is built.
-            Guard.NotNullEmptyOrWhitespace( nameof( indexName ), tableName );
+            // A null or empty indexName is caught before the statement is built.
+            Guard.NotNullEmptyOrWhitespace( nameof( indexName ), indexName );
             Guard.NotNullEmptyOrWhitespace( nameof( fieldName ), fieldName );
 
             bool retVal = false;
@@ -579,9 +577,8 @@ namespace Evtalor.DataAccessShared
         {
             Guard.NotNull( nameof( connection ), connection );
             Guard.NotNullEmptyOrWhitespace( nameof( tableName ), tableName );
-            // The guard checks tableName under indexName's label, so a null or empty indexName is
-            // not caught before the statement is built.
-            Guard.NotNullEmptyOrWhitespace( nameof( indexName ), tableName );
+            // A null or empty indexName is caught before the statement is built.
+            Guard.NotNullEmptyOrWhitespace( nameof( indexName ), indexName );
 
             bool retVal = false;
 
