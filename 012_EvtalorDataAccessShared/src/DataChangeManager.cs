@@ -390,7 +390,7 @@ public class DataChangeManager : IDisposableWithState
       {
         // Rows are only marked deleted and counted here, so ct is the number of rows marked, not
         // rows removed from the database yet.
-        foreach (DataRow row in Table.Rows)
+        foreach (DataRow row in Table.Select())
         {
           row.Delete();
           ct++;
@@ -406,9 +406,12 @@ public class DataChangeManager : IDisposableWithState
 
       if (commit && ct > 0)
       {
-        // CommitChanges logs its own failures here instead of throwing, so a failed commit still
-        // returns the count of marked rows.
-        CommitChanges();
+        // CommitChanges logs its own failures here instead of throwing, so a failed commit
+        // returns -1.
+        if (!CommitChanges())
+        {
+          ct = -1;
+        }
       }
 
       ab.SetReturnValue(ct);
