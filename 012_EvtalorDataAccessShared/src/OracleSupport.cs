@@ -159,7 +159,15 @@ namespace Evtalor.DataAccessShared
 		private static OracleConnection OpenConnectionImplementation( string connectionString )
 		{
 			var connection = new OracleConnection( connectionString );
-			connection.Open();
+			try
+			{
+				connection.Open();
+			}
+			catch
+			{
+				connection.Dispose();
+				throw;
+			}
 
 			return connection;
 		}
