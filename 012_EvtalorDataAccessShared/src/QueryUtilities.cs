@@ -61,6 +61,7 @@ namespace Evtalor.DataAccessShared
 
 				// before applying wildcards, escape any SQL wildcard characters
 				data = data.Replace( "%", "[%]" );
+				data = data.Replace( "_", "[_]" );
 				
 				//	apply broad search throughout field
 				if( broadSearch )
@@ -175,7 +176,7 @@ namespace Evtalor.DataAccessShared
 					}
 					else 
 					{
-						returnValue = (DataType) Convert.ChangeType( value, baseType );
+						returnValue = (DataType) Convert.ChangeType( value, Nullable.GetUnderlyingType( baseType ) ?? baseType );
 					}
 				}
 			}
@@ -205,9 +206,9 @@ namespace Evtalor.DataAccessShared
 			{
 				if( basis.Kind != kind )
 				{
-					// The rebuilt value keeps the fields only down to whole seconds, and relabels
-					// the Kind without converting the time.
-					returnValue = new DateTime( basis.Year, basis.Month, basis.Day, basis.Hour, basis.Minute, basis.Second, kind );
+					// The value keeps all of its ticks, and relabels the Kind without converting
+					// the time.
+					returnValue = DateTime.SpecifyKind( basis, kind );
 				}
 			}
 			return returnValue;
