@@ -282,7 +282,15 @@ namespace Evtalor.DataAccessShared
 		private static VistaDBConnection OpenConnectionImplementation( string connectionString )
 		{
 			VistaDBConnection connection = new VistaDBConnection( connectionString );
-			connection.Open();
+			try
+			{
+				connection.Open();
+			}
+			catch
+			{
+				connection.Dispose();
+				throw;
+			}
 			
 			return connection;
 		}
@@ -620,10 +628,13 @@ namespace Evtalor.DataAccessShared
 
 				// repair the copy, then rename old file and copy to main file
 				IVistaDBDDA dda = VistaDBEngine.Connections.OpenDDA();
-				string createKey = String.IsNullOrEmpty( key ) ? null : key;
-				// The repair works on the copy, so the original file stays untouched if the repair
-				// throws. An empty key is passed as null.
-				dda.RepairDatabase( copyFileName, createKey, VistaDBProgressHandler );
+				using( dda as IDisposable )
+				{
+					string createKey = String.IsNullOrEmpty( key ) ? null : key;
+					// The repair works on the copy, so the original file stays untouched if the repair
+					// throws. An empty key is passed as null.
+					dda.RepairDatabase( copyFileName, createKey, VistaDBProgressHandler );
+				}
 
 				var old = fileName + ".backupCopy";
 				// Only one backup is kept. The previous ".backupCopy" is deleted before the
@@ -670,10 +681,13 @@ namespace Evtalor.DataAccessShared
 					}
 
 					IVistaDBDDA dda = VistaDBEngine.Connections.OpenDDA();
-					string createKey = String.IsNullOrEmpty( key ) ? null : key;
-					// An empty key is passed as null. When backup is true, the library keeps the
-					// previous file as a backup.
-					dda.PackDatabase( fileName, createKey, backup, VistaDBProgressHandler );
+					using( dda as IDisposable )
+					{
+						string createKey = String.IsNullOrEmpty( key ) ? null : key;
+						// An empty key is passed as null. When backup is true, the library keeps the
+						// previous file as a backup.
+						dda.PackDatabase( fileName, createKey, backup, VistaDBProgressHandler );
+					}
 
 					fInfo.Refresh();
 					audited.WriteLine( "Database successfully compacted ({0:#,##0} bytes)",  fInfo.Length );
