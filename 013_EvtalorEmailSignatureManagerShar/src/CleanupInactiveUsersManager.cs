@@ -189,9 +189,15 @@ namespace Evtalor.EmailSignatureManager.Shared
                     else
                     {
                         operation.WriteLine("Failed to load deployment record for the lookup record; the record will be deleted");
-                        // Skipped is counted as a non-error in the finally block, so a missing
-                        // deployment does not raise the error total.
-                        retVal = TemplatesWorkResult.Skipped;
+                        // A missing deployment is not itself counted as an error; only a failed
+                        // delete raises the error total.
+                        lock (_store)
+                        {
+                            if (_store.DeleteLookupRecord(basis) != DeleteObjectResult.Error)
+                                retVal = TemplatesWorkResult.Success;
+                            else
+                                retVal = TemplatesWorkResult.Failed;
+                        }
                     }
                 }
                 catch (Exception exception)
