@@ -265,11 +265,10 @@ namespace Evtalor.EmailSignatureManager.Shared.ClientServer
 			}
 			else
 			{
+				// Depth is taken before the first Read, one level below the parent, that is at the
+				// child level; the loop stops once the reader climbs back to the parent's end tag.
+				int depth = reader.Depth + 1;
 				bool moreXmlToRead = reader.Read();
-
-				// Depth is taken after the first Read, that is at the child level; the loop stops
-				// once the reader climbs back to the parent's end tag.
-				int depth = reader.Depth;
 				while (moreXmlToRead && (reader.Depth >= depth))
 				{
 					if (reader.NodeType == XmlNodeType.Element)
@@ -429,9 +428,8 @@ namespace Evtalor.EmailSignatureManager.Shared.ClientServer
 				}
 				else
 				{
+					int depth = reader.Depth + 1;
 					bool moreXmlToRead = reader.Read();
-
-					int depth = reader.Depth;
 					while (moreXmlToRead && (reader.Depth >= depth))
 					{
 						// ReadElementContentAsString already moves past the element, so Read is
