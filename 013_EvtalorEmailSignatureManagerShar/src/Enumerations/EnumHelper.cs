@@ -204,6 +204,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Enumerations
                     case TemplateInstallResultFlags.LicenseReachedOrExceeded: return "LicenseReachedOrExceeded";
                     case TemplateInstallResultFlags.OutlookInstallFailed: return "OutlookInstallFailed";
                     case TemplateInstallResultFlags.OWAInstallFailed: return "OWAInstallFailed";
+                    case TemplateInstallResultFlags.Unknown: return "Unknown";
 
                     default: return "<Unknown>";
                 }
