@@ -30,10 +30,10 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
                 try
                 {
-                    // Tag case and empty-node output are configured before loading so they govern
-                    // how the document is written out.
+                    // Tag case and nested-tag fixing are configured before loading so they govern
+                    // how the document is parsed and written out.
                     HtmlDocument document = new HtmlDocument();
-                    document.OptionWriteEmptyNodes = options.FixNestedTags;
+                    document.OptionFixNestedTags = options.FixNestedTags;
                     document.OptionOutputOriginalCase = (options.LowerCaseTags == false);
                     document.OptionOutputUpperCase = false;
                     document.LoadHtml(_original);
