@@ -40,23 +40,24 @@ namespace Evtalor.EmailSignatureManager.Shared
         public Size GetImageSize(string path)
         {
             var imageSize = Size.Empty;
+            var cachedSizes = _cachedSizes;
 
-            if (_cachedSizes != null)
+            if (cachedSizes != null)
             {
                 lock (_cacheLock)
                 {
                     // Lookup and add happen under one lock so two threads cannot both add the same
                     // path. Measuring inside the lock serialises slow lookups.
-                    if (_cachedSizes.ContainsKey(path))
+                    if (cachedSizes.ContainsKey(path))
                     {
-                        imageSize = _cachedSizes[path];
+                        imageSize = cachedSizes[path];
                     }
                     else
                     {
                         imageSize = SignRuntime.GetImageSize(path);
                         // Failed lookups (Size.Empty) are cached too and are not retried until
                         // Disable.
-                        _cachedSizes.Add(path, imageSize);
+                        cachedSizes.Add(path, imageSize);
                     }
                 }
             }
