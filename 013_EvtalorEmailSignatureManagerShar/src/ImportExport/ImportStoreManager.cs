@@ -203,6 +203,7 @@ namespace Evtalor.EmailSignatureManager.Shared.ImportExport
 
 		private void ResetAllImportData()
 		{
+			Settings = null;
 			DataSources = null;
 			Templates = null;
 			Users = null;
