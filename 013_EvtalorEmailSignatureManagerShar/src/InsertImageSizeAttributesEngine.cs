@@ -155,10 +155,10 @@ namespace Evtalor.EmailSignatureManager.Shared
                     var updatedImageHtml = kvp.Value;
 
                     debugger.WriteLine("  => Replacing '{0}' with '{1}'...", originalImageHtml, updatedImageHtml);
-                    // Escaped literal match, case-insensitive, replacing every occurrence of that
+                    // Escaped literal match, case-sensitive, replacing every occurrence of that
                     // tag text in the whole document.
-                    var updateRegex = new Regex(Regex.Escape(originalImageHtml), RegexOptions.CultureInvariant | RegexOptions.IgnoreCase);
-                    originalHtml = updateRegex.Replace(originalHtml, updatedImageHtml);
+                    var updateRegex = new Regex(Regex.Escape(originalImageHtml), RegexOptions.CultureInvariant);
+                    originalHtml = updateRegex.Replace(originalHtml, updatedImageHtml.Replace("$", "$$"));
                 }
 
                 // Always set, even when unchanged, so HasUpdated is true for any non-empty input.
