@@ -66,7 +66,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             set
             {
                 // Only a real change marks the object changed, which keeps ChangedCount accurate.
-                if (value != _scheduleEnd)
+                if (value != _scheduleEnd && !(value.Year == 9999 && _scheduleEnd == DateTime.MaxValue))
                 {
                     // Any date in year 9999 is snapped to DateTime.MaxValue so it counts as "no
                     // end". For example, 9999-12-31 00:00 becomes MaxValue, and IsActiveNow then
