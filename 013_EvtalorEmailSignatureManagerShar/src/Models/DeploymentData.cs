@@ -742,6 +742,12 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 
                 if (this.ReplyForwardSignature == template.Id)
                     this.ReplyForwardSignature = Constants.TEMPLATE_ID_DO_NOT_CHANGE;
+
+                if (this.OWADefaultSignature == template.Id)
+                    this.OWADefaultSignature = Constants.TEMPLATE_ID_DO_NOT_CHANGE;
+
+                if (this.MobileSignature == template.Id)
+                    this.MobileSignature = Constants.TEMPLATE_ID_DO_NOT_CHANGE;
             }
         }
 
