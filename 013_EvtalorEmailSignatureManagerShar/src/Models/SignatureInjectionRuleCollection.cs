@@ -91,9 +91,9 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         public List<SignatureInjectionRule> GetOrderedList()
         {
             var results = new List<SignatureInjectionRule>(mItems);
-            // Sorted by database ID, not by Ordinal, so unsaved rules with ID 0 come first.
+            // Sorted by Ordinal, the order in which rules are applied.
             results.Sort((x,
-                          y) => x.Id.CompareTo(y.Id));
+                          y) => x.Ordinal.CompareTo(y.Ordinal));
 
             return results;
         }
@@ -129,11 +129,11 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             }
             else
             {
-                var couldRead = reader.Read();
-                // The depth of the first child marks the end of the Rules element: the loop stops
+                // The child depth, one below the Rules element, marks its end: the loop stops
                 // once the reader climbs back above that depth, and other sibling elements are
                 // stepped over.
-                var depth = reader.Depth;
+                var depth = reader.Depth + 1;
+                var couldRead = reader.Read();
 
                 while (couldRead == true && reader.Depth >= depth)
                 {
