@@ -664,6 +664,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 			}
 			set
 			{
+				LoadDefinitions();
 				if (value != mHTML)
 				{
 					mHTML = value;
@@ -681,6 +682,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
 			}
 			set
 			{
+				LoadDefinitions();
 				if (value != mText)
 				{
 					mText = value;
