@@ -746,10 +746,10 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             }
 
             // The token is escaped before it becomes a pattern, so its characters match literally.
-            // The replacement value goes to Regex.Replace as is, so a '$' in the value is read as
-            // a substitution sequence.
+            // The replacement value is returned from an evaluator, so its characters are inserted
+            // literally.
             Regex rx = new Regex(Regex.Escape(token), RegexOptions.IgnoreCase);
-            query = rx.Replace(query, value);
+            query = rx.Replace(query, match => value);
 
             return query;
         }
