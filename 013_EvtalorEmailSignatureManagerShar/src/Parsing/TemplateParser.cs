@@ -180,7 +180,10 @@ namespace Evtalor.EmailSignatureManager.Shared.Parsing
 						if (isDoubleBraced && (_engine == ParseEngine.ConvertToScriban))
 						{
 							// the tag is already in Scriban syntax, so include its second closing brace and pass it through...
-							tag = template.Substring(tagStart, tag.Length + 1);
+							if ((tagEnd + 1 < template.Length) && (template[tagEnd + 1] == '}'))
+							{
+								tag = template.Substring(tagStart, tag.Length + 1);
+							}
 							statementStack.HandleFragment(tag);
 							handled = true;
 							operation.ReportParsedValue(tag, "F:");
@@ -239,6 +242,10 @@ namespace Evtalor.EmailSignatureManager.Shared.Parsing
 						if (!handled && statementStack.IsEmpty)
 						{
 							Emit(tag, false);
+						}
+						else if (!handled)
+						{
+							statementStack.HandleFragment(tag);
 						}
 
 						// Uses the tag's own length, which includes the extra brace of a
