@@ -116,9 +116,9 @@ namespace Evtalor.EmailSignatureManager.Shared.Parsing
 							// Two is taken off for the two brackets: in "X(PAGER)" the opening
 							// bracket is at 1 and the length is 8, which gives 5, "PAGER".
 							int paramLength = result.Length - paramStart - 2;
-							// "X(PAGER)" becomes "X[PAGER]"; the suffix is copied as it is, with
-							// no quotes added.
-							result = result.Substring(0, paramStart) + "[" + result.Substring(paramStart + 1, paramLength) + "]";
+							// "X(PAGER)" becomes X["PAGER"]; the suffix is copied as it is, with
+							// quotes added around it.
+							result = result.Substring(0, paramStart) + "[\"" + result.Substring(paramStart + 1, paramLength) + "\"]";
 						}
 					}
 				}
