@@ -120,12 +120,12 @@ namespace Evtalor.EmailSignatureManager.Shared
                         // Clearing the last-emailed hashes marks the stored signature as not yet
                         // sent. Otherwise a signature that has been regenerated could be taken as
                         // already delivered.
-                        if (row.ContainsField("LastEmailedHtmlSha1"))
+                        if ((addNew || dirtyHtml || dirtyText) && row.ContainsField("LastEmailedHtmlSha1"))
                         {
                             dirty |= row.UpdateFieldValue("LastEmailedHtmlSha1", (StringBuilder)null);
                         }
 
-                        if (row.ContainsField("LastEmailedTextSha1"))
+                        if ((addNew || dirtyHtml || dirtyText) && row.ContainsField("LastEmailedTextSha1"))
                         {
                             dirty |= row.UpdateFieldValue("LastEmailedTextSha1", (StringBuilder)null);
                         }
