@@ -621,7 +621,7 @@ namespace Evtalor.EmailSignatureManager.Shared
             UserDeployment result = null;
 
             // Try to make the lookup by object ID first, if we have one
-            if (result == null)
+            if (result == null && user.Identifier != Guid.Empty)
             {
                 result = LoadUserDeployment(user.Identifier);
             }
