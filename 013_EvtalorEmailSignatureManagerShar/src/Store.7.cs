@@ -223,9 +223,8 @@ namespace Evtalor.EmailSignatureManager.Shared
         {
             LookupRecord selectedRecord = null;
 
-            // auditedBlock is dereferenced here before any null check, even though the null checks
-            // below suggest null is accepted.
-            if (IsTableDefined(LookupRecord.UserPrincipalNameTableName, auditedBlock.ConvertedOperation) == TripleState.True)
+            // auditedBlock is optional; without one the table check reports to an operation of its own.
+            if (IsTableDefined(LookupRecord.UserPrincipalNameTableName, auditedBlock != null ? auditedBlock.ConvertedOperation : new SharedOperation(nameof(Store), nameof(GetUserLookupByUserPrincipalName), null)) == TripleState.True)
             {
                 var query = "SELECT * FROM " + LookupRecord.UserPrincipalNameTableName + " WHERE " + LookupRecord.SourceFieldNameUserPrincipalName + " = @p1";
                 // Lookups match on the lower-cased value, so "User@X" and "user@x" find the same
