@@ -196,12 +196,13 @@ namespace Evtalor.EmailSignatureManager.Shared.TransportAgent {
             // reset the API-specific settings
             ConnectionTimeOut = 10;
             // Defaults: timeout 10, failure interval 0, domain cache refresh 30 seconds.
-            // ReportTnefDetails and SaveMessagesFolder are left as they are.
+            // SaveMessagesFolder is left as it is.
             ConnectionFailureInterval = 0;
             DomainCacheRefreshInterval = 30;
             InjectMessageProcessedHeader = true;
             InjectSignatureInjectedHeader = true;
             ReportMessageHeaders = false;
+            ReportTnefDetails = false;
             ReportMessageContent = false;
         }
 
