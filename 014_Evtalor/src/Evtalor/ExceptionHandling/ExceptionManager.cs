@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;
+using System.Diagnostics;
 
 namespace Evtalor.ExceptionHandling
 {
@@ -241,6 +242,9 @@ namespace Evtalor.ExceptionHandling
 				var header = "######################## Exception Handler Error ########################";
 				var msg = sb.ToString();
 				var footer = new string('#', header.Length);
+				Trace.WriteLine(header);
+				Trace.WriteLine(msg);
+				Trace.WriteLine(footer);
 
 				//no matter what we must not rethrow the unhandled exception because this will cause an infinite loop
 				e.Handled = true;
