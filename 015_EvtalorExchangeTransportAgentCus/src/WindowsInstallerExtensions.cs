@@ -43,7 +43,15 @@ namespace Evtalor.Exchange.TransportAgent.CustomActions
                     session.DisplayStatusInUI("Starting the Exchange Transport service");
 
                     session.Log("Starting the MSExchangeTransport service...");
-                    svc.Start();
+                    svc.Refresh();
+                    if (svc.Status == ServiceControllerStatus.Paused)
+                    {
+                        svc.Continue();
+                    }
+                    else
+                    {
+                        svc.Start();
+                    }
 
                     session.Log("Waiting for the MSExchangeTransport service to start...");
                     // Throws after about two minutes if the service is not yet Running; the catch
@@ -163,7 +171,7 @@ namespace Evtalor.Exchange.TransportAgent.CustomActions
                     {
                         session.Log("Executing 'iisreset.exe'...");
                         session.DisplayStatusInUI("Performing reset of IIS");
-                        var p = new Process
+                        using (var p = new Process
                             {
                                 StartInfo =
                                     {
@@ -173,14 +181,16 @@ namespace Evtalor.Exchange.TransportAgent.CustomActions
                                         RedirectStandardError = false,
                                         RedirectStandardOutput = false
                                     }
-                            };
-                        p.Start();
-                        // 120000 ms is two minutes; after that the process is left running and
-                        // Failure is returned.
-                        var exited = p.WaitForExit(120000);
-                        if (exited)
+                            })
                         {
-                            result = ActionResult.Success;
+                            p.Start();
+                            // 120000 ms is two minutes; after that the process is left running and
+                            // Failure is returned.
+                            var exited = p.WaitForExit(120000);
+                            if (exited)
+                            {
+                                result = ActionResult.Success;
+                            }
                         }
                     }
                 }
@@ -471,6 +481,10 @@ namespace Evtalor.Exchange.TransportAgent.CustomActions
                         }
                         catch
                         {
+                        }
+                        finally
+                        {
+                            proc.Dispose();
                         }
                     }
 

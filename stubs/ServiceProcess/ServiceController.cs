@@ -14,7 +14,9 @@ namespace System.ServiceProcess
         private const uint SERVICE_QUERY_STATUS = 0x0004;
         private const uint SERVICE_START = 0x0010;
         private const uint SERVICE_STOP = 0x0020;
+        private const uint SERVICE_PAUSE_CONTINUE = 0x0040;
         private const uint SERVICE_CONTROL_STOP = 1;
+        private const uint SERVICE_CONTROL_CONTINUE = 3;
         private const int ERROR_SERVICE_DOES_NOT_EXIST = 1060;
         private const string MachineName = ".";
 
@@ -83,6 +85,22 @@ namespace System.ServiceProcess
                 if (!ServiceHelper.ControlService(service, SERVICE_CONTROL_STOP, out ServiceHelper.SERVICE_STATUS _))
                 {
                     throw new InvalidOperationException($"Cannot stop {_name} service on computer '{MachineName}'.", new Win32Exception(Marshal.GetLastWin32Error()));
+                }
+            }
+            finally
+            {
+                ServiceHelper.CloseServiceHandle(service);
+            }
+        }
+
+        public void Continue()
+        {
+            IntPtr service = OpenService(SERVICE_PAUSE_CONTINUE);
+            try
+            {
+                if (!ServiceHelper.ControlService(service, SERVICE_CONTROL_CONTINUE, out ServiceHelper.SERVICE_STATUS _))
+                {
+                    throw new InvalidOperationException($"Cannot resume {_name} service on computer '{MachineName}'.", new Win32Exception(Marshal.GetLastWin32Error()));
                 }
             }
             finally
