@@ -96,7 +96,7 @@ namespace Evtalor.ExchangeWebServices {
           configured = true;
           valid &= this.HostedSettings.IsValid();
         } else {
-          valid = this.HostedSettings.IsValid();
+          valid &= this.HostedSettings.IsValid();
         }
       }
 
