@@ -157,6 +157,7 @@ namespace Evtalor.ExchangeWebServices
         /// </summary>
         public void Completed()
         {
+            this._isDiposed = true;
             try
             {
                 OnTransactionCompleted(new EWSTransactionEventArgs(this));
@@ -167,7 +168,7 @@ namespace Evtalor.ExchangeWebServices
             }
             finally
             {
-                sCurrentTransactions.TryRemove(ThreadId, out _);
+                ((ICollection<KeyValuePair<int, EWSTransaction>>)sCurrentTransactions).Remove(new KeyValuePair<int, EWSTransaction>(ThreadId, this));
             }
         }
         #endregion
