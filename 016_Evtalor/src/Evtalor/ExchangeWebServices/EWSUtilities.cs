@@ -30,6 +30,12 @@ namespace Evtalor.ExchangeWebServices
 		/// </summary>
 		private static readonly Regex RedirectValidator = new Regex("/autodiscover/([^/]+/)*autodiscover.xml", RegexOptions.Compiled|RegexOptions.IgnoreCase);
 
+		/// <summary>
+		/// Email addresses whose redirect is currently being followed on this thread.
+		/// </summary>
+		[ThreadStatic]
+		private static HashSet<string> redirectedEmailAddresses;
+
 		public static EWSServerCollection GetExchangeWebServicesServers(string emailAddress, EWSSettingsBase settings)
 		{
 			return GetExchangeWebServicesServers(emailAddress, settings, true);
@@ -497,10 +503,27 @@ namespace Evtalor.ExchangeWebServices
 
 										auditedBlock.WriteLine("Redirecting to email address '{0}'...", getServersResult.RedirectEmailAddress);
 
-										// Recurse using the supplied email address, but don't report the startup parameters
-										var servers = GetExchangeWebServicesServers(getServersResult.RedirectEmailAddress, settings, false);
+										var redirectKey = getServersResult.RedirectEmailAddress.ToLowerInvariant();
 
-										result.AddRange(servers);
+										if (redirectedEmailAddresses == null)
+											redirectedEmailAddresses = new HashSet<string>();
+
+										if (redirectedEmailAddresses.Add(redirectKey))
+										{
+											try
+											{
+												// Recurse using the supplied email address, but don't report the startup parameters
+												var servers = GetExchangeWebServicesServers(getServersResult.RedirectEmailAddress, settings, false);
+
+												result.AddRange(servers);
+											}
+											finally
+											{
+												redirectedEmailAddresses.Remove(redirectKey);
+											}
+										}
+										else
+											auditedBlock.WriteLine("E-mail address '{0}' is already being processed; the redirect will not be followed again", getServersResult.RedirectEmailAddress);
 									}
 								}
 								else if (getServersResult.ConnectionFailure)
