@@ -814,6 +814,10 @@ namespace Evtalor.ExchangeWebServices
 
                         result = new ExportManager.ExportResult(mailbox, EWSCallResult.Success);
                     }
+                    else if (WasCancelled)
+                    {
+                        result = new ExportManager.ExportResult(mailbox, EWSCallResult.Cancelled);
+                    }
                     else
                     {
                         result = new ExportManager.ExportResult(mailbox, foldersResult, delegatesResult);
