@@ -168,7 +168,7 @@ namespace Evtalor.ExchangeWebServices.Folders
 
 				if (foldersResult.Result == EWSCallResult.Success)
 				{
-					mFolderLookup = new Dictionary<string, Folder>();
+					var lookup = new Dictionary<string, Folder>();
 
 					foreach (Folder folder in foldersResult.Folders)
 					{
@@ -181,10 +181,16 @@ namespace Evtalor.ExchangeWebServices.Folders
 								// Get everything in lower case so that our comparison in GetFolderFromPath is insensitive
 								// ReSharper disable once SuggestVarOrType_Elsewhere
 								string path = folder2.DeterminePath(allFolders, this).ToLowerInvariant();
-								mFolderLookup.Add(path, folder2);
+								lookup.Add(path, folder2);
 							}
 						}
+						else
+						{
+							return;
+						}
 					}
+
+					mFolderLookup = lookup;
 				}
 			}
 		}
