@@ -1113,8 +1113,8 @@ namespace Evtalor.ExchangeWebServices
 
         /// <summary>
         /// Imports its first object, then keeps pulling from the queue until the queue is empty or
-        /// the run is cancelled, and only then removes itself. An item queued just after the worker
-        /// sees an empty queue waits for another worker or a new thread.
+        /// the run is cancelled, and removes itself under the same lock, so an item queued after
+        /// that goes to a new thread.
         /// </summary>
         private void RunImportThread(object param)
         {
@@ -1139,6 +1139,8 @@ namespace Evtalor.ExchangeWebServices
                         // No more items to process
 
                         obj = null;
+
+                        mImportThreads.Remove(Thread.CurrentThread.ManagedThreadId);
                     }
                 }
             }
