@@ -38,7 +38,7 @@ namespace Evtalor.ExchangeWebServices
 
                 Path = path;
 
-                Permissions = permissions;
+                Permissions = permissions ?? new SerialisablePermissionCollection();
 
                 // Zero so that folders nested in a mailbox add nothing to progress; only the
                 // mailbox counts.
@@ -143,8 +143,8 @@ namespace Evtalor.ExchangeWebServices
                         "The path of the folder is not present", reader);
                 }
 
-                // Permissions can be null here when the element is absent; the folder keeps null
-                // rather than an empty collection.
+                // Permissions can be null here when the element is absent; the folder then holds
+                // an empty collection.
                 return new ImportableFolder(displayName, id, path, permissions, false);
             }
 
@@ -339,8 +339,8 @@ namespace Evtalor.ExchangeWebServices
             {
                 if (obj is ImportableFolder folder)
                 {
-                    // Assumes both collections are non-null; folders deserialised without a
-                    // Permissions element fail here.
+                    // Both collections are non-null; folders deserialised without a
+                    // Permissions element hold an empty collection.
                     Permissions.AddRange(folder.Permissions);
 
                     /* NOTE: If other properties are to be added then this
