@@ -46,10 +46,7 @@ namespace Evtalor.ExchangeWebServices
 
             if (settings != null)
             {
-                // ContainsKey followed by the indexer is two separate reads, so a concurrent
-                // removal between them can make the indexer throw.
-                if (Settings.ContainsKey(settings.Type))
-                    previous = Settings[settings.Type];
+                Settings.TryGetValue(settings.Type, out previous);
 
                 // Settings that cannot acquire an OAuth token evict whatever was registered for
                 // that type, so a type never keeps a stale entry that could not supply tokens.
