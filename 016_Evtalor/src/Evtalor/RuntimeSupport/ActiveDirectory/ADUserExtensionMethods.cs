@@ -540,10 +540,10 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory {
 
       UserIdentity tryTocommunicateInTheseLanguages = null;
 
-      // An identity of type UnknownLikelytoBeSmtpAddress is taken before one of type SmtpAddress.
+      // An identity of type SmtpAddress is taken before one of type UnknownLikelytoBeSmtpAddress.
       // The first match of each type wins.
-      tryTocommunicateInTheseLanguages ??= identities.FirstOrDefault(candidate => candidate.Type == EWSE.IdentityType.UnknownLikelytoBeSmtpAddress);
       tryTocommunicateInTheseLanguages ??= identities.FirstOrDefault(candidate => candidate.Type == EWSE.IdentityType.SmtpAddress);
+      tryTocommunicateInTheseLanguages ??= identities.FirstOrDefault(candidate => candidate.Type == EWSE.IdentityType.UnknownLikelytoBeSmtpAddress);
 
       if (tryTocommunicateInTheseLanguages == null && throwIfNotFound)
         throw new ApplicationException("Failed to find an identity to query the Outlook provider autodiscover service");
