@@ -241,10 +241,12 @@ namespace Evtalor.Outlook
             Guard.NotNull("colour", colour);
             try
             {
-                // The temporary Font created here is not disposed.
-                var font = new Font(new FontFamily(name), size, style);
-                var retVal = OutlookFontData.FromFontAndColour(font, colour);
-                return retVal;
+                using (var fontFamily = new FontFamily(name))
+                using (var font = new Font(fontFamily, size, style))
+                {
+                    var retVal = OutlookFontData.FromFontAndColour(font, colour);
+                    return retVal;
+                }
             }
             catch
             {
