@@ -143,6 +143,21 @@ namespace Evtalor.RuntimeSupport
                 if (!CanAcceptConnections)
                 {
                     operation.Warning("Unable to accept new connection (CanAcceptConnections returned false)");
+
+                    TcpListener? listener = _listener;
+                    if (listener != null && !_listenerIsStopping)
+                    {
+                        try
+                        {
+                            listener.EndAcceptTcpClient(result)?.Close();
+                            listener.BeginAcceptTcpClient(ClientConnectHandler, null);
+                        }
+                        catch (Exception E)
+                        {
+                            operation.HandleException(E, "An unexpected exception occurred refusing the client connection", HandleExceptionBehaviour.Swallow);
+                        }
+                    }
+
                     return;
                 }
 
@@ -210,12 +225,12 @@ namespace Evtalor.RuntimeSupport
                 }
                 catch (Exception E)
                 {
-                    // While accepting is still on, the exception goes to HandleException with the
-                    // Rethrow behaviour. Once accepting has stopped it is not logged, only passed
+                    // While accepting is still on, the exception is logged through HandleException.
+                    // Once accepting has stopped it is not logged, only passed
                     // to ClientConnectException with how far vetting got.
                     if (CanAcceptConnections)
                     {
-                        operation.HandleException(E, "An unexpected exception occurred accepting the client connection", HandleExceptionBehaviour.Rethrow);
+                        operation.HandleException(E, "An unexpected exception occurred accepting the client connection", HandleExceptionBehaviour.Swallow);
                     }
 
                     ClientConnectException(E, callToCanAcceptClientConnectWasMade, canAcceptClientConnectWasTrue);
