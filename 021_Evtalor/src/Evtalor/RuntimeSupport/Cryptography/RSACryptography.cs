@@ -94,18 +94,20 @@ namespace Evtalor.RuntimeSupport.Cryptography
             byte[] buffer = null;
             try
             {
-                Rijndael encryptionKey = Rijndael.Create();
-                byte[] encryptedBuffer = null;
-                using (var transform = encryptionKey.CreateEncryptor())
+                using (Rijndael encryptionKey = Rijndael.Create())
                 {
-                    encryptedBuffer = transform.TransformFinalBlock(input, 0, input.Length);
+                    byte[] encryptedBuffer = null;
+                    using (var transform = encryptionKey.CreateEncryptor())
+                    {
+                        encryptedBuffer = transform.TransformFinalBlock(input, 0, input.Length);
+                    }
+                    var rsaFormatter = new RSAPKCS1KeyExchangeFormatter(rsa);
+                    var encryptedKey = rsaFormatter.CreateKeyExchange(encryptionKey.Key);
+                    buffer = new byte[encryptedKey.Length + encryptionKey.IV.Length + encryptedBuffer.Length];
+                    Buffer.BlockCopy(encryptedKey, 0, buffer, 0, encryptedKey.Length);
+                    Buffer.BlockCopy(encryptionKey.IV, 0, buffer, encryptedKey.Length, encryptionKey.IV.Length);
+                    Buffer.BlockCopy(encryptedBuffer, 0, buffer, encryptedKey.Length + encryptionKey.IV.Length, encryptedBuffer.Length);
                 }
-                var rsaFormatter = new RSAPKCS1KeyExchangeFormatter(rsa);
-                var encryptedKey = rsaFormatter.CreateKeyExchange(encryptionKey.Key);
-                buffer = new byte[encryptedKey.Length + encryptionKey.IV.Length + encryptedBuffer.Length];
-                Buffer.BlockCopy(encryptedKey, 0, buffer, 0, encryptedKey.Length);
-                Buffer.BlockCopy(encryptionKey.IV, 0, buffer, encryptedKey.Length, encryptionKey.IV.Length);
-                Buffer.BlockCopy(encryptedBuffer, 0, buffer, encryptedKey.Length + encryptionKey.IV.Length, encryptedBuffer.Length);
             }
             catch (Exception ex)
             {
@@ -168,13 +170,15 @@ namespace Evtalor.RuntimeSupport.Cryptography
                 Buffer.BlockCopy(input, 0, encryptedKey, 0, encryptedKey.Length);
                 var deformatter = new RSAPKCS1KeyExchangeDeformatter(rsa);
                 var decryptedKey = deformatter.DecryptKeyExchange(encryptedKey);
-                Rijndael decryptionKey = Rijndael.Create();
-                var IV = new byte[decryptionKey.IV.Length];
-                Buffer.BlockCopy(input, encryptedKey.Length, IV, 0, IV.Length);
-                using (var transform = decryptionKey.CreateDecryptor(decryptedKey, IV))
+                using (Rijndael decryptionKey = Rijndael.Create())
                 {
-                    var inputIndex = encryptedKey.Length + IV.Length;
-                    buffer = transform.TransformFinalBlock(input, inputIndex, input.Length - inputIndex);
+                    var IV = new byte[decryptionKey.IV.Length];
+                    Buffer.BlockCopy(input, encryptedKey.Length, IV, 0, IV.Length);
+                    using (var transform = decryptionKey.CreateDecryptor(decryptedKey, IV))
+                    {
+                        var inputIndex = encryptedKey.Length + IV.Length;
+                        buffer = transform.TransformFinalBlock(input, inputIndex, input.Length - inputIndex);
+                    }
                 }
             }
             catch (Exception ex)
@@ -186,9 +190,11 @@ namespace Evtalor.RuntimeSupport.Cryptography
 
         public static void GenerateKeyPairFiles(string basisFileName)
         {
-            var rsa = RSA.Create();
-            WriteKeyConfigurationToFile(basisFileName + ".Public.xml", rsa, false);
-            WriteKeyConfigurationToFile(basisFileName + ".Private.xml", rsa, true);
+            using (var rsa = RSA.Create())
+            {
+                WriteKeyConfigurationToFile(basisFileName + ".Public.xml", rsa, false);
+                WriteKeyConfigurationToFile(basisFileName + ".Private.xml", rsa, true);
+            }
         }
 
         private static void WriteKeyConfigurationToFile(string fileName, RSA rsa, bool includePrivate)
