@@ -29,6 +29,6 @@ namespace Evtalor.RuntimeSupport.Enumerations
         /* Undeleted event log files, especially those on USB sticks, can cause Evtalor Audit confusion */
         /// <summary>The file is marked for deletion.</summary>
         /// <remarks>Delete pending. The file has been marked for deletion, but there are still handles open.</remarks>
-        public const int MarkedForDeletion = 1018;
+        public const int MarkedForDeletion = 303;
     }
 }
