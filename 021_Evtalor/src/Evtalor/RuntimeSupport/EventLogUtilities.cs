@@ -127,7 +127,7 @@ namespace Evtalor.RuntimeSupport
                 {
                     // Find the event log with the specified name
                     EventLogEntryCollection? entries = null;
-                    EventLog? eventLog = EventLogUtilities.FindEventLog(logName);
+                    using EventLog? eventLog = EventLogUtilities.FindEventLog(logName);
                     if (eventLog != null)
                     {
                         entries = eventLog.Entries;
@@ -196,6 +196,15 @@ namespace Evtalor.RuntimeSupport
                     {
                         foundEventLog = eventLog;
                         break;
+                    }
+                }
+
+                // Release the event logs that were not matched
+                foreach (EventLog eventLog in eventLogs)
+                {
+                    if (!ReferenceEquals(eventLog, foundEventLog))
+                    {
+                        eventLog.Dispose();
                     }
                 }
             }
