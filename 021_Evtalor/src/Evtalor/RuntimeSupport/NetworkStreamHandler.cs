@@ -257,37 +257,53 @@ namespace Evtalor.RuntimeSupport
 
                     _receiveStream.Write( _receiveBuffer, 0, bytesRead );
 
-                    string dataBlock = null;
-                    if (_receiveStream.Length >= _startDataBlockLength + _endDataBlockLength)
+                    bool checkForDataBlock = true;
+                    while (checkForDataBlock && result == null)
                     {
-                        // Because receive buffer is fixed at a multiple of 2, Unicode character sets
-                        // will require a multiple of 2 bytes.
+                        checkForDataBlock = false;
 
-                        bool lengthTestDue = true;
-                        if (!_encoding.IsSingleByte)
-                            lengthTestDue = (_receiveStream.Length % 2) == 0;
-
-                        if (lengthTestDue)
+                        string dataBlock = null;
+                        if (_receiveStream != null && _receiveStream.Length >= _startDataBlockLength + _endDataBlockLength)
                         {
-                            var allBytesReceived = _receiveStream.ToArray();
-                            var allString = _encoding.GetString( allBytesReceived );
-                            if (allString.StartsWith( Constants.START_DATA_BLOCK_MARKER ) && allString.EndsWith( Constants.END_DATA_BLOCK_MARKER ))
-                            {
-                                var length = allString.Length - Constants.START_DATA_BLOCK_MARKER.Length - Constants.END_DATA_BLOCK_MARKER.Length;
-                                dataBlock = allString.Substring( Constants.START_DATA_BLOCK_MARKER.Length, length );
+                            // Because receive buffer is fixed at a multiple of 2, Unicode character sets
+                            // will require a multiple of 2 bytes.
 
-                                ReleaseReceiveStream();
+                            bool lengthTestDue = true;
+                            if (!_encoding.IsSingleByte)
+                                lengthTestDue = (_receiveStream.Length % 2) == 0;
+
+                            if (lengthTestDue)
+                            {
+                                var allBytesReceived = _receiveStream.ToArray();
+                                var allString = _encoding.GetString( allBytesReceived );
+                                var endIndex = allString.IndexOf( Constants.END_DATA_BLOCK_MARKER, StringComparison.Ordinal );
+                                if (allString.StartsWith( Constants.START_DATA_BLOCK_MARKER ) && endIndex >= Constants.START_DATA_BLOCK_MARKER.Length)
+                                {
+                                    var length = endIndex - Constants.START_DATA_BLOCK_MARKER.Length;
+                                    dataBlock = allString.Substring( Constants.START_DATA_BLOCK_MARKER.Length, length );
+
+                                    ReleaseReceiveStream();
+
+                                    // Keep any bytes that follow the end marker for the next data block ...
+                                    var usedBytes = _encoding.GetByteCount( allString.Substring( 0, endIndex + Constants.END_DATA_BLOCK_MARKER.Length ) );
+                                    if (usedBytes < allBytesReceived.Length)
+                                    {
+                                        _receiveStream = new MemoryStream( Constants.RECEIVE_DATA_BUFFER_SIZE * 5 );
+                                        _receiveStream.Write( allBytesReceived, usedBytes, allBytesReceived.Length - usedBytes );
+                                        checkForDataBlock = true;
+                                    }
+                                }
                             }
                         }
-                    }
 
-                    if (dataBlock != null)
-                    {
-                        op.RawData( $"The following data block ({dataBlock.Length:#,##0} characters) has been fully received from {_remoteEndPoint}:{Environment.NewLine}{dataBlock}" );
+                        if (dataBlock != null)
+                        {
+                            op.RawData( $"The following data block ({dataBlock.Length:#,##0} characters) has been fully received from {_remoteEndPoint}:{Environment.NewLine}{dataBlock}" );
 
-                        // Have received the complete data block, let the handler process it ...
-                        var handlerResult = handler.HandleReceivedData( this, dataBlock, op );
-                        result = handlerResult == true ? (NetworkStreamHandlerRunResult?)null : NetworkStreamHandlerRunResult.CallbackRequestedExit;
+                            // Have received the complete data block, let the handler process it ...
+                            var handlerResult = handler.HandleReceivedData( this, dataBlock, op );
+                            result = handlerResult == true ? (NetworkStreamHandlerRunResult?)null : NetworkStreamHandlerRunResult.CallbackRequestedExit;
+                        }
                     }
                 }
                 else
