@@ -52,9 +52,10 @@ public static class RebexHelper
             {
                 Proxy = proxy
             };
-            // Copies the TLS versions and log writer so proxied requests keep the shared settings;
-            // certificate validation options are not copied.
+            // Copies the TLS versions, certificate validation options and log writer so proxied
+            // requests keep the shared settings.
             creator.Settings.SslAllowedVersions = DefaultCreator.Settings.SslAllowedVersions;
+            creator.Settings.SslServerCertificateValidationOptions = DefaultCreator.Settings.SslServerCertificateValidationOptions;
             creator.LogWriter = DefaultCreator.LogWriter;
             request = creator.Create(uri);
         }
