@@ -392,7 +392,7 @@ namespace Evtalor.RuntimeSupport
 
                 int errorCode = RegQueryValueEx(mKeyPointer, valueName, 0, out valueType, IntPtr.Zero, ref bufferSize);
 
-                if ((errorCode == 0) && (valueType != RegistryValueKind.Unknown))
+                if (errorCode == 0)
                 {
                     object data = null;
                     var success = true;
