@@ -498,10 +498,13 @@ namespace Evtalor.Common
             bool result = false;
             try
             {
-                result = EmptyWorkingSet(Process.GetCurrentProcess().Handle);
-                if (!result & throwOnError)
+                using (Process current = Process.GetCurrentProcess())
                 {
-                    throw new Win32Exception(Marshal.GetLastWin32Error());
+                    result = EmptyWorkingSet(current.Handle);
+                    if (!result & throwOnError)
+                    {
+                        throw new Win32Exception(Marshal.GetLastWin32Error());
+                    }
                 }
             }
             catch
