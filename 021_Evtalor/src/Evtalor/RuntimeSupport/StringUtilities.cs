@@ -106,7 +106,9 @@ namespace Evtalor.RuntimeSupport
                 ms.Position = 0;
                 using (GZipStream gzip = new(ms, CompressionMode.Decompress))
                 {
-                    gzip.Read(buffer, 0, buffer.Length);
+                    int read = 0, n;
+                    while (read < buffer.Length && (n = gzip.Read(buffer, read, buffer.Length - read)) > 0)
+                        read += n;
                 }
 
                 if(isASCIIEncoded)
