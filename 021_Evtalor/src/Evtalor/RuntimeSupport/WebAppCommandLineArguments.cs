@@ -162,7 +162,9 @@ namespace Evtalor.RuntimeSupport
             }
             else
             {
-                return HasArg(arg);
+                string nextValue = GetValue(arg, true);
+
+                return nextValue != null ? nextValue.DeserialiseToBoolean(true) : HasArg(arg);
             }
         }
         #endregion
