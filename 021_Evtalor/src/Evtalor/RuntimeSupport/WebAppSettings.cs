@@ -68,7 +68,7 @@ namespace Evtalor.RuntimeSupport
         {
             string stringValue = GetSetting(name, (string)null);
 
-            if (stringValue != null && stringValue.Equals(Constants.NULL_VALUE))
+            if (Constants.NULL_VALUE.Equals(System.Environment.GetEnvironmentVariable(name)))
             {
                 return false;
             }
@@ -87,7 +87,7 @@ namespace Evtalor.RuntimeSupport
         {
             string stringValue = GetSetting(name, (string)null);
 
-            if (stringValue != null && stringValue.Equals(Constants.NULL_VALUE))
+            if (Constants.NULL_VALUE.Equals(System.Environment.GetEnvironmentVariable(name)))
             {
                 return (ushort)0;
             }
@@ -126,7 +126,7 @@ namespace Evtalor.RuntimeSupport
         {
             string stringValue = GetSetting(name, (string)null);
 
-            if (stringValue != null && stringValue.Equals(Constants.NULL_VALUE))
+            if (Constants.NULL_VALUE.Equals(System.Environment.GetEnvironmentVariable(name)))
             {
                 return (uint)0;
             }
