@@ -23,14 +23,11 @@ namespace System.Net.Http
             HttpRequest converted = RebexHelper.CreateRequest(request.RequestUri, request.Method.Method, userAgent, timeout);
 
             // Fill request body
+            byte[] data = null;
             if (request.Content != null)
             {
                 // The whole body is buffered in memory before it is written.
-                byte[] data = await request.Content.ReadAsByteArrayAsync();
-                using (System.IO.Stream stream = converted.GetRequestStream())
-                {
-                    stream.Write(data, 0, data.Length);
-                }
+                data = await request.Content.ReadAsByteArrayAsync();
 
                 // Content headers such as Content-Type sit apart from request headers and have to
                 // be copied separately.
@@ -55,6 +52,14 @@ namespace System.Net.Http
                     {
                         converted.Headers.Add(key, value);
                     }
+                }
+            }
+
+            if (data != null)
+            {
+                using (System.IO.Stream stream = converted.GetRequestStream())
+                {
+                    stream.Write(data, 0, data.Length);
                 }
             }
 
