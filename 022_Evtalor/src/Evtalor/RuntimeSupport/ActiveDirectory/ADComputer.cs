@@ -21,6 +21,11 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
         /// </summary>
         private const string SCP_SCHEMA_CLASS_NAME = "serviceConnectionPoint";
 
+        /// <summary>
+        /// The error code reported when a directory object does not exist.
+        /// </summary>
+        private const int NO_SUCH_OBJECT_ERROR = unchecked((int)0x80072030);
+
 
         #region Constructors ================================================
 
@@ -398,14 +403,18 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
                     bool createdNew = false;
 
-                    // Find throws when no child with that name exists, so the exception is
+                    // Find throws when no child with that name exists, so that exception is
                     // swallowed and scp stays null, which is then treated as "not found".
                     try
                     {
                         scp = entry.Children.Find(nameToLookFor);
                     }
-                    catch
+                    catch (DirectoryServicesCOMException ex)
                     {
+                        if (ex.ErrorCode != NO_SUCH_OBJECT_ERROR)
+                        {
+                            throw;
+                        }
                     }
 
                     if (scp != null)
@@ -428,6 +437,8 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
                     if (scp != null)
                     {
+                        try
+                        {
                         block.WriteLine("Updating properties on the SCP...");
 
                         // An existing SCP has its three attributes cleared before they are
@@ -448,19 +459,22 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                         scp.Properties["keywords"].Add(productIdAsString);
                         scp.Properties["serviceBindingInformation"].Add(binding);
                         // DNSHostName can be null when that attribute was not populated on the
-                        // computer account, and whatever value it holds is written to
-                        // serviceDNSName as it stands.
-                        scp.Properties["serviceDNSName"].Add(DNSHostName);
+                        // computer account, and a null value is not written to serviceDNSName.
+                        if (DNSHostName != null)
+                        {
+                            scp.Properties["serviceDNSName"].Add(DNSHostName);
+                        }
                         // The attributes are committed first so that the entry exists in the
                         // directory before its security descriptor is changed below.
                         scp.CommitChanges();
 
                         block.WriteLine("The SCP was successfully updated with the following properties:");
-                        // Each logged value reads index 0, which assumes the commit left exactly
+                        // Each logged value reads index 0 (serviceDNSName reads Value, which is
+                        // null when nothing was written), which assumes the commit left exactly
                         // the single value that was just added.
                         block.WriteLine("  - keywords: {0}", scp.Properties["keywords"][0]);
                         block.WriteLine("  - serviceBindingInformation: {0}", scp.Properties["serviceBindingInformation"][0]);
-                        block.WriteLine("  - serviceDNSName: {0}", scp.Properties["serviceDNSName"][0]);
+                        block.WriteLine("  - serviceDNSName: {0}", scp.Properties["serviceDNSName"].Value);
 
                         // The access rule depends on createIfMissing and not on createdNew, so an
                         // existing SCP also gets the rule added again on every call made with
@@ -489,10 +503,14 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                             objectGuid = new Guid(guidBytes);
                         }
 
+                        }
+                        finally
+                        {
                         // The SCP was obtained from Find or Add rather than from the using
                         // statement, so it has to be disposed explicitly here.
                         scp.DisposeWithoutException();
                         scp = null;
+                        }
                     }
                 }
             }
@@ -522,8 +540,12 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     {
                         scp = entry.Children.Find(nameToLookFor);
                     }
-                    catch
+                    catch (DirectoryServicesCOMException ex)
                     {
+                        if (ex.ErrorCode != NO_SUCH_OBJECT_ERROR)
+                        {
+                            throw;
+                        }
                     }
 
                     // The finally block disposes the SCP even when DeleteTree throws, but the
