@@ -87,7 +87,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
         /// <summary>
         /// Defines the RID for the RAS and IAS Servers group.
         /// </summary>
-        internal const uint RID_RAS_IAS_SERVERS = 521;
+        internal const uint RID_RAS_IAS_SERVERS = 553;
 
         #endregion =================================================== RID Constants
 
@@ -667,7 +667,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
         internal static WellKnownAccountType GetWellKnownAccountType(uint relativeId)
         {
             WellKnownAccountType type;
-            // Only the domain-relative RIDs from 500 to 502 and from 512 to 521 are mapped. Every
+            // Only the domain-relative RIDs from 500 to 502, from 512 to 520 and 553 are mapped. Every
             // other value, including 0 for a SID whose RID was never parsed, maps to NotWellKnown.
             switch (relativeId)
             {
