@@ -988,7 +988,10 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                   // afterwards. This keeps one cached entry valid for any filter, but it depends
                   // on ApplyFilter changing the collections in place after caching, which the
                   // shared list built in AddMembersToCache copies from first.
-                  AddMembersToCache(group, memberUsers, memberGroups, recursive);
+                  if (filterConfiguration == null && !corePropertiesOnly)
+                  {
+                     AddMembersToCache(group, memberUsers, memberGroups, recursive);
+                  }
 
                   memberUsers.ApplyFilter(filterConfiguration);
                   memberGroups.ApplyFilter(filterConfiguration);
@@ -1220,9 +1223,8 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                {
                   if (processDistributionLists && !cancelled)
                   {
-                     // This loop does not stop when a nested call cancels; later nested groups are
-                     // still visited, but each one overwrites errorCount again with -1 only if it
-                     // too is cancelled.
+                     // This loop stops as soon as a nested call cancels, so the -1 it leaves in
+                     // errorCount is not overwritten by later nested groups.
                      foreach (ADGroup nestedGroup in nestedGroups.Values)
                      {
                         // Nested calls always pass recursive = true and topLevel = false, and they
@@ -1238,6 +1240,11 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                                         seenGroups,
                                         progress,
                                         ref errorCount);
+                        if (errorCount == -1)
+                        {
+                           cancelled = true;
+                           break;
+                        }
                      }
                   }
                }
