@@ -254,7 +254,16 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                 // This must use GC
                 if (this.UseSSL)
                 {
-                    toReturn = "GC://" + domainNameToUse + ":3269";
+                    if ( convertMode == ConvertDomainNameMode.ConvertToConfigurationNamingContext )
+                    {
+                        // The port belongs to the server, so the naming context follows it as the path
+                        string serverName = domainName.IsNullOrWhiteSpace() ? ActiveDirectoryUtilities.CurrentUserDomainName : domainName;
+                        toReturn = "GC://" + serverName + ":3269/" + domainNameToUse;
+                    }
+                    else
+                    {
+                        toReturn = "GC://" + domainNameToUse + ":3269";
+                    }
                 }
                 else
                 {
