@@ -1107,7 +1107,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                             // cached PrimaryGroupId property is not updated from this result.
                             string[] PropertiesToLoad = { "primaryGroupId" };
 
-                            using (DirectorySearcher Searcher = new DirectorySearcher(Entry, null, PropertiesToLoad))
+                            using (DirectorySearcher Searcher = new DirectorySearcher(Entry, null, PropertiesToLoad, SearchScope.Base))
                             {
                                 SearchResult Match = Searcher.FindOneWithRetry();
                                 if (Match != null)
