@@ -2918,7 +2918,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                             {
                                 auditor.WriteLine("The domain name '{0}' is not in the cache; querying Active Directory...", name);
 
-                                var domain = Domain.GetDomain(new DirectoryContext(DirectoryContextType.Domain, name));
+                                using (var domain = Domain.GetDomain(new DirectoryContext(DirectoryContextType.Domain, name)))
                                 if (domain != null)
                                 {
                                     returnValue = domain.Name;
@@ -3763,8 +3763,8 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     Marshal.ReleaseComObject(value);
                 }
                 // Example: HighPart 1 and LowPart 5 give 4294967301. LowPart is read as a signed
-                // int, so a value of 2^31 or more arrives negative and is added as such.
-                return (highPart << 32) + lowPart;
+                // int, so only its low 32 bits are kept and it is added as an unsigned value.
+                return (highPart << 32) + (lowPart & 0xFFFFFFFFL);
             }
 
             var bytes = value as byte[];
