@@ -51,8 +51,8 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">An instance of AcceptItemCollection.</param>
 		public void Add(AcceptItemCollection collection)
 		{
-			// Passing this same collection would never end, because Count grows with each add.
-			for (int i = 0; i < collection.Count; i++)
+			// Count is read once, so adding a collection to itself ends.
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
