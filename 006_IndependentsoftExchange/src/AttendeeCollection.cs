@@ -128,9 +128,8 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The AttendeeCollection whose elements should be added to the end of this AttendeeCollection.</param>
         public void Add(AttendeeCollection collection)
         {
-            // Adding a collection to itself would grow Count while looping and never end, because
-            // Count is read on every pass.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
