@@ -127,9 +127,8 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The AttendeeConflictCollection whose elements should be added to the end of this AttendeeConflictCollection.</param>
         public void Add(AttendeeConflictCollection collection)
         {
-            // Count is re-read each pass, so passing this same collection would loop forever as it
-            // grows.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
