@@ -62,7 +62,7 @@ namespace Independentsoft.Exchange.Autodiscover
         {
             // Copies by index through the other collection's typed indexer, so the references are
             // shared, not cloned, and the order is kept.
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
