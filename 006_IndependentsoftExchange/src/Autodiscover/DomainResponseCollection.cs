@@ -26,7 +26,7 @@ namespace Independentsoft.Exchange.Autodiscover
 
 		public void Add(DomainResponseCollection collection) 
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
