@@ -35,12 +35,12 @@ namespace Independentsoft.Exchange.Autodiscover
         }  
 
         /// <summary>
-        /// Reads the source's Count on every pass and copies by index, appending entries in the
+        /// Reads the source's Count once and copies by index, appending entries in the
         /// source's order.
         /// </summary>
         public void Add(DomainSettingNameCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
