@@ -33,9 +33,8 @@ namespace Independentsoft.Exchange.Autodiscover
 
 		public void Add(OutlookWebAccessUrlCollection collection)
 		{
-			// Indexing the source on each step makes adding a collection to itself loop forever,
-			// since its Count grows as items are added.
-			for(int i=0;i<collection.Count;i++)
+			// Count is read once, so adding a collection to itself ends.
+			for(int i=0,count=collection.Count;i<count;i++)
 			{
 				list.Add(collection[i]);
 			}
