@@ -33,8 +33,8 @@ namespace Independentsoft.Exchange.Autodiscover
 
 		public void Add(ProtocolConnectionCollection collection)
 		{
-			// Passing this same collection never ends, because Count grows with each item added.
-			for(int i=0;i<collection.Count;i++)
+			// Count is read once, so adding a collection to itself ends.
+			for(int i=0,count=collection.Count;i<count;i++)
 			{
 				list.Add(collection[i]);
 			}
