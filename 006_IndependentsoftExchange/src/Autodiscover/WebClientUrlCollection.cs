@@ -32,11 +32,11 @@ namespace Independentsoft.Exchange.Autodiscover
 		}
 
 		/// <summary>
-		/// Reads the source by index, comparing against its Count on each step.
+		/// Reads the source by index, up to the Count it had at the start.
 		/// </summary>
 		public void Add(WebClientUrlCollection collection)
 		{
-			for (int i= 0; i < collection.Count;i++)
+			for (int i= 0, count = collection.Count; i < count;i++)
 			{
 				list.Add(collection[i]);
 			}
