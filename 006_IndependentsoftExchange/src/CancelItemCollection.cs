@@ -59,7 +59,7 @@ namespace Independentsoft.Exchange
         {
             // Copies references from the other collection in its index order. The items themselves
             // are shared, not cloned.
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
