@@ -38,7 +38,7 @@ namespace Independentsoft.Exchange
         /// </summary>
         public void Add(ContactCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
