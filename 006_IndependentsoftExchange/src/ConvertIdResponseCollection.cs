@@ -64,7 +64,7 @@ namespace Independentsoft.Exchange
 		{   
 			// Appends the other collection's items in order through its indexer. A null collection
 			// throws when its Count is read.
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
