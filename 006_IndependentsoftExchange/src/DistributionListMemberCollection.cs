@@ -49,8 +49,8 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The DistributionListMemberCollection whose elements should be added to the end of the DistributionListMemberCollection.</param>
         public void Add(DistributionListMemberCollection collection)
         {
-            // Passing this same collection makes Count grow during the loop, so it does not end.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
