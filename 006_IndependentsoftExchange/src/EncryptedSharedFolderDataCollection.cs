@@ -36,12 +36,11 @@ namespace Independentsoft.Exchange
         }
 
         /// <summary>
-        /// Passing this collection to itself never ends, because Count grows as each item is
-        /// appended.
+        /// Count is read once, so adding a collection to itself ends.
         /// </summary>
         public void Add(EncryptedSharedFolderDataCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
