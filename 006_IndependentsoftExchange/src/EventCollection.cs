@@ -55,7 +55,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The EventCollection whose elements should be added to the end of the EventCollection.</param>
 		public void Add(EventCollection collection)
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				// Each element is read through the typed indexer and re-added by reference, so
 				// both collections then share the same Event objects.
