@@ -55,7 +55,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The EventTypeCollection whose elements should be added to the end of the EventTypeCollection.</param>
 		public void Add(EventTypeCollection collection)
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				// Each element is read through the typed indexer and appended, so the source
 				// collection keeps its own entries unchanged.
