@@ -56,7 +56,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The ExportItemsResponseCollection whose elements should be added to the end of the ExportItemsResponseCollection.</param>
 		public void Add(ExportItemsResponseCollection collection)
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				// Copies references across, so both collections then point at the same response
 				// objects.
