@@ -55,7 +55,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The ExtendedPropertyCollection whose elements should be added to the end of the ExtendedPropertyCollection.</param>
 		public void Add(ExtendedPropertyCollection collection)
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				// References are re-added, so a property changed through one collection shows the
 				// change in the other.
