@@ -53,7 +53,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The ExtendedPropertyPathCollection whose elements should be added to the end of the ExtendedPropertyPathCollection.</param>
 		public void Add(ExtendedPropertyPathCollection collection)
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				// Re-adds the same path objects, so both collections refer to them.
 				list.Add( collection[i] );
