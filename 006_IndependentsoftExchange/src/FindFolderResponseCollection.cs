@@ -33,12 +33,11 @@ namespace Independentsoft.Exchange
 		}
 
 		/// <summary>
-		/// Copies item by item from the other collection. If a collection is passed to itself,
-		/// Count is read on every pass and grows with each add, so the loop never ends.
+		/// Copies item by item from the other collection, up to the Count it had at the start.
 		/// </summary>
 		public void Add(FindFolderResponseCollection collection)
 		{
-			for(int i = 0;i < collection.Count;i++)
+			for(int i = 0, count = collection.Count;i < count;i++)
 			{
 				list.Add(collection[i]);
 			}
