@@ -51,9 +51,8 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The FolderChangeCollection object to add.</param>
 		public void Add(FolderChangeCollection collection)
 		{
-			// Adding a collection to itself ends, because Count grows but the loop keeps running
-			// until i passes it, so each pass reaches the new count; avoid self-add.
-			for(int i = 0; i < collection.Count; i++)
+			// Count is read once, so adding a collection to itself ends.
+			for(int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
