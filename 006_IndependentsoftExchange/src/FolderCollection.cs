@@ -51,9 +51,8 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The FolderCollection object to add.</param>
 		public void Add(FolderCollection collection)
 		{
-			// Passing this same collection keeps growing it while it is being read, so do not add
-			// a collection to itself.
-			for(int i = 0; i < collection.Count; i++)
+			// Count is read once, so adding a collection to itself ends.
+			for(int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
