@@ -50,8 +50,8 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The FolderInfoResponseCollection object to add.</param>
 		public void Add(FolderInfoResponseCollection collection)
 		{
-			// Do not pass this collection itself, since it grows while it is being read.
-			for(int i = 0; i < collection.Count; i++)
+			// Count is read once, so adding a collection to itself ends.
+			for(int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
