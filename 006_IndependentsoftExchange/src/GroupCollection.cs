@@ -34,9 +34,8 @@ namespace Independentsoft.Exchange
 
 		public void Add(GroupCollection collection)
 		{
-			// If the collection is passed to its own Add, the loop re-reads Count on every pass
-			// while the list grows, so the loop never finishes.
-			for(int i=0; i < collection.Count; i++)
+			// Count is read once, so adding a collection to itself ends.
+			for(int i=0, count=collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
