@@ -47,9 +47,8 @@ namespace Independentsoft.Exchange
         /// The MessageCollection itself can not be a null reference (Nothing in Visual Basic), but it can contain elements that are.</param>
         public void Add(MessageCollection collection)
         {
-            // Adding a collection to itself keeps going, because Count grows with each add, until
-            // memory runs out.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
@@ -1045,9 +1044,8 @@ namespace Independentsoft.Exchange
         /// The MessageTrackingSearchResultCollection itself can not be a null reference (Nothing in Visual Basic), but it can contain elements that are.</param>
         public void Add(MessageTrackingSearchResultCollection collection)
         {
-            // Adding this collection to itself never ends, because Count is read again after each
-            // add.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
