@@ -59,7 +59,7 @@ namespace Independentsoft.Email.Mime
 		public void Add(BodyPartCollection collection)
 		{
 			// Reads through the other collection's indexer and appends its items in their order.
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
