@@ -55,7 +55,7 @@ namespace Independentsoft.Email.Mime
 		{
 			// Reads through the other collection's indexer, so it copies references, not the
 			// parameters themselves; the same objects end up shared by both collections.
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{				
 				list.Add(collection[i]);
 			}
