@@ -47,9 +47,8 @@ namespace Independentsoft.Msg
         /// <param name="collection">AttachmentCollection object to be added.</param>
         public void Add(AttachmentCollection collection)
         {
-            // Count is read again on every pass, so the loop copies the elements that exist at
-            // each check, in order.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so the loop copies the elements that exist at the start, in order.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
