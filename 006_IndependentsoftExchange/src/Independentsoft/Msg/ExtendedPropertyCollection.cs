@@ -241,7 +241,7 @@ namespace Independentsoft.Msg
 		/// </summary>
         public void Add(ExtendedPropertyCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 // Entries are appended in the other collection's order, read through its integer
                 // indexer.
