@@ -30,9 +30,8 @@ namespace Independentsoft.Exchange
 
 		public void Add(InternetMessageHeaderCollection collection)
 		{
-			// Adding the collection to itself never ends, because Count is re-read while the list
-			// grows.
-			for(int i=0; i < collection.Count; i++)
+			// Count is read once, so adding a collection to itself ends.
+			for(int i=0, count=collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
