@@ -51,9 +51,8 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">InvalidRecipientCollection object</param>
 		public void Add(InvalidRecipientCollection collection)
 		{
-			// Reads Count on every pass, so adding a collection to itself never stops, because the
-			// list it reads keeps growing.
-			for(int i=0; i<collection.Count;i++)
+			// Count is read once, so adding a collection to itself ends.
+			for(int i=0, count=collection.Count; i<count;i++)
 			{
 				list.Add(collection[i]);
 			}
