@@ -60,7 +60,7 @@ namespace Independentsoft.Exchange
         {
             // Copies by index, so elements are shared with the source collection rather than
             // cloned.
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
