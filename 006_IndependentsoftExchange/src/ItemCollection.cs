@@ -58,7 +58,7 @@ namespace Independentsoft.Exchange
         /// </param>
         public void Add(ItemCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 // Elements are shared references, not copies.
                 list.Add(collection[i]);
