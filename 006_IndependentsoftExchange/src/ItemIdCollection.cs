@@ -58,7 +58,7 @@ namespace Independentsoft.Exchange
         /// </param>
         public void Add(ItemIdCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 // The same ItemId instances end up in both collections.
                 list.Add(collection[i]);
