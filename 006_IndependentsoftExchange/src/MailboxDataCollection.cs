@@ -27,11 +27,11 @@ namespace Independentsoft.Exchange
 		}
 
 		/// <summary>
-		/// Passing this collection to itself re-reads Count each step and never ends.
+		/// Count is read once, so adding a collection to itself ends.
 		/// </summary>
 		public void Add(MailboxDataCollection collection)
 		{
-			for(int i = 0; i < collection.Count; i++)
+			for(int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
