@@ -36,7 +36,7 @@ namespace Independentsoft.Exchange
 
 		public void Add(NoteCollection collection)
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
