@@ -50,9 +50,8 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The OccurrenceCollection which should appended to the end of the collection.</param>
         public void Add(OccurrenceCollection collection)
         {
-            // Reads the source by index, so passing this collection to itself would keep growing
-            // Count and never end.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
