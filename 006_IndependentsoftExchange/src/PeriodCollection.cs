@@ -51,12 +51,11 @@ namespace Independentsoft.Exchange
         }
 
         /// <summary>
-        /// Reads the source's Count on every pass, so passing this same collection keeps growing as
-        /// it copies and never finishes.
+        /// Count is read once, so adding a collection to itself ends.
         /// </summary>
         public void Add(PeriodCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
