@@ -51,12 +51,11 @@ namespace Independentsoft.Exchange
         }
 
         /// <summary>
-        /// Count is read on every pass, so adding this collection to itself keeps growing as it
-        /// copies and never ends.
+        /// Count is read once, so adding a collection to itself ends.
         /// </summary>
         public void Add(PermissionCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
