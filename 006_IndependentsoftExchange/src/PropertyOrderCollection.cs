@@ -60,7 +60,7 @@ namespace Independentsoft.Exchange
         {
             // Walks the source by Count and indexer and appends each entry at the end in the same
             // order.
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
