@@ -58,9 +58,9 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The PropertyPathCollection to add.</param>
         public void Add(PropertyPathCollection collection)
         {
-            // Appends each entry of the other collection in its existing order, reading Count and
-            // the indexer each pass.
-            for (int i = 0; i < collection.Count; i++)
+            // Appends each entry of the other collection in its existing order, reading Count once
+            // and the indexer each pass.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
