@@ -58,9 +58,9 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The ProtectionRuleCollection to add.</param>
         public void Add(ProtectionRuleCollection collection)
         {
-            // Appends the other collection's rules in their existing order, reading Count and the
-            // indexer each pass.
-            for (int i = 0; i < collection.Count; i++)
+            // Appends the other collection's rules in their existing order, reading Count once and
+            // the indexer each pass.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
