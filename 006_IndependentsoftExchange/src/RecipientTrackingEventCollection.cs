@@ -51,9 +51,8 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The collection to be added to the end of the RecipientTrackingEventCollection collection.</param>
         public void Add(RecipientTrackingEventCollection collection)
         {
-            // Reads through the other collection's indexer, so passing this same collection would
-            // loop forever, because Count grows as items are added.
-            for(int i=0; i<collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for(int i=0, count=collection.Count; i<count; i++)
             {
                 list.Add(collection[i]);
             }
