@@ -33,12 +33,11 @@ namespace Independentsoft.Exchange
         }
 
         /// <summary>
-        /// Appends by index, one item at a time. Adding a collection to itself would see Count grow
-        /// on every pass and never finish.
+        /// Appends by index, one item at a time, up to the Count read at the start.
         /// </summary>
         public void Add(RemoveItemCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
