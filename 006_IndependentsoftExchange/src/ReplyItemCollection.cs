@@ -52,7 +52,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">A ReplyItemCollection object that contains the items to add to the end of the collection.</param>
 		public void Add(ReplyItemCollection collection)
 		{
-			for(int i=0; i<collection.Count; i++)
+			for(int i=0, count=collection.Count; i<count; i++)
 			{
 				// Reads the source through its indexer, so the same ReplyItem instances end up in
 				// both collections; nothing is cloned.
