@@ -51,7 +51,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">A ResolutionCollection object that contains the items to add to the end of the collection.</param>
 		public void Add(ResolutionCollection collection)
 		{
-			for(int i=0; i<collection.Count; i++)
+			for(int i=0, count=collection.Count; i<count; i++)
 			{
 				// Copies references, not objects: afterwards both collections point at the same
 				// Resolution instances.
