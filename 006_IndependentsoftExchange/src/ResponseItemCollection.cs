@@ -51,7 +51,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The items to add to the end of the ResponseItemCollection.</param>
 		public void Add(ResponseItemCollection collection)
 		{
-			for(int i = 0; i < collection.Count; i++)
+			for(int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
