@@ -50,7 +50,7 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The restrictions to add to the end of the RestrictionCollection.</param>
 		public void Add(RestrictionCollection collection)
 		{
-			for(int i = 0; i < collection.Count; i++)
+			for(int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
