@@ -198,7 +198,7 @@ namespace Independentsoft.Exchange
         {
             // Reads through the other collection's indexer, so the same error objects end up in
             // both collections rather than copies.
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
