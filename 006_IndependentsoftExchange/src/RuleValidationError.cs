@@ -186,7 +186,7 @@ namespace Independentsoft.Exchange
         /// <param name="collection">The RuleValidationErrorCollection whose elements should be added to the end of the collection.</param>
         public void Add(RuleValidationErrorCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 // Elements are added by reference, so both collections then hold the same error
                 // objects.
