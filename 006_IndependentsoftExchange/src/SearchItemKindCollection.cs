@@ -61,7 +61,7 @@ namespace Independentsoft.Exchange
         public void Add(SearchItemKindCollection collection)
         {
             // Reads the other collection through its indexer and appends in its order.
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
