@@ -34,11 +34,11 @@ namespace Independentsoft.Exchange
         }
 
         /// <summary>
-        /// Passing this same collection keeps reading Count as it grows, so the loop never ends.
+        /// Count is read once, so adding a collection to itself ends.
         /// </summary>
         public void Add(SourceIdCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
