@@ -30,12 +30,11 @@ namespace Independentsoft.Exchange
         }
 
         /// <summary>
-        /// Passing this same collection makes the loop grow without end, since Count is read on
-        /// every pass.
+        /// Count is read once, so adding a collection to itself ends.
         /// </summary>
         public void Add(SuggestionCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
