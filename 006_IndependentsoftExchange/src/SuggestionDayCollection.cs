@@ -30,12 +30,11 @@ namespace Independentsoft.Exchange
         }
 
         /// <summary>
-        /// Passing this same collection makes the loop run without end, since Count grows on each
-        /// add.
+        /// Count is read once, so adding a collection to itself ends.
         /// </summary>
         public void Add(SuggestionDayCollection collection)
         {
-            for (int i = 0; i < collection.Count; i++)
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
