@@ -51,9 +51,8 @@ namespace Independentsoft.Exchange
         /// <param name="collection">A TentativelyAcceptItemCollection object to be added to the collection</param>
         public void Add(TentativelyAcceptItemCollection collection)
         {
-            // Reads the source by index, so passing this same collection would keep growing Count
-            // and loop without end.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
