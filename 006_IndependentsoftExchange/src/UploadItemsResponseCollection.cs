@@ -48,8 +48,8 @@ namespace Independentsoft.Exchange
         /// </summary> 
         public void Add(UploadItemsResponseCollection collection)
         {
-            // Passing this collection to itself never ends, because Count rises with each Add.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
