@@ -37,7 +37,7 @@ namespace Independentsoft.Exchange
 		/// </summary>
 		public void Add(UserIdCollection collection)
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
