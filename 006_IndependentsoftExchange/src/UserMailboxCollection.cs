@@ -35,7 +35,7 @@ namespace Independentsoft.Exchange
 
 		public void Add(UserMailboxCollection collection)
 		{
-			for (int i = 0; i < collection.Count; i++)
+			for (int i = 0, count = collection.Count; i < count; i++)
 			{
 				list.Add(collection[i]);
 			}
