@@ -130,8 +130,8 @@ namespace Independentsoft.Exchange
 		/// <param name="collection">The WorkingPeriodCollection with the elements to add to the WorkingPeriodCollection.</param>
 		public void Add(WorkingPeriodCollection collection)
         {
-            // Passing this same collection would loop forever, because Count grows with each Add.
-            for (int i = 0; i < collection.Count; i++)
+            // Count is read once, so adding a collection to itself ends.
+            for (int i = 0, count = collection.Count; i < count; i++)
             {
                 list.Add(collection[i]);
             }
