@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Xml.Linq;
 using Evtalor.Stubs.Exchange;
 using Independentsoft.Exchange;
@@ -188,6 +189,31 @@ namespace Evtalor.Tests
 
                 Assert.Equal("ErrorNonExistentMailbox", e.ResponseCode);
             }
+        }
+
+        [Fact]
+        public void AddingACollectionToItself_AppendsEachItemOnce()
+        {
+            AttachmentCollection attachments = new AttachmentCollection();
+            attachments.Add(new FileAttachment(new byte[] { 1 }, "a.txt"));
+
+            // The copy runs on its own thread so that a copy which never ends is stopped once it passes two items.
+            Thread adding = new Thread(() => attachments.Add(attachments));
+            adding.Start();
+            SpinWait.SpinUntil(() => !adding.IsAlive || attachments.Count > 2, 10000);
+            if (adding.IsAlive)
+            {
+                adding.Abort();
+            }
+
+            Assert.Equal(2, attachments.Count);
+        }
+
+        [Fact]
+        public void Duration_FractionalSeconds_AreMilliseconds()
+        {
+            Assert.Equal(500, Duration.Parse("PT1.5S").Milliseconds);
+            Assert.Equal("PT0.005S", new Duration(0, 0, 0, 0, 0, 0, 5).ToString());
         }
     }
 }
