@@ -25,9 +25,9 @@ namespace Independentsoft.Exchange.Autodiscover
 
 		private void Parse(XmlTextReader reader)
 		{
-			// The loop reads once in its condition and once at its end, so it moves two nodes per
-			// pass and can step past a child start tag or the closing Error tag.
-			while (reader.Read())
+			// The reader moves once per pass, at the bottom, and the loop ends at the
+			// end of the stream.
+			while (!reader.EOF)
 			{
 				if (reader.IsStartElement() && reader.LocalName == "Status" && reader.NamespaceURI == "http://schemas.microsoft.com/exchange/autodiscover/mobilesync/responseschema/2006")
 				{
