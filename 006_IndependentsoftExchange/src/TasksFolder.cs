@@ -227,7 +227,8 @@ namespace Independentsoft.Exchange
 			
 			if(comment != null)
 			{
-				tmp += "<t:Comment>" + Util.EncodeEscapeCharacters(comment) + "</t:Comment>";	
+				ExtendedProperty commentProperty = new ExtendedProperty(MapiPropertyTag.PR_COMMENT, comment);
+				tmp += commentProperty.ToString();
 			}
 			
 			if(isHidden)
