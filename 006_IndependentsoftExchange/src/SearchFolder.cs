@@ -291,7 +291,8 @@ namespace Independentsoft.Exchange
 
             if (comment != null)
             {
-                value += "<t:Comment>" + Util.EncodeEscapeCharacters(comment) + "</t:Comment>";
+                ExtendedProperty commentProperty = new ExtendedProperty(MapiPropertyTag.PR_COMMENT, comment);
+                value += commentProperty.ToString();
             }
             
             // When isHidden is set, a PR_ATTR_HIDDEN extended property with value true is built
