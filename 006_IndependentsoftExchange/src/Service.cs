@@ -140,7 +140,7 @@ namespace Independentsoft.Exchange
                 requestMessage += "</soap:Body>";
                 requestMessage += "</soap:Envelope>";
 
-                byte[] data = requestEncoding.GetBytes(requestMessage);
+                byte[] data = Encoding.UTF8.GetBytes(requestMessage);
 
                 request.ContentLength = data.Length;
 
