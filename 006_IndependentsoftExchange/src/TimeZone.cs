@@ -35,15 +35,15 @@ namespace Independentsoft.Exchange
 		}
 
 		/// <summary>
-		/// The sign comes from the hours alone and the minutes' sign is dropped. (-5, 30) and (-5,
-		/// -30) both give a negative 5:30, and (0, -30) gives a positive 0:30. The offset is stored
+		/// The sign comes from the hours, or from the minutes when the hours are zero. (-5, 30) and
+		/// (-5, -30) both give a negative 5:30, and (0, -30) a negative 0:30. The offset is stored
 		/// with the sign as given and is not flipped the way the presets flip theirs.
 		/// </summary>
 		public TimeZone(int offsetHours, int offsetMinutes)
 		{
 			offset = new Duration();
 
-			if (offsetHours < 0)
+			if (offsetHours < 0 || (offsetHours == 0 && offsetMinutes < 0))
                 {
 				offset.IsNegative = true;
 			}
