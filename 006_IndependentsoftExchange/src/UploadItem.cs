@@ -27,17 +27,20 @@ namespace Independentsoft.Exchange
             // allocation would leave it open.
             FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             byte[] buffer = new byte[stream.Length];
+            int total = 0;
+            int read;
 
             using (stream)
             {
-                // A single Read call may return fewer bytes than asked for; its return value is
-                // not checked.
-                stream.Read(buffer, 0, buffer.Length);
+                while (total < buffer.Length && (read = stream.Read(buffer, total, buffer.Length - total)) > 0)
+                {
+                    total += read;
+                }
             }
 
             // ASCII decoding turns every byte above 127 into '?', so the data must already be
             // ASCII text.
-            data = Encoding.ASCII.GetString(buffer, 0, buffer.Length);
+            data = Encoding.ASCII.GetString(buffer, 0, total);
         }
 
         public UploadItem(string filePath, FolderId parentFolderId)
