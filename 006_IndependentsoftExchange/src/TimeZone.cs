@@ -467,8 +467,8 @@ namespace Independentsoft.Exchange
 			else if (standardTimeZone == StandardTimeZone.Adelaide)
 			{
 				// In this southern-hemisphere preset, daylight time runs from October back to
-				// April. This is why the daylight pattern sits in April here, while the standard
-				// pattern sits in October.
+				// April. This is why the daylight pattern sits in October here, while the standard
+				// pattern sits in April.
 				name = "Adelaide";
 				offset = new Duration(0, 0, 0, 9, 30);
 				offset.IsNegative = true;
@@ -477,12 +477,12 @@ namespace Independentsoft.Exchange
 				daylightTime.Offset = new Duration(0, 0, 0, 1);
 				daylightTime.Offset.IsNegative = true;
 				daylightTime.Time = new Time(2);
-				daylightTime.Pattern = new RelativeYearlyRecurrencePattern(Month.April, lastSunday, DayOfWeekIndex.First);
+				daylightTime.Pattern = new RelativeYearlyRecurrencePattern(Month.October, lastSunday, DayOfWeekIndex.First);
 
 				standardTime = new TimeChange();
 				standardTime.Offset = new Duration(0, 0, 0, 0);
 				standardTime.Time = new Time(3);
-				standardTime.Pattern = new RelativeYearlyRecurrencePattern(Month.October, lastSunday, DayOfWeekIndex.First);
+				standardTime.Pattern = new RelativeYearlyRecurrencePattern(Month.April, lastSunday, DayOfWeekIndex.First);
 			}
 			else if (standardTimeZone == StandardTimeZone.Darwin)
 			{
@@ -685,7 +685,7 @@ namespace Independentsoft.Exchange
 				standardTime.Pattern = new RelativeYearlyRecurrencePattern(Month.October, lastSunday, DayOfWeekIndex.Second); 
 
 			}
-			else if (standardTimeZone == StandardTimeZone.AtlanticCanada || standardTimeZone == StandardTimeZone.CapeVerde)
+			else if (standardTimeZone == StandardTimeZone.AtlanticCanada)
 			{
 				name = "AtlanticCanada";
 				offset = new Duration(0, 0, 0, 4);
@@ -700,6 +700,11 @@ namespace Independentsoft.Exchange
 				standardTime.Offset = new Duration(0, 0, 0, 0);
 				standardTime.Time = new Time(2);
 				standardTime.Pattern = new RelativeYearlyRecurrencePattern(Month.November, lastSunday, DayOfWeekIndex.First);
+			}
+			else if (standardTimeZone == StandardTimeZone.CapeVerde)
+			{
+				name = "CapeVerde";
+				offset = new Duration(0, 0, 0, 1);
 			}
 			else if (standardTimeZone == StandardTimeZone.Caracas)
 			{
@@ -743,7 +748,7 @@ namespace Independentsoft.Exchange
 				standardTime.Time = new Time(2);
 				standardTime.Pattern = new RelativeYearlyRecurrencePattern(Month.October, lastSunday, DayOfWeekIndex.Last); 
 			}
-			else if (standardTimeZone == StandardTimeZone.Central || standardTimeZone == StandardTimeZone.Saskatchewan)
+			else if (standardTimeZone == StandardTimeZone.Central)
 			{
 				name = "Central";
 				offset = new Duration(0, 0, 0, 6);
@@ -758,6 +763,11 @@ namespace Independentsoft.Exchange
 				standardTime.Offset = new Duration(0, 0, 0, 0);
 				standardTime.Time = new Time(2);
 				standardTime.Pattern = new RelativeYearlyRecurrencePattern(Month.November, lastSunday, DayOfWeekIndex.First);
+			}
+			else if (standardTimeZone == StandardTimeZone.Saskatchewan)
+			{
+				name = "Saskatchewan";
+				offset = new Duration(0, 0, 0, 6);
 			}
 			else if (standardTimeZone == StandardTimeZone.Arizona)
 			{
@@ -816,17 +826,6 @@ namespace Independentsoft.Exchange
 			{
 				name = "Hawaii";
 				offset = new Duration(0, 0, 0, 10);
-
-				daylightTime = new TimeChange();
-				daylightTime.Offset = new Duration(0, 0, 0, 1);
-				daylightTime.Offset.IsNegative = true;
-				daylightTime.Time = new Time(2);
-				daylightTime.Pattern = new RelativeYearlyRecurrencePattern(Month.March, lastSunday, DayOfWeekIndex.Second); 
-
-				standardTime = new TimeChange();
-				standardTime.Offset = new Duration(0, 0, 0, 0);
-				standardTime.Time = new Time(2);
-				standardTime.Pattern = new RelativeYearlyRecurrencePattern(Month.November, lastSunday, DayOfWeekIndex.First); 
 			}
 			else if (standardTimeZone == StandardTimeZone.Eniwetok)
 			{
