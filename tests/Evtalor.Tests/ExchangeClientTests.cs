@@ -161,6 +161,63 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task Autodiscover_GetUserSettings_FollowsARedirect_AndRaisesWebExceptionOnARedirectLoop()
+        {
+            using (EwsServer server = Start())
+            {
+                System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                string prefix = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+                probe.Stop();
+                HttpListener redirector = new HttpListener();
+                redirector.Prefixes.Add(prefix);
+                redirector.Start();
+                new System.Threading.Thread(() =>
+                {
+                    // /moved/ answers with the stand-in's address, /loop/ with its own.
+                    while (true)
+                    {
+                        HttpListenerContext context;
+                        try { context = redirector.GetContext(); }
+                        catch (System.Exception) { return; }
+                        context.Request.InputStream.CopyTo(System.IO.Stream.Null);
+                        context.Response.StatusCode = 302;
+                        context.Response.RedirectLocation = context.Request.Url.AbsolutePath.StartsWith("/loop/") ? context.Request.Url.AbsoluteUri : server.AutodiscoverUrl;
+                        context.Response.Close();
+                    }
+                }) { IsBackground = true }.Start();
+                List<UserSettingName> names = new List<UserSettingName> { UserSettingName.ExternalEwsUrl };
+                try
+                {
+                    GetUserSettingsResponse response = new AutodiscoverService(prefix + "moved/autodiscover.svc", new NetworkCredential("admin", "secret"), "Evtalor tests").GetUserSettings(Owner, names);
+                    Assert.Equal(server.Url, response.UserResponses[0].UserSettings[UserSettingName.ExternalEwsUrl].Value);
+
+                    System.Threading.Tasks.Task loop = System.Threading.Tasks.Task.Run(() => new AutodiscoverService(prefix + "loop/autodiscover.svc", new NetworkCredential("admin", "secret"), "Evtalor tests").GetUserSettings(Owner, names));
+                    Assert.Same(loop, await System.Threading.Tasks.Task.WhenAny(loop, System.Threading.Tasks.Task.Delay(20000)));
+                    Assert.IsType<WebException>(loop.Exception.InnerException);
+                }
+                finally
+                {
+                    redirector.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void OwaOptions_CreatedWithoutAFolder_AreGotAndDeletedWithoutAFolder()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                service.CreateOwaOptions(new OwaOptions());
+
+                Assert.NotNull(service.GetOwaOptions());
+                service.DeleteOwaOptions();
+                Assert.Throws<ServiceRequestException>(() => service.GetOwaOptions());
+            }
+        }
+
+        [Fact]
         public void CreateUserConfiguration_IsGotByItsName_AndCreatingItAgainRaisesServiceRequestException()
         {
             // The error sits on the CreateUserConfigurationResponseMessage inside the response.
