@@ -23,8 +23,8 @@ namespace System
 		// Create constant values to make things easier.
 		private const uint FORMAT_MESSAGE_IGNORE_INSERTS = 0x00000200;
 		private const uint FORMAT_MESSAGE_FROM_SYSTEM = 0x00001000;
-		private const uint LANG_SYSTEM_DEFAULT = 1024;
-		private const uint LANG_USER_DEFAULT = 2048;
+		private const uint LANG_SYSTEM_DEFAULT = 2048;
+		private const uint LANG_USER_DEFAULT = 1024;
 
 		public static string GetMessageForError(int errorCode)
 		{
