@@ -43,7 +43,7 @@ namespace System.IO
 				string thisPath = Path.GetFullPath(me.FullName);
 				string thatPath = Path.GetFullPath(other);
 
-				return String.Equals(thisPath, thatPath, StringComparison.OrdinalIgnoreCase);
+				return String.Equals(thisPath, thatPath, Path.DirectorySeparatorChar == '/' ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
 			}
 
 			return false;
