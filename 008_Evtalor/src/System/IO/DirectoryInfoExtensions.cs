@@ -86,7 +86,7 @@ namespace System.IO
 				string thisPath = Path.GetFullPath(me.FullName).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 				string thatPath = Path.GetFullPath(other).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 
-				return String.Equals(thisPath, thatPath, StringComparison.OrdinalIgnoreCase);
+				return String.Equals(thisPath, thatPath, Path.DirectorySeparatorChar == '/' ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
 			}
 
 			return false;
