@@ -11,7 +11,7 @@ namespace System
         /// <returns>Formatted timespan.</returns>
 		public static string Format( this TimeSpan ts )
         {
-            return String.Format( "{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds );
+            return String.Format( "{0:00}:{1:00}:{2:00}", (long)ts.TotalHours, ts.Minutes, ts.Seconds );
         }
 
         /// <summary>
