@@ -71,7 +71,7 @@ namespace Evtalor.Common
 			var properties = new List<LogEventProperty>();
 
 			var names = template.GetPropertyNames();
-			for (int index = 0; index < values.Length; index++)
+			for (int index = 0; index < values.Length && index < names.Count; index++)
 			{
 				var name = names[index];
 				var scalarValue = new ScalarValue(values[index]);
