@@ -35,7 +35,7 @@ namespace Evtalor.Common
                     string relativePath = fi.Name;
                     if ( includeParentInRelativePath )
                     {
-                        relativePath = Path.Combine( fi.Directory.Name, relativePath );
+                        relativePath = fi.Directory.Name + "/" + relativePath;
                     }
 
                     archive.CreateEntryFromFile( fi.FullName, relativePath, CompressionLevel.Optimal );
