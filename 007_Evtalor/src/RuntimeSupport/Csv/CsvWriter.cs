@@ -189,6 +189,10 @@ namespace Evtalor.RuntimeSupport.Csv
 		
 		private void WriteCurrentRecord()
 		{
+			if (mStream == null) {
+				mCurrentRecord.Clear();
+				return;
+			}
 			bool firstValue = true;
 			// The first column gets no leading comma, so three fields give two commas.
 			foreach (KeyValuePair<string, CsvField> currentField in mFields) {
