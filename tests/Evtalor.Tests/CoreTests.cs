@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using Evtalor.Common;
 using Evtalor.RuntimeSupport;
 using Evtalor.RuntimeSupport.Operations;
@@ -143,6 +145,16 @@ namespace Evtalor.Tests
 
                 Assert.Equal("Name,Note\nAnn,\"He said \"\"hi\"\", then left\"\n", Encoding.UTF8.GetString(memory.ToArray()));
             }
+        }
+
+        [Fact]
+        public async Task External_process_with_much_error_output_runs_to_completion()
+        {
+            var startInfo = new FileInfo("/bin/sh").BuildStartInfo("-c \"yes failed | head -c 100000 >&2; exit 3\"");
+            var run = Task.Run(() => Assert.Throws<ApplicationException>(() => startInfo.RunProcessToCompletion()));
+
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.StartsWith("The external process failed to complete: failed\n", (await run).Message);
         }
     }
 }
