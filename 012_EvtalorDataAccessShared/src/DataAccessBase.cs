@@ -33,7 +33,15 @@ namespace Evtalor.DataAccessShared
             mConnection = new SqlConnection(connectionString);
             // Open runs here, so a bad connection string or unreachable server fails construction
             // rather than first use.
-            mConnection.Open();
+            try
+            {
+                mConnection.Open();
+            }
+            catch
+            {
+                mConnection.Dispose();
+                throw;
+            }
         }
 
         ~DataAccessBase()
