@@ -86,6 +86,22 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void Date_read_back_as_UTC_keeps_its_milliseconds()
+        {
+            var modified = new DateTime(2026, 12, 18, 9, 30, 0, 250);
+            using (var connection = Open(NewDatabaseFile()))
+            {
+                connection.ExecuteQuery(CreateTemplates);
+                connection.ExecuteQuery("INSERT INTO Templates (Name, Modified_Time) VALUES (@p1, @p2)", "Sales", modified);
+                using (var reader = connection.OpenQueryRead("SELECT * FROM Templates"))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(modified, reader.GetDateTimeFieldValue("Modified_Time", DateTime.MinValue, DateTimeKind.Utc));
+                }
+            }
+        }
+
+        [Fact]
         public void VistaDB_file_opened_read_only_refuses_a_write_and_a_missing_folder_is_reported_not_found()
         {
             string file = NewDatabaseFile();
