@@ -366,6 +366,23 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void CleanupDeletesAnInactiveLookupWhoseDeploymentRecordIsGone()
+        {
+            ADUser bob = User("bob.baker@evtalor.test");
+            using (Store store = _stores.NewStore())
+            {
+                Deploy(store, bob);
+                Assert.True((bool)Call(store, "MarkUserInactive", bob));
+                Assert.Equal(DeleteObjectResult.Success, (DeleteObjectResult)Call(store, "DeleteUserDeployment", store.LoadUserDeployment(bob)));
+
+                object cleanup = Internals.New("Evtalor.EmailSignatureManager.Shared.CleanupInactiveUsersManager", store, store.LoadApplicationSettings(), null, null, null);
+                Assert.True((bool)Internals.Call(cleanup.GetType(), cleanup, "Run", (ushort)0));
+
+                Assert.Empty((List<LookupRecord>)Call(store, "GetInactiveUserLookups"));
+            }
+        }
+
+        [Fact]
         public void MobileSignatureIsSavedAndGotByEmailAddress()
         {
             ADUser alice = User(ProgramStartFixture.Alice);
@@ -382,6 +399,16 @@ namespace Evtalor.Tests
                 Assert.Equal("<p>Alice Archer</p>", found.Signature.Html);
                 Assert.True(found.Active);
                 Assert.Equal(alice.Identifier, found.Info.AccountIdentifier);
+
+                // Saved again unchanged, it keeps the hashes last e-mailed.
+                // Nothing in the tree e-mails the mobile signature: the hashes are the ones its sender records.
+                const string sent = "0123456789abcdef0123456789abcdef01234567";
+                using (IDbConnection connection = Database.OpenConnectionDirect(_stores.Settings(), false, null))
+                {
+                    connection.ExecuteQuery("UPDATE Mobile_Device_Signatures SET LastEmailedHtmlSha1 = @p1, LastEmailedTextSha1 = @p1", sent);
+                    Assert.True(Internals.Get<bool>(Call(store, "SaveMobileDeviceSignature", alice, generated), "Success"));
+                    Assert.Equal(sent, connection.ExecuteQueryScalar<string>("SELECT LastEmailedHtmlSha1 FROM Mobile_Device_Signatures WHERE ID = @p1", alice.Identifier.ConvertGuidToId()));
+                }
             }
         }
 
