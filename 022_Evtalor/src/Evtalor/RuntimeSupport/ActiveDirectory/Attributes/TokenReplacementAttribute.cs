@@ -63,7 +63,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory.Attributes
         public string Replace(string input, string value)
         {
             // Every occurrence of the token in the input is replaced, not just the first.
-            return this._replacer.Replace(input, value);
+            return this._replacer.Replace(input, value.Replace("$", "$$"));
         }
 
         /// <summary>
