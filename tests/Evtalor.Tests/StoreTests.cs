@@ -87,6 +87,21 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void EditOfATemplateLoadedWithoutItsDefinitionsIsSaved()
+        {
+            using (var store = NewStore())
+            {
+                Assert.True(store.SaveTemplate(new Signature { Name = "Standard", HTML = "<p>old</p>", Text = "old" }, false));
+
+                Template template = store.LoadTemplates(true).Single();
+                template.HTML = "<p>new</p>";
+                Assert.True(store.SaveTemplate(template, false));
+
+                Assert.Equal("<p>new</p>", store.LoadTemplate(template.Id).HTML);
+            }
+        }
+
+        [Fact]
         public void UserRuleBasedGroupItsUserGroupAndExclusionAreSavedLoadedAndDeleted()
         {
             using (var store = NewStore())

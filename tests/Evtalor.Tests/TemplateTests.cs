@@ -56,6 +56,17 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void UnresolvedFieldInsideATrueConditionalIsKept()
+        {
+            var resolver = new TemplateFieldResolver(new FixedValues(new Dictionary<string, string> { ["PHONE"] = "123" }));
+
+            ParsedTemplate parsed = new TemplateParser(ParseEngine.Classic, "{$if PHONE}call {PHONE} {UNKNOWN}{$}", false).WithResolver(resolver)
+                .Parse(new CoreTests.TestOperation("TemplateTests", "Parse", null));
+
+            Assert.Equal("call 123 {UNKNOWN}", parsed.Content);
+        }
+
+        [Fact]
         public void ClassicTemplateIsConvertedToScriban()
         {
             ParsedTemplate parsed = new TemplateParser(ParseEngine.ConvertToScriban, "{FIRSTNAME} {LASTNAME:U}{$if MOBILE}m{$else}x{$}{BOGUS}", false)
