@@ -157,6 +157,25 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void A_CSV_export_cancelled_while_reading_a_mailboxs_folders_reports_the_mailbox_as_cancelled()
+        {
+            var alice = new EWSMailbox(DirectoryUser("aarcher@evtalor.test"), Environment());
+            string csv = Path.Combine(Path.GetTempPath(), "esm-export-" + Guid.NewGuid().ToString("N") + ".csv");
+            try
+            {
+                var export = new ExportManager(alice, "Alice", false);
+                export.Initialise(alice, Environment(), null, false);
+                export.ShouldCancel += (sender, e) => e.Cancel = true;
+                Assert.False(export.ExportToCsv(csv, 0, false));
+                Assert.Equal(EWSCallResult.Cancelled, Assert.Single(export.Results).Result);
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
+        }
+
+        [Fact]
         public void A_mailbox_the_server_does_not_know_finds_no_server_and_gives_the_no_servers_error()
         {
             const string nobody = "nobody@evtalor.test";
