@@ -373,7 +373,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 				{
 					var wanted = new string[] { name };
 
-					using (var searcher = new DirectorySearcher(entry, null, wanted))
+					using (var searcher = new DirectorySearcher(entry, null, wanted, SearchScope.Base))
 					{
 						var result = searcher.FindOneWithRetry();
 
