@@ -263,6 +263,29 @@ namespace Evtalor.Tests
             {
                 string reply = CommsHelper.SendAndReceiveWithServer("127.0.0.1", port, TimeSpan.FromSeconds(10), "<Request>Status ünïcode</Request>");
                 Assert.Equal("<Reply><Request>Status ünïcode</Request></Reply>", reply);
+
+                // Two framed requests sent in one write get one reply each.
+                const string Start = "##!! DATA BLOCK START !!##", End = "##!! DATA BLOCK END !!##";
+                using (var client = new TcpClient("127.0.0.1", port))
+                {
+                    NetworkStream stream = client.GetStream();
+                    stream.ReadTimeout = 10000;
+                    byte[] requests = Encoding.Unicode.GetBytes(Start + "<A />" + End + Start + "<B />" + End);
+                    stream.Write(requests, 0, requests.Length);
+
+                    string expected = Start + "<Reply><A /></Reply>" + End + Start + "<Reply><B /></Reply>" + End;
+                    var received = new MemoryStream();
+                    var buffer = new byte[4096];
+                    while (received.Length < Encoding.Unicode.GetByteCount(expected))
+                    {
+                        int read = stream.Read(buffer, 0, buffer.Length);
+                        if (read == 0)
+                            break;
+                        received.Write(buffer, 0, read);
+                    }
+
+                    Assert.Equal(expected, Encoding.Unicode.GetString(received.ToArray()));
+                }
             }
             finally
             {
