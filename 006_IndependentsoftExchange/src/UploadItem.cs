@@ -27,17 +27,20 @@ namespace Independentsoft.Exchange
             // allocation would leave it open.
             FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             byte[] buffer = new byte[stream.Length];
+            int total = 0;
+            int read;
 
             using (stream)
             {
-                // A single Read call may return fewer bytes than asked for; its return value is
-                // not checked.
-                stream.Read(buffer, 0, buffer.Length);
+                while (total < buffer.Length && (read = stream.Read(buffer, total, buffer.Length - total)) > 0)
+                {
+                    total += read;
+                }
             }
 
             // ASCII decoding turns every byte above 127 into '?', so the data must already be
             // ASCII text.
-            data = Encoding.ASCII.GetString(buffer, 0, buffer.Length);
+            data = Encoding.ASCII.GetString(buffer, 0, total);
         }
 
         public UploadItem(string filePath, FolderId parentFolderId)
@@ -54,10 +57,16 @@ namespace Independentsoft.Exchange
             }
 
             // Requires a seekable stream with a known Length, read from its current position.
-            byte[] buffer = new byte[stream.Length];
-            stream.Read(buffer, 0, buffer.Length);
+            byte[] buffer = new byte[stream.Length - stream.Position];
+            int total = 0;
+            int read;
 
-            data = Encoding.ASCII.GetString(buffer, 0, buffer.Length);
+            while (total < buffer.Length && (read = stream.Read(buffer, total, buffer.Length - total)) > 0)
+            {
+                total += read;
+            }
+
+            data = Encoding.ASCII.GetString(buffer, 0, total);
         }
 
         public UploadItem(Stream stream, FolderId parentFolderId)
