@@ -31,23 +31,23 @@ namespace Independentsoft.Json.Parser
 
 		public static string EncodeJson(string input)
 		{
-			int num = input.Length;
-			StringBuilder stringBuilder = new StringBuilder(num);
-			// num2 marks the start of the pending unescaped run, so for a"b the a is copied at
-			// i=1, then the quote escape, and num2 becomes 2.
-			int num2 = 0;
-			for (int i = 0; i < num; i++)
+			int length = input.Length;
+			StringBuilder stringBuilder = new StringBuilder(length);
+			// runStart marks the start of the pending unescaped run, so for a"b the a is copied at
+			// i=1, then the quote escape, and runStart becomes 2.
+			int runStart = 0;
+			for (int i = 0; i < length; i++)
 			{
-				char[] array = Replace(input[i]);
-				if (array != null)
+				char[] escape = Replace(input[i]);
+				if (escape != null)
 				{
-					stringBuilder.Append(input, num2, i - num2);
-					stringBuilder.Append(array);
-					num2 = i + 1;
+					stringBuilder.Append(input, runStart, i - runStart);
+					stringBuilder.Append(escape);
+					runStart = i + 1;
 				}
 			}
 
-			stringBuilder.Append(input, num2, num - num2);
+			stringBuilder.Append(input, runStart, length - runStart);
 			return stringBuilder.ToString();
 		}
 
