@@ -226,7 +226,7 @@ namespace Independentsoft.Exchange
         {
             // Returns the collection itself as the lock object, so callers lock on the same object
             // they pass around.
-            get { return (object)this;}
+            get { return this;}
         }
     }
 }

@@ -225,7 +225,7 @@ namespace Independentsoft.Exchange
         public object SyncRoot
         {
             // Returns the collection itself as the lock object.
-            get { return (object)this;}
+            get { return this;}
         }
     }
 }

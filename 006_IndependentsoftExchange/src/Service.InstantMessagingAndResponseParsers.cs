@@ -70,10 +70,9 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				// The parsers store a ServerVersionInfo instance here, so this cast matches what
-				// was assigned. The value is null when the reply had no ServerVersionInfo element
-				// before the message.
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				// The value is null when the reply had no ServerVersionInfo element before the
+				// message.
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -137,7 +136,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -199,7 +198,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -272,7 +271,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -361,7 +360,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -433,7 +432,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -515,7 +514,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -574,7 +573,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -660,7 +659,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
@@ -795,7 +794,7 @@ namespace Independentsoft.Exchange
 				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
 				string text = response.Message;
 				string xmlMessage = response.XmlMessage;
-				ServerVersionInfo serverVersionInfo = (ServerVersionInfo)response.ServerVersionInfo;
+				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
 				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
 			}
