@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Evtalor.Tests
 {
-    // Part 016's jobs (issue 8) against the EWS stand-in (stubs/Exchange), reached only through the
+    // Part 016's jobs against the EWS stand-in (stubs/Exchange), reached only through the
     // on-premises fixed EWS URL setting. Mailbox jobs load the user from the directory stand-in
     // (DirectoryServerFixture, ActiveDirectoryTests.cs; users from stubs/ActiveDirectory/directory.ldif).
     public class ExchangeJobsTests : IClassFixture<DirectoryServerFixture>, IDisposable
