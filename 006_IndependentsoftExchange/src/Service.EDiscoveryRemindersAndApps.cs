@@ -202,13 +202,13 @@ namespace Independentsoft.Exchange
       // receive non-error responses from this method.
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
         // The exception carries the response code text, the server message, the raw fault XML, the
         // request XML and the server version.
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -339,11 +339,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -421,11 +421,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -530,11 +530,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -614,11 +614,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -665,11 +665,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -712,11 +712,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -763,11 +763,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -812,11 +812,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -871,11 +871,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -919,11 +919,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -967,11 +967,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;
@@ -1043,11 +1043,11 @@ namespace Independentsoft.Exchange
 
       if (response.ResponseClass == ResponseClass.Error)
       {
-        String message1 = EnumUtil.ParseResponseCode(response.ResponseCode);
-        String message2 = response.Message;
-        String message3 = response.XmlMessage;
+        String responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+        String message = response.Message;
+        String xmlMessage = response.XmlMessage;
         ServerVersionInfo versionInfo = response.ServerVersionInfo;
-        throw new ServiceRequestException(message1, message2, message3, xml, versionInfo);
+        throw new ServiceRequestException(responseCode, message, xmlMessage, xml, versionInfo);
       }
 
       return response;

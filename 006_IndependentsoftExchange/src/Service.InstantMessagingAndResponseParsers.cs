@@ -28,15 +28,15 @@ namespace Independentsoft.Exchange
 
 			// The identifier writes itself as a GroupId element. Only the wrapper element and its
 			// namespace are written here.
-			string service = @"<RemoveImGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">" + groupId.ToXml("GroupId");
-			service = service + "</RemoveImGroup>";
+			string request = @"<RemoveImGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">" + groupId.ToXml("GroupId");
+			request = request + "</RemoveImGroup>";
 
 			// Stays null until parsing succeeds. Any failure before that leaves through one of the
 			// catch blocks, so the error check below only runs on a parsed reply.
 			Response response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -51,7 +51,7 @@ namespace Independentsoft.Exchange
 			{
 				// Transport failures are turned into this library's exception type. The request
 				// text is passed along so the exception can report what was sent.
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -67,14 +67,14 @@ namespace Independentsoft.Exchange
 			{
 				// Gives the exception the response code name as its message. The server's own text
 				// and raw XML travel with it as separate values.
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				// The value is null when the reply had no ServerVersionInfo element before the
 				// message.
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -106,13 +106,13 @@ namespace Independentsoft.Exchange
 				throw new ArgumentNullException("contactId");
 			}
 
-			string service = @"<RemoveContactFromImList xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">" + contactId.ToXml("ContactId");
-			service = service + "</RemoveContactFromImList>";
+			string request = @"<RemoveContactFromImList xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">" + contactId.ToXml("ContactId");
+			request = request + "</RemoveContactFromImList>";
 
 			Response response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -124,7 +124,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -133,12 +133,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -170,13 +170,13 @@ namespace Independentsoft.Exchange
 				throw new ArgumentNullException("groupId");
 			}
 
-			string service = @"<RemoveDistributionGroupFromImList xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">" + groupId.ToXml("GroupId");
-			service = service + "</RemoveDistributionGroupFromImList>";
+			string request = @"<RemoveDistributionGroupFromImList xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">" + groupId.ToXml("GroupId");
+			request = request + "</RemoveDistributionGroupFromImList>";
 
 			Response response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -186,7 +186,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -195,12 +195,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -239,17 +239,17 @@ namespace Independentsoft.Exchange
 				throw new ArgumentNullException("contactId");
 			}
 
-			string service = @"<RemoveImContactFromGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
+			string request = @"<RemoveImContactFromGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
 			// ContactId is written before GroupId. This is the order the server receives, whatever
 			// order the parameters come in.
-			service = service + contactId.ToXml("ContactId");
-			service = service + groupId.ToXml("GroupId");
-			service = service + "</RemoveImContactFromGroup>";
+			request = request + contactId.ToXml("ContactId");
+			request = request + groupId.ToXml("GroupId");
+			request = request + "</RemoveImContactFromGroup>";
 
 			Response response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -259,7 +259,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -268,12 +268,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -303,40 +303,40 @@ namespace Independentsoft.Exchange
 		/// </summary>
 		private PersonaInfoResponse AddNewTelUriContactToGroupImplementation(ItemId groupId, string telUriAddress, string imTelephoneNumber, string imContactSipUriAddress)
 		{
-			string service = @"<AddNewTelUriContactToGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
+			string request = @"<AddNewTelUriContactToGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
 
 			if (telUriAddress != null)
 			{
 				// Text values are escaped before they are embedded, so characters such as angle
 				// brackets or ampersands cannot break the request XML.
-				service = service + "<TelUriAddress>" + Util.EncodeEscapeCharacters(telUriAddress) + "</TelUriAddress>";
+				request = request + "<TelUriAddress>" + Util.EncodeEscapeCharacters(telUriAddress) + "</TelUriAddress>";
 			}
 
 			// The SIP address is written before the telephone number even though it is the last
 			// parameter. The element order here is fixed and does not follow the parameter list.
 			if (imContactSipUriAddress != null)
 			{
-				service = service + "<ImContactSipUriAddress>" + Util.EncodeEscapeCharacters(imContactSipUriAddress) + "</ImContactSipUriAddress>";
+				request = request + "<ImContactSipUriAddress>" + Util.EncodeEscapeCharacters(imContactSipUriAddress) + "</ImContactSipUriAddress>";
 			}
 
 			if (imTelephoneNumber != null)
 			{
-				service = service + "<ImTelephoneNumber>" + Util.EncodeEscapeCharacters(imTelephoneNumber) + "</ImTelephoneNumber>";
+				request = request + "<ImTelephoneNumber>" + Util.EncodeEscapeCharacters(imTelephoneNumber) + "</ImTelephoneNumber>";
 			}
 
 			if (groupId != null)
 			{
 				// GroupId comes last. A null group identifier sends the request without any group
 				// element.
-				service = service + groupId.ToXml("GroupId");
+				request = request + groupId.ToXml("GroupId");
 			}
 
-			service = service + "</AddNewTelUriContactToGroup>";
+			request = request + "</AddNewTelUriContactToGroup>";
 
 			PersonaInfoResponse response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -348,7 +348,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -357,12 +357,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -389,26 +389,26 @@ namespace Independentsoft.Exchange
 		/// </summary>
 		private ImGroupInfoResponse AddDistributionGroupToImListImplementation(string smtpAddress, string displayName)
 		{
-			string service = @"<AddDistributionGroupToImList xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
+			string request = @"<AddDistributionGroupToImList xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
 
 			if (smtpAddress != null)
 			{
 				// The SMTP address is escaped like any other text value, so reserved XML
 				// characters in it do not change the structure.
-				service = service + "<SmtpAddress>" + Util.EncodeEscapeCharacters(smtpAddress) + "</SmtpAddress>";
+				request = request + "<SmtpAddress>" + Util.EncodeEscapeCharacters(smtpAddress) + "</SmtpAddress>";
 			}
 
 			if (displayName != null)
 			{
-				service = service + "<DisplayName>" + Util.EncodeEscapeCharacters(displayName) + "</DisplayName>";
+				request = request + "<DisplayName>" + Util.EncodeEscapeCharacters(displayName) + "</DisplayName>";
 			}
 
-			service = service + "</AddDistributionGroupToImList>";
+			request = request + "</AddDistributionGroupToImList>";
 
 			ImGroupInfoResponse response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -420,7 +420,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -429,12 +429,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -479,20 +479,20 @@ namespace Independentsoft.Exchange
 		/// </summary>
 		private PersonaInfoResponse AddNewImContactToGroupImplementation(ItemId groupId, string imAddress, string displayName)
 		{
-			string service = @"<AddNewImContactToGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages""><ImAddress>" + Util.EncodeEscapeCharacters(imAddress) + "</ImAddress>";
+			string request = @"<AddNewImContactToGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages""><ImAddress>" + Util.EncodeEscapeCharacters(imAddress) + "</ImAddress>";
 
 			if (displayName != null)
 			{
-				service = service + "<DisplayName>" + Util.EncodeEscapeCharacters(displayName) + "</DisplayName>";
+				request = request + "<DisplayName>" + Util.EncodeEscapeCharacters(displayName) + "</DisplayName>";
 			}
 
 			// The group identifier writes its own element. The wrapper is closed in the same step.
-			service = service + groupId.ToXml("GroupId") + "</AddNewImContactToGroup>";
+			request = request + groupId.ToXml("GroupId") + "</AddNewImContactToGroup>";
 
 			PersonaInfoResponse response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -502,7 +502,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -511,12 +511,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -543,15 +543,15 @@ namespace Independentsoft.Exchange
 		/// </summary>
 		private Response AddImContactToGroupImplementation(ItemId groupId, ItemId contactId)
 		{
-			string service = @"<AddImContactToGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
-			service = service + contactId.ToXml("ContactId");
-			service = service + groupId.ToXml("GroupId");
-			service = service + "</AddImContactToGroup>";
+			string request = @"<AddImContactToGroup xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
+			request = request + contactId.ToXml("ContactId");
+			request = request + groupId.ToXml("GroupId");
+			request = request + "</AddImContactToGroup>";
 
 			Response response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -561,7 +561,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -570,12 +570,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -611,31 +611,31 @@ namespace Independentsoft.Exchange
 
 		private GetImItemListResponse GetImItemListImplementation(ExtendedPropertyList extendedProperties)
 		{
-			string service = @"<GetImItemList xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
+			string request = @"<GetImItemList xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"">";
 
 			// An empty list is treated the same as null. The ExtendedProperties element is only
 			// written when it has at least one child, so the server never receives an empty
 			// container.
 			if (extendedProperties != null && extendedProperties.Count > 0)
 			{
-				service = service + "<ExtendedProperties>";
+				request = request + "<ExtendedProperties>";
 
 				for (int i = 0; i < extendedProperties.Count; i++)
 				{
 					// Each entry writes its own XML through ToString. Entries are written in list
 					// order.
-					service = service + extendedProperties[i].ToString();
+					request = request + extendedProperties[i].ToString();
 				}
 
-				service = service + "</ExtendedProperties>";
+				request = request + "</ExtendedProperties>";
 			}
 
-			service = service + "</GetImItemList>";
+			request = request + "</GetImItemList>";
 
 			GetImItemListResponse response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -647,7 +647,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -656,12 +656,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
@@ -723,56 +723,56 @@ namespace Independentsoft.Exchange
 		/// </summary>
 		private GetImItemsResponse GetImItemsImplementation(IList<ItemId> groupIds, IList<ItemId> contactIds, ExtendedPropertyList extendedProperties)
 		{
-			string service = @"<GetImItems xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"" xmlns:t=""http://schemas.microsoft.com/exchange/services/2006/types"">";
+			string request = @"<GetImItems xmlns=""http://schemas.microsoft.com/exchange/services/2006/messages"" xmlns:t=""http://schemas.microsoft.com/exchange/services/2006/types"">";
 
 			// Contact identifiers go before group identifiers. Null lists and empty lists both
 			// leave their container element out.
 			if (contactIds != null && contactIds.Count > 0)
 			{
-				service = service + "<ContactIds>";
+				request = request + "<ContactIds>";
 
 				for (int i = 0; i < contactIds.Count; i++)
 				{
 					// Each identifier writes its default element form inside the container, with
 					// no element name passed in.
-					service = service + contactIds[i].ToXml();
+					request = request + contactIds[i].ToXml();
 				}
 
-				service = service + "</ContactIds>";
+				request = request + "</ContactIds>";
 			}
 
 			// Although the public documentation says groupIds cannot be null, a null or empty list
 			// here simply leaves out GroupIds.
 			if (groupIds != null && groupIds.Count > 0)
 			{
-				service = service + "<GroupIds>";
+				request = request + "<GroupIds>";
 
 				for (int i = 0; i < groupIds.Count; i++)
 				{
-					service = service + groupIds[i].ToXml();
+					request = request + groupIds[i].ToXml();
 				}
 
-				service = service + "</GroupIds>";
+				request = request + "</GroupIds>";
 			}
 
 			if (extendedProperties != null && extendedProperties.Count > 0)
 			{
-				service = service + "<ExtendedProperties>";
+				request = request + "<ExtendedProperties>";
 
 				for (int i = 0; i < extendedProperties.Count; i++)
 				{
-					service = service + extendedProperties[i].ToString();
+					request = request + extendedProperties[i].ToString();
 				}
 
-				service = service + "</ExtendedProperties>";
+				request = request + "</ExtendedProperties>";
 			}
 
-			service = service + "</GetImItems>";
+			request = request + "</GetImItems>";
 
 			GetImItemsResponse response = null;
 			try
 			{
-				using (HttpResponse httpResponse = SendRequest(service))
+				using (HttpResponse httpResponse = SendRequest(request))
 				{
 					using (System.IO.Stream stream = httpResponse.GetResponseStream())
 					{
@@ -782,7 +782,7 @@ namespace Independentsoft.Exchange
 			}
 			catch (WebException e)
 			{
-				throw ParseWebException(e, service);
+				throw ParseWebException(e, request);
 			}
 			catch (Exception)
 			{
@@ -791,12 +791,12 @@ namespace Independentsoft.Exchange
 
 			if (response.ResponseClass == ResponseClass.Error)
 			{
-				string message = EnumUtil.ParseResponseCode(response.ResponseCode);
-				string text = response.Message;
+				string responseCode = EnumUtil.ParseResponseCode(response.ResponseCode);
+				string message = response.Message;
 				string xmlMessage = response.XmlMessage;
 				ServerVersionInfo serverVersionInfo = response.ServerVersionInfo;
 
-				throw new ServiceRequestException(message, text, xmlMessage, service, serverVersionInfo);
+				throw new ServiceRequestException(responseCode, message, xmlMessage, request, serverVersionInfo);
 			}
 
 			return response;
