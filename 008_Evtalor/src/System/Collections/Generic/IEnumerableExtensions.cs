@@ -46,7 +46,6 @@ public static partial class IEnumerableExtensions
         if (bucket.Count > 0)
         {
             yield return bucket;
-            bucket = new(size);
         }
     }
 
