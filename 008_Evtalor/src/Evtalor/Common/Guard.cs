@@ -155,22 +155,22 @@ namespace Evtalor.Common
 
     public static void NotEmpty(string argumentName, System.Collections.IEnumerable sequence, string message = null)
     {
-      var any = true;
+      var isEmpty = true;
 
       if (sequence is System.Collections.ICollection nonEnumerated)
       {
-        any = nonEnumerated.Count == 0;
+        isEmpty = nonEnumerated.Count == 0;
       }
       else if (sequence != null)
       {
         foreach (var _ in sequence)
         {
-          any = false;
+          isEmpty = false;
           break;
         }
       }
 
-      if (any)
+      if (isEmpty)
       {
         message = message.OrIfNullOrWhiteSpace("Parameter must contain at least one element.");
         throw new ArgumentException(message, argumentName);
