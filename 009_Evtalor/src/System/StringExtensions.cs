@@ -33,14 +33,14 @@ public static partial class StringExtensions
 		{
 			return null;
 		}
-		int num = 0;
+		int length = 0;
 		for (int i = 0; i < str.Length; i++)
 		{
 			if (!str[i].IsWhiteSpace())
 			{
-				num++;
+				length++;
 			}
 		}
-		return num;
+		return length;
 	}
 }
