@@ -301,7 +301,7 @@ namespace Evtalor.ThirdParty.ClassLibraries.Csv
         {
             // Tracks the first column so a comma goes before every cell but the first; with fields
             // A, B and C and only B set to x, the line is ,x, followed by a line break.
-            bool isFirstOutputRecord = true;
+            bool isFirstField = true;
             if (_stream == null)
             {
                 _currentRecord.Clear();
@@ -312,9 +312,9 @@ namespace Evtalor.ThirdParty.ClassLibraries.Csv
                 CsvField field = kvp.Value;
                 // Split up the record by using commas as the separator,
                 // we do not want to split on the last field
-                if (isFirstOutputRecord)
+                if (isFirstField)
                 {
-                    isFirstOutputRecord = false;
+                    isFirstField = false;
                 }
                 else
                 {
