@@ -63,7 +63,7 @@ namespace Evtalor.Common.Signatures.Injection
                     // Populate stores the position, which later lets IndexOf and the separator
                     // cut-off avoid a linear search.
                     cached.Populate(i).AddNonWhitespaceLengthTo(this).AddTextContentTo(generator);
-                    var isSeparator = DetermineIsSeparator(node);
+                    DetermineIsSeparator(node);
                 }
             }
 
@@ -255,7 +255,7 @@ namespace Evtalor.Common.Signatures.Injection
                 for (var i = 0; i < _nodes.Count && !generator.IsFull; ++i)
                 {
                     var node = _nodes[i];
-                    var cached = GetCachedNode(node).AddTextContentTo(generator);
+                    GetCachedNode(node).AddTextContentTo(generator);
                 }
                 _checksum = generator.GenerateChecksum();
             }
