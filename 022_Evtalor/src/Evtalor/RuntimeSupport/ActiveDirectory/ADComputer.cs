@@ -439,77 +439,77 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                     {
                         try
                         {
-                        block.WriteLine("Updating properties on the SCP...");
+                            block.WriteLine("Updating properties on the SCP...");
 
-                        // An existing SCP has its three attributes cleared before they are
-                        // rewritten. Without this step each call would append another keyword,
-                        // binding and DNS name instead of replacing the old ones.
-                        if (!createdNew)
-                        {
-                            scp.Properties["keywords"].Clear();
-                            scp.Properties["serviceBindingInformation"].Clear();
-                            scp.Properties["serviceDNSName"].Clear();
-                        }
+                            // An existing SCP has its three attributes cleared before they are
+                            // rewritten. Without this step each call would append another keyword,
+                            // binding and DNS name instead of replacing the old ones.
+                            if (!createdNew)
+                            {
+                                scp.Properties["keywords"].Clear();
+                                scp.Properties["serviceBindingInformation"].Clear();
+                                scp.Properties["serviceDNSName"].Clear();
+                            }
 
 
-                        // The "D" format writes the GUID as 32 hex digits separated by hyphens,
-                        // with no braces, and that text is the keyword stored on the SCP.
-                        string productIdAsString = productIdentifier.ToString("D");
+                            // The "D" format writes the GUID as 32 hex digits separated by hyphens,
+                            // with no braces, and that text is the keyword stored on the SCP.
+                            string productIdAsString = productIdentifier.ToString("D");
 
-                        scp.Properties["keywords"].Add(productIdAsString);
-                        scp.Properties["serviceBindingInformation"].Add(binding);
-                        // DNSHostName can be null when that attribute was not populated on the
-                        // computer account, and a null value is not written to serviceDNSName.
-                        if (DNSHostName != null)
-                        {
-                            scp.Properties["serviceDNSName"].Add(DNSHostName);
-                        }
-                        // The attributes are committed first so that the entry exists in the
-                        // directory before its security descriptor is changed below.
-                        scp.CommitChanges();
-
-                        block.WriteLine("The SCP was successfully updated with the following properties:");
-                        // Each logged value reads index 0 (serviceDNSName reads Value, which is
-                        // null when nothing was written), which assumes the commit left exactly
-                        // the single value that was just added.
-                        block.WriteLine("  - keywords: {0}", scp.Properties["keywords"][0]);
-                        block.WriteLine("  - serviceBindingInformation: {0}", scp.Properties["serviceBindingInformation"][0]);
-                        block.WriteLine("  - serviceDNSName: {0}", scp.Properties["serviceDNSName"].Value);
-
-                        // The access rule depends on createIfMissing and not on createdNew, so an
-                        // existing SCP also gets the rule added again on every call made with
-                        // createIfMissing set to true.
-                        if (createIfMissing)
-                        {
-                            block.WriteLine("Creating access rule on the SCP...");
-
-                            // The computer account is given full control of its own SCP, using the
-                            // domain and sAMAccountName of this account as the NTAccount.
-                            ActiveDirectoryAccessRule rule = new ActiveDirectoryAccessRule(
-                                new NTAccount(DomainName, AccountName),
-                                 ActiveDirectoryRights.GenericAll, AccessControlType.Allow);
-                            scp.ObjectSecurity.AddAccessRule(rule);
+                            scp.Properties["keywords"].Add(productIdAsString);
+                            scp.Properties["serviceBindingInformation"].Add(binding);
+                            // DNSHostName can be null when that attribute was not populated on the
+                            // computer account, and a null value is not written to serviceDNSName.
+                            if (DNSHostName != null)
+                            {
+                                scp.Properties["serviceDNSName"].Add(DNSHostName);
+                            }
+                            // The attributes are committed first so that the entry exists in the
+                            // directory before its security descriptor is changed below.
                             scp.CommitChanges();
 
-                            block.WriteLine("The SCP was successfully updated with a 'Full Permissions' rule for the computer");
-                        }
+                            block.WriteLine("The SCP was successfully updated with the following properties:");
+                            // Each logged value reads index 0 (serviceDNSName reads Value, which is
+                            // null when nothing was written), which assumes the commit left exactly
+                            // the single value that was just added.
+                            block.WriteLine("  - keywords: {0}", scp.Properties["keywords"][0]);
+                            block.WriteLine("  - serviceBindingInformation: {0}", scp.Properties["serviceBindingInformation"][0]);
+                            block.WriteLine("  - serviceDNSName: {0}", scp.Properties["serviceDNSName"].Value);
 
-                        // objectGUID is read back after the commit because the directory server
-                        // assigns it. If the property is empty the method returns Guid.Empty,
-                        // which callers cannot tell apart from "SCP not found".
-                        byte[] guidBytes = scp.GetPropertyValue<byte[]>("objectGUID");
-                        if (!guidBytes.IsNullOrEmpty())
-                        {
-                            objectGuid = new Guid(guidBytes);
-                        }
+                            // The access rule depends on createIfMissing and not on createdNew, so an
+                            // existing SCP also gets the rule added again on every call made with
+                            // createIfMissing set to true.
+                            if (createIfMissing)
+                            {
+                                block.WriteLine("Creating access rule on the SCP...");
+
+                                // The computer account is given full control of its own SCP, using the
+                                // domain and sAMAccountName of this account as the NTAccount.
+                                ActiveDirectoryAccessRule rule = new ActiveDirectoryAccessRule(
+                                    new NTAccount(DomainName, AccountName),
+                                     ActiveDirectoryRights.GenericAll, AccessControlType.Allow);
+                                scp.ObjectSecurity.AddAccessRule(rule);
+                                scp.CommitChanges();
+
+                                block.WriteLine("The SCP was successfully updated with a 'Full Permissions' rule for the computer");
+                            }
+
+                            // objectGUID is read back after the commit because the directory server
+                            // assigns it. If the property is empty the method returns Guid.Empty,
+                            // which callers cannot tell apart from "SCP not found".
+                            byte[] guidBytes = scp.GetPropertyValue<byte[]>("objectGUID");
+                            if (!guidBytes.IsNullOrEmpty())
+                            {
+                                objectGuid = new Guid(guidBytes);
+                            }
 
                         }
                         finally
                         {
-                        // The SCP was obtained from Find or Add rather than from the using
-                        // statement, so it has to be disposed explicitly here.
-                        scp.DisposeWithoutException();
-                        scp = null;
+                            // The SCP was obtained from Find or Add rather than from the using
+                            // statement, so it has to be disposed explicitly here.
+                            scp.DisposeWithoutException();
+                            scp = null;
                         }
                     }
                 }
