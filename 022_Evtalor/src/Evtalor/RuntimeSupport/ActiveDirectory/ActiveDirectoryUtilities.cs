@@ -2919,15 +2919,17 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                                 auditor.WriteLine("The domain name '{0}' is not in the cache; querying Active Directory...", name);
 
                                 using (var domain = Domain.GetDomain(new DirectoryContext(DirectoryContextType.Domain, name)))
-                                if (domain != null)
                                 {
-                                    returnValue = domain.Name;
-                                    sDomainNameCache.Add(key, returnValue);
-                                    auditor.WriteLine("Resolved domain name '{0}' to '{1}' and added to cache", name, returnValue);
-                                }
-                                else
-                                {
-                                    auditor.WriteLine("WARNING: Failed to resolve domain name '{0}'", name);
+                                    if (domain != null)
+                                    {
+                                        returnValue = domain.Name;
+                                        sDomainNameCache.Add(key, returnValue);
+                                        auditor.WriteLine("Resolved domain name '{0}' to '{1}' and added to cache", name, returnValue);
+                                    }
+                                    else
+                                    {
+                                        auditor.WriteLine("WARNING: Failed to resolve domain name '{0}'", name);
+                                    }
                                 }
                             }
                             else
