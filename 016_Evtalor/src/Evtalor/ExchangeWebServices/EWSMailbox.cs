@@ -239,16 +239,16 @@ namespace Evtalor.ExchangeWebServices
 
               // The inbox's own property list becomes the single input to SetExtendedProperties,
               // so its own entry id is stored as the inbox id.
-              ExtendedPropertyList properties1 = inboxExchangeFolder.ExtendedProperties;
+              ExtendedPropertyList inboxProperties = inboxExchangeFolder.ExtendedProperties;
 
               // The entry ids of the root, outbox, sent items and deleted items folders are added
               // to the inbox's list under the tags SetExtendedProperties expects, so one pass
               // stores every standard folder id.
-              properties1.Add(new ExtendedProperty(FolderUtilities.PropertyTags.PidTagIpmSubtreeEntryId, rootExchangeFolder.EntryId));
-              properties1.Add(new ExtendedProperty(FolderUtilities.PropertyTags.PidTagIpmOutboxEntryId, outboxExchangeFolder.EntryId));
-              properties1.Add(new ExtendedProperty(FolderUtilities.PropertyTags.PidTagIpmSentMailEntryId, sentMailExchangeFolder.EntryId));
-              properties1.Add(new ExtendedProperty(FolderUtilities.PropertyTags.PidTagIpmWastebasketEntryId, deletedItemsExchangeFolder.EntryId));
-              SetExtendedProperties(properties1);
+              inboxProperties.Add(new ExtendedProperty(FolderUtilities.PropertyTags.PidTagIpmSubtreeEntryId, rootExchangeFolder.EntryId));
+              inboxProperties.Add(new ExtendedProperty(FolderUtilities.PropertyTags.PidTagIpmOutboxEntryId, outboxExchangeFolder.EntryId));
+              inboxProperties.Add(new ExtendedProperty(FolderUtilities.PropertyTags.PidTagIpmSentMailEntryId, sentMailExchangeFolder.EntryId));
+              inboxProperties.Add(new ExtendedProperty(FolderUtilities.PropertyTags.PidTagIpmWastebasketEntryId, deletedItemsExchangeFolder.EntryId));
+              SetExtendedProperties(inboxProperties);
 
               // Built from the root folder and the tree found earlier, so the result's folder
               // count reflects FindChildFolders.

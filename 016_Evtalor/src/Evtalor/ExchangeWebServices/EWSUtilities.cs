@@ -131,25 +131,25 @@ namespace Evtalor.ExchangeWebServices
 							{
 								// Resolving against ResponseUri turns a relative Location into an
 								// absolute URL.
-								var url2 = new Uri(response.ResponseUri, location);
+								var locationUri = new Uri(response.ResponseUri, location);
 
-								var matches = RedirectValidator.Match(url2.AbsolutePath);
+								var matches = RedirectValidator.Match(locationUri.AbsolutePath);
 
 								// Only an HTTPS target whose path looks like an autodiscover
 								// endpoint is accepted; anything else is logged and null is
 								// returned.
-								if ((url2.Scheme == Uri.UriSchemeHttps) && matches.Success)
+								if ((locationUri.Scheme == Uri.UriSchemeHttps) && matches.Success)
 								{
-									redirectUrl = url2.OriginalString;
+									redirectUrl = locationUri.OriginalString;
 
 									auditedBlock.WriteLine("Found redirect URL '{0}'", redirectUrl);
 								}
 								else
 								{
-									if (url2.Scheme != Uri.UriSchemeHttps)
-										auditedBlock.WriteLine("WARNING: The redirect URL '{0}' is not a valid scheme", url2.OriginalString);
+									if (locationUri.Scheme != Uri.UriSchemeHttps)
+										auditedBlock.WriteLine("WARNING: The redirect URL '{0}' is not a valid scheme", locationUri.OriginalString);
 									else
-										auditedBlock.WriteLine("WARNING: The redirect URL '{0}' failed validation", url2.OriginalString);
+										auditedBlock.WriteLine("WARNING: The redirect URL '{0}' failed validation", locationUri.OriginalString);
 								}
 							}
 							else

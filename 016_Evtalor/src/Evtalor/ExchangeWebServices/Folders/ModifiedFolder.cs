@@ -73,12 +73,12 @@ namespace Evtalor.ExchangeWebServices.Folders
 				block.WriteLine("Reloading folder '{0}' to obtain its current permissions...", DisplayName);
 
 				// ReSharper disable once SuggestVarOrType_Elsewhere
-				Folder folder2 = service.GetFolderWithRetry(folder.FolderId, true);
+				Folder reloadedFolder = service.GetFolderWithRetry(folder.FolderId, true);
 
-				if (folder2 != null)
+				if (reloadedFolder != null)
 				{
-					Folder = folder2;
-					OriginalPermissions = folder2.GetExistingPermissions(false);
+					Folder = reloadedFolder;
+					OriginalPermissions = reloadedFolder.GetExistingPermissions(false);
 				}
 			}
 		}
@@ -159,9 +159,9 @@ namespace Evtalor.ExchangeWebServices.Folders
 						AddAppliedPermission(permission);
 
 						// ReSharper disable once SuggestVarOrType_Elsewhere
-						var permission2 = permission.Duplicate(legacyFormat, removeMailboxOwner, true, true);
+						var duplicate = permission.Duplicate(legacyFormat, removeMailboxOwner, true, true);
 
-						permissionSet.Permissions.Add(permission2);
+						permissionSet.Permissions.Add(duplicate);
 					}
 					else
 					{
@@ -191,9 +191,9 @@ namespace Evtalor.ExchangeWebServices.Folders
 						AddAppliedPermission(permission);
 
 						// ReSharper disable once SuggestVarOrType_Elsewhere
-						var permission2 = permission.ToPermission(legacyFormat, removeMailboxOwner, true, true);
+						var converted = permission.ToPermission(legacyFormat, removeMailboxOwner, true, true);
 
-						permissionSet.Permissions.Add(permission2);
+						permissionSet.Permissions.Add(converted);
 					}
 					else
 					{

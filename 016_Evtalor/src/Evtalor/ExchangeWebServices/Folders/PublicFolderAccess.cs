@@ -176,12 +176,12 @@ namespace Evtalor.ExchangeWebServices.Folders
 
 						if (allFolders != null)
 						{
-							foreach (Folder folder2 in allFolders)
+							foreach (Folder descendant in allFolders)
 							{
 								// Get everything in lower case so that our comparison in GetFolderFromPath is insensitive
 								// ReSharper disable once SuggestVarOrType_Elsewhere
-								string path = folder2.DeterminePath(allFolders, this).ToLowerInvariant();
-								lookup.Add(path, folder2);
+								string path = descendant.DeterminePath(allFolders, this).ToLowerInvariant();
+								lookup.Add(path, descendant);
 							}
 						}
 						else

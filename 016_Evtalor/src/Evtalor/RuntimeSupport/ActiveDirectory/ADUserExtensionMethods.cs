@@ -538,17 +538,17 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory {
         return null;
       }
 
-      UserIdentity tryTocommunicateInTheseLanguages = null;
+      UserIdentity principal = null;
 
       // An identity of type SmtpAddress is taken before one of type UnknownLikelytoBeSmtpAddress.
       // The first match of each type wins.
-      tryTocommunicateInTheseLanguages ??= identities.FirstOrDefault(candidate => candidate.Type == EWSE.IdentityType.SmtpAddress);
-      tryTocommunicateInTheseLanguages ??= identities.FirstOrDefault(candidate => candidate.Type == EWSE.IdentityType.UnknownLikelytoBeSmtpAddress);
+      principal ??= identities.FirstOrDefault(candidate => candidate.Type == EWSE.IdentityType.SmtpAddress);
+      principal ??= identities.FirstOrDefault(candidate => candidate.Type == EWSE.IdentityType.UnknownLikelytoBeSmtpAddress);
 
-      if (tryTocommunicateInTheseLanguages == null && throwIfNotFound)
+      if (principal == null && throwIfNotFound)
         throw new ApplicationException("Failed to find an identity to query the Outlook provider autodiscover service");
 
-      return tryTocommunicateInTheseLanguages;
+      return principal;
     }
   }
 
