@@ -699,8 +699,8 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
             group = GetFromCache(objectGuid, block);
             if (group == null)
             {
-               ADSearchConfiguration config2 = config ?? ADSearchConfiguration.LDAP;
-               if (config2.Mode == ADSearchConfiguration.QueryMode.QueryAllKnownDomains)
+               ADSearchConfiguration searchConfig = config ?? ADSearchConfiguration.LDAP;
+               if (searchConfig.Mode == ADSearchConfiguration.QueryMode.QueryAllKnownDomains)
                {
                   block.WriteLine("Querying all known domains...");
 
@@ -744,11 +744,11 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                   // already checked it.
                   checkReportedClass = false;
                }
-               else if (config2.Mode == ADSearchConfiguration.QueryMode.GlobalCatalog)
+               else if (searchConfig.Mode == ADSearchConfiguration.QueryMode.GlobalCatalog)
                {
                   block.WriteLine("Querying Global Catalog for group with ObjectGUID '{0}'...", objectGuid.ToString("B").ToUpperInvariant());
 
-                  String rootPath = config2.GetRootPath(domainName, ADSearchConfiguration.ConvertDomainNameMode.Resolve, block);
+                  String rootPath = searchConfig.GetRootPath(domainName, ADSearchConfiguration.ConvertDomainNameMode.Resolve, block);
                   string path = rootPath.EnsureEndsWith("/");
                   string guid = objectGuid.ToString("D").ToUpperInvariant();
                   // The "<GUID=...>" form binds straight to the object by its objectGUID under the
@@ -774,7 +774,7 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                }
                else
                {
-                  String rootPath = config2.GetRootPath(domainName, ADSearchConfiguration.ConvertDomainNameMode.Resolve, block);
+                  String rootPath = searchConfig.GetRootPath(domainName, ADSearchConfiguration.ConvertDomainNameMode.Resolve, block);
                   string parent = rootPath.EnsureEndsWith("/");
                   string guid = objectGuid.ToString("D").ToUpperInvariant();
                   string path = parent + "<GUID=" + guid + ">";
@@ -950,10 +950,10 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                   }
                   else
                   {
-                     ADGroup group2 = member as ADGroup;
-                     if (group2 != null)
+                     ADGroup memberGroup = member as ADGroup;
+                     if (memberGroup != null)
                      {
-                        memberGroups.Add(group2, filterConfiguration);
+                        memberGroups.Add(memberGroup, filterConfiguration);
                      }
                   }
                }
@@ -1053,9 +1053,9 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
                if (isQueryBasedGroup)
                {
-                  QueryBasedGroup group2 = (QueryBasedGroup)group;
-                  ldapFilter = group2.Query;
-                  cacheConfig = group2.GetSearchConfiguration();
+                  QueryBasedGroup queryBasedGroup = (QueryBasedGroup)group;
+                  ldapFilter = queryBasedGroup.Query;
+                  cacheConfig = queryBasedGroup.GetSearchConfiguration();
                   // Query-based groups and dynamic lists get their members only from their LDAP
                   // filter. Their nested groups are never expanded, even when recursive is true,
                   // because processDistributionLists is cleared here.
@@ -1196,16 +1196,16 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                   // they are added as nested groups alongside those named in the 'member'
                   // attribute.
                   ldapFilter = "(&(objectClass=group)(memberOf=" + ActiveDirectoryUtilities.EscapeLdapFilterTerm(group.DistinguishedName, true) + "))";
-                  ADGroupCollection nestedGroups2 = ActiveDirectoryUtilities.GetGroupsFromFilter(cacheConfig,
+                  ADGroupCollection memberOfGroups = ActiveDirectoryUtilities.GetGroupsFromFilter(cacheConfig,
                                                                                                  ldapFilter,
                                                                                                  group.DomainName,
                                                                                                  filterConfiguration,
                                                                                                  0,
                                                                                                  corePropertiesOnly,
                                                                                                  progress);
-                  if (nestedGroups2 != null)
+                  if (memberOfGroups != null)
                   {
-                     foreach (ADGroup nestedGroup in nestedGroups2)
+                     foreach (ADGroup nestedGroup in memberOfGroups)
                      {
                         if (!memberGroups.ContainsKey(nestedGroup.Identifier))
                         {

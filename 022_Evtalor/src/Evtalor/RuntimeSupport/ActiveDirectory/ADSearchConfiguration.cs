@@ -327,13 +327,13 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
                         }
                         else if ( convertMode == ConvertDomainNameMode.ConvertToConfigurationNamingContext)
                         {
-                            string domainName2 = ActiveDirectoryUtilities.GetDomainNameFromDefaultNamingContext( defaultNamingContext );
-                            defaultNamingContext = ActiveDirectoryUtilities.GetConfigurationNamingContext( domainName2, auditedBlock );
+                            string rootDomainName = ActiveDirectoryUtilities.GetDomainNameFromDefaultNamingContext( defaultNamingContext );
+                            defaultNamingContext = ActiveDirectoryUtilities.GetConfigurationNamingContext( rootDomainName, auditedBlock );
                         }
                         else if ( convertMode == ConvertDomainNameMode.Resolve )
                         {
-                            string domainName2 = ActiveDirectoryUtilities.GetDomainNameFromDefaultNamingContext( defaultNamingContext );
-                            defaultNamingContext = ActiveDirectoryUtilities.GetResolvedDomainName( domainName2, false );
+                            string rootDomainName = ActiveDirectoryUtilities.GetDomainNameFromDefaultNamingContext( defaultNamingContext );
+                            defaultNamingContext = ActiveDirectoryUtilities.GetResolvedDomainName( rootDomainName, false );
                         }
                         
                         // In DoNotChange mode defaultNamingContext still holds remainder. The
@@ -353,24 +353,24 @@ namespace Evtalor.RuntimeSupport.ActiveDirectory
 
                         if ( convertMode == ConvertDomainNameMode.ConvertToDefaultNamingContext )
                         {
-                            string domainName2 = ActiveDirectoryUtilities.GetDomainNameFromDistinguishedName( remainder );
-                            defaultNamingContext = ActiveDirectoryUtilities.GetDefaultNamingContext( domainName2, auditedBlock );
+                            string rootDomainName = ActiveDirectoryUtilities.GetDomainNameFromDistinguishedName( remainder );
+                            defaultNamingContext = ActiveDirectoryUtilities.GetDefaultNamingContext( rootDomainName, auditedBlock );
 
                             resolvedDomainName = defaultNamingContext;
                         }
                         else
                         {
-                            string domainName2;
+                            string rootDomainName;
 
                             if (convertMode == ConvertDomainNameMode.ConvertToConfigurationNamingContext)
                             {
-                                domainName2 = ActiveDirectoryUtilities.GetDomainNameFromDistinguishedName( remainder );
-                                resolvedDomainName = ActiveDirectoryUtilities.GetConfigurationNamingContext( domainName2, auditedBlock );
+                                rootDomainName = ActiveDirectoryUtilities.GetDomainNameFromDistinguishedName( remainder );
+                                resolvedDomainName = ActiveDirectoryUtilities.GetConfigurationNamingContext( rootDomainName, auditedBlock );
                             }
                             else
                             {
-                                domainName2 = ActiveDirectoryUtilities.GetDomainNameFromDistinguishedName( remainder );
-                                resolvedDomainName = ActiveDirectoryUtilities.GetResolvedDomainName( domainName2, false );
+                                rootDomainName = ActiveDirectoryUtilities.GetDomainNameFromDistinguishedName( remainder );
+                                resolvedDomainName = ActiveDirectoryUtilities.GetResolvedDomainName( rootDomainName, false );
                             }
                         }
                     }
