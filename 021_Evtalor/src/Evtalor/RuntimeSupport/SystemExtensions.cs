@@ -31,8 +31,7 @@ namespace Evtalor.RuntimeSupport
         return;
       }
       sb.Append("\"");
-      string value2 = value.Replace("\"", "\"\"");
-      sb.Append(value2);
+      sb.Append(value.Replace("\"", "\"\""));
       sb.Append("\"");
     }
 

@@ -41,14 +41,12 @@ namespace Evtalor.RuntimeSupport
     {
       // XmlConvert gives culture-invariant digits such as -1234, which are never blank, so an
       // element is always added.
-      string value2 = XmlConvert.ToString(value);
-      return parent.AppendChild(name, value2);
+      return parent.AppendChild(name, XmlConvert.ToString(value));
     }
 
     public static XmlElement AppendChild(this XmlElement parent, string name, long value)
     {
-      string value2 = XmlConvert.ToString(value);
-      return parent.AppendChild(name, value2);
+      return parent.AppendChild(name, XmlConvert.ToString(value));
     }
 
     public static XmlElement AppendChild(this XmlElement parent, string name, DateTime value, DateTime defaultValue)
@@ -57,8 +55,7 @@ namespace Evtalor.RuntimeSupport
       // A value equal to defaultValue is treated as absent and writes nothing.
       if (value != defaultValue)
       {
-        string value2 = value.Serialise();
-        result = parent.AppendChild(name, value2);
+        result = parent.AppendChild(name, value.Serialise());
       }
       return result;
     }
@@ -67,16 +64,14 @@ namespace Evtalor.RuntimeSupport
     {
       if (onlyWhen.ShouldWrite(value))
       {
-        string value2 = value.Serialise();
-        return parent.AppendChild(name, value2);
+        return parent.AppendChild(name, value.Serialise());
       }
       return null;
     }
 
     public static XmlElement AppendChild(this XmlElement parent, string name, Enum value)
     {
-      string value2 = value.Serialise();
-      return parent.AppendChild(name, value2);
+      return parent.AppendChild(name, value.Serialise());
     }
 
     /// <summary>
@@ -88,8 +83,7 @@ namespace Evtalor.RuntimeSupport
       XmlElement result = null;
       if (value != null)
       {
-        string value2 = value.ToString();
-        result = parent.AppendChild(name, value2);
+        result = parent.AppendChild(name, value.ToString());
       }
       return result;
     }
@@ -106,16 +100,14 @@ namespace Evtalor.RuntimeSupport
 
     public static void AppendAttribute(this XmlElement element, string name, bool value)
     {
-      string value2 = value.Serialise();
-      element.AppendAttribute(name, value2);
+      element.AppendAttribute(name, value.Serialise());
     }
 
     public static void AppendAttribute(this XmlElement element, string name, Version value)
     {
       if (value != null)
       {
-        string value2 = value.ToString();
-        element.AppendAttribute(name, value2);
+        element.AppendAttribute(name, value.ToString());
       }
     }
 
