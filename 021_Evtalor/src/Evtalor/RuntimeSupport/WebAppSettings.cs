@@ -66,7 +66,7 @@ namespace Evtalor.RuntimeSupport
         /// <returns>The setting's value or the specified default value</returns>
         public static bool GetSetting(string name, bool defaultValue)
         {
-            string stringValue = GetSetting(name, (string)null);
+            string stringValue = GetSetting(name, null);
 
             if (Constants.NULL_VALUE.Equals(System.Environment.GetEnvironmentVariable(name)))
             {
@@ -85,7 +85,7 @@ namespace Evtalor.RuntimeSupport
         /// <returns>The setting's value or the specified default value</returns>
         public static ushort GetSetting(string name, ushort defaultValue, bool throwIfMissingOrInvalid = false)
         {
-            string stringValue = GetSetting(name, (string)null);
+            string stringValue = GetSetting(name, null);
 
             if (Constants.NULL_VALUE.Equals(System.Environment.GetEnvironmentVariable(name)))
             {
@@ -124,7 +124,7 @@ namespace Evtalor.RuntimeSupport
         /// <returns>The setting's value or the specified default value</returns>
         public static uint GetSetting(string name, uint defaultValue, bool throwIfMissingOrInvalid = false)
         {
-            string stringValue = GetSetting(name, (string)null);
+            string stringValue = GetSetting(name, null);
 
             if (Constants.NULL_VALUE.Equals(System.Environment.GetEnvironmentVariable(name)))
             {
@@ -162,7 +162,7 @@ namespace Evtalor.RuntimeSupport
         /// <returns>The setting's value or null</returns>
         public static DirectoryInfo GetFolder(string name)
         {
-            string value = GetSetting(name, (string)null);
+            string value = GetSetting(name, null);
 
             if (!string.IsNullOrEmpty(value))
             {
@@ -181,11 +181,11 @@ namespace Evtalor.RuntimeSupport
         /// </summary>
         protected void LoadLoggingConfiguration()
         {
-            string logFileName = GetSetting(VariableNames.LOG_FILE_NAME, (string)null);
+            string logFileName = GetSetting(VariableNames.LOG_FILE_NAME, null);
             bool verbose = GetSetting(VariableNames.VERBOSE_LOGGING, false);
             bool rawData = GetSetting(VariableNames.RAW_DATA_LOGGING, false);
 
-            _loggingConfiguration = new UnattendedApplicationLoggingConfiguration(logFileName, verbose, rawData, (string)null);
+            _loggingConfiguration = new UnattendedApplicationLoggingConfiguration(logFileName, verbose, rawData, null);
         }
         #endregion
 
