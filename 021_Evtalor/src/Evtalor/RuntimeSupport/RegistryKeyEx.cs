@@ -175,13 +175,13 @@ namespace Evtalor.RuntimeSupport
 
                 int errorCode = RegOpenKeyEx(hivePointer, name, 0, samDesired, out result);
 
-                if (errorCode == 0)
+                if (errorCode == Win32ResultCode.Success)
                 {
                     registryKey = new RegistryKeyEx(result, option, hive, name, writable);
 
                     auditedBlock.WriteLine("The key was successfully opened");
                 }
-                else if (errorCode == 2)
+                else if (errorCode == Win32ResultCode.FileNotFound)
                 {
                     auditedBlock.WriteLine("The key does not exist");
                 }
@@ -189,7 +189,7 @@ namespace Evtalor.RuntimeSupport
                 {
                     auditedBlock.WriteLine("The key has been marked for deletion");
                 }
-                else if (errorCode == 5)
+                else if (errorCode == Win32ResultCode.AccessDenied)
                 {
                     throw new SecurityException("Access to the registry key is denied");
                 }
@@ -233,7 +233,7 @@ namespace Evtalor.RuntimeSupport
                     Constants.REG_OPTION_NON_VOLATILE, samDesired,
                     UIntPtr.Zero, out result, out disposition);
 
-                if (errorCode == 0)
+                if (errorCode == Win32ResultCode.Success)
                 {
                     registryKey = new RegistryKeyEx(result, option, hive, name, true);
 
@@ -250,7 +250,7 @@ namespace Evtalor.RuntimeSupport
                         auditedBlock.WriteLine("The call to RegCreateKeyEx() succeeded but the returned deposition flag was not recognised");
                     }
                 }
-                else if (errorCode == 5)
+                else if (errorCode == Win32ResultCode.AccessDenied)
                 {
                     throw new SecurityException("Access to the registry key is denied");
                 }
@@ -392,7 +392,7 @@ namespace Evtalor.RuntimeSupport
 
                 int errorCode = RegQueryValueEx(mKeyPointer, valueName, 0, out valueType, IntPtr.Zero, ref bufferSize);
 
-                if (errorCode == 0)
+                if (errorCode == Win32ResultCode.Success)
                 {
                     object data = null;
                     var success = true;
@@ -443,7 +443,7 @@ namespace Evtalor.RuntimeSupport
                         registryValue = new RegistryValue(valueName, valueType, data);
                     }
                 }
-                else if (errorCode == 2)
+                else if (errorCode == Win32ResultCode.FileNotFound)
                 {
                     auditedBlock.WriteLine("Value '{0}' is not defined in this key", valueName);
                 }
@@ -485,7 +485,7 @@ namespace Evtalor.RuntimeSupport
                     buffer, ref bufferSize, UIntPtr.Zero, UIntPtr.Zero,
                     UIntPtr.Zero, UIntPtr.Zero);
 
-                if (errorCode == 0)
+                if (errorCode == Win32ResultCode.Success)
                 {
                     var subKey = buffer.TrimNulls();
                     subKeys.Add(subKey);
@@ -497,10 +497,10 @@ namespace Evtalor.RuntimeSupport
                 }
             }
             // ReSharper disable LoopVariableIsNeverChangedInsideLoop
-            while ((errorCode == 0) || (errorCode == 1018));
+            while ((errorCode == Win32ResultCode.Success) || (errorCode == 1018));
             // ReSharper restore LoopVariableIsNeverChangedInsideLoop
 
-            if (errorCode != 259)
+            if (errorCode != Win32ResultCode.NoMoreItems)
             {
                 throw new COMException("Unexpected error code returned from RegEnumKeyEx", errorCode);
             }
@@ -560,7 +560,7 @@ namespace Evtalor.RuntimeSupport
 
                 var proceed = false;
 
-                if (errorCode == 0)
+                if (errorCode == Win32ResultCode.Success)
                 {
                     RegistryValue value = new RegistryValue(buffer.TrimNulls(), valueType);
                     values.Add(value);
@@ -570,7 +570,7 @@ namespace Evtalor.RuntimeSupport
                 {
                     proceed = true;
                 }
-                else if (errorCode == 234)
+                else if (errorCode == Win32ResultCode.MoreData)
                 {
                     if (bufferSize >= Convert.ToUInt32(16383))
                     {
@@ -579,7 +579,7 @@ namespace Evtalor.RuntimeSupport
 
                     bufferSizeFactor += 1;
                 }
-                else if (errorCode == 259)
+                else if (errorCode == Win32ResultCode.NoMoreItems)
                 {
                     break;
                 }
@@ -595,7 +595,7 @@ namespace Evtalor.RuntimeSupport
                 }
             }
             // ReSharper disable LoopVariableIsNeverChangedInsideLoop
-            while ((errorCode == 0) || (errorCode == 1018) || (errorCode == 234));
+            while ((errorCode == Win32ResultCode.Success) || (errorCode == 1018) || (errorCode == Win32ResultCode.MoreData));
             // ReSharper restore LoopVariableIsNeverChangedInsideLoop
 
             if (!isNestedOperation)
@@ -708,11 +708,11 @@ namespace Evtalor.RuntimeSupport
                         "The value kind '{0}' is not supported", value.Kind), "value");
                 }
 
-                if (errorCode == 0)
+                if (errorCode == Win32ResultCode.Success)
                 {
                     auditedBlock.WriteLine("Value was successfully set");
                 }
-                else if (errorCode == 5)
+                else if (errorCode == Win32ResultCode.AccessDenied)
                 {
                     throw new SecurityException("Access to the registry key is denied");
                 }
@@ -744,14 +744,14 @@ namespace Evtalor.RuntimeSupport
         {
             int errorCode = RegDeleteValue(mKeyPointer, name);
 
-            if (errorCode == 0)
+            if (errorCode == Win32ResultCode.Success)
             {
                 if (!isNestedOperation)
                 {
                     auditedBlock.WriteLine("Operation completed successfully");
                 }
             }
-            else if (errorCode == 2)
+            else if (errorCode == Win32ResultCode.FileNotFound)
             {
                 if (!isNestedOperation)
                 {
@@ -765,7 +765,7 @@ namespace Evtalor.RuntimeSupport
                     auditedBlock.WriteLine("Value already marked for deletion");
                 }
             }
-            else if (errorCode == 5)
+            else if (errorCode == Win32ResultCode.AccessDenied)
             {
                 throw new SecurityException("Access to the registry key is denied");
             }
@@ -869,15 +869,15 @@ namespace Evtalor.RuntimeSupport
                     errorCode = RegDeleteKey(mKeyPointer, name);
                 }
 
-                if (errorCode == 0)
+                if (errorCode == Win32ResultCode.Success)
                 {
                     auditedBlock.WriteLine("Registry key '{0}' was successfully deleted", fullName);
                 }
-                else if (errorCode == 5)
+                else if (errorCode == Win32ResultCode.AccessDenied)
                 {
                     throw new SecurityException("Access to the registry key is denied");
                 }
-                else if (errorCode == 2)
+                else if (errorCode == Win32ResultCode.FileNotFound)
                 {
                     auditedBlock.WriteLine("Registry key '{0}' was already deleted", fullName);
                 }
