@@ -191,7 +191,7 @@ namespace Evtalor.RuntimeSupport
           // These three socket error codes are logged as plain errors, and any other socket error
           // goes through HandleException at warning level; either way the caller receives
           // TcpServerUnavailableException.
-          if (ex.ErrorCode == 10060 || ex.ErrorCode == 10061 || ex.ErrorCode == 11001)
+          if (ex.ErrorCode == (int)SocketError.TimedOut || ex.ErrorCode == (int)SocketError.ConnectionRefused || ex.ErrorCode == (int)SocketError.HostNotFound)
           {
             runtimeSupportOperation.Error($"Failed to connect to server '{address}:{port}': {ex.Message}");
           }
