@@ -10,6 +10,7 @@ using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using Novell.Directory.Ldap;
 
 namespace System.DirectoryServices.ActiveDirectory
 {
@@ -95,7 +96,7 @@ namespace System.DirectoryServices.ActiveDirectory
             using (DirectoryServer server = DirectoryServer.Open(AdsPath.Parse("LDAP://" + domain)))
             {
                 string[] attributes = { "trustPartner", "trustDirection", "trustType", "trustAttributes" };
-                foreach (var trust in server.Search(server.Resolve(AdsPath.Parse("LDAP://" + domain)), 2, "(objectClass=trustedDomain)", attributes, 0, null))
+                foreach (var trust in server.Search(server.Resolve(AdsPath.Parse("LDAP://" + domain)), LdapConnection.SCOPE_SUB, "(objectClass=trustedDomain)", attributes, 0, null))
                 {
                     bool forest = ((DirectoryServer.First(trust.Value, "trustAttributes") as int? ?? 0) & 0x8) != 0;
                     if (forest == forestTrusts)
@@ -201,7 +202,7 @@ namespace System.DirectoryServices.ActiveDirectory
             using (DirectoryServer server = DirectoryServer.Open(AdsPath.Parse("LDAP://")))
             {
                 string configuration = server.RootDse("configurationNamingContext");
-                foreach (var subnet in server.Search("CN=Subnets,CN=Sites," + configuration, 1, "(objectClass=subnet)", new[] { "cn", "siteObject" }, 0, null))
+                foreach (var subnet in server.Search("CN=Subnets,CN=Sites," + configuration, LdapConnection.SCOPE_ONE, "(objectClass=subnet)", new[] { "cn", "siteObject" }, 0, null))
                 {
                     string[] network = ((string)DirectoryServer.First(subnet.Value, "cn")).Split('/');
                     byte[] prefix = IPAddress.Parse(network[0]).GetAddressBytes();
@@ -235,7 +236,7 @@ namespace System.DirectoryServices.ActiveDirectory
             {
                 using (DirectoryServer server = DirectoryServer.Open(AdsPath.Parse("LDAP://")))
                 {
-                    var found = server.Search(server.Resolve(AdsPath.Parse("LDAP://")), 2, "(&(objectClass=computer)(dNSHostName=" + Name + "))", new[] { "operatingSystemVersion" }, 1, null);
+                    var found = server.Search(server.Resolve(AdsPath.Parse("LDAP://")), LdapConnection.SCOPE_SUB, "(&(objectClass=computer)(dNSHostName=" + Name + "))", new[] { "operatingSystemVersion" }, 1, null);
                     return found.Count > 0 ? DirectoryServer.First(found[0].Value, "operatingSystemVersion") as string : null;
                 }
             }

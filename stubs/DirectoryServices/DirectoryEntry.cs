@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Novell.Directory.Ldap;
 
 namespace System.DirectoryServices
 {
@@ -169,7 +170,7 @@ namespace System.DirectoryServices
         {
             using (DirectoryServer server = _parent.Open())
             {
-                return server.Search(_parent.DistinguishedName, 1, "(objectClass=*)", new[] { "1.1" }, 0, null)
+                return server.Search(_parent.DistinguishedName, LdapConnection.SCOPE_ONE, "(objectClass=*)", new[] { "1.1" }, 0, null)
                     .Select(child => new DirectoryEntry(_parent.Parsed.For(child.Key))).ToList().GetEnumerator();
             }
         }

@@ -130,7 +130,7 @@ namespace System.DirectoryServices
                     known[domain] = domain;
                 if (First(rootDse, "configurationNamingContext") is string configuration)
                 {
-                    foreach (var crossRef in server.Search("CN=Partitions," + configuration, 1, "(&(objectClass=crossRef)(nETBIOSName=*))", new[] { "nETBIOSName", "dnsRoot" }, 0, null))
+                    foreach (var crossRef in server.Search("CN=Partitions," + configuration, LdapConnection.SCOPE_ONE, "(&(objectClass=crossRef)(nETBIOSName=*))", new[] { "nETBIOSName", "dnsRoot" }, 0, null))
                     {
                         if (First(crossRef.Value, "dnsRoot") is string dns)
                         {
@@ -178,7 +178,7 @@ namespace System.DirectoryServices
                 string filter = "(" + (guid ? "objectGUID" : "objectSid") + "=" + string.Concat(bytes.Select(b => "\\" + b.ToString("x2"))) + ")";
                 foreach (object context in Read("", "namingContexts")["namingContexts"])
                 {
-                    var found = Search((string)context, 2, filter, new[] { "1.1" }, 1, null);
+                    var found = Search((string)context, LdapConnection.SCOPE_SUB, filter, new[] { "1.1" }, 1, null);
                     if (found.Count > 0)
                         return found[0].Key;
                 }
@@ -195,7 +195,7 @@ namespace System.DirectoryServices
         {
             if (attributes.Length == 0)
                 attributes = distinguishedName == "" ? new[] { "*", "+" } : null;
-            var found = Search(distinguishedName, 0, "(objectClass=*)", attributes, 0, null);
+            var found = Search(distinguishedName, LdapConnection.SCOPE_BASE, "(objectClass=*)", attributes, 0, null);
             if (found.Count == 0)
                 throw Error(LdapException.NO_SUCH_OBJECT, null);
             return found[0].Value;
@@ -348,7 +348,7 @@ namespace System.DirectoryServices
         /// <summary>Deletes an object and everything below it.</summary>
         internal void DeleteTree(string distinguishedName)
         {
-            foreach (var child in Search(distinguishedName, 1, "(objectClass=*)", new[] { "1.1" }, 0, null))
+            foreach (var child in Search(distinguishedName, LdapConnection.SCOPE_ONE, "(objectClass=*)", new[] { "1.1" }, 0, null))
                 DeleteTree(child.Key);
             Call(() => _connection.Delete(distinguishedName));
         }

@@ -5,6 +5,7 @@
 using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Principal;
+using Novell.Directory.Ldap;
 
 namespace System.DirectoryServices
 {
@@ -73,7 +74,7 @@ namespace System.DirectoryServices
             var domain = new DirectoryEntry(_entry.Parsed.Scheme + "://" + (account.Length > 1 ? account[0] : _entry.Parsed.Server ?? ""));
             using (DirectoryServer server = domain.Open())
             {
-                var found = server.Search(domain.DistinguishedName, 2, "(sAMAccountName=" + account[account.Length - 1] + ")", new[] { "objectSid" }, 1, null);
+                var found = server.Search(domain.DistinguishedName, LdapConnection.SCOPE_SUB, "(sAMAccountName=" + account[account.Length - 1] + ")", new[] { "objectSid" }, 1, null);
                 if (found.Count == 0 || !(DirectoryServer.First(found[0].Value, "objectSid") is byte[] bytes))
                     throw new IdentityNotMappedException("Some or all identity references could not be translated.");
                 return new SecurityIdentifier(bytes, 0);
