@@ -172,7 +172,7 @@ namespace Evtalor.Tests
                 HttpListener redirector = new HttpListener();
                 redirector.Prefixes.Add(prefix);
                 redirector.Start();
-                new System.Threading.Thread(() =>
+                new Thread(() =>
                 {
                     // /moved/ answers with the stand-in's address, /loop/ with its own.
                     while (true)
