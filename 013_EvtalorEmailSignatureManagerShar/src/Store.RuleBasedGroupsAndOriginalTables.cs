@@ -346,63 +346,63 @@ namespace Evtalor.EmailSignatureManager.Shared
         if (IsTableDefined("Statuses", audit.ConvertedOperation) == TripleState.True && current < ApplicationSettings.Constants.SETTINGS_VERSION_800)
         {
           //add new fields to table
-          TripleState field_test = TripleState.Unknown;
+          TripleState fieldDefined = TripleState.Unknown;
 
           // IsFieldDefined is three-state; when it returns Undefined neither branch runs, so the
           // column is left untouched rather than altered or added blindly.
-          field_test = IsFieldDefined("Statuses", "ServiceResultXml", audit.ConvertedOperation);
+          fieldDefined = IsFieldDefined("Statuses", "ServiceResultXml", audit.ConvertedOperation);
 
-          if (field_test == TripleState.True)
+          if (fieldDefined == TripleState.True)
           {
             // An existing column is widened to the long text type instead of being added again,
             // which would fail as a duplicate.
             ChangeFieldType("Statuses", "ServiceResultXml", type, true);
           }
-          else if (field_test == TripleState.False)
+          else if (fieldDefined == TripleState.False)
           {
             AddNewField("Statuses", "ServiceResultXml", type, true, null);
           }
 
-          field_test = IsFieldDefined("Statuses", "ServiceResultDateTime", audit.ConvertedOperation);
+          fieldDefined = IsFieldDefined("Statuses", "ServiceResultDateTime", audit.ConvertedOperation);
           
           // Existing datetime columns are left as they are; only missing ones are added.
-          if (field_test == TripleState.False)
+          if (fieldDefined == TripleState.False)
           {
             AddNewField("Statuses", "ServiceResultDateTime", "datetime", true, null);
           }
 
-          field_test = IsFieldDefined("Statuses", "AgentResultXml", audit.ConvertedOperation);
+          fieldDefined = IsFieldDefined("Statuses", "AgentResultXml", audit.ConvertedOperation);
 
-          if (field_test == TripleState.True)
+          if (fieldDefined == TripleState.True)
           {
             ChangeFieldType("Statuses", "AgentResultXml", type, true);
           }
-          else if (field_test == TripleState.False)
+          else if (fieldDefined == TripleState.False)
           {
             AddNewField("Statuses", "AgentResultXml", type, true, null);
           }
 
-          field_test = IsFieldDefined("Statuses", "AgentResultDateTime", audit.ConvertedOperation);
+          fieldDefined = IsFieldDefined("Statuses", "AgentResultDateTime", audit.ConvertedOperation);
 
-          if (field_test == TripleState.False)
+          if (fieldDefined == TripleState.False)
           {
             AddNewField("Statuses", "AgentResultDateTime", "datetime", true, null);
           }
 
-          field_test = IsFieldDefined("Statuses", "InjectionResultXml", audit.ConvertedOperation);
+          fieldDefined = IsFieldDefined("Statuses", "InjectionResultXml", audit.ConvertedOperation);
 
-          if (field_test == TripleState.True)
+          if (fieldDefined == TripleState.True)
           {
             ChangeFieldType("Statuses", "InjectionResultXml", type, true);
           }
-          else if (field_test == TripleState.False)
+          else if (fieldDefined == TripleState.False)
           {
             AddNewField("Statuses", "InjectionResultXml", type, true, null);
           }
 
-          field_test = IsFieldDefined("Statuses", "InjectionResultDateTime", audit.ConvertedOperation);
+          fieldDefined = IsFieldDefined("Statuses", "InjectionResultDateTime", audit.ConvertedOperation);
 
-          if (field_test == TripleState.False)
+          if (fieldDefined == TripleState.False)
           {
             AddNewField("Statuses", "InjectionResultDateTime", "datetime", true, null);
           }
@@ -411,9 +411,9 @@ namespace Evtalor.EmailSignatureManager.Shared
           ChangeFieldType("Statuses", "Status", type, true);
           ChangeFieldType("Statuses", "Data", type, true);
 
-          field_test = IsFieldDefined("Statuses", "Active", audit.ConvertedOperation);
+          fieldDefined = IsFieldDefined("Statuses", "Active", audit.ConvertedOperation);
 
-          if (field_test == TripleState.False)
+          if (fieldDefined == TripleState.False)
           {
             // Added as not nullable with a default of 0 so rows already in the table get a value
             // for the new column.
