@@ -239,14 +239,14 @@ namespace Evtalor.EmailSignatureManager.Shared
                                 // is logged and skipped, and the remaining records still load.
                                 try
                                 {
-                                    DeploymentStatus deploymentStatu = DeploymentStatus.DeserialiseFromFile(value.FilePath);
-                                    if (deploymentStatu == null)
+                                    DeploymentStatus deploymentStatus = DeploymentStatus.DeserialiseFromFile(value.FilePath);
+                                    if (deploymentStatus == null)
                                     {
                                         auditedBlock.WriteLine("ERROR: Failed to deserialise deployment status from file '{0}'", new object[] { value.FilePath });
                                     }
                                     else
                                     {
-                                        deploymentStatusCollection.Add(deploymentStatu);
+                                        deploymentStatusCollection.Add(deploymentStatus);
                                         // The per-record success line is written only when raw
                                         // data logging is on. The continue only skips that log
                                         // line.
@@ -254,9 +254,9 @@ namespace Evtalor.EmailSignatureManager.Shared
                                         {
                                             continue;
                                         }
-                                        string str = "Loaded deployment record for '{0}' ({1}) from file '{2}'";
-                                        object[] name = new object[] { deploymentStatu.Name, deploymentStatu.Id, deploymentStatu.SerialisationFileName };
-                                        auditedBlock.WriteLine(str, name);
+                                        string format = "Loaded deployment record for '{0}' ({1}) from file '{2}'";
+                                        object[] args = new object[] { deploymentStatus.Name, deploymentStatus.Id, deploymentStatus.SerialisationFileName };
+                                        auditedBlock.WriteLine(format, args);
                                     }
                                 }
                                 catch (Exception exception)
@@ -275,11 +275,11 @@ namespace Evtalor.EmailSignatureManager.Shared
                     }
                     else if (this.IsConnected)
                     {
-                        string str1 = "SELECT * FROM Statuses ORDER BY ";
+                        string query = "SELECT * FROM Statuses ORDER BY ";
                         // The database path sorts in SQL, by Name or by ID, rather than sorting
                         // afterwards.
-                        str1 = (!orderByName ? string.Concat(str1, "ID") : string.Concat(str1, "Name"));
-                        using (IDataReader dataReader = this.mConnection.OpenQueryRead(this.mCurrentTransaction, str1, new object[0]))
+                        query = (!orderByName ? string.Concat(query, "ID") : string.Concat(query, "Name"));
+                        using (IDataReader dataReader = this.mConnection.OpenQueryRead(this.mCurrentTransaction, query, new object[0]))
                         {
                             if (dataReader != null)
                             {
@@ -296,9 +296,9 @@ namespace Evtalor.EmailSignatureManager.Shared
                         auditedBlock.WriteLine("ERROR: No database connection", new object[0]);
                     }
                 }
-                catch (Exception exception1)
+                catch (Exception exception)
                 {
-                    auditedBlock.HandleFrameworkException(exception1);
+                    auditedBlock.HandleFrameworkException(exception);
                 }
                 finally
                 {
@@ -325,17 +325,17 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
                 throw new ArgumentNullException("deployment");
             }
-            bool flag = false;
+            bool saved = false;
             using (AuditedBlock auditedBlock = new AuditedBlock(new StoreOperation("SaveDeployment")))
             {
                 try
                 {
                     if (this.IsConnected)
                     {
-                        string str = "SELECT * FROM Statuses WHERE ID = @p1";
-                        using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, str, new object[] { deployment.Id }))
+                        string query = "SELECT * FROM Statuses WHERE ID = @p1";
+                        using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, query, new object[] { deployment.Id }))
                         {
-                            flag = deployment.Save(queryManager, SaveObjectMode.RecordSelected, true, false);
+                            saved = deployment.Save(queryManager, SaveObjectMode.RecordSelected, true, false);
                         }
                     }
                     else
@@ -343,8 +343,8 @@ namespace Evtalor.EmailSignatureManager.Shared
                         auditedBlock.WriteLine("ERROR: No database connection", new object[0]);
                     }
                     // The event is raised inside the try block, so an exception thrown by a
-                    // handler is logged here, but flag stays true.
-                    if (flag)
+                    // handler is logged here, but saved stays true.
+                    if (saved)
                     {
                         this.OnDeploymentStatusSaved(deployment);
                     }
@@ -355,10 +355,10 @@ namespace Evtalor.EmailSignatureManager.Shared
                 }
                 finally
                 {
-                    auditedBlock.SetReturnValue(flag);
+                    auditedBlock.SetReturnValue(saved);
                 }
             }
-            return flag;
+            return saved;
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
                 throw new ArgumentNullException("collection");
             }
-            bool flag = false;
+            bool saved = false;
             using (AuditedBlock auditedBlock = new AuditedBlock(new StoreOperation("SaveDeploymentCollection")))
             {
                 try
@@ -380,7 +380,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                     {
                         using (DataChangeManager tableManager = this.GetTableManager("Statuses", false))
                         {
-                            flag = collection.Save(tableManager, forceSaveToDatabase, markAllAsActive);
+                            saved = collection.Save(tableManager, forceSaveToDatabase, markAllAsActive);
                         }
                     }
                     else
@@ -394,10 +394,10 @@ namespace Evtalor.EmailSignatureManager.Shared
                 }
                 finally
                 {
-                    auditedBlock.SetReturnValue(flag);
+                    auditedBlock.SetReturnValue(saved);
                 }
             }
-            return flag;
+            return saved;
         }
 
         /// <summary>
@@ -417,11 +417,11 @@ namespace Evtalor.EmailSignatureManager.Shared
                 {
                     if (this.IsConnected)
                     {
-                        string databaseType = null;
+                        string query = null;
                         // Access requires the "DELETE *" form. Other databases use the standard
                         // DELETE syntax.
-                        databaseType = (this.mDatabaseType != DatabaseType.Access ? "DELETE FROM Statuses WHERE ID = @p1" : "DELETE * FROM Statuses WHERE ID = @p1");
-                        deleteObjectResult = this.GetDeleteObjectResult(this.mConnection.ExecuteQuery(this.mCurrentTransaction, databaseType, new object[] { deployment.Id }));
+                        query = (this.mDatabaseType != DatabaseType.Access ? "DELETE FROM Statuses WHERE ID = @p1" : "DELETE * FROM Statuses WHERE ID = @p1");
+                        deleteObjectResult = this.GetDeleteObjectResult(this.mConnection.ExecuteQuery(this.mCurrentTransaction, query, new object[] { deployment.Id }));
                     }
                     else
                     {
@@ -480,26 +480,26 @@ namespace Evtalor.EmailSignatureManager.Shared
             DeploymentStatus deploymentStatus = this.LoadDeployment(user) ?? new DeploymentStatus(user);
             // The log text always starts with the executable title and version, followed by a
             // blank line.
-            string str = string.Format("{0} v{1}.", ApplicationDetails.ExecutableTitle, ApplicationDetails.ExecutableVersion);
-            str = string.Concat(str, Environment.NewLine, Environment.NewLine);
+            string log = string.Format("{0} v{1}.", ApplicationDetails.ExecutableTitle, ApplicationDetails.ExecutableVersion);
+            log = string.Concat(log, Environment.NewLine, Environment.NewLine);
             // When no full log was recorded, a warning and the result name are stored instead, so
             // the record still shows the outcome.
             if (string.IsNullOrWhiteSpace(recordedDeploymentLog))
             {
-                str = string.Concat(str, "WARNING: Full deployment log is not available.");
-                str = string.Concat(str, Environment.NewLine, Environment.NewLine);
-                string str1 = str;
+                log = string.Concat(log, "WARNING: Full deployment log is not available.");
+                log = string.Concat(log, Environment.NewLine, Environment.NewLine);
+                string str1 = log;
                 DeploymentStatusResult deploymentStatusResult = thisResult;
-                str = string.Concat(str1, "Result: ", deploymentStatusResult.ToEnglishName(false), ".");
+                log = string.Concat(str1, "Result: ", deploymentStatusResult.ToEnglishName(false), ".");
             }
             else
             {
-                str = string.Concat(str, recordedDeploymentLog);
+                log = string.Concat(log, recordedDeploymentLog);
             }
             // Sets the service result before the additional details are copied. Any
             // Service-sourced details are copied afterwards and therefore overwrite what is set
             // here.
-            deploymentStatus.ServiceResult.SetAfterDeployment(thisResult, str);
+            deploymentStatus.ServiceResult.SetAfterDeployment(thisResult, log);
             deploymentStatus.Active = isActive;
             foreach (DeploymentStatusDetails additionalDetail in manager.AdditionalDetails)
             {
@@ -541,15 +541,15 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// </summary>
         private bool UsingStatusFiles()
         {
-            bool flag = false;
+            bool useStatusFiles = false;
             using (AuditedBlock auditedBlock = new AuditedBlock(new StoreOperation("UsingStatusFiles")))
             {
                 try
                 {
                     if (this.IsConnected)
                     {
-                        string idbConnection = "SELECT Value FROM Settings WHERE Setting = @p1";
-                        flag = Utilities.ConvertArgToBoolean(this.mConnection.ExecuteQueryScalar<string>(this.mCurrentTransaction, true, idbConnection, new object[] { "UseStatusFiles" }), false);
+                        string query = "SELECT Value FROM Settings WHERE Setting = @p1";
+                        useStatusFiles = Utilities.ConvertArgToBoolean(this.mConnection.ExecuteQueryScalar<string>(this.mCurrentTransaction, true, query, new object[] { "UseStatusFiles" }), false);
                     }
                     else
                     {
@@ -562,10 +562,10 @@ namespace Evtalor.EmailSignatureManager.Shared
                 }
                 finally
                 {
-                    auditedBlock.SetReturnValue(flag);
+                    auditedBlock.SetReturnValue(useStatusFiles);
                 }
             }
-            return flag;
+            return useStatusFiles;
         }
 
         public DeploymentExclusionCollection LoadExclusions()
@@ -577,8 +577,8 @@ namespace Evtalor.EmailSignatureManager.Shared
                 {
                     if (this.IsConnected)
                     {
-                        string str = "SELECT * FROM Deployment_Exclusions ORDER BY Name";
-                        using (IDataReader dataReader = this.mConnection.OpenQueryRead(this.mCurrentTransaction, str, new object[0]))
+                        string query = "SELECT * FROM Deployment_Exclusions ORDER BY Name";
+                        using (IDataReader dataReader = this.mConnection.OpenQueryRead(this.mCurrentTransaction, query, new object[0]))
                         {
                             if (dataReader != null)
                             {
@@ -595,9 +595,9 @@ namespace Evtalor.EmailSignatureManager.Shared
                         auditedBlock.WriteLine("ERROR: No database connection", new object[0]);
                     }
                 }
-                catch (Exception exception1)
+                catch (Exception exception)
                 {
-                    auditedBlock.HandleFrameworkException(exception1);
+                    auditedBlock.HandleFrameworkException(exception);
                 }
                 finally
                 {
@@ -617,17 +617,17 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
                 throw new ArgumentNullException("exclsuion");
             }
-            bool flag = false;
+            bool saved = false;
             using (AuditedBlock auditedBlock = new AuditedBlock(new StoreOperation("SaveExclusion")))
             {
                 try
                 {
                     if (this.IsConnected)
                     {
-                        string str = "SELECT * FROM Deployment_Exclusions WHERE ID = @p1";
-                        using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, str, new object[] { exclsuion.Id }))
+                        string query = "SELECT * FROM Deployment_Exclusions WHERE ID = @p1";
+                        using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, query, new object[] { exclsuion.Id }))
                         {
-                            flag = exclsuion.Save(queryManager, SaveObjectMode.RecordSelected, true, false);
+                            saved = exclsuion.Save(queryManager, SaveObjectMode.RecordSelected, true, false);
                         }
                     }
                     else
@@ -641,10 +641,10 @@ namespace Evtalor.EmailSignatureManager.Shared
                 }
                 finally
                 {
-                    auditedBlock.SetReturnValue(flag);
+                    auditedBlock.SetReturnValue(saved);
                 }
             }
-            return flag;
+            return saved;
         }
 
         public bool SaveExclusions(DeploymentExclusionCollection collection)
@@ -662,7 +662,7 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
                 throw new ArgumentNullException("collection");
             }
-            bool flag = false;
+            bool saved = false;
             using (AuditedBlock auditedBlock = new AuditedBlock(new StoreOperation("SaveExclusions")))
             {
                 try
@@ -671,7 +671,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                     {
                         using (DataChangeManager tableManager = this.GetTableManager("Deployment_Exclusions", false))
                         {
-                            flag = collection.Save(tableManager, forceSaveAll);
+                            saved = collection.Save(tableManager, forceSaveAll);
                         }
                     }
                     else
@@ -685,10 +685,10 @@ namespace Evtalor.EmailSignatureManager.Shared
                 }
                 finally
                 {
-                    auditedBlock.SetReturnValue(flag);
+                    auditedBlock.SetReturnValue(saved);
                 }
             }
-            return flag;
+            return saved;
         }
 
         public DeleteObjectResult DeleteExclusion(DeploymentExclusion exclusion)
@@ -704,9 +704,9 @@ namespace Evtalor.EmailSignatureManager.Shared
                 {
                     if (this.IsConnected)
                     {
-                        string databaseType = null;
-                        databaseType = (this.mDatabaseType != DatabaseType.Access ? "DELETE FROM Deployment_Exclusions WHERE ID = @p1" : "DELETE * FROM Deployment_Exclusions WHERE ID = @p1");
-                        deleteObjectResult = this.GetDeleteObjectResult(this.mConnection.ExecuteQuery(this.mCurrentTransaction, databaseType, new object[] { exclusion.Id }));
+                        string query = null;
+                        query = (this.mDatabaseType != DatabaseType.Access ? "DELETE FROM Deployment_Exclusions WHERE ID = @p1" : "DELETE * FROM Deployment_Exclusions WHERE ID = @p1");
+                        deleteObjectResult = this.GetDeleteObjectResult(this.mConnection.ExecuteQuery(this.mCurrentTransaction, query, new object[] { exclusion.Id }));
                     }
                     else
                     {
@@ -736,21 +736,21 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
                 throw new ArgumentNullException("collection");
             }
-            bool flag = false;
+            bool result = false;
             using (AuditedBlock auditedBlock = new AuditedBlock(new StoreOperation("DeleteExclusions")))
             {
                 try
                 {
-                    bool flag1 = true;
+                    bool deleted = true;
                     foreach (DeploymentExclusion deploymentExclusion in collection)
                     {
                         if (this.DeleteExclusion(deploymentExclusion) != DeleteObjectResult.Error)
                         {
                             continue;
                         }
-                        flag1 = false;
+                        deleted = false;
                     }
-                    flag = flag1;
+                    result = deleted;
                 }
                 catch (Exception exception)
                 {
@@ -758,10 +758,10 @@ namespace Evtalor.EmailSignatureManager.Shared
                 }
                 finally
                 {
-                    auditedBlock.SetReturnValue(flag);
+                    auditedBlock.SetReturnValue(result);
                 }
             }
-            return flag;
+            return result;
         }
 
         /// <summary>
@@ -786,8 +786,8 @@ namespace Evtalor.EmailSignatureManager.Shared
                         Guid guid = Utilities.ConvertIdToGuid(lookupMobileDeviceSignatureResult.Identifier);
                         UserDeployment userDeployment = this.LoadUserDeployment(guid);
                         lookupMobileDeviceSignatureResult.SetDeploymentInformation(userDeployment);
-                        string str = "SELECT * FROM Mobile_Device_Signatures WHERE ID = @p1";
-                        using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, str, new object[] { lookupMobileDeviceSignatureResult.Identifier }))
+                        string query = "SELECT * FROM Mobile_Device_Signatures WHERE ID = @p1";
+                        using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, query, new object[] { lookupMobileDeviceSignatureResult.Identifier }))
                         {
                             // Exactly one row is required. A missing row or duplicate rows leave
                             // the result without a signature.
@@ -797,8 +797,8 @@ namespace Evtalor.EmailSignatureManager.Shared
                             }
                             else
                             {
-                                DataRow item = queryManager.Table.Rows[0];
-                                lookupMobileDeviceSignatureResult.LoadSignatureFromRow(item);
+                                DataRow row = queryManager.Table.Rows[0];
+                                lookupMobileDeviceSignatureResult.LoadSignatureFromRow(row);
                                 auditedBlock.WriteLine("Found signature '{0}' for identity {1}", new object[] { lookupMobileDeviceSignatureResult.Signature.Name, lookupMobileDeviceSignatureResult.Identifier });
                             }
                         }
@@ -829,11 +829,11 @@ namespace Evtalor.EmailSignatureManager.Shared
                 try
                 {
                     auditedBlock.WriteLine("Looking up pre-generated mobile device signature for user '{0}'", new object[] { user.DistinguishedName });
-                    string str = "SELECT * FROM Mobile_Device_Signatures WHERE ID = @p1";
+                    string query = "SELECT * FROM Mobile_Device_Signatures WHERE ID = @p1";
                     // The Guid has to be converted to the stored ID string form so that it matches
                     // the ID column.
-                    string str1 = Utilities.ConvertGuidToId(user.Identifier);
-                    using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, str, new object[] { str1 }))
+                    string id = Utilities.ConvertGuidToId(user.Identifier);
+                    using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, query, new object[] { id }))
                     {
                         if (queryManager.Table.Rows.Count != 1)
                         {
@@ -841,8 +841,8 @@ namespace Evtalor.EmailSignatureManager.Shared
                         }
                         else
                         {
-                            DataRow item = queryManager.Table.Rows[0];
-                            lookupMobileDeviceSignatureResult = new LookupMobileDeviceSignatureResult(user, item);
+                            DataRow row = queryManager.Table.Rows[0];
+                            lookupMobileDeviceSignatureResult = new LookupMobileDeviceSignatureResult(user, row);
                             auditedBlock.WriteLine("Found signature '{0}' for identity {1}", new object[] { lookupMobileDeviceSignatureResult.Signature.Name, lookupMobileDeviceSignatureResult.Identifier });
                             if (loadDeploymentInformation)
                             {
@@ -872,9 +872,9 @@ namespace Evtalor.EmailSignatureManager.Shared
                 try
                 {
                     auditedBlock.WriteLine("Looking up pre-generated mobile device signature for identity '{0}'", new object[] { identifier });
-                    string str = "SELECT * FROM Mobile_Device_Signatures WHERE ID = @p1";
-                    string str1 = Utilities.ConvertGuidToId(identifier);
-                    using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, str, new object[] { str1 }))
+                    string query = "SELECT * FROM Mobile_Device_Signatures WHERE ID = @p1";
+                    string id = Utilities.ConvertGuidToId(identifier);
+                    using (DataChangeManager queryManager = this.mConnection.GetQueryManager(this.mCurrentTransaction, query, new object[] { id }))
                     {
                         if (queryManager.Table.Rows.Count != 1)
                         {
@@ -882,8 +882,8 @@ namespace Evtalor.EmailSignatureManager.Shared
                         }
                         else
                         {
-                            DataRow item = queryManager.Table.Rows[0];
-                            lookupMobileDeviceSignatureResult = new LookupMobileDeviceSignatureResult(identifier, item);
+                            DataRow row = queryManager.Table.Rows[0];
+                            lookupMobileDeviceSignatureResult = new LookupMobileDeviceSignatureResult(identifier, row);
                             auditedBlock.WriteLine("Found signature '{0}' for identity {1}", new object[] { lookupMobileDeviceSignatureResult.Signature.Name, identifier });
                         }
                     }
