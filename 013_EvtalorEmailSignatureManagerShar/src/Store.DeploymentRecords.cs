@@ -488,9 +488,7 @@ namespace Evtalor.EmailSignatureManager.Shared
             {
                 log = string.Concat(log, "WARNING: Full deployment log is not available.");
                 log = string.Concat(log, Environment.NewLine, Environment.NewLine);
-                string str1 = log;
-                DeploymentStatusResult deploymentStatusResult = thisResult;
-                log = string.Concat(str1, "Result: ", deploymentStatusResult.ToEnglishName(false), ".");
+                log = string.Concat(log, "Result: ", thisResult.ToEnglishName(false), ".");
             }
             else
             {
