@@ -80,10 +80,10 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql3 = "UPDATE Statuses SET Active = @p1 WHERE ID = @p2";
+                        string sql = "UPDATE Statuses SET Active = @p1 WHERE ID = @p2";
                         // The check is ">= 0", so an UPDATE that matches no rows still counts as
                         // success. A user missing from a table does not stop the chain.
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql3, new object[2]
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[2]
                         {
                             active,
                             id
@@ -96,8 +96,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql4 = "UPDATE Email_Address_Lookup SET Active = @p1 WHERE ID = @p2";
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql4, new object[2]
+                        string sql = "UPDATE Email_Address_Lookup SET Active = @p1 WHERE ID = @p2";
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[2]
                         {
                             active,
                             id
@@ -106,8 +106,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql5 = "UPDATE UPN_Lookup SET Active = @p1 WHERE ID = @p2";
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql5, new object[2]
+                        string sql = "UPDATE UPN_Lookup SET Active = @p1 WHERE ID = @p2";
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[2]
                         {
                             active,
                             id
@@ -116,8 +116,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql6 = "UPDATE User_Deployment SET Active = @p1 WHERE ID = @p2";
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql6, new object[2]
+                        string sql = "UPDATE User_Deployment SET Active = @p1 WHERE ID = @p2";
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[2]
                         {
                             active,
                             id
@@ -126,8 +126,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql7 = "UPDATE Mobile_Device_Signatures SET Active = @p1 WHERE ID = @p2";
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql7, new object[2]
+                        string sql = "UPDATE Mobile_Device_Signatures SET Active = @p1 WHERE ID = @p2";
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[2]
                         {
                             active,
                             id
@@ -136,8 +136,8 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql8 = "UPDATE OWA_Signatures SET Active = @p1 WHERE ID = @p2";
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql8, new object[2]
+                        string sql = "UPDATE OWA_Signatures SET Active = @p1 WHERE ID = @p2";
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[2]
                         {
                             active,
                             id
@@ -183,22 +183,22 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql3;
+                        string sql;
 
                         // Access needs the "DELETE * FROM" form, while other providers need plain
                         // "DELETE FROM". Every table below branches on mDatabaseType for this
                         // reason.
                         if (this.mDatabaseType == Evtalor.DataAccessShared.Enumerations.DatabaseType.Access)
                         {
-                            sql3 = "DELETE * FROM Statuses WHERE Active = @p1";
+                            sql = "DELETE * FROM Statuses WHERE Active = @p1";
                         }
                         else
                         {
-                            sql3 = "DELETE FROM Statuses WHERE Active = @p1";
+                            sql = "DELETE FROM Statuses WHERE Active = @p1";
                         }
 
                         // Deleting zero rows returns 0, which still counts as success.
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql3, new object[1]
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[1]
                         {
                             false
                         }) >= 0);
@@ -206,18 +206,18 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql4;
+                        string sql;
 
                         if (this.mDatabaseType == Evtalor.DataAccessShared.Enumerations.DatabaseType.Access)
                         {
-                            sql4 = "DELETE * FROM Email_Address_Lookup WHERE Active = @p1";
+                            sql = "DELETE * FROM Email_Address_Lookup WHERE Active = @p1";
                         }
                         else
                         {
-                            sql4 = "DELETE FROM Email_Address_Lookup WHERE Active = @p1";
+                            sql = "DELETE FROM Email_Address_Lookup WHERE Active = @p1";
                         }
 
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql4, new object[1]
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[1]
                         {
                             false
                         }) >= 0);
@@ -225,18 +225,18 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql5;
+                        string sql;
 
                         if (this.mDatabaseType == Evtalor.DataAccessShared.Enumerations.DatabaseType.Access)
                         {
-                            sql5 = "DELETE * FROM UPN_Lookup WHERE Active = @p1";
+                            sql = "DELETE * FROM UPN_Lookup WHERE Active = @p1";
                         }
                         else
                         {
-                            sql5 = "DELETE FROM UPN_Lookup WHERE Active = @p1";
+                            sql = "DELETE FROM UPN_Lookup WHERE Active = @p1";
                         }
 
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql5, new object[1]
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[1]
                         {
                             false
                         }) >= 0);
@@ -244,18 +244,18 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql7;
+                        string sql;
 
                         if (this.mDatabaseType == Evtalor.DataAccessShared.Enumerations.DatabaseType.Access)
                         {
-                            sql7 = "DELETE * FROM Mobile_Device_Signatures WHERE Active = @p1";
+                            sql = "DELETE * FROM Mobile_Device_Signatures WHERE Active = @p1";
                         }
                         else
                         {
-                            sql7 = "DELETE FROM Mobile_Device_Signatures WHERE Active = @p1";
+                            sql = "DELETE FROM Mobile_Device_Signatures WHERE Active = @p1";
                         }
 
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql7, new object[1]
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[1]
                         {
                             false
                         }) >= 0);
@@ -263,18 +263,18 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     if (success)
                     {
-                        string sql8;
+                        string sql;
 
                         if (this.mDatabaseType == Evtalor.DataAccessShared.Enumerations.DatabaseType.Access)
                         {
-                            sql8 = "DELETE * FROM OWA_Signatures WHERE Active = @p1";
+                            sql = "DELETE * FROM OWA_Signatures WHERE Active = @p1";
                         }
                         else
                         {
-                            sql8 = "DELETE FROM OWA_Signatures WHERE Active = @p1";
+                            sql = "DELETE FROM OWA_Signatures WHERE Active = @p1";
                         }
 
-                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql8, new object[1]
+                        success = (Evtalor.DataAccessShared.IDbConnectionExtensions.ExecuteQuery(this.mConnection, this.mCurrentTransaction, sql, new object[1]
                         {
                             false
                         }) >= 0);
@@ -459,34 +459,34 @@ namespace Evtalor.EmailSignatureManager.Shared
                 }
                 else if (files.Length > 1)
                 {
-                    List<Store.DeploymentStatusFileInfo> list = new List<Store.DeploymentStatusFileInfo>();
-                    List<string> list2 = new List<string>();
+                    List<Store.DeploymentStatusFileInfo> statusFiles = new List<Store.DeploymentStatusFileInfo>();
+                    List<string> filesToDelete = new List<string>();
 
                     foreach (string filePath in files)
                     {
                         try
                         {
-                            Store.DeploymentStatusFileInfo item = new Store.DeploymentStatusFileInfo(filePath);
-                            list.Add(item);
+                            Store.DeploymentStatusFileInfo statusFile = new Store.DeploymentStatusFileInfo(filePath);
+                            statusFiles.Add(statusFile);
                         }
                         catch (System.Exception ex)
                         {
                             Evtalor.RuntimeSupport.ApplicationLog.WriteFrameworkException(ex, Evtalor.RuntimeSupport.Enumerations.ExceptionLogLevel.Warning);
-                            list2.Add(filePath);
+                            filesToDelete.Add(filePath);
                         }
                     }
 
-                    if (list.Count > 0)
+                    if (statusFiles.Count > 0)
                     {
                         // Sorts in descending order (y compared to x), so index 0 is the newest
                         // and indexes 1 and up are older duplicates.
-                        list.Sort((Store.DeploymentStatusFileInfo x, Store.DeploymentStatusFileInfo y) => y.LastWriteTimeUtc.CompareTo(x.LastWriteTimeUtc));
+                        statusFiles.Sort((Store.DeploymentStatusFileInfo x, Store.DeploymentStatusFileInfo y) => y.LastWriteTimeUtc.CompareTo(x.LastWriteTimeUtc));
 
-                        result = list[0];
+                        result = statusFiles[0];
 
-                        for (int i = 1; i < list.Count; i++)
+                        for (int i = 1; i < statusFiles.Count; i++)
                         {
-                            list2.Add(list[i].FilePath);
+                            filesToDelete.Add(statusFiles[i].FilePath);
                         }
                     }
 
@@ -494,7 +494,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                     // are deleted. Only the newest parsed file survives.
                     if (cleanup)
                     {
-                        foreach (string path in list2)
+                        foreach (string path in filesToDelete)
                         {
                             Evtalor.Common.FileUtilities.DeleteFile(path, false, null);
                         }
@@ -514,15 +514,15 @@ namespace Evtalor.EmailSignatureManager.Shared
         {
             Dictionary<System.Guid, Store.DeploymentStatusFileInfo> dictionary = null;
 
-            string text = this.StatusFilesDirectory;
+            string directory = this.StatusFilesDirectory;
 
-            if (!string.IsNullOrWhiteSpace(text) && System.IO.Directory.Exists(text))
+            if (!string.IsNullOrWhiteSpace(directory) && System.IO.Directory.Exists(directory))
             {
-                Dictionary<System.Guid, List<Store.DeploymentStatusFileInfo>> dictionary2 = new Dictionary<System.Guid, List<Store.DeploymentStatusFileInfo>>();
+                Dictionary<System.Guid, List<Store.DeploymentStatusFileInfo>> filesByIdentifier = new Dictionary<System.Guid, List<Store.DeploymentStatusFileInfo>>();
 
-                List<string> list = new List<string>();
+                List<string> filesToDelete = new List<string>();
 
-                string[] files = System.IO.Directory.GetFiles(text, "*.*");
+                string[] files = System.IO.Directory.GetFiles(directory, "*.*");
 
                 if (files != null)
                 {
@@ -533,37 +533,37 @@ namespace Evtalor.EmailSignatureManager.Shared
                             // A file name with no period is not rejected by the constructor. It
                             // parses with Identifier = Guid.Empty and is grouped under that key.
                             Store.DeploymentStatusFileInfo deploymentStatusFileInfo = new Store.DeploymentStatusFileInfo(path);
-                            List<Store.DeploymentStatusFileInfo> list2 = null;
+                            List<Store.DeploymentStatusFileInfo> filesForIdentifier = null;
 
-                            if (dictionary2.TryGetValue(deploymentStatusFileInfo.Identifier, out list2))
+                            if (filesByIdentifier.TryGetValue(deploymentStatusFileInfo.Identifier, out filesForIdentifier))
                             {
-                                list2.Add(deploymentStatusFileInfo);
+                                filesForIdentifier.Add(deploymentStatusFileInfo);
                             }
                             else
                             {
-                                list2 = new List<Store.DeploymentStatusFileInfo>();
-                                list2.Add(deploymentStatusFileInfo);
-                                dictionary2.Add(deploymentStatusFileInfo.Identifier, list2);
+                                filesForIdentifier = new List<Store.DeploymentStatusFileInfo>();
+                                filesForIdentifier.Add(deploymentStatusFileInfo);
+                                filesByIdentifier.Add(deploymentStatusFileInfo.Identifier, filesForIdentifier);
                             }
                         }
                         catch (System.Exception ex)
                         {
                             Evtalor.RuntimeSupport.ApplicationLog.WriteFrameworkException(ex, Evtalor.RuntimeSupport.Enumerations.ExceptionLogLevel.Warning);
-                            list.Add(path);
+                            filesToDelete.Add(path);
                         }
                     }
                 }
 
-                dictionary = new Dictionary<System.Guid, Store.DeploymentStatusFileInfo>(dictionary2.Count);
+                dictionary = new Dictionary<System.Guid, Store.DeploymentStatusFileInfo>(filesByIdentifier.Count);
 
-                List<Evtalor.EmailSignatureManager.Shared.Enumerations.DeploymentStatusResult> list3 = null;
+                List<Evtalor.EmailSignatureManager.Shared.Enumerations.DeploymentStatusResult> includedResults = null;
 
                 if (includeResults != null && includeResults.Length != 0)
                 {
-                    list3 = new List<Evtalor.EmailSignatureManager.Shared.Enumerations.DeploymentStatusResult>(includeResults);
+                    includedResults = new List<Evtalor.EmailSignatureManager.Shared.Enumerations.DeploymentStatusResult>(includeResults);
                 }
 
-                foreach (KeyValuePair<System.Guid, List<Store.DeploymentStatusFileInfo>> keyValuePair in dictionary2)
+                foreach (KeyValuePair<System.Guid, List<Store.DeploymentStatusFileInfo>> keyValuePair in filesByIdentifier)
                 {
                     System.Guid key = keyValuePair.Key;
 
@@ -571,35 +571,35 @@ namespace Evtalor.EmailSignatureManager.Shared
 
                     value.Sort((Store.DeploymentStatusFileInfo x, Store.DeploymentStatusFileInfo y) => y.LastWriteTimeUtc.CompareTo(x.LastWriteTimeUtc));
 
-                    Store.DeploymentStatusFileInfo deploymentStatusFileInfo2 = value[0];
-                    bool flag = true;
+                    Store.DeploymentStatusFileInfo newestFile = value[0];
+                    bool include = true;
 
-                    if (list3 != null)
+                    if (includedResults != null)
                     {
                         // The filter is applied after choosing the newest file, so a user whose
                         // newest status is excluded is left out entirely. The user's older files
                         // are not considered as a fallback.
-                        flag = list3.Contains(deploymentStatusFileInfo2.Result);
+                        include = includedResults.Contains(newestFile.Result);
                     }
 
-                    if (flag)
+                    if (include)
                     {
-                        dictionary.Add(key, deploymentStatusFileInfo2);
+                        dictionary.Add(key, newestFile);
                     }
 
                     // Older files are queued for deletion even when the newest one was filtered
                     // out.
                     for (int i = 1; i < value.Count; i++)
                     {
-                        list.Add(value[i].FilePath);
+                        filesToDelete.Add(value[i].FilePath);
                     }
                 }
 
                 if (cleanup)
                 {
-                    foreach (string path2 in list)
+                    foreach (string path in filesToDelete)
                     {
-                        Evtalor.Common.FileUtilities.DeleteFile(path2, false, null);
+                        Evtalor.Common.FileUtilities.DeleteFile(path, false, null);
                     }
                 }
             }
@@ -633,7 +633,7 @@ namespace Evtalor.EmailSignatureManager.Shared
         /// </summary>
         public System.Collections.Generic.List<string> GetUniqueLookupDomains()
         {
-            List<string> list = null;
+            List<string> domains = null;
 
             using Evtalor.RuntimeSupport.AuditedBlock auditedBlock = new Evtalor.RuntimeSupport.AuditedBlock(new Evtalor.EmailSignatureManager.Shared.Operations.StoreOperation("GetUniqueLookupDomains"), false, false, false);
 
@@ -644,7 +644,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                     if (this.IsTableDefined("Email_Address_Lookup", auditedBlock.ConvertedOperation) != Evtalor.RuntimeSupport.Enumerations.TripleState.True)
                     {
                         auditedBlock.WriteLine("The email address lookup table is not present in the database; unable to obtain the domain list");
-                        list = null;
+                        domains = null;
                     }
                     else
                     {
@@ -660,37 +660,37 @@ namespace Evtalor.EmailSignatureManager.Shared
                             throw new System.NullReferenceException("DataChangeManager.Table.Rows is null");
                         }
 
-                        list = new List<string>();
+                        domains = new List<string>();
 
                         foreach (object obj in dataChangeManager.Table.Rows)
                         {
                             DataRow dataRow = (DataRow)obj;
 
                             string email = System.Convert.ToString(dataRow["EmailLowered"]);
-                            int num = email.IndexOf("@");
+                            int atIndex = email.IndexOf("@");
 
-                            if (num != -1)
+                            if (atIndex != -1)
                             {
-                                string item = email.Substring(num + 1);
+                                string domain = email.Substring(atIndex + 1);
 
                                 // Duplicates are found by a linear search and the comparison is
                                 // case-sensitive, so this relies on the EmailLowered column for
                                 // matching case.
-                                if (!list.Contains(item))
+                                if (!domains.Contains(domain))
                                 {
-                                    list.Add(item);
+                                    domains.Add(domain);
                                 }
                             }
                         }
                     }
 
-                    if (list != null)
+                    if (domains != null)
                     {
                         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 
-                        foreach (string value in list)
+                        foreach (string domain in domains)
                         {
-                            stringBuilder.AppendIfNotEmpty(", ", false).Append(value);
+                            stringBuilder.AppendIfNotEmpty(", ", false).Append(domain);
                         }
 
                         auditedBlock.WriteLine("Unique domains: {0}", new object[1]
@@ -707,15 +707,15 @@ namespace Evtalor.EmailSignatureManager.Shared
             catch (System.Exception ex)
             {
                 auditedBlock.HandleFrameworkException(ex);
-                list = null;
+                domains = null;
             }
             finally
             {
-                if (list != null)
+                if (domains != null)
                 {
                     auditedBlock.SetMethodResult("Returning {0} domain(s)", new object[1]
                     {
-                        list.Count
+                        domains.Count
                     });
                 }
                 else
@@ -724,7 +724,7 @@ namespace Evtalor.EmailSignatureManager.Shared
                 }
             }
 
-            return list;
+            return domains;
         }
 
         public bool NotifyDeploymentConfigurationChanged()
