@@ -108,7 +108,7 @@ namespace Evtalor.DataAccessShared
             // A null builder becomes null, which is stored as DBNull further on.
             string textValue = (newValue != null) ? newValue.ToString() : null;
 
-            return row.UpdateFieldValue(fieldName, (object)textValue);
+            return row.UpdateFieldValue(fieldName, textValue);
         }
 
         /// <summary>
