@@ -95,7 +95,7 @@ namespace Independentsoft.Exchange
                     // Hidden items with this identifier are cleared before the write so that only
                     // one log item remains. A failed clear still allows the write, but the method
                     // then returns false.
-                    EWSOperationResult result1 = Independentsoft.Exchange.MailboxExtensions.RemoveHiddenItemsFromMailbox(
+                    EWSOperationResult removeResult = Independentsoft.Exchange.MailboxExtensions.RemoveHiddenItemsFromMailbox(
                         mailbox,
                         service,
                         "EmailSignatureManager.Signatures.Log",
@@ -106,7 +106,7 @@ namespace Independentsoft.Exchange
                         retry);
 
                     string contents = request.Serialise();
-                    EWSOperationResult result2 = Independentsoft.Exchange.MailboxExtensions.WriteXmlToMailbox(
+                    EWSOperationResult writeResult = Independentsoft.Exchange.MailboxExtensions.WriteXmlToMailbox(
                         mailbox,
                         service,
                         "EmailSignatureManager.Signatures.Log",
@@ -118,7 +118,7 @@ namespace Independentsoft.Exchange
 
                     // Both steps must report Success; a write after a failed clear still counts as
                     // failure.
-                    result = (result1 == EWSOperationResult.Success && result2 == EWSOperationResult.Success);
+                    result = (removeResult == EWSOperationResult.Success && writeResult == EWSOperationResult.Success);
                 }
                 catch (ExchangeWebServicesAccessDeniedException)
                 {
