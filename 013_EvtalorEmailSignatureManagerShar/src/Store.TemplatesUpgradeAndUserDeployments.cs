@@ -445,9 +445,9 @@ namespace Evtalor.EmailSignatureManager.Shared
                             {
                                 DeploymentData data = group.GetDeploymentData(templates);
 
-                                if (data.OWADefaultSignature == 0)
+                                if (data.OWADefaultSignature == DeploymentData.Constants.TEMPLATE_ID_NONE)
                                 {
-                                    data.OWADefaultSignature = -1;
+                                    data.OWADefaultSignature = DeploymentData.Constants.TEMPLATE_ID_DO_NOT_CHANGE;
                                     group.ModifiedDateTime = DateTime.Now;
                                 }
 
@@ -464,9 +464,9 @@ namespace Evtalor.EmailSignatureManager.Shared
                             {
                                 DeploymentData data = user.GetDeploymentData(templates);
 
-                                if (data.OWADefaultSignature == 0)
+                                if (data.OWADefaultSignature == DeploymentData.Constants.TEMPLATE_ID_NONE)
                                 {
-                                    data.OWADefaultSignature = -1;
+                                    data.OWADefaultSignature = DeploymentData.Constants.TEMPLATE_ID_DO_NOT_CHANGE;
                                     user.ModifiedDateTime = DateTime.Now;
                                 }
 

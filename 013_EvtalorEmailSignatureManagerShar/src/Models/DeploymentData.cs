@@ -128,28 +128,28 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         }
 
         public int DefaultSignature { get; set; }
-        public bool ClearDefaultSignature { get { return (this.DefaultSignature == 0); } }
-        public bool DoNotChangeDefaultSignature { get { return (this.DefaultSignature == -1); } }
+        public bool ClearDefaultSignature { get { return (this.DefaultSignature == Constants.TEMPLATE_ID_NONE); } }
+        public bool DoNotChangeDefaultSignature { get { return (this.DefaultSignature == Constants.TEMPLATE_ID_DO_NOT_CHANGE); } }
 
         public int ReplyForwardSignature { get; set; }
-        public bool ClearReplyForwardSignature { get { return (this.ReplyForwardSignature == 0); } }
-        public bool DoNotChangeReplyForwardSignature { get { return (this.ReplyForwardSignature == -1); } }
+        public bool ClearReplyForwardSignature { get { return (this.ReplyForwardSignature == Constants.TEMPLATE_ID_NONE); } }
+        public bool DoNotChangeReplyForwardSignature { get { return (this.ReplyForwardSignature == Constants.TEMPLATE_ID_DO_NOT_CHANGE); } }
 
         public RemoveOtherSignaturesMode RemoveOtherSignatures { get; set; }
 
         public InstallReadOnlyMode InstallReadOnly { get; set; }
 
         public int DefaultStationery { get; set; }
-        public bool ClearDefaultStationery { get { return (this.DefaultStationery == 0); } }
-        public bool DoNotChangeDefaultStationery { get { return (this.DefaultStationery == -1); } }
+        public bool ClearDefaultStationery { get { return (this.DefaultStationery == Constants.TEMPLATE_ID_NONE); } }
+        public bool DoNotChangeDefaultStationery { get { return (this.DefaultStationery == Constants.TEMPLATE_ID_DO_NOT_CHANGE); } }
 
         public int OWADefaultSignature { get; set; }
-        public bool ClearOWADefaultSignature { get { return (this.OWADefaultSignature == 0); } }
-        public bool DoNotChangeOWADefaultSignature { get { return (this.OWADefaultSignature == -1); } }
+        public bool ClearOWADefaultSignature { get { return (this.OWADefaultSignature == Constants.TEMPLATE_ID_NONE); } }
+        public bool DoNotChangeOWADefaultSignature { get { return (this.OWADefaultSignature == Constants.TEMPLATE_ID_DO_NOT_CHANGE); } }
 
         public int MobileSignature { get; set; }
-        public bool ClearMobileSignature { get { return (this.MobileSignature == 0); } }
-        public bool DoNotChangeMobileSignature { get { return (this.MobileSignature == -1); } }
+        public bool ClearMobileSignature { get { return (this.MobileSignature == Constants.TEMPLATE_ID_NONE); } }
+        public bool DoNotChangeMobileSignature { get { return (this.MobileSignature == Constants.TEMPLATE_ID_DO_NOT_CHANGE); } }
 
         /// <summary>
         /// True if something (installation or template) has been "excluded" from the regular Deployment perspective
