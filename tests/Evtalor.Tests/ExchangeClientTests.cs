@@ -248,6 +248,25 @@ namespace Evtalor.Tests
             }
         }
 
+        /// <summary>The local names of the children of the one item in the last CreateItem request, in the order sent.</summary>
+        private static List<string> SentItemChildren(EwsServer server)
+        {
+            return XDocument.Parse(server.Requests.Last()).Descendants().Single(e => e.Name.LocalName == "Items").Elements().Single().Elements().Select(e => e.Name.LocalName).ToList();
+        }
+
+        [Fact]
+        public void CreateItem_Appointment_WritesTheEnhancedLocation()
+        {
+            using (EwsServer server = Start())
+            {
+                Open(server).CreateItem(new Appointment("Review") { EnhancedLocation = new EnhancedLocation("Room 1"), JoinOnlineMeetingUrl = "https://meet.contoso.test/1" });
+
+                List<string> sent = SentItemChildren(server);
+                Assert.Contains("<t:EnhancedLocation><t:DisplayName>Room 1</t:DisplayName></t:EnhancedLocation>", server.Requests.Last());
+                Assert.Equal(sent.IndexOf("JoinOnlineMeetingUrl") - 1, sent.IndexOf("EnhancedLocation"));
+            }
+        }
+
         [Fact]
         public void AddingACollectionToItself_AppendsEachItemOnce()
         {

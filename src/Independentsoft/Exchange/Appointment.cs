@@ -1296,6 +1296,10 @@ namespace Independentsoft.Exchange
             {
                 xml += "<t:NetShowUrl>" + Util.EncodeEscapeCharacters(netShowUrl) + "</t:NetShowUrl>";
             }
+            if (enhancedLocation != null)
+            {
+                xml += enhancedLocation.ToXml();
+            }
             if (joinOnlineMeetingUrl != null)
             {
                 xml += "<t:JoinOnlineMeetingUrl>" + Util.EncodeEscapeCharacters(joinOnlineMeetingUrl) + "</t:JoinOnlineMeetingUrl>";
