@@ -268,6 +268,19 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void CreateItem_DistributionListWithAFlag_WritesMembersLast()
+        {
+            using (EwsServer server = Start())
+            {
+                DistributionList list = new DistributionList { Subject = "Team", Flag = new Flag(FlagStatus.Marked) };
+                list.Members.Add(new DistributionListMember(new Mailbox(Helper)));
+                Open(server).CreateItem(list);
+
+                Assert.Equal(new[] { "Subject", "Flag", "Members" }, SentItemChildren(server));
+            }
+        }
+
+        [Fact]
         public void AddingACollectionToItself_AppendsEachItemOnce()
         {
             AttachmentCollection attachments = new AttachmentCollection();

@@ -505,23 +505,6 @@ namespace Independentsoft.Exchange
                 value += extendedProperties[i].ToString();
             }
 
-            // Null members are skipped, so a list holding only nulls writes an empty
-            // <t:Members></t:Members>.
-            if(members != null && members.Count > 0)
-            {
-                value += "<t:Members>";
-
-                for (int i = 0; i < members.Count; i++)
-                {
-                    if(members[i] != null)
-                    {
-                        value += members[i].ToXml();
-                    }
-                }
-
-                value += "</t:Members>";
-            }
-
             if (flag != null)
             {
                 value += flag.ToXml();
@@ -542,6 +525,23 @@ namespace Independentsoft.Exchange
             if (retentionDate.CompareTo(DateTime.MinValue) > 0)
             {
                 value += "<t:RetentionDate>" + retentionDate.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture) + "</t:RetentionDate>";
+            }
+
+            // Null members are skipped, so a list holding only nulls writes an empty
+            // <t:Members></t:Members>.
+            if(members != null && members.Count > 0)
+            {
+                value += "<t:Members>";
+
+                for (int i = 0; i < members.Count; i++)
+                {
+                    if(members[i] != null)
+                    {
+                        value += members[i].ToXml();
+                    }
+                }
+
+                value += "</t:Members>";
             }
 
             value += "</t:DistributionList>";
