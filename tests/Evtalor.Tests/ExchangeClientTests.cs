@@ -281,6 +281,31 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void RetentionSettings_TagPeriodAndActionSetOnTheTag_AreStoredAndUpdated()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                RetentionSettings settings = new RetentionSettings();
+                settings.RetentionPolicyTags.Add(new RetentionPolicyTag { Id = "5f0b6d5e-6e0a-4b1c-9a40-6d0d3b1c2a11", DisplayName = "Month", Period = 30, RetentionAction = RetentionAction.DeleteAndAllowRecovery });
+                service.CreateRetentionSettings(settings);
+
+                RetentionSettings read = service.GetRetentionSettings();
+                RetentionPolicyTag tag = Assert.Single(read.RetentionPolicyTags);
+                Assert.Equal(30, tag.Period);
+                Assert.Equal(RetentionAction.DeleteAndAllowRecovery, tag.RetentionAction);
+
+                tag.Period = 60;
+                tag.RetentionAction = RetentionAction.PermanentlyDelete;
+                service.UpdateRetentionSettings(read);
+
+                tag = Assert.Single(service.GetRetentionSettings().RetentionPolicyTags);
+                Assert.Equal(60, tag.Period);
+                Assert.Equal(RetentionAction.PermanentlyDelete, tag.RetentionAction);
+            }
+        }
+
+        [Fact]
         public void AddingACollectionToItself_AppendsEachItemOnce()
         {
             AttachmentCollection attachments = new AttachmentCollection();

@@ -38,8 +38,8 @@ namespace Independentsoft.Exchange
 		private string objectGuid;
 		private bool mustDisplayDescription;
 		/// <summary>
-		/// Only the attribute-form parser fills this; when it is null ToXml writes an empty element
-		/// body.
+		/// Only the attribute-form parser fills this; when it is null ToXml writes period and action
+		/// in a new content settings element, or an empty element body when neither is set.
 		/// </summary>
 		private ContentSettings contentSettings;
 
@@ -208,8 +208,8 @@ namespace Independentsoft.Exchange
             while (true)
             {
                 // Matched by local name alone, in any namespace. Period and action are copied out
-                // of the parsed settings, so they match it only at read time; later changes
-                // through the Period or RetentionAction setters do not reach contentSettings.
+                // of the parsed settings; later changes through the Period or RetentionAction
+                // setters are passed on to contentSettings.
                 if (reader.IsStartElement() && reader.LocalName == "ContentSettings")
                 {
                     contentSettings = new ContentSettings(reader);
@@ -306,9 +306,13 @@ namespace Independentsoft.Exchange
 
             if (contentSettings != null)
             {
-                // Period and RetentionAction reach the output only through the content settings;
-                // with no content settings they are not written at all.
+                // Period and RetentionAction reach the output through the content settings; with
+                // no content settings they are written in new ones when either is set.
                 retval = retval + contentSettings.ToXml();
+            }
+            else if (period > 0 || retentionAction != RetentionAction.None)
+            {
+                retval = retval + new ContentSettings { Period = period, RetentionAction = retentionAction }.ToXml();
             }
 
             retval = retval + "</" + startLocalName + ">"; 
@@ -340,8 +344,8 @@ namespace Independentsoft.Exchange
 		public int Period
 		{
 			get{return period;}
-			// Changing this does not update ContentSettings, which is what ToXml serialises.
-			set{period = value;}
+			// Changing this also updates ContentSettings, which is what ToXml serialises.
+			set{period = value; if (contentSettings != null) contentSettings.Period = value;}
 		}
 
         /// <summary>
@@ -359,7 +363,7 @@ namespace Independentsoft.Exchange
 		public RetentionAction RetentionAction
 		{
 			get{return retentionAction;}
-			set{retentionAction = value;}
+			set{retentionAction = value; if (contentSettings != null) contentSettings.RetentionAction = value;}
 		}
 
 		/// <summary>
