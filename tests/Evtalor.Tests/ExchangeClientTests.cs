@@ -267,6 +267,16 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void FileAttachment_SavedIntoTheCallersStream_LeavesTheStreamOpen()
+        {
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            new FileAttachment(new byte[] { 1, 2, 3 }, "a.txt").Save(stream);
+
+            stream.Position = 0;
+            Assert.Equal(3, stream.Read(new byte[4], 0, 4));
+        }
+
+        [Fact]
         public void Duration_FractionalSeconds_AreMilliseconds()
         {
             Assert.Equal(500, Duration.Parse("PT1.5S").Milliseconds);

@@ -223,10 +223,7 @@ namespace Independentsoft.Exchange
 
 			if(content != null && content.Length > 0)
 			{
-				using(stream)
-				{			
-					stream.Write(content, 0, content.Length);
-				}
+				stream.Write(content, 0, content.Length);
 			}
 		}
 
