@@ -218,6 +218,18 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void OwaOptions_ReadReceipt_IsSavedAndReadBack()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                service.CreateOwaOptions(new OwaOptions { ReadReceipt = 2 });
+
+                Assert.Equal(2, service.GetOwaOptions().ReadReceipt);
+            }
+        }
+
+        [Fact]
         public void CreateUserConfiguration_IsGotByItsName_AndCreatingItAgainRaisesServiceRequestException()
         {
             // The error sits on the CreateUserConfigurationResponseMessage inside the response.

@@ -240,6 +240,13 @@ namespace Independentsoft.Exchange
 						spellingCheckBeforeSend = true;
 					}
 				}
+				else if (entry.Key.Values.Count > 0 && entry.Key.Values[0] == "readreceipt")
+				{
+					if (entry.Value.Values.Count > 0)
+					{
+						readReceipt = int.Parse(entry.Value.Values[0]);
+					}
+				}
 				else if (entry.Key.Values.Count > 0 && entry.Key.Values[0] == "themeStorageId")
 				{
 					if (entry.Value.Values.Count > 0)
@@ -611,6 +618,14 @@ namespace Independentsoft.Exchange
 			{
 				UserConfigurationDictionaryKey key = new UserConfigurationDictionaryKey(UserConfigurationDictionaryObjectType.String, "spellingcheckbeforesend");
 				UserConfigurationDictionaryValue value = new UserConfigurationDictionaryValue(UserConfigurationDictionaryObjectType.Boolean, "false");
+				UserConfigurationDictionaryEntry entry = new UserConfigurationDictionaryEntry(key, value);
+				entries.Add(entry);
+			}
+
+			if (readReceipt > 0)
+			{
+				UserConfigurationDictionaryKey key = new UserConfigurationDictionaryKey(UserConfigurationDictionaryObjectType.String, "readreceipt");
+				UserConfigurationDictionaryValue value = new UserConfigurationDictionaryValue(UserConfigurationDictionaryObjectType.Integer32, readReceipt.ToString());
 				UserConfigurationDictionaryEntry entry = new UserConfigurationDictionaryEntry(key, value);
 				entries.Add(entry);
 			}
