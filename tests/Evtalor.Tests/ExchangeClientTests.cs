@@ -218,6 +218,18 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void OwaOptions_ReadReceipt_IsSavedAndReadBack()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                service.CreateOwaOptions(new OwaOptions { ReadReceipt = 2 });
+
+                Assert.Equal(2, service.GetOwaOptions().ReadReceipt);
+            }
+        }
+
+        [Fact]
         public void CreateUserConfiguration_IsGotByItsName_AndCreatingItAgainRaisesServiceRequestException()
         {
             // The error sits on the CreateUserConfigurationResponseMessage inside the response.
@@ -321,6 +333,16 @@ namespace Evtalor.Tests
             }
 
             Assert.Equal(2, attachments.Count);
+        }
+
+        [Fact]
+        public void FileAttachment_SavedIntoTheCallersStream_LeavesTheStreamOpen()
+        {
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            new FileAttachment(new byte[] { 1, 2, 3 }, "a.txt").Save(stream);
+
+            stream.Position = 0;
+            Assert.Equal(3, stream.Read(new byte[4], 0, 4));
         }
 
         [Fact]
