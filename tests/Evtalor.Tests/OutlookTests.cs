@@ -116,6 +116,34 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void Profile_accounts_are_read_when_the_profile_has_no_store_list()
+        {
+            string profileName = "evtalortest" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string profileKey = ProfilesKey + @"\" + profileName;
+            SeedProfile(profileKey);
+            try
+            {
+                using (var accounts = Registry.CurrentUser.OpenSubKey(profileKey + @"\" + AccountsKey, true))
+                {
+                    accounts.DeleteValue("{ED475420-B0D6-11D2-8C3B-00104B2A6676}");
+                }
+
+                var settings = new OutlookSettings(new Version(16, 0, 4266, 1001));
+                OutlookAccountCollection found = settings.GetProfiles().FindByName(profileName).GetAccounts();
+                Assert.Equal(2, found.Count);
+                Assert.Empty(found.GetStores());
+                Assert.Equal("Contoso Exchange", found.DefaultSendAccount.Name);
+            }
+            finally
+            {
+                using (var profiles = RegistryKeyEx.OpenKey(RegistryHive.CurrentUser, ProfilesKey, true))
+                {
+                    profiles.DeleteSubKey(profileName, true);
+                }
+            }
+        }
+
+        [Fact]
         public void Font_data_converts_between_registry_blob_packed_string_and_Font()
         {
             var settings = new OutlookSettings(new Version(16, 0));

@@ -102,10 +102,10 @@ namespace Evtalor.Outlook
                                 }
                             }
 
-                            // Accounts are built only when both values are present and non-empty.
-                            // If either is missing, accounts stays null and the finally block logs
-                            // an error.
-                            if (accountIDs != null && storeIDs != null)
+                            // Accounts are built when the account list is present and non-empty; the
+                            // store list may be missing or empty. If the account list is missing,
+                            // accounts stays null and the finally block logs an error.
+                            if (accountIDs != null)
                             {
                                 accounts = new OutlookAccountCollection(accountIDs.Count);
 
@@ -138,7 +138,7 @@ namespace Evtalor.Outlook
                                 // shares an ID with an account is not added twice. Only stores
                                 // with no matching account are added, through AddStore, as
                                 // non-default, file-based and not the principal Exchange account.
-                                for (int index = 0; index < storeIDs.Count; index++)
+                                for (int index = 0; storeIDs != null && index < storeIDs.Count; index++)
                                 {
                                     string storeID = storeIDs[index];
                                     if (accounts.FindByID(storeID) == null)
