@@ -102,6 +102,25 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void DataSourceKeepsItsStoredSettingsWhenLoadedAndSavedAgain()
+        {
+            using (var store = NewStore())
+            {
+                var source = new DataSource { Name = "HR", Type = ConnectionType.VistaDB, Query = "SELECT * FROM Staff" };
+                Assert.True(store.SaveDataSource(source));
+                using (IDbConnection connection = Database.OpenConnectionDirect(Settings(), false, null))
+                    connection.ExecuteQuery("UPDATE Data_Sources SET Data = @p1 WHERE ID = @p2", "<Timeout=30>", source.Id);
+
+                DataSource loaded = store.LoadDataSource(source.Id);
+                loaded.Comments = "Staff records";
+                Assert.True(store.SaveDataSource(loaded));
+
+                using (IDbConnection connection = Database.OpenConnectionDirect(Settings(), false, null))
+                    Assert.Equal("<Timeout=30>", connection.ExecuteQueryScalar<string>("SELECT Data FROM Data_Sources WHERE ID = @p1", source.Id));
+            }
+        }
+
+        [Fact]
         public void UserRuleBasedGroupItsUserGroupAndExclusionAreSavedLoadedAndDeleted()
         {
             using (var store = NewStore())

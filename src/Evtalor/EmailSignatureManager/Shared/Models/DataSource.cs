@@ -72,6 +72,8 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
         [DebuggerBrowsable( DebuggerBrowsableState.Never )]
         private string mModifiedBy;
 
+        [DebuggerBrowsable( DebuggerBrowsableState.Never )]
+        private SettingCollection mSettings;
 
         #endregion Private Member Fields
 
@@ -374,7 +376,7 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             // is never protected a second time on Save.
             mPasswordIsEncrypted = false;
 
-            SettingCollection.Unpack(reader);
+            mSettings = SettingCollection.Unpack(reader);
 
             // The setters above each raised IsChanged while the record was filled; clearing it
             // here makes a freshly loaded record count as unchanged.
@@ -410,9 +412,9 @@ namespace Evtalor.EmailSignatureManager.Shared.Models
             ModifiedBy = currentUserName;
             ModifiedDateTime = currentDateTime;
 
-            // The Data column always receives the packed form of a new SettingCollection(0), not
-            // any settings read in Populate.
-            var collection = new SettingCollection(0);
+            // The Data column receives the settings read in Populate again, or an empty
+            // SettingCollection(0) when none were read.
+            var collection = mSettings ?? new SettingCollection(0);
             var packedSettings = collection.PackToString();
 
             // Single | rather than || is required so every UpdateFieldValue call runs; with
