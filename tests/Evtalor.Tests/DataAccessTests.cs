@@ -139,6 +139,11 @@ namespace Evtalor.Tests
                 Assert.False(connection.IsIndexDefined("Templates", "IX_Name"));
                 Assert.True(connection.IsIndexDefined("Users", "IX_Name"));
                 Assert.True(connection.AddNewField("Users", "Active", "bit", false, 0));
+                Assert.True(connection.AddNewField("Users", "Title", "nvarchar(50)", true, "Not set"));
+                Assert.True(connection.AddNewField("Users", "Joined", "datetime", true, new DateTime(2026, 12, 18, 9, 30, 0)));
+                connection.ExecuteQuery("INSERT INTO Users (ID, Name) VALUES (@p1, @p2)", "u1", "Alice");
+                Assert.Equal("Not set", connection.ExecuteQueryScalar<string>("SELECT Title FROM Users WHERE ID = @p1", "u1"));
+                Assert.Equal(new DateTime(2026, 12, 18, 9, 30, 0), connection.ExecuteQueryScalar<DateTime>("SELECT Joined FROM Users WHERE ID = @p1", "u1"));
                 Assert.True(connection.ChangeFieldType("Users", "Name", "nvarchar(max)", true));
                 Assert.True(connection.DeleteTable("Users"));
                 Assert.False(connection.IsTableDefined("Users"));

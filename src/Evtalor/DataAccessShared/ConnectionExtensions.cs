@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.Data.SqlClient;
+using System.Globalization;
 using Evtalor.Common;
 using Evtalor.DataAccessShared.Enumerations;
 
@@ -267,7 +268,7 @@ namespace Evtalor.DataAccessShared
                     string extra = canBeNull ? " NULL" : " NOT NULL";
                     string sqlQuery = "ALTER TABLE [dbo].[" + tableName + "] ADD [" + fieldName + "] " + type + extra;
                     if (defaultValue != null)
-                        sqlQuery += $" DEFAULT {defaultValue}";
+                        sqlQuery += " DEFAULT " + FormatDefaultValue( defaultValue, "yyyy-MM-ddTHH:mm:ss" );
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
                 }
                 else if (connection as OleDbConnection != null || connection.IsVistaDBConnection())
@@ -277,7 +278,7 @@ namespace Evtalor.DataAccessShared
                     // it.
                     string sqlQuery = "ALTER TABLE [" + tableName + "] ADD COLUMN [" + fieldName + "] " + type + extra;
                     if (defaultValue != null)
-                        sqlQuery += $" DEFAULT {defaultValue}";
+                        sqlQuery += " DEFAULT " + FormatDefaultValue( defaultValue, "yyyy-MM-dd HH:mm:ss" );
                     retVal = ( connection.ExecuteQuery( sqlQuery ) != -2 );
                 }
                 else 
@@ -287,6 +288,22 @@ namespace Evtalor.DataAccessShared
 
             return retVal;
         } // AddNewField
+
+        /// <summary>
+        /// A DEFAULT in ALTER TABLE takes no parameter, so the value is written as a literal: text
+        /// quoted with its single quotes doubled, a date quoted in dateFormat, a boolean as 1 or 0
+        /// and a number in the invariant culture, e.g. 1.5 rather than 1,5.
+        /// </summary>
+        private static string FormatDefaultValue( object value, string dateFormat )
+        {
+            if ( value is string text )
+                return "'" + QueryUtilities.EscapeSQL( text ) + "'";
+            if ( value is DateTime date )
+                return "'" + date.ToString( dateFormat, CultureInfo.InvariantCulture ) + "'";
+            if ( value is bool flag )
+                return flag ? "1" : "0";
+            return Convert.ToString( value, CultureInfo.InvariantCulture );
+        } // FormatDefaultValue
 
         public static bool ChangeFieldType(
             this IDbConnection connection, 
