@@ -248,6 +248,38 @@ namespace Evtalor.Tests
             }
         }
 
+        /// <summary>
+        /// Parses a SearchMailboxes reply as the client does, on its own task so that a parse which never ends fails the test.
+        /// </summary>
+        private static SearchMailboxesResponse ParseSearchMailboxes(string result)
+        {
+            string body = "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>"
+                + "<m:SearchMailboxesResponse ResponseClass=\"Success\" xmlns:m=\"http://schemas.microsoft.com/exchange/services/2006/messages\" xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\">"
+                + "<m:ResponseMessages><m:SearchMailboxesResponseMessage ResponseClass=\"Success\"><m:ResponseCode>NoError</m:ResponseCode><m:SearchMailboxesResult>"
+                + "<t:SearchQueries><t:MailboxQuery><t:Query>report</t:Query><t:MailboxSearchScopes><t:MailboxSearchScope><t:Mailbox>" + Owner + "</t:Mailbox>"
+                + "<t:SearchScope>All</t:SearchScope></t:MailboxSearchScope></t:MailboxSearchScopes></t:MailboxQuery></t:SearchQueries>"
+                + result + "</m:SearchMailboxesResult></m:SearchMailboxesResponseMessage></m:ResponseMessages></m:SearchMailboxesResponse></s:Body></s:Envelope>";
+            System.Threading.Tasks.Task<SearchMailboxesResponse> parse = System.Threading.Tasks.Task.Run(() => (SearchMailboxesResponse)System.Activator.CreateInstance(typeof(SearchMailboxesResponse),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(body)) }, null));
+            Assert.True(parse.Wait(20000), "The parse did not end.");
+            return parse.Result;
+        }
+
+        [Fact]
+        public void SearchMailboxes_ResultAboveTwoGigabytes_ReadsItsSizes()
+        {
+            SearchMailboxesResponse response = ParseSearchMailboxes("<t:ResultType>PreviewOnly</t:ResultType><t:ItemCount>1500</t:ItemCount><t:Size>3221225472</t:Size>"
+                + "<t:PageItemCount>1500</t:PageItemCount><t:PageItemSize>3221225472</t:PageItemSize>"
+                + "<t:MailboxStats><t:MailboxStat><t:MailboxId>" + Owner + "</t:MailboxId><t:DisplayName>owner</t:DisplayName><t:ItemCount>1500</t:ItemCount><t:Size>3221225472</t:Size></t:MailboxStat></t:MailboxStats>");
+
+            Assert.Equal(3221225472L, response.Size);
+            Assert.Equal(3221225472L, response.PageItemSize);
+            Assert.Equal(1500, response.ItemCount);
+            MailboxStatisticsItem mailbox = Assert.Single(response.MailboxStatisticsItems);
+            Assert.Equal(Owner, mailbox.MailboxId);
+            Assert.Equal(3221225472L, mailbox.Size);
+        }
+
         [Fact]
         public void AddingACollectionToItself_AppendsEachItemOnce()
         {

@@ -17,9 +17,9 @@ namespace Independentsoft.Exchange
         /// </summary>
         private SearchResultType resultType = SearchResultType.PreviewOnly;
         private int itemCount;
-        private int size;
+        private long size;
         private int pageItemCount;
-        private int pageItemSize;
+        private long pageItemSize;
         private IList<KeywordStatisticsSearchResult> keywordStatisticsSearchResults = new List<KeywordStatisticsSearchResult>();
         private IList<PreviewItem> items = new List<PreviewItem>();
         private IList<FailedMailbox> failedMailboxes = new List<FailedMailbox>();
@@ -132,13 +132,13 @@ namespace Independentsoft.Exchange
                 }
                 else if (reader.IsStartElement() && reader.LocalName == "Size" && reader.NamespaceURI == "http://schemas.microsoft.com/exchange/services/2006/types")
                 {
-                    // Size is held as int, so a total above int.MaxValue bytes (about 2 GB) throws
-                    // instead of being read.
+                    // Size is held as long, so a total above int.MaxValue bytes (about 2 GB) is
+                    // read too.
                     string sizeString = reader.ReadString();
 
                     if(sizeString!= null && sizeString.Length > 0)
                     {
-                        size = int.Parse(sizeString);
+                        size = long.Parse(sizeString);
                     }
                 }
                 else if (reader.IsStartElement() && reader.LocalName == "PageItemCount" && reader.NamespaceURI == "http://schemas.microsoft.com/exchange/services/2006/types")
@@ -156,7 +156,7 @@ namespace Independentsoft.Exchange
 
                     if (pageItemSizeString != null && pageItemSizeString.Length > 0)
                     {
-                        pageItemSize = int.Parse(pageItemSizeString);
+                        pageItemSize = long.Parse(pageItemSizeString);
                     }
                 }
                 else if (reader.IsStartElement() && reader.LocalName == "KeywordStats" && reader.NamespaceURI == "http://schemas.microsoft.com/exchange/services/2006/types")
@@ -280,7 +280,7 @@ namespace Independentsoft.Exchange
             get { return itemCount; }
         }
 
-        public int Size
+        public long Size
         {
             get { return size; }
         }
@@ -290,7 +290,7 @@ namespace Independentsoft.Exchange
             get { return pageItemCount; }
         }
 
-        public int PageItemSize
+        public long PageItemSize
         {
             get { return pageItemSize; }
         }

@@ -12,7 +12,7 @@ namespace Independentsoft.Exchange
         private string mailboxId;
         private string displayName;
         private int itemCount;
-        private int size;
+        private long size;
 
         public MailboxStatisticsItem()
         {
@@ -53,7 +53,7 @@ namespace Independentsoft.Exchange
 
                     if (value != null && value.Length > 0)
                     {
-                        this.size = int.Parse(value);
+                        this.size = long.Parse(value);
                     }
                 }
 
@@ -108,7 +108,7 @@ namespace Independentsoft.Exchange
         /// <summary>
         /// Gets the size, in kilobytes, for all messages that were found in the user's mailbox by a particular search.
         /// </summary>
-        public int Size
+        public long Size
         {
             get { return size; }
         }
