@@ -281,6 +281,19 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void SearchMailboxes_WithKeywordStats_ReadsEachKeyword()
+        {
+            SearchMailboxesResponse response = ParseSearchMailboxes("<t:ResultType>StatisticsOnly</t:ResultType><t:ItemCount>3</t:ItemCount><t:Size>3000</t:Size>"
+                + "<t:PageItemCount>0</t:PageItemCount><t:PageItemSize>0</t:PageItemSize><t:KeywordStats>"
+                + "<t:KeywordStat><t:Keyword>report</t:Keyword><t:ItemHits>2</t:ItemHits><t:Size>2000</t:Size></t:KeywordStat>"
+                + "<t:KeywordStat><t:Keyword>budget</t:Keyword><t:ItemHits>1</t:ItemHits><t:Size>1000</t:Size></t:KeywordStat></t:KeywordStats>");
+
+            Assert.Equal(new[] { "report", "budget" }, response.KeywordStatisticsSearchResults.Select(k => k.Keyword));
+            Assert.Equal(new[] { 2000L, 1000L }, response.KeywordStatisticsSearchResults.Select(k => k.Size));
+            Assert.Equal(3000L, response.Size);
+        }
+
+        [Fact]
         public void AddingACollectionToItself_AppendsEachItemOnce()
         {
             AttachmentCollection attachments = new AttachmentCollection();

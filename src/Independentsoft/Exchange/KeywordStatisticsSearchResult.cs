@@ -21,8 +21,8 @@ namespace Independentsoft.Exchange
         }
 
 		/// <summary>
-		/// Advances the reader until the closing KeywordStatisticsSearchResult element, or an empty
-		/// one, and leaves it positioned there.
+		/// Advances the reader until the closing KeywordStatisticsSearchResult element (KeywordStat
+		/// in a SearchMailboxes reply), or an empty one, and leaves it positioned there.
 		/// </summary>
 		private void Parse(XmlTextReader reader)
         {
@@ -55,7 +55,7 @@ namespace Independentsoft.Exchange
                 }
 
 
-                if (reader.LocalName == "KeywordStatisticsSearchResult" && reader.NamespaceURI == Message.TypesNamespace && (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement == true))
+                if ((reader.LocalName == "KeywordStatisticsSearchResult" || reader.LocalName == "KeywordStat") && reader.NamespaceURI == Message.TypesNamespace && (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement == true))
                 {
                     break;
                 }
