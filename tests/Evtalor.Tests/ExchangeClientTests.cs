@@ -218,6 +218,18 @@ namespace Evtalor.Tests
         }
 
         [Fact]
+        public void OwaOptions_ReadReceipt_IsSavedAndReadBack()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                service.CreateOwaOptions(new OwaOptions { ReadReceipt = 2 });
+
+                Assert.Equal(2, service.GetOwaOptions().ReadReceipt);
+            }
+        }
+
+        [Fact]
         public void CreateUserConfiguration_IsGotByItsName_AndCreatingItAgainRaisesServiceRequestException()
         {
             // The error sits on the CreateUserConfigurationResponseMessage inside the response.
@@ -248,6 +260,108 @@ namespace Evtalor.Tests
             }
         }
 
+        /// <summary>The local names of the children of the one item in the last CreateItem request, in the order sent.</summary>
+        private static List<string> SentItemChildren(EwsServer server)
+        {
+            return XDocument.Parse(server.Requests.Last()).Descendants().Single(e => e.Name.LocalName == "Items").Elements().Single().Elements().Select(e => e.Name.LocalName).ToList();
+        }
+
+        [Fact]
+        public void CreateItem_Appointment_WritesTheEnhancedLocation()
+        {
+            using (EwsServer server = Start())
+            {
+                Open(server).CreateItem(new Appointment("Review") { EnhancedLocation = new EnhancedLocation("Room 1"), JoinOnlineMeetingUrl = "https://meet.contoso.test/1" });
+
+                List<string> sent = SentItemChildren(server);
+                Assert.Contains("<t:EnhancedLocation><t:DisplayName>Room 1</t:DisplayName></t:EnhancedLocation>", server.Requests.Last());
+                Assert.Equal(sent.IndexOf("JoinOnlineMeetingUrl") - 1, sent.IndexOf("EnhancedLocation"));
+            }
+        }
+
+        [Fact]
+        public void CreateItem_DistributionListWithAFlag_WritesMembersLast()
+        {
+            using (EwsServer server = Start())
+            {
+                DistributionList list = new DistributionList { Subject = "Team", Flag = new Flag(FlagStatus.Marked) };
+                list.Members.Add(new DistributionListMember(new Mailbox(Helper)));
+                Open(server).CreateItem(list);
+
+                Assert.Equal(new[] { "Subject", "Flag", "Members" }, SentItemChildren(server));
+            }
+        }
+
+        [Fact]
+        public void RetentionSettings_TagPeriodAndActionSetOnTheTag_AreStoredAndUpdated()
+        {
+            using (EwsServer server = Start())
+            {
+                Service service = Open(server);
+                RetentionSettings settings = new RetentionSettings();
+                settings.RetentionPolicyTags.Add(new RetentionPolicyTag { Id = "5f0b6d5e-6e0a-4b1c-9a40-6d0d3b1c2a11", DisplayName = "Month", Period = 30, RetentionAction = RetentionAction.DeleteAndAllowRecovery });
+                service.CreateRetentionSettings(settings);
+
+                RetentionSettings read = service.GetRetentionSettings();
+                RetentionPolicyTag tag = Assert.Single(read.RetentionPolicyTags);
+                Assert.Equal(30, tag.Period);
+                Assert.Equal(RetentionAction.DeleteAndAllowRecovery, tag.RetentionAction);
+
+                tag.Period = 60;
+                tag.RetentionAction = RetentionAction.PermanentlyDelete;
+                service.UpdateRetentionSettings(read);
+
+                tag = Assert.Single(service.GetRetentionSettings().RetentionPolicyTags);
+                Assert.Equal(60, tag.Period);
+                Assert.Equal(RetentionAction.PermanentlyDelete, tag.RetentionAction);
+            }
+        }
+
+        /// <summary>
+        /// Parses a SearchMailboxes reply as the client does, on its own task so that a parse which never ends fails the test.
+        /// </summary>
+        private static SearchMailboxesResponse ParseSearchMailboxes(string result)
+        {
+            string body = "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>"
+                + "<m:SearchMailboxesResponse ResponseClass=\"Success\" xmlns:m=\"http://schemas.microsoft.com/exchange/services/2006/messages\" xmlns:t=\"http://schemas.microsoft.com/exchange/services/2006/types\">"
+                + "<m:ResponseMessages><m:SearchMailboxesResponseMessage ResponseClass=\"Success\"><m:ResponseCode>NoError</m:ResponseCode><m:SearchMailboxesResult>"
+                + "<t:SearchQueries><t:MailboxQuery><t:Query>report</t:Query><t:MailboxSearchScopes><t:MailboxSearchScope><t:Mailbox>" + Owner + "</t:Mailbox>"
+                + "<t:SearchScope>All</t:SearchScope></t:MailboxSearchScope></t:MailboxSearchScopes></t:MailboxQuery></t:SearchQueries>"
+                + result + "</m:SearchMailboxesResult></m:SearchMailboxesResponseMessage></m:ResponseMessages></m:SearchMailboxesResponse></s:Body></s:Envelope>";
+            System.Threading.Tasks.Task<SearchMailboxesResponse> parse = System.Threading.Tasks.Task.Run(() => (SearchMailboxesResponse)System.Activator.CreateInstance(typeof(SearchMailboxesResponse),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(body)) }, null));
+            Assert.True(parse.Wait(20000), "The parse did not end.");
+            return parse.Result;
+        }
+
+        [Fact]
+        public void SearchMailboxes_ResultAboveTwoGigabytes_ReadsItsSizes()
+        {
+            SearchMailboxesResponse response = ParseSearchMailboxes("<t:ResultType>PreviewOnly</t:ResultType><t:ItemCount>1500</t:ItemCount><t:Size>3221225472</t:Size>"
+                + "<t:PageItemCount>1500</t:PageItemCount><t:PageItemSize>3221225472</t:PageItemSize>"
+                + "<t:MailboxStats><t:MailboxStat><t:MailboxId>" + Owner + "</t:MailboxId><t:DisplayName>owner</t:DisplayName><t:ItemCount>1500</t:ItemCount><t:Size>3221225472</t:Size></t:MailboxStat></t:MailboxStats>");
+
+            Assert.Equal(3221225472L, response.Size);
+            Assert.Equal(3221225472L, response.PageItemSize);
+            Assert.Equal(1500, response.ItemCount);
+            MailboxStatisticsItem mailbox = Assert.Single(response.MailboxStatisticsItems);
+            Assert.Equal(Owner, mailbox.MailboxId);
+            Assert.Equal(3221225472L, mailbox.Size);
+        }
+
+        [Fact]
+        public void SearchMailboxes_WithKeywordStats_ReadsEachKeyword()
+        {
+            SearchMailboxesResponse response = ParseSearchMailboxes("<t:ResultType>StatisticsOnly</t:ResultType><t:ItemCount>3</t:ItemCount><t:Size>3000</t:Size>"
+                + "<t:PageItemCount>0</t:PageItemCount><t:PageItemSize>0</t:PageItemSize><t:KeywordStats>"
+                + "<t:KeywordStat><t:Keyword>report</t:Keyword><t:ItemHits>2</t:ItemHits><t:Size>2000</t:Size></t:KeywordStat>"
+                + "<t:KeywordStat><t:Keyword>budget</t:Keyword><t:ItemHits>1</t:ItemHits><t:Size>1000</t:Size></t:KeywordStat></t:KeywordStats>");
+
+            Assert.Equal(new[] { "report", "budget" }, response.KeywordStatisticsSearchResults.Select(k => k.Keyword));
+            Assert.Equal(new[] { 2000L, 1000L }, response.KeywordStatisticsSearchResults.Select(k => k.Size));
+            Assert.Equal(3000L, response.Size);
+        }
+
         [Fact]
         public void AddingACollectionToItself_AppendsEachItemOnce()
         {
@@ -264,6 +378,16 @@ namespace Evtalor.Tests
             }
 
             Assert.Equal(2, attachments.Count);
+        }
+
+        [Fact]
+        public void FileAttachment_SavedIntoTheCallersStream_LeavesTheStreamOpen()
+        {
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            new FileAttachment(new byte[] { 1, 2, 3 }, "a.txt").Save(stream);
+
+            stream.Position = 0;
+            Assert.Equal(3, stream.Read(new byte[4], 0, 4));
         }
 
         [Fact]
